@@ -1,0 +1,11 @@
+namespace Calnorex.BaiDuBCE.Model
+{
+    /// <summary>
+    /// Tells whether the signature is made here or by a custom callback.
+    /// </summary>
+    public enum SignatureKeyFromEnum
+    {
+        auto,
+        custom
+    }
+}

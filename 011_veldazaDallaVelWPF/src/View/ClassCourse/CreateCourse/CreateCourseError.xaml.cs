@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace veldaza.DallaVel.WPF.View.ClassCourse.CreateCourse
+{
+    /// <summary>
+    /// CreateCourseError.xaml 的交互逻辑
+    /// </summary>
+    public partial class CreateCourseError : UserControl
+    {
+        /// <summary>
+        /// Holds no logic; its content is loaded from the XAML.
+        /// </summary>
+        public CreateCourseError()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace veldaza.CloudCude.Evaluate
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    class EnvironmentCheck
+    {
+    }
+}

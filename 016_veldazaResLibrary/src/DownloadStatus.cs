@@ -1,0 +1,12 @@
+namespace veldaza.ResLibrary
+{
+    public enum DownloadStatus
+    {
+        Null,
+        Pause,
+        Process,
+        Complete,
+        Wait,
+        Error
+    }
+}

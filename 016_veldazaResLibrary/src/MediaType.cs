@@ -1,0 +1,13 @@
+namespace veldaza.ResLibrary
+{
+    public enum MediaType
+    {
+        Null,
+        Flash,
+        U3d,
+        Video,
+        Picture,
+        Document,
+        Other
+    }
+}

@@ -1,0 +1,4 @@
+namespace veldaza.ResLibrary.Model
+{
+    public delegate void StatusUploadHander(UploadStatus ss, VECResourcesUpload Info);
+}

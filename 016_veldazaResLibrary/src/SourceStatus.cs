@@ -1,0 +1,9 @@
+namespace veldaza.ResLibrary
+{
+    public enum SourceStatus
+    {
+        ALL,
+        PUBLIC,
+        PRIVATE
+    }
+}

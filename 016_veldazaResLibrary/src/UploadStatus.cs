@@ -1,0 +1,12 @@
+namespace veldaza.ResLibrary
+{
+    public enum UploadStatus
+    {
+        Null,
+        Pause,
+        Uploading,
+        Complete,
+        Wait,
+        Faulted
+    }
+}

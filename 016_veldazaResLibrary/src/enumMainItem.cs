@@ -1,0 +1,9 @@
+namespace veldaza.ResLibrary
+{
+    public enum enumMainItem
+    {
+        Player,
+        Cloud,
+        Download
+    }
+}

@@ -1,0 +1,47 @@
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Imaging;
+using veldaza.ResPlayer.Model;
+
+namespace veldaza.ResPlayer.Player
+{
+    /// <summary>
+    /// ControlImage.xaml 的交互逻辑
+    /// </summary>
+    public partial class ControlImage : UserControl
+    {
+        public ControlImage()
+        {
+            InitializeComponent();
+            this.Loaded += new RoutedEventHandler(ControlImage_Loaded);
+        }
+
+        private void ControlImage_Loaded(object sender, RoutedEventArgs e)
+        {
+        }
+        public static event EndSource endSourceHander;
+        public ControlImage(string path):this()
+        {
+            // OnLoad reads the whole image while the stream is open, so the file can be closed and
+            // stays unlocked.
+            using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
+            {
+                BitmapImage image = new BitmapImage();
+                image.BeginInit();
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                image.StreamSource = stream;
+                image.EndInit();
+                // Freezing makes the bitmap read-only so other threads can use it.
+                image.Freeze();
+                this.image.Source = image;
+            }
+        }
+        public void playerEncrypt(CurrentSource model)
+        {
+        }
+        public void Disposed()
+        {
+        }
+    }
+}
