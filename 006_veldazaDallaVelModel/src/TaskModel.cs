@@ -1,0 +1,17 @@
+namespace veldaza.DallaVel.Model
+{
+    /// <summary>
+    /// 任务(练习或考试)
+    /// </summary>
+    public class TaskModel
+    {
+        public int Id { get; set; }
+        public string Title { get; set; }
+        public int TaskType { get; set; }
+        public int Status { get; set; }
+        public string CreationTime { get; set; }
+        public string DetailContent { get; set; }
+        public string UnityTaskCode { get; set; }
+        public string UnityToolCode { get; set; }
+    }
+}
