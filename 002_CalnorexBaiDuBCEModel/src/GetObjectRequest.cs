@@ -32,7 +32,7 @@ namespace Calnorex.BaiDuBCE.Model
         }
 
         /// <summary>
-        /// Downloads bytes offset..offset+count. The int arguments cap offsets at 2 GiB. A
+        /// Downloads count bytes from offset. The int arguments cap offsets at 2 GiB. A
         /// caller-given signature skips signing.
         /// </summary>
         public  byte [] GetObjectBytes(string serverPath, int offset, int count,String authorizationStr=null)
@@ -47,9 +47,8 @@ namespace Calnorex.BaiDuBCE.Model
             httpWebRequest.Host = BceClientConfiguration.HOST;
             httpWebRequest.Date = utcNow;
             httpWebRequest.Referer = "http://www.referer.example/";
-            // The HTTP Range end is inclusive, so this asks for count + 1 bytes, and only count
-            // are kept.
-            httpWebRequest.AddRange(offset, offset+count);
+            // The HTTP Range end is inclusive.
+            httpWebRequest.AddRange(offset, offset+count-1);
             if (authorizationStr==null)
             {
                 authorizationStr = CreateSignature(_bucketName +"/"+ HttpUtils.normalizePath(serverPath), "", $"{"content-type:" + HttpUtils.UriEncode(_ContentType, true)}\n{"host:" + BceClientConfiguration.HOST}");

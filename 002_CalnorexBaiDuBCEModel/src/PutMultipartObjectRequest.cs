@@ -295,7 +295,7 @@ namespace Calnorex.BaiDuBCE.Model
                         httpWebRequest.ContentLength = currentlyPartSizeInByte;
                         // The length is cast to int, so PartSize must stay at or below
                         // int.MaxValue.
-                        var authorizationStrb = CreateUploadPartSignature(HttpUtils.normalizePath(serverPath), uploadId, round, (int)currentlyPartSizeInByte);
+                        var authorizationStrb = CreateUploadPartSignature(serverPath, uploadId, round, (int)currentlyPartSizeInByte);
 
                         (httpWebRequest as HttpWebRequest).Headers.Add("Authorization", authorizationStrb);
                         try
@@ -348,6 +348,7 @@ namespace Calnorex.BaiDuBCE.Model
                         // Quotes are stripped from the ETag before it goes into the completion
                         // list.
                         bosUploadPartModel.eTag = webResponse.Headers["Etag"].Replace("\"", "");
+                        webResponse.Close();
                         resultPartModelsModels.Add(bosUploadPartModel);
 
                         // round now holds the number of finished parts, and the event reports that
