@@ -116,10 +116,11 @@ namespace veldaza.DallaVel.Core
         /// 接口返回为分页类型，转换成对象返回
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        /// <param name="result"></param>
+        /// <param name="response"></param>
         /// <param name="model"></param>
-        public static T ApiResultPageToModel<T>(ApiResultModel result, T model)
+        public static T ApiResultPageToModel<T>(String response, T model)
         {
+            ApiResultModel result = response == null ? null : JsonConvert.DeserializeObject<ApiResultModel>(response);
             // Every path either overwrites model or throws, so the argument only lets the compiler
             // infer T. A null result means the HTTP helper got no response.
             if (result == null)
@@ -166,8 +167,9 @@ namespace veldaza.DallaVel.Core
         /// <summary>
         /// Never returns false. Success returns true and every other case throws.
         /// </summary>
-        public static bool ApiResultToBool(ApiResultModel result)
+        public static bool ApiResultToBool(String response)
         {
+            ApiResultModel result = response == null ? null : JsonConvert.DeserializeObject<ApiResultModel>(response);
             if (result == null)
             {
                 logger.Error("接口访问异常，请稍后重试。");
@@ -192,10 +194,11 @@ namespace veldaza.DallaVel.Core
         /// 返回类型转换成T类型对象
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        /// <param name="result"></param>
+        /// <param name="response"></param>
         /// <param name="model"></param>
-        public static T ApiResultToModel<T>(ApiResultModel result, T model)
+        public static T ApiResultToModel<T>(String response, T model)
         {
+            ApiResultModel result = response == null ? null : JsonConvert.DeserializeObject<ApiResultModel>(response);
             if (result == null)
             {
                 logger.Error("接口访问异常，请稍后重试。");
@@ -221,9 +224,10 @@ namespace veldaza.DallaVel.Core
         /// <summary>
         /// 返回类型string返回
         /// </summary>
-        /// <param name="result"></param>
-        public static String ApiResultToString(ApiResultModel result)
+        /// <param name="response"></param>
+        public static String ApiResultToString(String response)
         {
+            ApiResultModel result = response == null ? null : JsonConvert.DeserializeObject<ApiResultModel>(response);
             if (result == null)
             {
                 logger.Error("接口访问异常，请稍后重试。");
@@ -281,7 +285,7 @@ namespace veldaza.DallaVel.Core
         /// <param name="key"></param>
         /// <param name="param"></param>
         /// <returns></returns>
-        public static ApiResultModel HttpRequestGet(string key, String param = null, bool token = false)
+        public static String HttpRequestGet(string key, String param = null, bool token = false)
         {
             HttpWebResponse HttpWebResponse = null;
             // A token is attached only when requested and a user is logged in. Otherwise the
@@ -308,7 +312,7 @@ namespace veldaza.DallaVel.Core
             using (Stream stream = HttpWebResponse.GetResponseStream())
             {
                 //获取响应内容
-                return JsonConvert.DeserializeObject<ApiResultModel>(new StreamReader(stream, Encoding.UTF8).ReadToEnd());
+                return new StreamReader(stream, Encoding.UTF8).ReadToEnd();
             }
         }
 
@@ -319,7 +323,7 @@ namespace veldaza.DallaVel.Core
         /// <param name="parms"></param>
         /// <param name="token"></param>
         /// <returns></returns>
-        public static ApiResultModel HttpRequestPost<T>(string key, T parms, bool token = false)
+        public static String HttpRequestPost<T>(string key, T parms, bool token = false)
         {
             HttpWebResponse HttpWebResponse = null;
             if (token && Globals.LoginUser != null)
@@ -340,7 +344,7 @@ namespace veldaza.DallaVel.Core
             using (Stream stream = HttpWebResponse.GetResponseStream())
             {
                 //获取响应内容
-                return JsonConvert.DeserializeObject<ApiResultModel>(new StreamReader(stream, Encoding.UTF8).ReadToEnd());
+                return new StreamReader(stream, Encoding.UTF8).ReadToEnd();
             }
         }
     }

@@ -229,7 +229,7 @@ namespace veldaza.DallaVel.Core
         /// <param name="RequestEncoding"></param>
         /// <param name="cookie"></param>
         /// <returns></returns>
-        public static HttpWebResponse GetHttpWebResponseMethodIsPostOld<T>(string Url, T parms, int? timeOut, string userAgent, Encoding requestEncoding, CookieCollection cookie)
+        public static HttpWebResponse GetHttpWebResponseMethodIsPostOld<T>(string Url, T parms, int? timeOut, string userAgent, Encoding requestEncoding, CookieCollection cookie = null)
         {
             // Form-encoded variant. requestEncoding is mandatory here, and no token header is
             // sent.
