@@ -1,4 +1,4 @@
-using veldaza.dallavel.Model.Login;
+using veldaza.Communication.Model;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

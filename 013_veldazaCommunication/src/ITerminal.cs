@@ -1,4 +1,4 @@
-using veldaza.DallaVel.Model.WebModel2.Login;
+using veldaza.Communication.Model;
 using System.Collections.Generic;
 
 namespace veldaza.Communication

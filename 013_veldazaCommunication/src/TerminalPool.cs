@@ -1,6 +1,6 @@
 namespace veldaza.Communication
 {
-    using veldaza.DallaVel.Model.WebModel2.Login;
+    using veldaza.Communication.Model;
     using ssk.Common;
     using System;
     using System.Collections.Generic;

@@ -9,7 +9,7 @@ using log4net;
 using veldaza.DallaVel.Model;
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using veldaza.DallaVel.Model.WebModel2.Login;
+using veldaza.Communication.Model;
 
 namespace veldaza.Communication
 {

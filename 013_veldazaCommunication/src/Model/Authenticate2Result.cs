@@ -54,6 +54,11 @@ namespace veldaza.Communication.Model
         public string EnterpriseName { get; set; }
 
         /// <summary>
+        /// 企业实训服务器地址（实训视频所在主机）
+        /// </summary>
+        public string EnterprisePTServerIP { get; set; }
+
+        /// <summary>
         /// 企业访问路由
         /// </summary>
         public string EnterpriseRouteNode { get; set; }
