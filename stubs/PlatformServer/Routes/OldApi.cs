@@ -1,0 +1,43 @@
+// Stand-in for the teaching platform's web API: the older resource API under Url (005's ResourceCore
+// and BillCore), answering plain JSON that they read with DataContractJsonSerializer. Its user
+// authorisation answers (api/Sel/PostUserAuth, api/Auch/PostAddAuchTab) are a licence check and always
+// refuse: null, which the client reads as "not authorised".
+using System.Linq;
+
+namespace PlatformServer.Routes
+{
+    static class OldApi
+    {
+        [Route("api/Professional/GetProfessionalList", Reply.Raw, Anonymous = true)]
+        static object GetProfessionalList(Call call)
+        {
+            return Server.Data.List("professionals");
+        }
+
+        [Route("api/vbType/GetvbTypeList", Reply.Raw, Anonymous = true)]
+        static object GetvbTypeList(Call call)
+        {
+            return Server.Data.List("vbTypes");
+        }
+
+        [Route("api/SysType/GetSysTypeList", Reply.Raw, Anonymous = true)]
+        static object GetSysTypeList(Call call)
+        {
+            return Server.Data.List("sysTypes");
+        }
+
+        /// <summary>{UserId, macAdr}: the training boxes listed for the machine with that MAC address.</summary>
+        [Route("api/UserVbDes/PostUserVbDesList", Reply.Raw, Anonymous = true)]
+        static object PostUserVbDesList(Call call)
+        {
+            return Server.Data.List("userVbDes").Where(v => (string)v["macAdr"] == (string)call.Body["macAdr"]).ToList();
+        }
+
+        [Route("api/Sel/PostUserAuth", Reply.Raw, Anonymous = true)]
+        [Route("api/Auch/PostAddAuchTab", Reply.Raw, Anonymous = true)]
+        static object Refuse(Call call)
+        {
+            return null;
+        }
+    }
+}
