@@ -1,4 +1,3 @@
-using veldaza.CloudCude.Evaluate.DataAccess;
 using veldaza.CloudCude.Evaluate.Model;
 using System;
 using System.Data;
@@ -94,7 +93,7 @@ namespace veldaza.CloudCude.Evaluate
 
             // A fresh PageViewModel means the title, time limit and answer rules below are applied
             // to an empty paper.
-            Globals.evaluateViewModel.pageViewModel = new ViewModel.PageViewModel();
+            Globals.evaluateViewModel.pageViewModel = new PageViewModel();
             Globals.evaluateViewModel.pageViewModel.EName = _testTItle;
             Globals.evaluateViewModel.pageViewModel.TimeLimit = timelimit;
             Globals.evaluateViewModel.pageViewModel.IsRedoAllowed = IsRedoAllowed;
@@ -211,7 +210,7 @@ namespace veldaza.CloudCude.Evaluate
                         // DataContext must be reset because the bindings still point at the old
                         // model.
                         Globals.evaluateViewModel = new EvaluateViewModel("jgw");
-                        Globals.evaluateViewModel.pageViewModel = new ViewModel.PageViewModel();
+                        Globals.evaluateViewModel.pageViewModel = new PageViewModel();
                         Globals.evaluateViewModel.OnItemAdd += EvaluateViewModel_OnItemAdd;
                         Globals.evaluateViewModel.FillPageViewModel(FileName);
                         Globals.evaluateViewModel.Path = FileName;
@@ -234,7 +233,7 @@ namespace veldaza.CloudCude.Evaluate
                             }
                         }
                         Globals.evaluateViewModel = new EvaluateViewModel("jge");
-                        Globals.evaluateViewModel.pageViewModel = new ViewModel.PageViewModel();
+                        Globals.evaluateViewModel.pageViewModel = new PageViewModel();
                         Globals.evaluateViewModel.OnItemAdd += EvaluateViewModel_OnItemAdd;
                         Globals.evaluateViewModel.FillPageViewModel(FileName);
                         Globals.evaluateViewModel.Path = FileName;
@@ -254,7 +253,7 @@ namespace veldaza.CloudCude.Evaluate
                             }
                         }
                         Globals.evaluateViewModel = new EvaluateViewModel("jgs");
-                        Globals.evaluateViewModel.pageViewModel = new ViewModel.PageViewModel();
+                        Globals.evaluateViewModel.pageViewModel = new PageViewModel();
                         Globals.evaluateViewModel.OnItemAdd += EvaluateViewModel_OnItemAdd;
                         Globals.evaluateViewModel.FillPageViewModel(FileName);
                         Globals.evaluateViewModel.Path = FileName;

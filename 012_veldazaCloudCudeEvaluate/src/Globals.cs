@@ -39,7 +39,7 @@ namespace veldaza.CloudCude.Evaluate
         /// <summary>
         /// 项目开始路径（不带斜杠）
         /// </summary>
-        public static readonly string appStartupPath = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName.Substring(0, System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName.LastIndexOf("\\"));
+        public static readonly string appStartupPath = System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName.Substring(0, System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
         /// <summary>
         /// Windows文件夹路径（不带斜杠）
         /// </summary>

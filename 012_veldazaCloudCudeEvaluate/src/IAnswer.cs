@@ -92,6 +92,10 @@ namespace veldaza.CloudCude.Evaluate
             this.SortInfo.Sort = count;
             Parent = parent;
         }
+        /// <summary>
+        /// The option's id on the platform; 0 for an option made here.
+        /// </summary>
+        public int Id { get; set; }
         public int ItemType
         {
             get { return _ItemType; }

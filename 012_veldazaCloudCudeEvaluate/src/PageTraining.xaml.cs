@@ -1,4 +1,3 @@
-using veldaza.CloudCude.Evaluate.ViewModel;
 using System;
 using System.Windows;
 using System.Windows.Controls;

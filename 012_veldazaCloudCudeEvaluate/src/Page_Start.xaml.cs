@@ -6,9 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Controls.Primitives;
 using ssk;
-using veldaza.CloudCude.Evaluate.ViewModel;
-using ssk.Help;
-using ssk.Message;
 using System.IO;
 
 namespace veldaza.CloudCude.Evaluate

@@ -6,6 +6,7 @@ using System.Windows.Navigation;
 using System.Windows.Shapes;
 using MahApps.Metro.Controls;
 using veldaza.CloudCude.Evaluate.Control;
+using veldaza.DallaVel.WPF.Control;
 using System.Windows.Controls.Primitives;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -24,7 +25,7 @@ namespace veldaza.CloudCude.Evaluate
             InitializeComponent();
 
             // Each start argument picks which editor page the frame opens; any other value,
-            // including empty, leaves the frame without a page.
+            // including empty, leaves the frame on FirstNavigateUri.
             if (Globals.MainArgs == "jgs")  //小组测评
             {
                 EvaluateMain.type = 4; //进入小组测评页面

@@ -12,7 +12,7 @@ using System.Windows.Input;
 namespace veldaza.CloudCude.Evaluate
 {
     //主窗口视图模型
-    [ImplementPropertyChanged]
+    [AddINotifyPropertyChangedInterface]
     public class WindowMainViewModel : abstractBaseInfo
     {
         #region Fields

@@ -12,7 +12,7 @@ namespace veldaza.CloudCude.Evaluate.Control
     /// <summary>
     /// ControlTextEditor.xaml 的交互逻辑
     /// </summary>
-    [ImplementPropertyChanged]
+    [AddINotifyPropertyChangedInterface]
     public partial class ControlTextEditor : UserControl
     {
         /// <summary>

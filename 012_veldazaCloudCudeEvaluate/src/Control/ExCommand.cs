@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interactivity;
-using ssk.Helper;
 
 namespace veldaza.CloudCude.Evaluate.Control
 {

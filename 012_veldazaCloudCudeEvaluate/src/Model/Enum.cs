@@ -34,6 +34,8 @@ namespace veldaza.CloudCude.Evaluate.Model
     {
         Item,
         Text,
-        Image
+        Image,
+        // The numbered question item, under the name the preview uses.
+        Answer = Item
     }
 }

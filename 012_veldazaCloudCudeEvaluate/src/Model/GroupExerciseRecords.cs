@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using veldaza.DallaVel.WPF.Model.CoursePackage.WorkPage;
 
 namespace veldaza.CloudCude.Evaluate.Model
 {

@@ -4,11 +4,8 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Input;
-using Calnorex.BaiDuBCE.BOS.uploader;
-using Calnorex.BaiDuBCE.BOS.Util;
 using log4net;
 using ssk.Model;
-using ssk.Runtime;
 
 namespace veldaza.CloudCude.Evaluate.Model
 {
@@ -90,6 +87,10 @@ namespace veldaza.CloudCude.Evaluate.Model
             get { return new List<float>() { 5, 10, 15, 20 }; }
             
         }
+        /// <summary>
+        /// The item's id on the platform; 0 for an item made here.
+        /// </summary>
+        public int Id { get; set; }
         private int _sort;
         /// <summary>
         /// 排序

@@ -1,6 +1,5 @@
 using log4net;
 using MahApps.Metro.Controls;
-using MahApps.Metro.Controls.Dialogs;
 using ssk.Model;
 using System;
 using System.Collections.Generic;
@@ -11,6 +10,7 @@ using System.Net;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Media.Imaging;
+using veldaza.DallaVel.WPF.Model.CoursePackage.WorkPage;
 
 namespace veldaza.CloudCude.Evaluate.Preview
 {
@@ -239,18 +239,18 @@ namespace veldaza.CloudCude.Evaluate.Preview
                     break;
                 case 2:
                     //小组测评
-                    var pageTrainingViewModel = Services.PageTrainingViewModel.Instance;
+                    var pageTrainingViewModel = PageTrainingViewModel.Instance;
                     Model.GroupExerciseRecords groupExerciseRecords = new Model.GroupExerciseRecords();
                     groupExerciseRecords.Title = pageTrainingViewModel.Title;
                     groupExerciseRecords.TotalScore = pageTrainingViewModel.TotalScore;
 
-                    groupExerciseRecords.CubeTrainingList = new List<Model.ExerciseItemModel>();
+                    groupExerciseRecords.CubeTrainingList = new List<ExerciseItemModel>();
                     // Only Answer items are numbered, starting at 1; other item types keep the
                     // default Sort.
                     int order = 1;
                     foreach (var item in pageTrainingViewModel.TrainingList)
                     {
-                        Model.ExerciseItemModel itemData = new Model.ExerciseItemModel();
+                        ExerciseItemModel itemData = new ExerciseItemModel();
                         itemData.Title = item.Title;
                         itemData.CubeTrainingId = item.Id;
                         itemData.Score = item.Score;
@@ -266,10 +266,10 @@ namespace veldaza.CloudCude.Evaluate.Preview
                         // each entry's Value is kept, as the local path.
                         if (item.ImageKeyList.Any())
                         {
-                            itemData.ImageKeyList1 = new ObservableCollection<Model.ImageInfo>();
+                            itemData.ImageKeyList1 = new ObservableCollection<ImageInfo>();
                             foreach (var image in item.ImageKeyList)
                             {
-                                Model.ImageInfo imageInfo = new Model.ImageInfo();
+                                ImageInfo imageInfo = new ImageInfo();
                                 imageInfo.Local = image.Value;
                                 itemData.ImageKeyList1.Add(imageInfo);
                             }
@@ -424,7 +424,7 @@ namespace veldaza.CloudCude.Evaluate.Preview
                                 switch (_model.ItemType)
                                 {
                                     case Model.TrainingItemType.Answer:
-                                        _model.ImageKeyList1.Add(new Model.ImageInfo() { Id = 0 - (_model.Id + count), Local = localPath });
+                                        _model.ImageKeyList1.Add(new ImageInfo() { Id = 0 - (_model.Id + count), Local = localPath });
                                         break;
                                     case Model.TrainingItemType.Image:
                                         _model.ImageUrl = localPath;

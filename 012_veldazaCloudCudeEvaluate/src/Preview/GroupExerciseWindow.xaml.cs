@@ -1,4 +1,3 @@
-using MahApps.Metro.Controls.Dialogs;
 using System.Windows.Controls;
 using System.Windows.Input;
 

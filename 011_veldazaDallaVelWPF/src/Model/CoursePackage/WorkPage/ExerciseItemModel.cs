@@ -1,5 +1,7 @@
 using veldaza.DallaVel.WPF.Control;
 using ssk.Model;
+using veldaza.CloudCude.Evaluate;
+using veldaza.CloudCude.Evaluate.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

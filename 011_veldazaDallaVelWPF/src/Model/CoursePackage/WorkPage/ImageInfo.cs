@@ -1,5 +1,6 @@
 using veldaza.DallaVel.WPF.Control;
 using ssk.Model;
+using veldaza.CloudCude.Evaluate;
 using System.Windows.Input;
 using ssk.Utility;
 using System.IO;
