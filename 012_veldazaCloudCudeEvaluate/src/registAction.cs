@@ -38,7 +38,7 @@ namespace veldaza.CloudCude.Evaluate
             this.path = System.Reflection.Assembly.GetEntryAssembly().Location;
             // The folder of the executable plus the fixed name, e.g. "C:\App\Client.exe" gives
             // "C:\App\veldaza.CloudCude.Evaluate".
-            this.openPath = path.Substring(0, path.LastIndexOf("\\") + 1) + "jg.CloudCude.Evaluate";
+            this.openPath = path.Substring(0, path.LastIndexOf("\\") + 1) + "veldaza.CloudCude.Evaluate";
             // Spaces become underscores, e.g. "My App" gives "My_App". Regist overwrites this
             // value anyway.
             this.appId = Path.GetFileNameWithoutExtension(this.path).Replace(" ", "_");

@@ -1,11 +1,12 @@
 // Stand-in for the teaching platform's web API, the server behind the WebApiAddress2, NewUrl and Url
-// settings. A small core: an HttpListener on 127.0.0.1, a route table filled from the [Route]
+// settings. A small core: an HttpListener on the port for any host, a route table filled from the [Route]
 // methods of the classes in Routes/ (one file per API area), in-memory data seeded from
 // PlatformData.json (Store), bearer tokens issued at login, and the reply formats the clients read:
 //   Reply.Base64  - a JSON string holding Base64 of the UTF-8 JSON (013's 7-argument commands and
 //                   version "1.0" commands with Base64 on; 004's IsBase64 entries);
 //   Reply.Wrapped - {"result":...,"success":true,...} (013's version "1.0" commands without Base64);
-//   Reply.Raw     - the JSON itself (013's version "2.0" commands; 004's other entries).
+//   Reply.Raw     - the JSON itself (013's version "2.0" commands; 004's other entries);
+//   Reply.Text    - a plain text (the update files' versions).
 // Replies are gzipped when the request's Accept-Encoding asks for it. A handler answers an error by
 // throwing ApiError: its status, and its text as the body, which the clients turn into the message
 // of a WebException (013's TerminalPool hands it to ErrorChanged).
@@ -22,7 +23,7 @@ using Newtonsoft.Json.Linq;
 
 namespace PlatformServer
 {
-    public enum Reply { Raw, Wrapped, Base64 }
+    public enum Reply { Raw, Wrapped, Base64, Text }
 
     /// <summary>Puts a static method (Call -> result) into the route table under a path.</summary>
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
@@ -94,7 +95,8 @@ namespace PlatformServer
         {
             Data = Store.Load(dataFile ?? Path.Combine(Path.GetDirectoryName(typeof(Server).Assembly.Location), "PlatformData.json"));
             listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            // Any host: the update files are reached with the server as proxy, under their own host.
+            listener.Prefixes.Add("http://*:" + port + "/");
             listener.Start();
             listener.BeginGetContext(OnContext, null);
         }
@@ -162,6 +164,8 @@ namespace PlatformServer
                     return JsonConvert.SerializeObject(Ok(result));
                 case Reply.Base64:
                     return JsonConvert.SerializeObject(Convert.ToBase64String(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(result))));
+                case Reply.Text:
+                    return (string)result;
                 default:
                     return JsonConvert.SerializeObject(result);
             }

@@ -1,0 +1,61 @@
+using System;
+using System.Reflection;
+using Xunit;
+
+// Test-only declarations of the few WPF types that the exercise editor's (012) model classes hold
+// in their fields (Visibility, a brush, a bitmap, a content control) or name in an error branch
+// (MessageBox). Mono has no WPF, and must resolve these types to load those classes and compile
+// those methods; EvaluateFixture answers its requests for PresentationCore and
+// PresentationFramework with this assembly. Nothing here is WPF: a message box that the code
+// would show fails the test with its text.
+namespace System.Windows
+{
+    public enum Visibility { Visible, Hidden, Collapsed }
+
+    public enum MessageBoxResult { None = 0, OK = 1, Cancel = 2, Yes = 6, No = 7 }
+
+    public static class MessageBox
+    {
+        public static MessageBoxResult Show(string messageBoxText)
+        {
+            throw new InvalidOperationException("MessageBox: " + messageBoxText);
+        }
+    }
+}
+
+namespace System.Windows.Media
+{
+    public class SolidColorBrush { }
+}
+
+namespace System.Windows.Media.Imaging
+{
+    public class BitmapImage { }
+}
+
+namespace System.Windows.Controls
+{
+    public class ContentControl { }
+}
+
+namespace veldaza.Tests.Evaluate
+{
+    /// <summary>
+    /// Lets 012's classes load without WPF (see above). Test classes of 012 join
+    /// [Collection("Evaluate")].
+    /// </summary>
+    public sealed class EvaluateFixture
+    {
+        static EvaluateFixture()
+        {
+            Assembly self = typeof(EvaluateFixture).Assembly;
+            AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
+                args.Name.StartsWith("PresentationCore,") || args.Name.StartsWith("PresentationFramework,") ? self : null;
+        }
+    }
+
+    [CollectionDefinition("Evaluate")]
+    public class EvaluateCollection : ICollectionFixture<EvaluateFixture>
+    {
+    }
+}
