@@ -6,6 +6,10 @@ namespace Calnorex.BaiDuBCE.Model
     public enum SignatureKeyFromEnum
     {
         auto,
-        custom
+        custom,
+        ClientCusKey,
+        PrivateDataServer,
+        SERVER,
+        WebApi
     }
 }

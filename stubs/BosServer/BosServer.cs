@@ -3,7 +3,7 @@
 // objects, multipart uploads and transcoding jobs in memory and checks every bce-auth-v1
 // signature against its own access key / secret key. Clients reach it as their HTTP proxy
 // (WebRequest.DefaultWebProxy), so requests arrive in absolute-URI form with the service's Host.
-// Start: BosServer PORT ACCESS_KEY SECRET_KEY
+// Start: BosServer PORT ACCESS_KEY SECRET_KEY [PUBLIC_READ_BUCKET...]
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,6 +33,9 @@ namespace Stubs
         /// <summary>The Range header of the last object read, as it arrived.</summary>
         public string LastRange { get; private set; }
 
+        /// <summary>Buckets whose objects anyone may read unsigned (public-read, as the platform's public bucket).</summary>
+        public ISet<string> PublicReadBuckets { get; } = new HashSet<string>();
+
         public BosServer(int port, string accessKey, string secretKey)
         {
             this.accessKey = accessKey;
@@ -45,6 +48,7 @@ namespace Stubs
         {
             using (var server = new BosServer(int.Parse(args[0]), args[1], args[2]))
             {
+                server.PublicReadBuckets.UnionWith(args.Skip(3));
                 server.Start();
                 Console.WriteLine($"BOS stand-in on port {args[0]}; Enter stops it.");
                 Console.ReadLine();
@@ -113,7 +117,7 @@ namespace Stubs
         {
             string auth = req.Headers["Authorization"];
             if (auth == null && !args.TryGetValue("authorization", out auth))
-                return "AccessDenied";
+                return req.HttpMethod == "GET" && PublicReadBuckets.Contains(path.Split('/').ElementAtOrDefault(2) ?? "") ? null : "AccessDenied";
             string[] f = auth.Split('/');
             if (f.Length != 6 || f[0] != "bce-auth-v1" || f[1] != accessKey)
                 return "InvalidAccessKeyId";

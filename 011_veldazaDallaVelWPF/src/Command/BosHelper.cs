@@ -1,6 +1,6 @@
 using veldaza.DallaVel.WPF.Command;
 using veldaza.Communication;
-using veldaza.Transmission;
+using veldaza.DallaVel.Core;
 using System;
 using System.Text;
 using System.Web;

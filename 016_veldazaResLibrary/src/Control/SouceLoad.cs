@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using veldaza.Communication;
 using veldaza.ResLibrary.Model;
 
 namespace veldaza.ResLibrary.Control
@@ -239,7 +240,7 @@ namespace veldaza.ResLibrary.Control
             valueLen = -1; 
             byte[] value_buffer = { buffer[0], buffer[1], buffer[2], buffer[3] };
             int value_len = Convert.ToInt32(ToHexString(value_buffer), 16);
-            if (value_len > 4)
+            if (value_len > 4 && value_len <= buffer.Length)
             {
                 var valueLenF = value_len - value_buffer.Length;
                 if (valueLenF > 12)

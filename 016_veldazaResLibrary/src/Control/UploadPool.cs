@@ -2,7 +2,7 @@ namespace veldaza.ResLibrary.Control
 {
     using veldaza.ResLibrary;
     using veldaza.ResLibrary.Model;
-    using ssk;
+    using Serializer = ssk.Serializer;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -3,6 +3,7 @@ namespace veldaza.ResLibrary.Control
     using Calnorex.BaiDuBCE;
     using Calnorex.BaiDuBCE.Model;
     using veldaza.ResLibrary.Model;
+    using veldaza.DallaVel.WPF.Command;
     using System;
     using System.IO;
     using System.Net;
@@ -48,7 +49,7 @@ namespace veldaza.ResLibrary.Control
             Common.SaveLog(string.Format("Request \tStartTime:{0},\tEndTime:{1},\tTimeLength:{2}\tUrl:{3}", new object[] { now.ToString("yyyy-MM-dd HH:mm:ss fff"), time3.ToString("yyyy-MM-dd HH:mm:ss fff"), (time3 - now).TotalSeconds, uriString }));
             PutMultipartObjectRequest request2 = new PutMultipartObjectRequest(BucketName)
             {
-                PartSize = 20971520L,
+                PartSize = 20971520,
                 signatureKeyFrom = SignatureKeyFromEnum.WebApi
             };
             request2.OnInitiateMultipartUploadFinish += new InitiateMultipartUploadFinishedEventHandler(this.Putmultipartobjectrequest_OnInitiateMultipartUploadFinish);

@@ -1,6 +1,7 @@
 namespace veldaza.ResLibrary.Control
 {
     using veldaza.ResLibrary.Model;
+    using veldaza.Communication;
     using Newtonsoft.Json;
     using System;
     using System.IO;

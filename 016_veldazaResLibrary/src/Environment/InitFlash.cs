@@ -1,5 +1,6 @@
 using ICSharpCode.SharpZipLib.Zip;
 using veldaza.ResLibrary.Control;
+using veldaza.DallaVel.WPF.Command;
 using System;
 using System.IO;
 using System.Net;

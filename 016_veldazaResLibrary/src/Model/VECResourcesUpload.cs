@@ -1,8 +1,9 @@
 using ICSharpCode.SharpZipLib.Zip;
 using veldaza.ResLibrary.Control;
+using veldaza.DallaVel.WPF.Command;
 using Calnorex.BaiDuBCE;
 using Calnorex.BaiDuBCE.Model;
-using ssk;
+using Serializer = ssk.Serializer;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,6 +12,7 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
+using GalaSoft.MvvmLight.CommandWpf;
 
 namespace veldaza.ResLibrary.Model
 {
@@ -214,7 +216,7 @@ namespace veldaza.ResLibrary.Model
                 {
                     this.Status = "上传素材";
                     //获取服务器端的资源保存路径
-                    this.UploadResource(BosHelper.BUCKETNAME, Globals.WebApiAddress+ "api/PublicApi/GetVECBosResourcesServerPath?fileName=" + System.IO.Path.GetFileName(this.LocalResPath) + "&ResType=" + this.ResType, this.LocalResPath);
+                    this.ServerPath = this.UploadResource(BosHelper.BUCKETNAME, Globals.WebApiAddress+ "api/PublicApi/GetVECBosResourcesServerPath?fileName=" + System.IO.Path.GetFileName(this.LocalResPath) + "&ResType=" + this.ResType, this.LocalResPath);
                     FileName = this.ServerPath.Substring(this.ServerPath.LastIndexOf("/") + 1);
                 }
                 else { this.Status = "无法找到素材。"; throw new ArgumentNullException(this.Status); }
@@ -317,6 +319,7 @@ namespace veldaza.ResLibrary.Model
             putmultipartobjectrequest.OnUploadedPart += new UploadedPartEventHandler(Putmultipartobjectrequest_OnUploadedPart);
             putmultipartobjectrequest.OnUploadCompleted += new CompletedPartEventHandler(Putmultipartobjectrequest_OnUploadCompleted);
             putmultipartobjectrequest.OnCreateSignature += new CreateSignatureEventHandler(Putmultipartobjectrequest_OnCreateSignature);
+            putmultipartobjectrequest.OnFaulted += new FaultEventHandler(Putmultipartobjectrequest_OnFaulted);
 
             //通过传过来的服务器保存路径获取我们的Uri地址
             this.Url = putmultipartobjectrequest.GetTagetUri(serverName);
@@ -446,14 +449,15 @@ namespace veldaza.ResLibrary.Model
 
 
         #region  删除和上架操作
-        private RelayCommand _deleteCmd = null;
+        [NonSerialized]
+        private RelayCommand<object> _deleteCmd = null;
         public ICommand DeleteCmd
         {
             get
             {
                 if (this._deleteCmd == null)
                 {
-                    this._deleteCmd = new RelayCommand(o =>
+                    this._deleteCmd = new RelayCommand<object>(o =>
                     {
                         if (this._Deleted != null)
                         {

@@ -6,6 +6,7 @@ namespace PlatformServer.Routes
 {
     static class Licence
     {
+        [Route("api/PlayerAuthorize/IsPlayerAuth", Reply.Base64)]
         [Route("api/PlayerAuthorize/GetUserAuthorizationNumber", Reply.Base64)]
         [Route("api/PlayerAuthorize/GenerateCode", Reply.Base64)]
         [Route("api/PlayerAuthorize/CheckUserAuthorizeExist", Reply.Base64)]

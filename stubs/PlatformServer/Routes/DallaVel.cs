@@ -1,0 +1,28 @@
+// Stand-in for the teaching platform's web API: the object-storage buckets and the resource
+// library (api/DallaVel/*).
+namespace PlatformServer.Routes
+{
+    static class DallaVel
+    {
+        [Route("api/DallaVel/GetServerBucket", Reply.Raw, Anonymous = true)]
+        static object GetServerBucket(Call call)
+        {
+            return (string)Server.Data.Root["bos"]["bucket"];
+        }
+
+        [Route("api/DallaVel/GetServerPublicBucket", Reply.Raw, Anonymous = true)]
+        static object GetServerPublicBucket(Call call)
+        {
+            return (string)Server.Data.Root["bos"]["publicBucket"];
+        }
+
+        /// <summary>Registers an uploaded resource (VECResourcesInfo) with the user as its owner; returns its new Id.</summary>
+        [Route("api/DallaVel/AddVECResources", Reply.Raw)]
+        static object AddVECResources(Call call)
+        {
+            var resource = (Newtonsoft.Json.Linq.JObject)call.Body;
+            resource["OwnerId"] = call.User["UserId"];
+            return Server.Data.Add("resources", resource);
+        }
+    }
+}
