@@ -4,6 +4,7 @@ using veldaza.DallaVel.Core.LocalData;
 using veldaza.DallaVel.Core.Util;
 using veldaza.DallaVel.TrainingCenter.ViewModel;
 using Microsoft.Shell;
+using AutoUpdate.Model;
 using NLog;
 using System;
 using System.Collections.Generic;

@@ -11,13 +11,9 @@ using System.Windows.Documents;
 using System.Windows.Shapes;
 using System.Diagnostics;
 using System.ComponentModel;
-using veldaza.DallaVel.TrainingCenter.View.CourseManage;
 using veldaza.DallaVel.TrainingCenter.ViewModel;
 using veldaza.DallaVel.TrainingCenter.Properties;
 using veldaza.DallaVel.TrainingCenter.Model;
-using veldaza.DallaVel.TrainingCenter.ViewModel.CourseManage;
-using veldaza.DallaVel.TrainingCenter.Model.CourseManage;
-using veldaza.DallaVel.TrainingCenter.Utility;
 using veldaza.DallaVel.TrainingCenter.Controls;
 using veldaza.DallaVel.Core;
 using veldaza.DallaVel.Core.ApiData;
@@ -77,6 +73,8 @@ namespace veldaza.DallaVel.TrainingCenter.View
             tabNavi.SelectedIndex = 1;
             //为登录框增加灰线背景
             LoadGridBackground();
+            MagicCube.Instance.Show();
+            AutoLogin();
 
             // These animations are built here because From and To depend on ActualHeight, and they
             // are captured once. For example, with bottomHeight 150 and a height of 1080, the
@@ -111,8 +109,17 @@ namespace veldaza.DallaVel.TrainingCenter.View
             base.OnContentRendered(e);
         }
 
+        /// <summary>
+        /// Logs in with the "name,password" of the command line, if any.
+        /// </summary>
         private void AutoLogin()
         {
+            if (string.IsNullOrEmpty(Globals.AutoUserName))
+                return;
+            MainViewModel vm = (MainViewModel)DataContext;
+            vm.UserName = Globals.AutoUserName;
+            vm.UserPasswd = Globals.AutoPassWord;
+            vm.LoginCommand.Execute(null);
         }
 
         /// <summary>

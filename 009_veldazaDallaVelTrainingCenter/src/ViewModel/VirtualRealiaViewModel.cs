@@ -6,8 +6,6 @@ using veldaza.DallaVel.Core.Helper;
 using veldaza.DallaVel.Core.LocalData;
 using veldaza.DallaVel.Model;
 using veldaza.DallaVel.TrainingCenter.Model;
-using veldaza.DallaVel.TrainingCenter.Model.ResourceModel;
-using veldaza.DallaVel.TrainingCenter.Utils;
 using NLog;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+
+namespace veldaza.DallaVel.Core.LocalData
+{
+    /// <summary>
+    /// 实训室缓存: the local training rooms, read at first use and written when the program exits.
+    /// </summary>
+    public class RealiaFolderCore
+    {
+        private const string FileName = "RealiaFolder.json";
+        private static readonly object locker = new object();
+        private static RealiaFolderCore instance;
+
+        public static RealiaFolderCore Instance
+        {
+            get
+            {
+                lock (locker)
+                {
+                    if (instance == null)
+                        instance = new RealiaFolderCore();
+                }
+                return instance;
+            }
+        }
+
+        /// <summary>Reads the rooms written last.</summary>
+        public RealiaFolderCore()
+        {
+            Folders = LocalFile.Read<List<RealiaFolderModel>>(FileName) ?? new List<RealiaFolderModel>();
+        }
+
+        public List<RealiaFolderModel> Folders { get; set; }
+
+        public void Write()
+        {
+            LocalFile.Write(FileName, Folders);
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using veldaza.DallaVel.Model;
+
+namespace veldaza.DallaVel.Core.LocalData
+{
+    /// <summary>
+    /// 实训室: a local folder of downloaded training tools.
+    /// </summary>
+    public class RealiaFolderModel
+    {
+        public int FolderId { get; set; }
+        public string FolderName { get; set; }
+        public List<UserVbDes> VbList { get; set; } = new List<UserVbDes>();
+    }
+}
