@@ -1,7 +1,7 @@
 // Stand-in for the teaching platform's web API: the half of an upload to object storage (BOS) that
-// the platform does for the client: the bucket, the object key of a new file, and the signature of
-// each storage request, made with the seeded BOS keys so that the client never holds them. The key
-// and the signature come as a JSON string holding Base64 of the bare text (not of its JSON).
+// the platform does for the client under api/DallaVel (the bucket is in DallaVel.cs): the object
+// key of a new file, and the signature of each storage request, made with the seeded BOS keys so
+// that the client never holds them. Both come as a JSON string holding Base64 of the bare text.
 using System;
 using System.IO;
 using System.Text;
@@ -10,12 +10,6 @@ namespace PlatformServer.Routes
 {
     static class Signature
     {
-        [Route("api/DallaVel/GetServerBucket", Reply.Raw, Anonymous = true)]
-        static object GetServerBucket(Call call)
-        {
-            return (string)Server.Data.Root["bos"]["bucket"];
-        }
-
         /// <summary>A new object key for a file: {ResType}/{unique name}{extension of fileName}.</summary>
         [Route("api/DallaVel/GetVECBosResourcesServerPath", Reply.Raw)]
         static object GetVECBosResourcesServerPath(Call call)

@@ -164,9 +164,9 @@ namespace veldaza.Tests.Transmission
             List<object> senders = RunUpload(upload);
 
             Assert.Equal(UploadStatus.已完成, upload.UploadStatus);
-            const string prefix = "http://bj.bcebos.com/v1/veldaza-res/";
+            const string prefix = "http://bj.bcebos.com/v1/vecloud/";
             Assert.StartsWith(prefix + "other/", upload.Url);
-            Assert.Equal(data, new BosClient("veldaza-res").GetObjectBytes(upload.Url.Substring(prefix.Length), 0, data.Length));
+            Assert.Equal(data, new BosClient("vecloud").GetObjectBytes(upload.Url.Substring(prefix.Length), 0, data.Length));
             JObject record = Server.Data.List("vecResources").OfType<JObject>().Single(r => (int)r["Id"] == resource.Id);
             Assert.Equal(upload.Url, (string)record["ServerPath"]);
             Assert.Equal("lesson 1", (string)record["Name"]);
