@@ -12,6 +12,24 @@ namespace System.Windows
 {
     public enum Visibility { Visible, Hidden, Collapsed }
 
+    /// <summary>The base of the training centre's App (009), whose start code runs without it.</summary>
+    public class Application
+    {
+        protected virtual void OnStartup(StartupEventArgs e) { }
+        protected virtual void OnExit(ExitEventArgs e) { }
+    }
+
+    public class StartupEventArgs : EventArgs { }
+
+    public class ExitEventArgs : EventArgs { }
+
+    /// <summary>App's static fields read the screen size; there is no screen here.</summary>
+    public static class SystemParameters
+    {
+        public static double PrimaryScreenWidth => 0;
+        public static double PrimaryScreenHeight => 0;
+    }
+
     public enum MessageBoxResult { None = 0, OK = 1, Cancel = 2, Yes = 6, No = 7 }
 
     public static class MessageBox

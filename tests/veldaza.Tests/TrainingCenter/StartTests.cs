@@ -12,6 +12,7 @@ using veldaza.DallaVel.Core;
 using veldaza.DallaVel.Core.LocalData;
 using veldaza.DallaVel.Core.Util;
 using veldaza.DallaVel.TrainingCenter;
+using veldaza.Tests.Evaluate;
 using Xunit;
 
 namespace veldaza.Tests.TrainingCenter
@@ -63,6 +64,36 @@ namespace veldaza.Tests.TrainingCenter
                 }
                 File.Delete(notes);
             }
+        }
+
+        [Fact]
+        public void FindZipUnpacksAPendingZipAtStartAndDeletesIt()
+        {
+            // The folder as App builds it (the test runner's base directory has no trailing slash).
+            string dir = AppDomain.CurrentDomain.BaseDirectory + "calnorex/Data/Download";
+            string source = Path.Combine(dir, "pack-source");
+            Directory.CreateDirectory(source);
+            File.WriteAllText(Path.Combine(source, "scene.txt"), "unity scene");
+            string zip = Path.Combine(dir, "pack.zip");
+            ZipHelper.ZipFileDirectory(source, zip);
+            Directory.Delete(source, true);
+
+            new EvaluateFixture();
+            FindZip();
+
+            string unpacked = Path.Combine(dir, "pack", "scene.txt");
+            for (int i = 0; i < 100 && (File.Exists(zip) || !File.Exists(unpacked)); i++)
+                Thread.Sleep(50);
+            Assert.Equal("unity scene", File.ReadAllText(unpacked));
+            Assert.False(File.Exists(zip));
+            Directory.Delete(Path.Combine(dir, "pack"), true);
+        }
+
+        /// <summary>App derives from WPF's Application: named only once EvaluateFixture is in place.</summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static void FindZip()
+        {
+            typeof(App).GetMethod("FindZip", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
         }
 
         [Fact]
