@@ -47,5 +47,12 @@ namespace veldaza.DallaVel.Core
         /// 已释放
         /// </summary>
         Release = 64,
+
+        /// <summary>
+        /// The names the training centre reads for the same states.
+        /// </summary>
+        Download_Succeeded = Completed,
+        Download_Failed = Faulted,
+        Download_Paused = Paused,
     }
 }

@@ -24,5 +24,9 @@ namespace veldaza.DallaVel.Core
         TxtType = 12,
         VideoType = 13,
         XlsType = 14,
+        /// <summary>
+        /// 实训教具包(训练中心下载的教具)
+        /// </summary>
+        NECourseC4D = 15,
     }
 }

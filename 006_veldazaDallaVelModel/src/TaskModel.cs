@@ -13,5 +13,9 @@ namespace veldaza.DallaVel.Model
         public string DetailContent { get; set; }
         public string UnityTaskCode { get; set; }
         public string UnityToolCode { get; set; }
+        /// <summary>考核所属课程</summary>
+        public int CourseId { get; set; }
+        /// <summary>考核时长（分钟）</summary>
+        public int TimeLong { get; set; }
     }
 }

@@ -6,7 +6,9 @@
 //                   version "1.0" commands with Base64 on; 004's IsBase64 entries);
 //   Reply.Wrapped - {"result":...,"success":true,...} (013's version "1.0" commands without Base64);
 //   Reply.Raw     - the JSON itself (013's version "2.0" commands; 004's other entries);
-//   Reply.Text    - a plain text (the update files' versions).
+//   Reply.Text    - a plain text (the update files' versions);
+//   Reply.File    - the bytes of a file (the training tools' downloads).
+// A route whose path ends in "/*" serves every name under that folder (Call.Name).
 // Replies are gzipped when the request's Accept-Encoding asks for it. A handler answers an error by
 // throwing ApiError: its status, and its text as the body, which the clients turn into the message
 // of a WebException (013's TerminalPool hands it to ErrorChanged).
@@ -23,7 +25,7 @@ using Newtonsoft.Json.Linq;
 
 namespace PlatformServer
 {
-    public enum Reply { Raw, Wrapped, Base64, Text }
+    public enum Reply { Raw, Wrapped, Base64, Text, File }
 
     /// <summary>Puts a static method (Call -> result) into the route table under a path.</summary>
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
@@ -60,6 +62,8 @@ namespace PlatformServer
         public JToken Body { get; set; }
         /// <summary>The user the token belongs to; null on anonymous routes.</summary>
         public JObject User { get; set; }
+        /// <summary>The last segment of the path (the name a "folder/*" route serves).</summary>
+        public string Name { get; set; }
 
         public int IntArg(string name)
         {
@@ -125,7 +129,7 @@ namespace PlatformServer
             }
             listener.BeginGetContext(OnContext, null);
             HttpStatusCode status = HttpStatusCode.OK;
-            string body;
+            object body;
             try
             {
                 body = Answer(context.Request);
@@ -143,14 +147,16 @@ namespace PlatformServer
             Send(context, status, body);
         }
 
-        static string Answer(HttpListenerRequest request)
+        static object Answer(HttpListenerRequest request)
         {
-            if (!routes.TryGetValue(request.Url.AbsolutePath.Trim('/'), out Route route))
+            string path = request.Url.AbsolutePath.Trim('/');
+            int folder = path.LastIndexOf('/');
+            if (!routes.TryGetValue(path, out Route route) && (folder < 0 || !routes.TryGetValue(path.Substring(0, folder) + "/*", out route)))
                 throw new ApiError(HttpStatusCode.NotFound, "No HTTP resource was found that matches the request URI '" + request.Url + "'.");
             string text;
             using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
                 text = reader.ReadToEnd();
-            var call = new Call { Query = request.QueryString, Body = text.Trim().Length == 0 ? null : JToken.Parse(text) };
+            var call = new Call { Query = request.QueryString, Body = text.Trim().Length == 0 ? null : JToken.Parse(text), Name = Uri.UnescapeDataString(path.Substring(folder + 1)) };
             object result;
             lock (Data)
             {
@@ -166,15 +172,17 @@ namespace PlatformServer
                     return JsonConvert.SerializeObject(Convert.ToBase64String(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(result))));
                 case Reply.Text:
                     return (string)result;
+                case Reply.File:
+                    return result;
                 default:
                     return JsonConvert.SerializeObject(result);
             }
         }
 
-        static void Send(HttpListenerContext context, HttpStatusCode status, string body)
+        static void Send(HttpListenerContext context, HttpStatusCode status, object body)
         {
             HttpListenerResponse response = context.Response;
-            byte[] bytes = Encoding.UTF8.GetBytes(body);
+            byte[] bytes = body as byte[] ?? Encoding.UTF8.GetBytes((string)body);
             if ((context.Request.Headers["Accept-Encoding"] ?? "").Contains("gzip"))
             {
                 var zipped = new MemoryStream();
@@ -184,7 +192,7 @@ namespace PlatformServer
                 response.AddHeader("Content-Encoding", "gzip");
             }
             response.StatusCode = (int)status;
-            response.ContentType = "application/json; charset=utf-8";
+            response.ContentType = body is byte[] ? "application/octet-stream" : "application/json; charset=utf-8";
             response.ContentLength64 = bytes.Length;
             response.OutputStream.Write(bytes, 0, bytes.Length);
             response.Close();

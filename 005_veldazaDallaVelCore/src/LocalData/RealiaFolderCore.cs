@@ -32,6 +32,16 @@ namespace veldaza.DallaVel.Core.LocalData
 
         public List<RealiaFolderModel> Folders { get; set; }
 
+        /// <summary>
+        /// 授权的实训室: the rooms the school is licensed for, as its installation lists them
+        /// (VirtualRoom.json beside the other caches), offered as names for a new room. None when
+        /// there is no such list.
+        /// </summary>
+        public List<VirtualRoomModel> GetVirtualRooms()
+        {
+            return LocalFile.Read<List<VirtualRoomModel>>("VirtualRoom.json") ?? new List<VirtualRoomModel>();
+        }
+
         public void Write()
         {
             LocalFile.Write(FileName, Folders);

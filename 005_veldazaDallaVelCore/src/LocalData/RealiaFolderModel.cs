@@ -12,4 +12,13 @@ namespace veldaza.DallaVel.Core.LocalData
         public string FolderName { get; set; }
         public List<UserVbDes> VbList { get; set; } = new List<UserVbDes>();
     }
+
+    /// <summary>
+    /// 实训室名称: a room the school is licensed for.
+    /// </summary>
+    public class VirtualRoomModel
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+    }
 }
