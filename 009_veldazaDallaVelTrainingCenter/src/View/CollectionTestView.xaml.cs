@@ -32,8 +32,11 @@ namespace veldaza.DallaVel.TrainingCenter.View
             };
         }
 
+        /// <summary>Opens the analysis of the clicked column's task: p.X indexes CourseCollection.</summary>
         private void CartesianChart_DataClick(object sender, ChartPoint p)
         {
+            ChoiceTestCollection(2);
+            Messenger.Default.Send((DataContext as CollectionTestViewModel).CourseCollection[(int)p.X], "ControlCollection");
         }
 
         /// <summary>

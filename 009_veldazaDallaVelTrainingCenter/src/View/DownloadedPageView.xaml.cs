@@ -4,7 +4,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using veldaza.DallaVel.Core;
-using veldaza.DallaVel.TrainingCenter.Model.DownLoad;
 using veldaza.DallaVel.TrainingCenter.ViewModel;
 namespace veldaza.DallaVel.TrainingCenter.View
 {
@@ -18,6 +17,7 @@ namespace veldaza.DallaVel.TrainingCenter.View
             InitializeComponent();
             //绑定后台
             this.DataContext = DownloadedPageViewModel.Instance;
+            DownloadedPageViewModel.Instance.InitDownloaded();
         }
     }
 }

@@ -28,6 +28,7 @@ namespace veldaza.DallaVel.TrainingCenter.View
         {
             InitializeComponent();
             this.DataContext = new HelperViewModel();
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<object>(this, "InitHelperImage");
         }
 
         /// <summary>

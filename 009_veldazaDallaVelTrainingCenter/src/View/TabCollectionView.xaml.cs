@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using veldaza.DallaVel.Core;
-using veldaza.DallaVel.Model.Model;
 using veldaza.DallaVel.TrainingCenter.Controls;
 using System;
 using System.Windows;

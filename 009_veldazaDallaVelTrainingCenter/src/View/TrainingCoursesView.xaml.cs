@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight.Messaging;
 using veldaza.DallaVel.Core.ApiData;
-using veldaza.DallaVel.TrainingCenter.Extensions;
 using veldaza.DallaVel.TrainingCenter.Model;
 using veldaza.DallaVel.TrainingCenter.ViewModel;
 using NLog;
@@ -159,6 +158,12 @@ namespace veldaza.DallaVel.TrainingCenter.View
             // Status 1 means already published, so no prompt or request is made again.
             if (obj.Status == 1)
                 return;
+            // 故障诊断: the teacher chooses the fault points the exercise publishes.
+            if (obj.TaskType == 2)
+            {
+                new CoursesPublishView(obj).ShowDialog();
+                return;
+            }
 
             if (JMessageBox.ShowDialog(true, null, "确认发布练习吗？", null))
             {

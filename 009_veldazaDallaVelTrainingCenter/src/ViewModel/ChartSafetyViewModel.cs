@@ -86,22 +86,24 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
 
         /// <summary>
         /// Merges the items by Name into one entry per rule, keeping the order in which each name
-        /// first appears. Counts are divided by the total item count across all records.
+        /// first appears. Each rule's count is the mean of its own items' values (in percent), and
+        /// each sub-rule's value the mean of its values in those items.
         /// </summary>
         List<RadarEvaluativeItem> Convert(IEnumerable<RadarEvaluativeItem> items)
         {
+            items = items.ToList();
             var ls = new List<RadarEvaluativeItem>();
-            var w = 0;
-            var wp = items.Count();
+            var w = new Dictionary<string, int>();
             foreach (var item in items)
             {
+                var wp = items.Count(x => x.Name == item.Name);
                 var find = ls.FirstOrDefault(x => x.Name == item.Name);
                 if(find == null)
                 {
                     var n = new RadarEvaluativeItem();
                     n.Name = item.Name;
-                    w += (int)(item.RadarValue *100);
-                    n.Count = w / wp;
+                    w[item.Name] = (int)(item.RadarValue * 100);
+                    n.Count = w[item.Name] / wp;
                     // The sub-rule list is built only from the first occurrence of a name; later
                     // occurrences update only sub-rules whose names are already in that list.
                     if (item.Details != null && item.Details.Count >= 1)
@@ -112,6 +114,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                             var dm = new RadarEvaluativeDetail();
                             dm.Name = detail.Name;
                             dm.Value = detail.Value;
+                            dm.SumValue = detail.Value;
                             n.Details.Add(dm);
                         }
                     }
@@ -119,8 +122,8 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 }
                 else
                 {
-                    w += (int)(item.RadarValue * 100);
-                    find.Count = w / wp;
+                    w[item.Name] += (int)(item.RadarValue * 100);
+                    find.Count = w[item.Name] / wp;
                     if (item.Details != null && item.Details.Count >= 1)
                     {
                         foreach (var detail in find.Details)

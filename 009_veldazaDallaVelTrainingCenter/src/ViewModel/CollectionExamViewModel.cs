@@ -202,6 +202,9 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                     ?? new RelayCommand<ResultCourseModel>(
                     p =>
                     {
+                        // The task view is built on the first switch, and then takes the exam.
+                        Messenger.Default.Send(2, View.MessengerMsg.ChoiceExamCollection);
+                        Messenger.Default.Send(p, "ControlCollection");
                     });
             }
 

@@ -275,7 +275,9 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
             {
                 return _viewItemCommand ?? (_viewItemCommand = new RelayCommand<ResultCourseModel>((ResultCourseModel p) =>
                 {
-
+                    // The task view is built on the first switch, and then takes the task.
+                    Messenger.Default.Send(2, MessengerMsg.ChoiceTestCollection);
+                    Messenger.Default.Send(p, "ControlCollection");
                 }));
             }
 

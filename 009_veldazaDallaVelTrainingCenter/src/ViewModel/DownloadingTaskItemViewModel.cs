@@ -8,6 +8,7 @@ using veldaza.DallaVel.Core;
 using veldaza.DallaVel.Core.Download;
 using veldaza.DallaVel.Core.Events;
 using veldaza.DallaVel.Model;
+using FileTypeEnum = veldaza.DallaVel.Core.FileTypeEnum;
 
 namespace veldaza.DallaVel.TrainingCenter.ViewModel
 {

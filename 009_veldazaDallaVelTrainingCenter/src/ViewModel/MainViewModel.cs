@@ -610,6 +610,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                         }
                         catch (Exception)
                         {
+                            Thread.Sleep(1000);
                             continue;
                         }
                         if (Globals.LoginUser != null && !string.IsNullOrEmpty(Globals.LoginUser.Name))

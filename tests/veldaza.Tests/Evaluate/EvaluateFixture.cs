@@ -43,7 +43,58 @@ namespace System.Windows
 
 namespace System.Windows.Media
 {
-    public class SolidColorBrush { }
+    /// <summary>The brushes and colours of the training centre's (009) chart models.</summary>
+    public class Brush { }
+
+    public class SolidColorBrush : Brush
+    {
+        public SolidColorBrush() { }
+        public SolidColorBrush(Color color) { Color = color; }
+        public Color Color { get; set; }
+    }
+
+    public struct Color
+    {
+        public float ScA { get; set; }
+        public float ScR { get; set; }
+        public float ScG { get; set; }
+        public float ScB { get; set; }
+        public static Color FromRgb(byte r, byte g, byte b) { return new Color { ScA = 1, ScR = r / 255f, ScG = g / 255f, ScB = b / 255f }; }
+    }
+
+    public static class ColorConverter
+    {
+        public static object ConvertFromString(string value) { return new Color(); }
+    }
+
+    public class BrushConverter : System.ComponentModel.TypeConverter
+    {
+        public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value) { return new SolidColorBrush(); }
+    }
+}
+
+namespace Microsoft.Win32
+{
+    /// <summary>The save dialog of 009's score export: it answers with the file a test chose (SaveFileDialog.Chosen).</summary>
+    public abstract class CommonDialog
+    {
+        public abstract bool? ShowDialog();
+    }
+
+    public abstract class FileDialog : CommonDialog
+    {
+        public string Filter { get; set; }
+        public string FileName { get; set; }
+        public string DefaultExt { get; set; }
+        public bool AddExtension { get; set; }
+        public string Title { get; set; }
+    }
+
+    public class SaveFileDialog : FileDialog
+    {
+        public static string Chosen { get; set; }
+        public override bool? ShowDialog() { FileName = Chosen; return Chosen != null; }
+    }
 }
 
 namespace System.Windows.Media.Imaging

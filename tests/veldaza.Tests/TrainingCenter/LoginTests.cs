@@ -33,14 +33,14 @@ namespace veldaza.Tests.TrainingCenter
         /// does not implement; run inline, the work stays on the thread that made the view model,
         /// the UI thread as the dispatcher sees it.
         /// </summary>
-        sealed class InlineScheduler : TaskScheduler
+        internal sealed class InlineScheduler : TaskScheduler
         {
             protected override void QueueTask(Task task) => TryExecuteTask(task);
             protected override bool TryExecuteTaskInline(Task task, bool queued) => TryExecuteTask(task);
             protected override IEnumerable<Task> GetScheduledTasks() => new Task[0];
         }
 
-        static void OnUiThread(Action action)
+        internal static void OnUiThread(Action action)
         {
             Task.Factory.StartNew(action, CancellationToken.None, TaskCreationOptions.None, new InlineScheduler()).Wait();
         }

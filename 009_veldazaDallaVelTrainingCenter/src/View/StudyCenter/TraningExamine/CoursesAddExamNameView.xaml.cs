@@ -2,7 +2,6 @@ using veldaza.DallaVel.Core;
 using veldaza.DallaVel.Core.ApiData;
 using veldaza.DallaVel.Model;
 using veldaza.DallaVel.TrainingCenter.Properties;
-using veldaza.DallaVel.TrainingCenter.Utility;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
