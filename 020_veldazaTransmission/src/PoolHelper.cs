@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Configuration;
 using System.IO;
 using System.Threading;
-using System.Windows.Input;
 using ssk.Serializer;
 
 namespace veldaza.Transmission
@@ -56,28 +55,6 @@ namespace veldaza.Transmission
                 action();
             else
                 context.Send(state => action(), null);
-        }
-    }
-
-    internal class RelayCommand : ICommand
-    {
-        private readonly Action<object> execute;
-
-        public RelayCommand(Action<object> execute)
-        {
-            this.execute = execute;
-        }
-
-        public event EventHandler CanExecuteChanged { add { } remove { } }
-
-        public bool CanExecute(object parameter)
-        {
-            return true;
-        }
-
-        public void Execute(object parameter)
-        {
-            execute(parameter);
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using RelayCommand = GalaSoft.MvvmLight.Command.RelayCommand<object>;
 
 namespace veldaza.Transmission
 {

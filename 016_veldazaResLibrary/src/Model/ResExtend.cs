@@ -14,15 +14,15 @@ namespace veldaza.ResLibrary.Model
     [Serializable]
     public class ResExtend : BaseInfo, IResExtend
     {
-        private readonly ISecurity security;
-        private readonly IWebApiRequest webApiRequest;
         [NonSerialized]
         private bool stop;
 
+        /// <summary>
+        /// DownloadPool hands in the resource key's security and the web API; the HTTP download
+        /// itself uses neither.
+        /// </summary>
         public ResExtend(ISecurity security, IWebApiRequest webApiRequest)
         {
-            this.security = security;
-            this.webApiRequest = webApiRequest;
         }
 
         public event Globals.OnDownloading Downloading;

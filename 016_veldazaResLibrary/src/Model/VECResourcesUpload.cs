@@ -12,7 +12,7 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Input;
-using GalaSoft.MvvmLight.CommandWpf;
+using RelayCommand = GalaSoft.MvvmLight.CommandWpf.RelayCommand<object>;
 
 namespace veldaza.ResLibrary.Model
 {
@@ -450,14 +450,14 @@ namespace veldaza.ResLibrary.Model
 
         #region  删除和上架操作
         [NonSerialized]
-        private RelayCommand<object> _deleteCmd = null;
+        private RelayCommand _deleteCmd = null;
         public ICommand DeleteCmd
         {
             get
             {
                 if (this._deleteCmd == null)
                 {
-                    this._deleteCmd = new RelayCommand<object>(o =>
+                    this._deleteCmd = new RelayCommand(o =>
                     {
                         if (this._Deleted != null)
                         {

@@ -16,8 +16,12 @@ namespace PlatformServer.Routes
             return (string)Server.Data.Root["bos"]["publicBucket"];
         }
 
-        /// <summary>Registers an uploaded resource (VECResourcesInfo) with the user as its owner; returns its new Id.</summary>
+        /// <summary>
+        /// Registers an uploaded resource (016's VECResourcesInfo, 020's VECResourcesPageModel) with
+        /// the user as its owner; returns its new Id.
+        /// </summary>
         [Route("api/DallaVel/AddVECResources", Reply.Raw)]
+        [Route("api/DallaVel/AddVECResourcesBase64", Reply.Base64)]
         static object AddVECResources(Call call)
         {
             var resource = (Newtonsoft.Json.Linq.JObject)call.Body;

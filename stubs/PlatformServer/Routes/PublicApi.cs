@@ -1,6 +1,8 @@
 // Stand-in for the teaching platform's web API: the public API under WebApiAddress (api/PublicApi/*)
-// that the resource library (016) calls without a token. Its answers are Base64 texts: the login's
-// JSON, or a plain string (object keys, signatures).
+// that the resource library (016) calls without a token, and the same object keys and signatures
+// under api/DallaVel for the upload queues (020), which call with a token and read the Base64 text
+// as a JSON string. The answers are Base64 texts: the login's JSON, or a plain string (object keys,
+// signatures); the signatures are made with the seeded BOS keys, so the client never holds them.
 using System;
 using System.Globalization;
 using System.IO;
@@ -40,6 +42,7 @@ namespace PlatformServer.Routes
 
         /// <summary>A new object key for an uploaded resource named fileName.</summary>
         [Route("api/PublicApi/GetVECBosResourcesServerPath", Reply.Text, Anonymous = true)]
+        [Route("api/DallaVel/GetVECBosResourcesServerPath", Reply.Raw)]
         static object GetVECBosResourcesServerPath(Call call)
         {
             return Base64("VECloud/Resources/" + call.Query["ResType"] + "/" + Guid.NewGuid().ToString("N") + Path.GetExtension(call.Query["fileName"]));
@@ -57,6 +60,7 @@ namespace PlatformServer.Routes
         /// canonical queryString and headers), made with the seeded BOS keys.
         /// </summary>
         [Route("api/PublicApi/CreateSignature", Reply.Text, Anonymous = true)]
+        [Route("api/DallaVel/CreateSignature", Reply.Raw)]
         static object CreateSignature(Call call)
         {
             int seconds = int.Parse(call.Query["expiration_in_seconds"], CultureInfo.InvariantCulture);

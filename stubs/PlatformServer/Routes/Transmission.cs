@@ -1,7 +1,6 @@
 // Stand-in for the teaching platform's web API: files to download (text files that the tests put in
-// Data "files", by name), and the resource record an upload adds to the resource library.
+// Data "files", by name).
 using System.Net;
-using Newtonsoft.Json.Linq;
 
 namespace PlatformServer.Routes
 {
@@ -14,13 +13,6 @@ namespace PlatformServer.Routes
             if (text == null)
                 throw new ApiError(HttpStatusCode.NotFound, "");
             return text;
-        }
-
-        /// <summary>Adds a shared resource (the VECResourcesPageModel of an upload); returns its id.</summary>
-        [Route("api/DallaVel/AddVECResourcesBase64", Reply.Base64)]
-        static object AddVECResources(Call call)
-        {
-            return Server.Data.Add("vecResources", (JObject)call.Body);
         }
     }
 }

@@ -165,9 +165,9 @@ namespace veldaza.Tests.Transmission
 
             Assert.Equal(UploadStatus.已完成, upload.UploadStatus);
             const string prefix = "http://bj.bcebos.com/v1/vecloud/";
-            Assert.StartsWith(prefix + "other/", upload.Url);
+            Assert.StartsWith(prefix + "VECloud/Resources/other/", upload.Url);
             Assert.Equal(data, new BosClient("vecloud").GetObjectBytes(upload.Url.Substring(prefix.Length), 0, data.Length));
-            JObject record = Server.Data.List("vecResources").OfType<JObject>().Single(r => (int)r["Id"] == resource.Id);
+            JObject record = Server.Data.List("resources").OfType<JObject>().Single(r => (int)r["Id"] == resource.Id);
             Assert.Equal(upload.Url, (string)record["ServerPath"]);
             Assert.Equal("lesson 1", (string)record["Name"]);
             Assert.Equal(new object[] { resource }, senders);
@@ -181,7 +181,7 @@ namespace veldaza.Tests.Transmission
         {
             var resource = new VECResourcesPageModel();
             UploadModel<object> upload = Upload(resource, out _);
-            int records = Server.Data.List("vecResources").Count;
+            int records = Server.Data.List("resources").Count;
 
             List<object> senders;
             IWebProxy proxy = WebRequest.DefaultWebProxy;
@@ -198,7 +198,7 @@ namespace veldaza.Tests.Transmission
             }
 
             Assert.Equal(UploadStatus.已失败, upload.UploadStatus);
-            Assert.Equal(records, Server.Data.List("vecResources").Count);
+            Assert.Equal(records, Server.Data.List("resources").Count);
             Assert.Empty(senders);
             Assert.DoesNotContain(upload, UploadPool.UploadCompleteList);
             UploadPool.Remove(upload);
