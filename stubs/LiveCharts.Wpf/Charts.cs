@@ -55,7 +55,7 @@ namespace LiveCharts.Wpf
         /// <summary>The values as points: X the index, Y the value.</summary>
         internal List<ChartPoint> Points()
         {
-            return (Values ?? new object[0]).Cast<object>().Select((v, i) => new ChartPoint { X = i, Y = ChartPoint.ValueOf(v), Instance = v }).ToList();
+            return (Values ?? new object[0]).Cast<object>().Select((v, i) => new ChartPoint { X = i, Y = ChartPoint.ValueOf(v) }).ToList();
         }
 
         internal static void Redraw(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -95,8 +95,6 @@ namespace LiveCharts.Wpf
             "Labels", typeof(IList<string>), typeof(Axis), new PropertyMetadata(null, Redraw));
         public static readonly DependencyProperty LabelFormatterProperty = DependencyProperty.Register(
             "LabelFormatter", typeof(Func<double, string>), typeof(Axis), new PropertyMetadata(null, Redraw));
-        public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(
-            "Title", typeof(string), typeof(Axis), new PropertyMetadata(null, Redraw));
 
         public IList<string> Labels
         {
@@ -108,12 +106,6 @@ namespace LiveCharts.Wpf
         {
             get { return (Func<double, string>)GetValue(LabelFormatterProperty); }
             set { SetValue(LabelFormatterProperty, value); }
-        }
-
-        public string Title
-        {
-            get { return (string)GetValue(TitleProperty); }
-            set { SetValue(TitleProperty, value); }
         }
 
         internal CartesianChart Chart { get; set; }

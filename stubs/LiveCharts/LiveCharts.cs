@@ -17,8 +17,6 @@ namespace LiveCharts
     {
         public double X { get; set; }
         public double Y { get; set; }
-        /// <summary>The value as the series holds it.</summary>
-        public object Instance { get; set; }
 
         /// <summary>The number a series value stands for: an ObservableValue's Value, or the value itself.</summary>
         public static double ValueOf(object value)

@@ -2,8 +2,9 @@
 // downloads and starts: a plain host with no scene. It connects to the training centre's socket
 // (UnityTraining.exe [IP] [PORT], by default 127.0.0.1:8885, the SocketIP/SocketPort of 009's
 // App.config), says it is ready, takes its task (the init message: ExamTime, Mode, TaskID, UserID,
-// UserName), runs the task's steps and reports each, then the finish with the totals and the radar
-// map worked out from those steps. Messages are lines of JSON {MessageType, Detail}.
+// UserName), then sends the same five steps whatever task it is given (a host stand-in), then the
+// finish with the totals and the radar map worked out from those steps. Messages are lines of JSON
+// {MessageType, Detail}.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -33,9 +33,8 @@ namespace veldaza.DallaVel.Core.LocalData
         public List<RealiaFolderModel> Folders { get; set; }
 
         /// <summary>
-        /// 授权的实训室: the rooms the school is licensed for, as its installation lists them
-        /// (VirtualRoom.json beside the other caches), offered as names for a new room. None when
-        /// there is no such list.
+        /// The rooms: names listed in VirtualRoom.json (beside the other caches), if present,
+        /// offered as names for a new room.
         /// </summary>
         public List<VirtualRoomModel> GetVirtualRooms()
         {

@@ -7,7 +7,7 @@ namespace veldaza.DallaVel.TrainingCenter.Controls
 {
     /// <summary>
     /// 数字输入框: a text box for a decimal number (Value is null while the text is none), which
-    /// the up and down keys raise and lower by Increment.
+    /// the up and down keys raise and lower by 1.
     /// </summary>
     public class DecimalUpDown : TextBox
     {
@@ -20,8 +20,6 @@ namespace veldaza.DallaVel.TrainingCenter.Controls
             get { return (decimal?)GetValue(ValueProperty); }
             set { SetValue(ValueProperty, value); }
         }
-
-        public decimal Increment { get; set; } = 1;
 
         private decimal? Typed()
         {
@@ -47,7 +45,7 @@ namespace veldaza.DallaVel.TrainingCenter.Controls
             base.OnPreviewKeyDown(e);
             if (e.Key == Key.Up || e.Key == Key.Down)
             {
-                Value = (Value ?? 0) + (e.Key == Key.Up ? Increment : -Increment);
+                Value = (Value ?? 0) + (e.Key == Key.Up ? 1 : -1);
                 e.Handled = true;
             }
         }

@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.CommandWpf;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;
@@ -12,7 +11,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
 {
     /// <summary>
     /// 可更新: the downloaded tools whose version on the resource server differs from the one on
-    /// this machine. Updating one ("DownUpdateStatusChanged", or its button) clears the old files
+    /// this machine. Updating one ("DownUpdateStatusChanged") clears the old files
     /// and downloads it again; the count goes to the download tab's badge ("TabDownloadNumber").
     /// </summary>
     public class DownUpdatePageViewModel : ViewModelBase
@@ -21,8 +20,6 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
         private static DownUpdatePageViewModel instance;
         private List<UserVbDes> netItems = new List<UserVbDes>();
         private ObservableCollection<DownloadedTaskItemViewModel> downUpdateTaskList = new ObservableCollection<DownloadedTaskItemViewModel>();
-        private RelayCommand<DownloadedTaskItemViewModel> _updateCommand;
-        private RelayCommand _updateAllCommand;
 
         public DownUpdatePageViewModel()
         {
@@ -43,16 +40,6 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
         }
 
         public ObservableCollection<DownloadedTaskItemViewModel> DownUpdateTaskList { get { return downUpdateTaskList; } set { downUpdateTaskList = value; RaisePropertyChanged(() => DownUpdateTaskList); } }
-
-        public RelayCommand<DownloadedTaskItemViewModel> UpdateCommand
-        {
-            get { return _updateCommand ?? (_updateCommand = new RelayCommand<DownloadedTaskItemViewModel>(p => Update(p.FileId))); }
-        }
-
-        public RelayCommand UpdateAllCommand
-        {
-            get { return _updateAllCommand ?? (_updateAllCommand = new RelayCommand(() => DownUpdateTaskList.Select(x => x.FileId).ToList().ForEach(Update), () => DownUpdateTaskList.Any())); }
-        }
 
         /// <summary>Lists the downloaded tools of which items has another version.</summary>
         public void InitDownUpdate(IEnumerable<UserVbDes> items)

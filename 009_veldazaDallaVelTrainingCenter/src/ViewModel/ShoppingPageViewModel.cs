@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using System.Windows.Data;
 using veldaza.DallaVel.Core.ApiData;
 using veldaza.DallaVel.Core.Download;
 using veldaza.DallaVel.Core.Helper;
@@ -25,7 +24,6 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
         private static ShoppingPageViewModel instance;
         private ObservableCollection<ShoppingItemModel> shoppingItemModels = new ObservableCollection<ShoppingItemModel>();
         private ShoppingItemModel selectedItem;
-        private string searchText;
         private Visibility loadingVisibility = Visibility.Collapsed;
         private Visibility nullVisibility = Visibility.Collapsed;
         private RelayCommand<ShoppingItemModel> _downloadCommand;
@@ -50,18 +48,6 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
         }
 
         public ObservableCollection<ShoppingItemModel> ShoppingItemModels { get { return shoppingItemModels; } set { shoppingItemModels = value; RaisePropertyChanged(() => ShoppingItemModels); } }
-
-        /// <summary>Shows the tools whose name holds the text.</summary>
-        public string SearchText
-        {
-            get { return searchText; }
-            set
-            {
-                searchText = value;
-                RaisePropertyChanged(() => SearchText);
-                CollectionViewSource.GetDefaultView(ShoppingItemModels).Filter = item => string.IsNullOrEmpty(value) || ((ShoppingItemModel)item).UserVbDesItem.vbName.Contains(value);
-            }
-        }
 
         /// <summary>The item the item page shows.</summary>
         public ShoppingItemModel SelectedItem { get { return selectedItem; } set { selectedItem = value; RaisePropertyChanged(() => SelectedItem); } }
@@ -110,24 +96,22 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
             {
                 ObservableCollection<UserVbDes> items = new ResourceCore().GetNetSources();
                 var completed = TaskManager.Instance.GetCompletedUserVbDes();
+                var models = items.Select(vb => new ShoppingItemModel
+                {
+                    UserVbDesItem = vb,
+                    ItemType = completed.Any(x => x.vbId == vb.vbId) ? ItemType.Local : ItemType.CanDown
+                }).ToList();
                 DispatcherHelper.CheckBeginInvokeOnUI(() =>
                 {
                     ShoppingItemModels.Clear();
-                    foreach (UserVbDes vb in items)
-                    {
-                        ShoppingItemModels.Add(new ShoppingItemModel
-                        {
-                            UserVbDesItem = vb,
-                            ItemType = completed.Any(x => x.vbId == vb.vbId) ? ItemType.Local : ItemType.CanDown
-                        });
-                    }
+                    models.ForEach(ShoppingItemModels.Add);
                     DownloadingPageViewModel.Instance.InitDownload(items);
                     DownUpdatePageViewModel.Instance.InitDownUpdate(items);
                     LoadingVisibility = Visibility.Collapsed;
                     NullVisibility = ShoppingItemModels.Count == 0 ? Visibility.Visible : Visibility.Collapsed;
                 });
                 // The thumbnails are cached under Data\Cache\img by the name after the last '/'.
-                foreach (ShoppingItemModel item in ShoppingItemModels.ToList())
+                foreach (ShoppingItemModel item in models)
                 {
                     string thumbnail = item.UserVbDesItem.vbThumbnail ?? "";
                     string name = thumbnail.Substring(thumbnail.LastIndexOf('/') + 1);

@@ -26,21 +26,11 @@ namespace PlatformServer.Routes
             return Server.Data.List("sysTypes");
         }
 
-        /// <summary>
-        /// {UserId, macAdr}: the training boxes listed for the machine with that MAC address, each
-        /// with the size of its download (Routes/Download.cs) when there is one.
-        /// </summary>
+        /// <summary>{UserId, macAdr}: the training boxes listed for the machine with that MAC address (vbSize in bytes).</summary>
         [Route("api/UserVbDes/PostUserVbDesList", Reply.Raw, Anonymous = true)]
         static object PostUserVbDesList(Call call)
         {
-            return Server.Data.List("userVbDes").Where(v => (string)v["macAdr"] == (string)call.Body["macAdr"]).Select(v =>
-            {
-                var box = (Newtonsoft.Json.Linq.JObject)v.DeepClone();
-                byte[] zip = Download.Zip((string)v["vbCode"]);
-                if (zip != null)
-                    box["vbSize"] = zip.Length.ToString();
-                return box;
-            }).ToList();
+            return Server.Data.List("userVbDes").Where(v => (string)v["macAdr"] == (string)call.Body["macAdr"]).ToList();
         }
 
         [Route("api/Sel/PostUserAuth", Reply.Raw, Anonymous = true)]
