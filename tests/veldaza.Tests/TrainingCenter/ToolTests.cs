@@ -43,6 +43,8 @@ namespace veldaza.Tests.TrainingCenter
         public ToolTests()
         {
             new EvaluateFixture();
+            // App's start (InitCachePath) makes the data folders that the downloads go into.
+            Directory.CreateDirectory(LocalConfigInfo.Instance.DownloadDirectory);
         }
 
         [Fact]
