@@ -1,9 +1,7 @@
 using System;
-using veldaza.ECourseSetup.WinForm;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using veldaza.ECourseSetup.Uninstall;
 namespace veldaza.ECourseSetup.PageView
 {
     /// <summary>
