@@ -89,7 +89,7 @@ namespace veldaza.CloudCude.Evaluate
             }
 
             WindowMain wnd = new WindowMain();
-            app.Run(wnd);
+            Environment.ExitCode = app.Run(wnd);
         }
 
         /// <summary>

@@ -349,7 +349,7 @@ namespace veldaza.CloudCude.Evaluate
                                                 // failure, the window stays open and the code is not
                                                 // set.
                                                 WindowMain.ExitCode = 1;
-                                                System.Windows.Application.Current.Shutdown();
+                                                System.Windows.Application.Current.Shutdown(WindowMain.ExitCode);
                                             }
                                             break;
                                         case "jgw":
@@ -361,7 +361,7 @@ namespace veldaza.CloudCude.Evaluate
                                             // value Save leaves in it.
                                             if (Globals.evaluateViewModel.IsSuccess) {
                                                 WindowMain.ExitCode = 1;
-                                                System.Windows.Application.Current.Shutdown();
+                                                System.Windows.Application.Current.Shutdown(WindowMain.ExitCode);
                                             }
                                             break;
                                     }
