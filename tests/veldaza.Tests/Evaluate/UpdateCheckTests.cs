@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Net;
 using System.Reflection;
+using PlatformServer;
 using veldaza.CloudCude.Evaluate;
 using veldaza.Tests.Communication;
 using Xunit;
@@ -37,11 +38,34 @@ namespace veldaza.Tests.Evaluate
             return (string)typeof(AppRun).GetProperty(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         }
 
+        static void Seed(string latest, string lowest)
+        {
+            lock (Server.Data)
+            {
+                Server.Data.Root["updateFiles"]["DallaVelVersion_Evaluate_TOOLS"] = latest;
+                Server.Data.Root["updateFiles"]["DallaVelVersion_Evaluate_TOOLS_MinVersion"] = lowest;
+            }
+        }
+
         [Fact]
         public void VersionsAreReadAndAnOlderVersionThanTheLowestIsForcedToUpdate()
         {
-            string latest = (string)Call("GetVersion", Url("VERSION_URL"));
-            string lowest = (string)Call("GetVersion", Url("MINVERSION_URL"));
+            // As seeded, a program started as README says is the newest and is not forced to update.
+            Version built = typeof(AppRun).Assembly.GetName().Version;
+            string local = built.Major + "." + built.Minor + "." + built.Build;
+            Assert.Equal(local, Call("GetVersion", Url("VERSION_URL")));
+            Assert.Equal(0, Call("CheckVersion", local, Call("GetVersion", Url("MINVERSION_URL"))));
+            Seed("1.4.2", "1.2.0");
+            string latest, lowest;
+            try
+            {
+                latest = (string)Call("GetVersion", Url("VERSION_URL"));
+                lowest = (string)Call("GetVersion", Url("MINVERSION_URL"));
+            }
+            finally
+            {
+                Seed("1.0.0", "1.0.0");
+            }
 
             Assert.Equal("1.4.2", latest);
             Assert.Equal("1.2.0", lowest);

@@ -40,7 +40,7 @@ namespace veldaza.Tests.TrainingCenter
                 update = (JObject)Server.Data.Root["updates"][App];
                 update["LastVersion"] = "1.1.0.0";
                 update["UpdateFiles"] = new JArray("AutoUpdate.Notes.txt");
-                Server.Data.Root["updateFiles"] = new JObject { [App] = new JObject { ["AutoUpdate.Notes.txt"] = Convert.ToBase64String(Encoding.UTF8.GetBytes("1.1")) } };
+                Server.Data.Root["updateFiles"][App] = new JObject { ["AutoUpdate.Notes.txt"] = Convert.ToBase64String(Encoding.UTF8.GetBytes("1.1")) };
             }
             try
             {
