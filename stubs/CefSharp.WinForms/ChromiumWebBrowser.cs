@@ -1,8 +1,8 @@
 // Stands in for CefSharp.WinForms' ChromiumWebBrowser (a Chromium browser control, not served
-// here): a plain control that renders nothing. It keeps the address it is sent to and the .NET
-// objects registered for page scripts, and reports each load as a status message.
+// here): a plain control that renders nothing and runs no page scripts. It shows the address it
+// is sent to and reports each load as a status message.
 using System;
-using System.Collections.Generic;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace CefSharp.WinForms
@@ -11,21 +11,17 @@ namespace CefSharp.WinForms
     {
         public event EventHandler<StatusMessageEventArgs> StatusMessage;
 
-        public string Address { get; private set; }
-
-        /// <summary>The objects page scripts reach by name, with their binding options.</summary>
-        public Dictionary<string, Tuple<object, BindingOptions>> JsObjects { get; } = new Dictionary<string, Tuple<object, BindingOptions>>();
-
         public void Load(string url)
         {
-            Address = url;
             Text = url;
-            StatusMessage?.Invoke(this, new StatusMessageEventArgs(url));
+            // As the browser it stands for, the load is reported after Load returns: through the
+            // caller's message loop when it has one, else from a worker thread.
+            (SynchronizationContext.Current ?? new SynchronizationContext()).Post(_ => StatusMessage?.Invoke(this, new StatusMessageEventArgs(url)), null);
         }
 
         public void RegisterJsObject(string name, object objectToBind, BindingOptions options = null)
         {
-            JsObjects[name] = Tuple.Create(objectToBind, options ?? new BindingOptions());
+            // No page runs scripts here, so nothing calls the object.
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for CefSharp (the Chromium browser host, not served here): a plain host that renders
-// nothing. Cef keeps whether the host is initialised and with which settings.
+// nothing. Cef keeps whether the host is initialised.
 namespace CefSharp
 {
     public class CefSettings
@@ -14,13 +14,10 @@ namespace CefSharp
     {
         public static bool IsInitialized { get; private set; }
 
-        public static CefSettings Settings { get; private set; }
-
         public static bool Initialize(CefSettings settings)
         {
             if (IsInitialized)
                 return false;
-            Settings = settings;
             return IsInitialized = true;
         }
 
