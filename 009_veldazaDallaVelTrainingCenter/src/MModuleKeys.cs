@@ -6,9 +6,9 @@ namespace veldaza.DallaVel.TrainingCenter
     public enum MModuleKeys
     {
         虚拟设备 = 11,
-        实训课程 = 12,
+        实训课程 = 15,
         我的课程 = 13,
-        登入管理 = 61,
+        登入管理 = 62,
         启用最小 = 98,
         退出系统 = 99
     }

@@ -226,6 +226,10 @@ namespace veldaza.DallaVel.TrainingCenter.View
                         tabNavi.SelectedIndex = 2;
                         GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(4, "TabStudyControl");
                         break;
+                    case 15://实训课程
+                        tabNavi.SelectedIndex = 2;
+                        GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(1, "TabStudyControl");
+                        break;
                     case 21://回馈
                         tabNavi.SelectedIndex = 3;
                         GalaSoft.MvvmLight.Messaging.Messenger.Default.Send(1, "TabCollectionControl");
@@ -262,6 +266,9 @@ namespace veldaza.DallaVel.TrainingCenter.View
                         break;
                     case 61://登录完成
                         Logined(); tabNavi.SelectedIndex = 1;
+                        break;
+                    case 62://登录管理
+                        LoginButton(null);
                         break;
                     case 91:
                         // 91 and 92 show and hide borderMask.
