@@ -48,8 +48,8 @@ namespace veldaza.DallaVel.WPF.Control
             }
             set
             {
-                SetValue(DocumentProperty, value);
                 _document = value;
+                SetValue(DocumentProperty, value);
                 NotifyPropertyChanged("Document");
             }
         }
@@ -119,6 +119,9 @@ namespace veldaza.DallaVel.WPF.Control
             if (e.NewValue == null) return;
             RTFTextEditor ucEdit = d as RTFTextEditor;
             if (ucEdit == null) return;
+            // Text typed here and written back through Document is shown already; loading it
+            // again would move the caret to the start.
+            if (Equals(e.NewValue, ucEdit._document)) return;
             RichTextBox rict = ucEdit.mainRTB;
             try
             {
