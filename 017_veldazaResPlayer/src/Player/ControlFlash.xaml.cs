@@ -5,6 +5,7 @@ using System.Windows;
 using System;
 using System.Windows.Forms;
 using veldaza.ResPlayer.Model;
+using veldaza.ResLibrary.Environment;
 using System.Runtime.InteropServices;
 using System.Drawing;
 

@@ -10,6 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Shapes;
 using veldaza.ResPlayer.Control;
 using veldaza.ResPlayer.Model;
+using veldaza.ResLibrary.Environment;
 using MessageBox = System.Windows.Forms.MessageBox;
 
 namespace veldaza.ResPlayer.Player
