@@ -105,6 +105,19 @@ namespace System.Windows.Media.Imaging
 namespace System.Windows.Controls
 {
     public class ContentControl { }
+
+    /// <summary>The bases and parts of the resource player's (017) controls, which its tests load but never build.</summary>
+    public class UserControl : ContentControl { }
+
+    public class Border { }
+
+    public class Button { }
+}
+
+namespace System.Windows
+{
+    /// <summary>The base of the resource player's (017) windows, which its tests never open.</summary>
+    public class Window : Controls.ContentControl { }
 }
 
 namespace veldaza.Tests.Evaluate
