@@ -21,8 +21,10 @@ namespace veldaza.ResPlayer.Player
         {
         }
         public static event EndSource endSourceHander;
+        private string path;
         public ControlImage(string path):this()
         {
+            this.path = path;
             // OnLoad reads the whole image while the stream is open, so the file can be closed and
             // stays unlocked.
             using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
@@ -35,6 +37,16 @@ namespace veldaza.ResPlayer.Player
                 // Freezing makes the bitmap read-only so other threads can use it.
                 image.Freeze();
                 this.image.Source = image;
+            }
+        }
+        /// <summary>
+        /// Prints the picture, fitted to the page (PrintService).
+        /// </summary>
+        private void Print_Click(object sender, RoutedEventArgs e)
+        {
+            using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
+            {
+                new Command.PrintService().StartPrint(stream, "image");
             }
         }
         public void playerEncrypt(CurrentSource model)
