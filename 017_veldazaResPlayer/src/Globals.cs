@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using veldaza.ResLibrary.Environment;
 using veldaza.ResPlayer.Model;
 using veldaza.ResPlayer.Player;
@@ -39,24 +40,8 @@ namespace veldaza.ResPlayer
         /// <summary>Where packages are unzipped to be played, ending in "\".</summary>
         public static string appDataPathTemp = veldaza.ResLibrary.Globals.appCachePath + "\\Temp\\";
 
-        /// <summary>The media type of each file extension (with its dot, lower case).</summary>
-        public static List<KeyValuePair<MediaType, string>> MediaElementType = new List<KeyValuePair<MediaType, string>>
-        {
-            new KeyValuePair<MediaType, string>(MediaType.Flash, ".swf"),
-            new KeyValuePair<MediaType, string>(MediaType.U3d, ".unity3d"),
-            new KeyValuePair<MediaType, string>(MediaType.Video, ".mp4"),
-            new KeyValuePair<MediaType, string>(MediaType.Video, ".avi"),
-            new KeyValuePair<MediaType, string>(MediaType.Picture, ".png"),
-            new KeyValuePair<MediaType, string>(MediaType.Picture, ".jpg"),
-            new KeyValuePair<MediaType, string>(MediaType.Picture, ".bmp"),
-            new KeyValuePair<MediaType, string>(MediaType.Pdf, ".pdf"),
-            new KeyValuePair<MediaType, string>(MediaType.Document, ".doc"),
-            new KeyValuePair<MediaType, string>(MediaType.Document, ".docx"),
-            new KeyValuePair<MediaType, string>(MediaType.Document, ".xls"),
-            new KeyValuePair<MediaType, string>(MediaType.Document, ".xlsx"),
-            new KeyValuePair<MediaType, string>(MediaType.Document, ".ppt"),
-            new KeyValuePair<MediaType, string>(MediaType.Document, ".pptx"),
-            new KeyValuePair<MediaType, string>(MediaType.Other, ".zip")
-        };
+        /// <summary>The media type of each file extension: the resource library's, with PDF played here.</summary>
+        public static List<KeyValuePair<MediaType, string>> MediaElementType = veldaza.ResLibrary.Globals.MediaElementType
+            .Select(p => new KeyValuePair<MediaType, string>(p.Value == ".pdf" ? MediaType.Pdf : (MediaType)(int)p.Key, p.Value)).ToList();
     }
 }

@@ -35,20 +35,21 @@ namespace veldaza.ResPlayer
 
         private void MaximizeButton_Click(object sender, RoutedEventArgs e)
         {
-            ControlVideo.SetFullScreen(true, ref rect);
-            WindowState = WindowState.Maximized;
-            rw_head.Height = new GridLength(0);
-            MaximizeButton.Visibility = Visibility.Collapsed;
-            RestoreButton.Visibility = Visibility.Visible;
+            FullScreen(true);
         }
 
         private void RestoreButton_Click(object sender, RoutedEventArgs e)
         {
-            ControlVideo.SetFullScreen(false, ref rect);
-            WindowState = WindowState.Normal;
-            rw_head.Height = new GridLength(45);
-            RestoreButton.Visibility = Visibility.Collapsed;
-            MaximizeButton.Visibility = Visibility.Visible;
+            FullScreen(false);
+        }
+
+        private void FullScreen(bool full)
+        {
+            ControlVideo.SetFullScreen(full, ref rect);
+            WindowState = full ? WindowState.Maximized : WindowState.Normal;
+            rw_head.Height = new GridLength(full ? 0 : 45);
+            MaximizeButton.Visibility = full ? Visibility.Collapsed : Visibility.Visible;
+            RestoreButton.Visibility = full ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private void MinimizeButton_Click(object sender, RoutedEventArgs e)
@@ -69,7 +70,7 @@ namespace veldaza.ResPlayer
         private void Window_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Escape && WindowState == WindowState.Maximized)
-                RestoreButton_Click(sender, e);
+                FullScreen(false);
             else if (e.Key == Key.Space)
                 player.startKey();
         }
