@@ -5,10 +5,8 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.ComponentModel;
-using veldaza.Image;
 using System.IO;
 using System.Diagnostics;
-using veldaza.Media;
 
 namespace veldaza.DallaVel.Use
 {

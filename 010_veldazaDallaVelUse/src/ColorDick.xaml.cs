@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using veldaza.Image;
 
 namespace veldaza.DallaVel.Use
 {

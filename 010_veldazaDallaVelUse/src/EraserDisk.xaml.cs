@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using veldaza.Image;
 
 namespace veldaza.DallaVel.Use
 {

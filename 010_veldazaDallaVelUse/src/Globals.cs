@@ -15,7 +15,7 @@ namespace veldaza.DallaVel.Use
         /// <summary>
         /// 程序启动路径
         /// </summary>
-        public static readonly string appStartupPath = Process.GetCurrentProcess().MainModule.FileName.Substring(0, Process.GetCurrentProcess().MainModule.FileName.LastIndexOf("\\"));
+        public static readonly string appStartupPath = Process.GetCurrentProcess().MainModule.FileName.Substring(0, Process.GetCurrentProcess().MainModule.FileName.LastIndexOf(Path.DirectorySeparatorChar));
 
         /// <summary>
         /// 本地应用数据存储路径

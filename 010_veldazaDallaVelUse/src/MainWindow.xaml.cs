@@ -20,6 +20,8 @@ using System.Windows.Shapes;
 namespace veldaza.DallaVel.Use
 {
     using InkCanvasControls;
+    // The library's namespace, not its InkCanvasControls class, for InkCanvasControls.MyBehavior and .RECT.
+    using InkCanvasControls = global::InkCanvasControls;
     using System.Runtime.CompilerServices;
 
     using System;
@@ -457,7 +459,7 @@ namespace veldaza.DallaVel.Use
             // The palette and context menu are set up only the first time the canvas loads.
             if (_styles == null)
             {
-                ShowStyles(PenStyles.ToolStyle.Pen);
+                ShowStyles(PenStyles.ToolStyle.PEN);
                 InitialiseClipboardContextMenu(sender as InkCanvas);
             }
         }
@@ -610,7 +612,7 @@ namespace veldaza.DallaVel.Use
             myInkCanvas.EditingMode = InkCanvasEditingMode.EraseByStroke;
             SolidColorBrush SolidColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#01FFFFFF"));
             myInkCanvas.Background = SolidColor;            //背景色透明
-            _styles.CurrentTool = PenStyles.ToolStyle.StrokeEraser;
+            _styles.CurrentTool = PenStyles.ToolStyle.STROKE_ERASER;
             this.CloseStyles();
             e.Handled = true;
         }
@@ -624,7 +626,7 @@ namespace veldaza.DallaVel.Use
             myInkCanvas.EditingMode = InkCanvasEditingMode.EraseByPoint;
             SolidColorBrush SolidColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#01FFFFFF"));
             myInkCanvas.Background = SolidColor;            //背景色透明
-            _styles.CurrentTool = PenStyles.ToolStyle.PointEraser;
+            _styles.CurrentTool = PenStyles.ToolStyle.POINT_ERASER;
             CloseStyles();
             e.Handled = true;
         }
@@ -857,6 +859,8 @@ namespace veldaza.DallaVel.Use
 
         private void _shape_ThicknessChanged(double thickness)
         {
+            // The eraser panel's slider (1 to 50) sizes the point eraser, 50 × 50 at the start.
+            myInkCanvas.EraserShape = new EllipseStylusShape(thickness, thickness);
         }
 
         /// <summary>
