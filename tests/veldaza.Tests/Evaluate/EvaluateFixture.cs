@@ -17,6 +17,9 @@ namespace System.Windows
     {
         protected virtual void OnStartup(StartupEventArgs e) { }
         protected virtual void OnExit(ExitEventArgs e) { }
+
+        /// <summary>A control's XAML (InitializeComponent): none is loaded here.</summary>
+        public static void LoadComponent(object component, Uri resourceLocator) { }
     }
 
     public class StartupEventArgs : EventArgs { }
