@@ -17,6 +17,9 @@ namespace System.Windows
     {
         protected virtual void OnStartup(StartupEventArgs e) { }
         protected virtual void OnExit(ExitEventArgs e) { }
+
+        /// <summary>A control's XAML (InitializeComponent): none is loaded here.</summary>
+        public static void LoadComponent(object component, Uri resourceLocator) { }
     }
 
     public class StartupEventArgs : EventArgs { }
@@ -104,20 +107,11 @@ namespace System.Windows.Media.Imaging
 
 namespace System.Windows.Controls
 {
-    public class ContentControl { }
+    public class ContentControl : FrameworkElement { }
 
-    /// <summary>The bases and parts of the resource player's (017) controls, which its tests load but never build.</summary>
-    public class UserControl : ContentControl { }
-
+    /// <summary>A part of the resource player's (017) controls, which its tests load but never build
+    /// (their bases, Window and UserControl, are declared in Use/UseFixture.cs).</summary>
     public class Border { }
-
-    public class Button { }
-}
-
-namespace System.Windows
-{
-    /// <summary>The base of the resource player's (017) windows, which its tests never open.</summary>
-    public class Window : Controls.ContentControl { }
 }
 
 namespace veldaza.Tests.Evaluate
