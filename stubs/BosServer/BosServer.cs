@@ -3,6 +3,7 @@
 // objects, multipart uploads and transcoding jobs in memory and checks every bce-auth-v1
 // signature against its own access key / secret key. Clients reach it as their HTTP proxy
 // (WebRequest.DefaultWebProxy), so requests arrive in absolute-URI form with the service's Host.
+// It also stands for the picture host of the public bucket (mediapublic.images.example).
 // Start: BosServer PORT ACCESS_KEY SECRET_KEY [PUBLIC_READ_BUCKET...]
 using System;
 using System.Collections.Generic;
@@ -82,6 +83,10 @@ namespace Stubs
             }
             // The raw target is what the client signed; an absolute URI loses its scheme and host.
             string raw = req.RawUrl.StartsWith("http://") ? req.RawUrl.Substring(req.RawUrl.IndexOf('/', 7)) : req.RawUrl;
+            // The picture host (BUCKET.images.example/KEY@STYLE) reads the bucket's objects; the style, a resize, is skipped.
+            string host = req.Headers["Host"] ?? "";
+            if (host.EndsWith(".images.example"))
+                raw = "/v1/" + host.Substring(0, host.IndexOf('.')) + raw.Split('@')[0];
             int mark = raw.IndexOf('?');
             string path = mark < 0 ? raw : raw.Substring(0, mark), query = mark < 0 ? "" : raw.Substring(mark + 1);
             var args = query.Split('&').Where(p => p != "").Select(p => p.Split(new[] { '=' }, 2))

@@ -247,6 +247,7 @@ namespace veldaza.ResLibrary.Control
                     break;
                 case DownloadStatus.Complete:
                 case DownloadStatus.Pause:
+                case DownloadStatus.Error:
                     resExtend.Stop();
 
                     for (int i = downloadingList.Count - 1; i >= 0; i--)
@@ -313,6 +314,7 @@ namespace veldaza.ResLibrary.Control
                 if (System.IO.File.Exists(newLocalPath))
                     System.IO.File.Move(newLocalPath, path);
                 resExtend.localPath = path;
+                Cache(null);
 
                 if (DownloadCompleted != null)
                     DownloadCompleted(resExtend, "");

@@ -17,9 +17,14 @@ namespace veldaza.ResLibrary.Control
             return Globals.appCachePath + "\\" + name;
         }
 
+        private static readonly object gate = new object();
+
+        /// <summary>Stores data under name; downloads that finish at once store the list one after the other.</summary>
         public static void Cache(string name, object data)
         {
-            File.WriteAllBytes(FileOf(name), Binary.BinarySerialize(data));
+            byte[] bytes = Binary.BinarySerialize(data);
+            lock (gate)
+                File.WriteAllBytes(FileOf(name), bytes);
         }
 
         /// <summary>What Cache stored under name, or null.</summary>

@@ -281,7 +281,7 @@ namespace veldaza.ResLibrary.Control
                 byte[] valueBuffer = new byte[8192];
 
                 _fs.Position = 0;
-                _fs.Read(valueBuffer, 0, 8192);
+                int valueRead = _fs.Read(valueBuffer, 0, 8192);
                 int len = GetLen(valueBuffer);
                 if (len != -1)
                 {
@@ -297,7 +297,7 @@ namespace veldaza.ResLibrary.Control
                         _fs.Write(valueBuffer, 0, len);
                         _fs.Write(_value, 0, _value.Length);
 
-                        _fs.Write(valueBuffer, len + 1024, valueBuffer.Length - len - 1024);
+                        _fs.Write(valueBuffer, len + 1024, valueRead - len - 1024);
 
                     }
                     else
@@ -310,7 +310,7 @@ namespace veldaza.ResLibrary.Control
                         _fs.Write(valueBuffer, 0, len);
                         _fs.Write(_value, 0, _value.Length);
 
-                        _fs.Write(valueBuffer, len + 1024, valueBuffer.Length - len - 1024);
+                        _fs.Write(valueBuffer, len + 1024, valueRead - len - 1024);
 
                     }
 
@@ -340,7 +340,7 @@ namespace veldaza.ResLibrary.Control
                         byte[] valueBuffer = new byte[8192];
 
                         _fs.Position = 0;
-                        _fs.Read(valueBuffer, 0, 8192);
+                        int valueRead = _fs.Read(valueBuffer, 0, 8192);
                         int len = GetLen(valueBuffer);
                         if (len != -1)
                         {
@@ -371,7 +371,7 @@ namespace veldaza.ResLibrary.Control
                                 _fs.Write(valueBuffer, 0, len);
                                 _fs.Write(_value, 0, _value.Length);
 
-                                _fs.Write(valueBuffer, len + 1024, valueBuffer.Length - len - 1024);
+                                _fs.Write(valueBuffer, len + 1024, valueRead - len - 1024);
 
 
 
@@ -420,7 +420,7 @@ namespace veldaza.ResLibrary.Control
                         byte[] valueBuffer = new byte[8192];
 
                         _fs.Position = 0;
-                        _fs.Read(valueBuffer, 0, 8192);
+                        int valueRead = _fs.Read(valueBuffer, 0, 8192);
                         int len = GetLen(valueBuffer);
                         if (len != -1)
                         {
@@ -451,7 +451,7 @@ namespace veldaza.ResLibrary.Control
                                 _fs.Write(valueBuffer, 0, len);
                                 _fs.Write(_value, 0, _value.Length);
 
-                                _fs.Write(valueBuffer, len + 1024, valueBuffer.Length - len - 1024);
+                                _fs.Write(valueBuffer, len + 1024, valueRead - len - 1024);
                                
                             }
 

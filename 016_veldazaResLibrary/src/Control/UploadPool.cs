@@ -122,7 +122,7 @@ namespace veldaza.ResLibrary.Control
             if (strPropertyName == "CurrentUploadStatus")
             {
                 UploadStatus CurrentUploadStatus = Info.CurrentUploadStatus;
-                if ((CurrentUploadStatus == UploadStatus.Pause) || (CurrentUploadStatus == UploadStatus.Complete))
+                if ((CurrentUploadStatus == UploadStatus.Pause) || (CurrentUploadStatus == UploadStatus.Complete) || (CurrentUploadStatus == UploadStatus.Faulted))
                 {
                     StartInfo();
                 }
@@ -159,8 +159,7 @@ namespace veldaza.ResLibrary.Control
                 if (_UploadingList.Count<VECResourcesUpload>(model => model.CurrentUploadStatus == UploadStatus.Uploading) < MAX_UPLOAD_COUNT)
                 {
                     VECResourcesUpload item = _UploadingList.FirstOrDefault<VECResourcesUpload>(p =>
-                            ((p.CurrentUploadStatus != UploadStatus.Complete) &&
-                            (p.CurrentUploadStatus != UploadStatus.Uploading)));
+                            (p.CurrentUploadStatus == UploadStatus.Wait));
                     if (item != null)
                     {
                         item.CurrentUploadStatus = UploadStatus.Uploading;

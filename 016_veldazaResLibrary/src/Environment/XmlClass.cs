@@ -93,6 +93,7 @@ namespace veldaza.ResLibrary.Environment
                 if (System.IO.File.Exists(Globals.historyXml))
                     System.IO.File.Delete(Globals.historyXml);
 
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(Globals.historyXml));
                 System.IO.File.WriteAllBytes(Globals.historyXml, file);
             }
             catch (System.Exception ex)

@@ -137,7 +137,9 @@ namespace veldaza.ResLibrary.Model
             catch (Exception ex)
             {
                 Common.SaveLog(string.Format("Message:{0}\r\nStackTrace:{1}", ex.Message, ex.StackTrace));
-                Status = DownloadStatus.Error;
+                // A download stopped by the pool (its thread aborted) keeps the status the pool gave it.
+                if (!stop)
+                    Status = DownloadStatus.Error;
             }
         }
 

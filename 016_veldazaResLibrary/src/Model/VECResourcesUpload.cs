@@ -218,6 +218,7 @@ namespace veldaza.ResLibrary.Model
                     //获取服务器端的资源保存路径
                     this.ServerPath = this.UploadResource(BosHelper.BUCKETNAME, Globals.WebApiAddress+ "api/PublicApi/GetVECBosResourcesServerPath?fileName=" + System.IO.Path.GetFileName(this.LocalResPath) + "&ResType=" + this.ResType, this.LocalResPath);
                     FileName = this.ServerPath.Substring(this.ServerPath.LastIndexOf("/") + 1);
+                    if (this.CurrentUploadStatus == UploadStatus.Faulted) throw new InvalidOperationException(this.Status);
                 }
                 else { this.Status = "无法找到素材。"; throw new ArgumentNullException(this.Status); }
                 this.Status = "上传数据";

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using Calnorex.BaiDuBCE;
 using veldaza.ResLibrary;
@@ -76,6 +78,11 @@ namespace veldaza.Tests.ResLibrary
                     Assert.Equal("Process Complete", string.Join(" ", statuses.Where(s => s.Item1 == items[i].Id).Select(s => s.Item2)));
                 }
                 Assert.Equal(2, Directory.GetFiles(Globals.Config.CachePath).Length);
+
+                // At the next start the list comes back as it was left: finished, under the final names.
+                DownloadPool.InitializeComponent();
+                Assert.Equal("Complete Complete", string.Join(" ", DownloadPool.resExtendList.OrderBy(r => r.Id).Select(r => r.Status)));
+                Assert.Equal(items.Select(i => i.localPath), DownloadPool.resExtendList.OrderBy(r => r.Id).Select(r => r.localPath));
             }
             finally
             {
@@ -83,6 +90,85 @@ namespace veldaza.Tests.ResLibrary
                 foreach (ResExtend item in items)
                     DownloadPool.Remove(item.Id);
             }
+        }
+
+        [Fact]
+        public void AFailedDownloadMakesRoomForTheNextInTheQueue()
+        {
+            var data = new byte[5000];
+            new Random(5).NextBytes(data);
+            File.WriteAllBytes(Path.Combine(dir, "source"), data);
+            new BosClient(Bucket).PutObject(Path.Combine(dir, "source"), "VECloud/Resources/guide.pdf");
+            var completed = new ManualResetEventSlim();
+            Globals.OnEvented onCompleted = (sender, args) => completed.Set();
+            DownloadPool.DownloadCompleted += onCompleted;
+            var items = Enumerable.Range(91, 3).Select(id => new ResExtend(new Security(Globals.SECURITY), new WebApiRequest()) { Id = id, sourcestaus = SourceStatus.PUBLIC }).ToList();
+            try
+            {
+                // Two downloads fill the pool (MAX_DOWNLOAD_COUNT) and fail; the third waits behind them.
+                items[0].Download("http://bj.bcebos.com/v1/" + Bucket + "/VECloud/Resources/missing1.pdf", Path.Combine(Globals.Config.CachePath, "missing1.pdf"));
+                items[1].Download("http://bj.bcebos.com/v1/" + Bucket + "/VECloud/Resources/missing2.pdf", Path.Combine(Globals.Config.CachePath, "missing2.pdf"));
+                items[2].Download("http://bj.bcebos.com/v1/" + Bucket + "/VECloud/Resources/guide.pdf", Path.Combine(Globals.Config.CachePath, "guide.pdf"));
+
+                Assert.True(completed.Wait(10000), string.Join(", ", items.Select(i => i.Status)));
+                Assert.Equal("Error Error Complete", string.Join(" ", items.Select(i => i.Status)));
+                Assert.Equal(data, File.ReadAllBytes(items[2].localPath));
+            }
+            finally
+            {
+                DownloadPool.DownloadCompleted -= onCompleted;
+                foreach (ResExtend item in items)
+                    DownloadPool.Remove(item.Id);
+            }
+        }
+
+        [Fact]
+        public void PausingAllLeavesARunningDownloadPaused()
+        {
+            // A server that takes the request and never answers: the download is running when it is paused.
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", ((IPEndPoint)silent.LocalEndpoint).Port);
+            var item = new ResExtend(new Security(Globals.SECURITY), new WebApiRequest()) { Id = 95, sourcestaus = SourceStatus.PUBLIC };
+            var error = new ManualResetEventSlim();
+            item.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "Status" && item.Status == DownloadStatus.Error)
+                    error.Set();
+            };
+            try
+            {
+                item.Download("http://bj.bcebos.com/v1/" + Bucket + "/VECloud/Resources/guide.pdf", Path.Combine(Globals.Config.CachePath, "guide.pdf"));
+                for (int i = 0; i < 100 && !silent.Pending(); i++)
+                    Thread.Sleep(50);
+                Assert.True(silent.Pending());
+
+                DownloadPool.AllPause();
+
+                Assert.False(error.Wait(2000));
+                Assert.Equal(DownloadStatus.Pause, item.Status);
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = proxy;
+                DownloadPool.Remove(item.Id);
+                silent.Stop();
+            }
+        }
+
+        [Fact]
+        public void AHeadPictureIsFetchedFromThePictureHost()
+        {
+            var data = new byte[3000];
+            new Random(3).NextBytes(data);
+            string source = Path.Combine(dir, "source"), local = Path.Combine(dir, "head.png");
+            File.WriteAllBytes(source, data);
+            new BosClient(Bucket).PutObject(source, "VECloud/HeadPicture/1001.png");
+
+            DownloadThumbnail.Download("http://bj.bcebos.com/v1/" + Bucket + "/VECloud/HeadPicture/1001.png", local);
+
+            Assert.Equal(data, File.ReadAllBytes(local));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using Stubs;
 using veldaza.Communication;
@@ -55,17 +56,21 @@ namespace veldaza.Tests.ResLibrary
             Assert.Equal("账号密码错误", ex.Message);
         }
 
-        [Fact]
-        public void AResourceIsUploadedUnderTheWebApisSignatureAndRegistered()
+        VECResourcesUpload NewUpload(string name, out byte[] data)
         {
-            Assert.True(UserCommand.Login(PlatformFixture.Teacher, PlatformFixture.TeacherPassword));
-            var data = new byte[30000];
+            data = new byte[30000];
             new Random(7).NextBytes(data);
-            string path = Path.Combine(dir, "发动机拆装.mp4");
+            string path = Path.Combine(dir, name + ".mp4");
             File.WriteAllBytes(path, data);
-            var upload = new VECResourcesUpload(new VECResourcesInfo { Name = "发动机拆装", Type = ".mp4", ResType = "video", ServerPath = path, MajorId2 = 2, EnterpriseId = 1, Creator = 501, Size = data.Length }, "");
+            return new VECResourcesUpload(new VECResourcesInfo { Name = name, Type = ".mp4", ResType = "video", ServerPath = path, MajorId2 = 2, EnterpriseId = 1, Creator = 501, Size = data.Length }, "");
+        }
 
-            // The stand-in knows only the platform's secret key, not the client's: only signatures made by CreateSignature pass.
+        /// <summary>
+        /// Runs job with a storage stand-in that knows only the platform's secret key, not the client's:
+        /// only signatures made by CreateSignature pass.
+        /// </summary>
+        static void WithPlatformStorage(Action<BosServer> job)
+        {
             var keys = (JObject)PlatformServer.Server.Data.Root["bos"];
             string secret = (string)keys["sk"];
             IWebProxy proxy = WebRequest.DefaultWebProxy;
@@ -73,19 +78,29 @@ namespace veldaza.Tests.ResLibrary
             try
             {
                 using (BosServer server = BosServerFixture.Start("platform-secret-key"))
-                {
-                    upload.Start();
-
-                    server.PublicReadBuckets.Add("vecloud");
-                    using (var web = new WebClient())
-                        Assert.Equal(data, web.DownloadData(upload.Url));
-                }
+                    job(server);
             }
             finally
             {
                 keys["sk"] = secret;
                 WebRequest.DefaultWebProxy = proxy;
             }
+        }
+
+        [Fact]
+        public void AResourceIsUploadedUnderTheWebApisSignatureAndRegistered()
+        {
+            Assert.True(UserCommand.Login(PlatformFixture.Teacher, PlatformFixture.TeacherPassword));
+            var upload = NewUpload("发动机拆装", out byte[] data);
+
+            WithPlatformStorage(server =>
+            {
+                upload.Start();
+
+                server.PublicReadBuckets.Add("vecloud");
+                using (var web = new WebClient())
+                    Assert.Equal(data, web.DownloadData(upload.Url));
+            });
 
             Assert.Equal(UploadStatus.Complete, upload.CurrentUploadStatus);
             Assert.StartsWith("VECloud/Resources/video/", upload.ServerPath);
@@ -95,6 +110,59 @@ namespace veldaza.Tests.ResLibrary
             Assert.Equal(upload.ServerPath.Split('/').Last(), (string)registered["FileName"]);
             Assert.Equal("发动机拆装", (string)registered["Name"]);
             Assert.Equal(1001, (int)registered["OwnerId"]);
+        }
+
+        [Fact]
+        public void AnUploadThatStorageRefusesIsNotRegistered()
+        {
+            Assert.True(UserCommand.Login(PlatformFixture.Teacher, PlatformFixture.TeacherPassword));
+            var upload = NewUpload("数控车床", out _);
+            int registered = PlatformServer.Server.Data.List("resources").Count;
+
+            // This storage knows another secret key than the one the web API signs with.
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            try
+            {
+                using (BosServerFixture.Start("another-secret-key"))
+                    Assert.ThrowsAny<Exception>(() => upload.Start());
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = proxy;
+            }
+
+            Assert.Equal(UploadStatus.Faulted, upload.CurrentUploadStatus);
+            Assert.Equal("上传错误", upload.Status);
+            Assert.Equal(registered, PlatformServer.Server.Data.List("resources").Count);
+        }
+
+        [Fact]
+        public void TheUploadQueueGoesOnAfterAFailedUpload()
+        {
+            Assert.True(UserCommand.Login(PlatformFixture.Teacher, PlatformFixture.TeacherPassword));
+            var failed = new VECResourcesUpload(new VECResourcesInfo { Name = "缺失的素材", ServerPath = Path.Combine(dir, "missing.mp4") }, "");
+            var upload = NewUpload("液压系统", out _);
+            var done = new ManualResetEventSlim();
+            upload.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "CurrentUploadStatus" && upload.CurrentUploadStatus == UploadStatus.Complete)
+                    done.Set();
+            };
+            try
+            {
+                WithPlatformStorage(server =>
+                {
+                    UploadPool.Add(failed);
+                    UploadPool.Add(upload);
+                    Assert.True(done.Wait(20000), failed.CurrentUploadStatus + ", " + upload.CurrentUploadStatus);
+                });
+                Assert.Equal(UploadStatus.Faulted, failed.CurrentUploadStatus);
+            }
+            finally
+            {
+                UploadPool.UploadingList.Remove(failed);
+                UploadPool.UploadingList.Remove(upload);
+            }
         }
     }
 }

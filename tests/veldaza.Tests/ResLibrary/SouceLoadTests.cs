@@ -31,13 +31,13 @@ namespace veldaza.Tests.ResLibrary
         }
 
         /// <summary>A file of the kind: its header, then random bytes.</summary>
-        static byte[] Make(string kind)
+        static byte[] Make(string kind, int length = Length)
         {
             byte[] head = kind == "swf" ? Encoding.ASCII.GetBytes("CWS\x0a")
                 : kind == "unity" ? Encoding.ASCII.GetBytes("UnityWeb")
                 : kind == "zip" ? new byte[] { 0x50, 0x4B, 3, 4 }
                 : new byte[] { 0, 0, 0, 0x20 }.Concat(Encoding.ASCII.GetBytes("ftypisom\0\0\x02\0isomiso2avc1mp41")).ToArray();
-            var data = new byte[Length];
+            var data = new byte[length];
             new Random(kind.Length).NextBytes(data);
             head.CopyTo(data, 0);
             return data;
@@ -51,12 +51,13 @@ namespace veldaza.Tests.ResLibrary
         }
 
         [Theory]
-        [InlineData("swf", MediaType.Flash, 3)]
-        [InlineData("unity", MediaType.U3d, 8)]
-        [InlineData("mp4", MediaType.Video, 32)]
-        public void EncryptThenGetTypeGivesTheSameBytesBack(string kind, MediaType type, int header)
+        [InlineData("swf", MediaType.Flash, 3, Length)]
+        [InlineData("unity", MediaType.U3d, 8, Length)]
+        [InlineData("mp4", MediaType.Video, 32, Length)]
+        [InlineData("mp4", MediaType.Video, 32, 3000)] // shorter than the 8 KB that is read
+        public void EncryptThenGetTypeGivesTheSameBytesBack(string kind, MediaType type, int header, int length)
         {
-            byte[] data = Make(kind);
+            byte[] data = Make(kind, length);
             string path = Write("lesson.jgr", data);
 
             SouceLoad.Encrypt(path);
@@ -64,8 +65,8 @@ namespace veldaza.Tests.ResLibrary
             Assert.Equal(data.Length + 8, encrypted.Length);
             Assert.Equal(data.Take(header), encrypted.Take(header));
             Assert.NotEqual(data.Skip(header).Take(1024), encrypted.Skip(header).Take(1024));
-            Assert.Equal(data.Skip(header + 1024), encrypted.Skip(header + 1024).Take(Length - header - 1024));
-            Assert.Equal(SouceLoad.BUFFER_E, encrypted.Skip(Length));
+            Assert.Equal(data.Skip(header + 1024), encrypted.Skip(header + 1024).Take(length - header - 1024));
+            Assert.Equal(SouceLoad.BUFFER_E, encrypted.Skip(length));
 
             Source source = SouceLoad.GetType(path);
             Assert.Equal(type, source.Stype);

@@ -16,7 +16,8 @@ namespace veldaza.Tests.ResLibrary
 
         public XmlClassTests()
         {
-            Globals.historyXml = Path.Combine(dir, "History.dat");
+            // In a cache folder not made yet, as on a new machine.
+            Globals.historyXml = Path.Combine(dir, "Cache", "History.dat");
             Globals.initdata.listFileModel.Clear();
         }
 
