@@ -232,8 +232,8 @@ namespace Calnorex.BaiDuBCE.Model
             }
         }
         /// <summary>
-        /// Returns true only when the loop ends with no exception. A pause spins in place; a stop
-        /// ends the loop and still returns true, so the caller goes on to complete.
+        /// Returns true only when every part is sent. A pause waits before the next part until Start;
+        /// a stop ends the loop and returns false, so the caller does not complete.
         /// </summary>
         private bool AsyncUploadPart(string sourcePath, string serverPath, string uploadId,int cRound=0, IList<BosUploadPartModel> models=null)
         {
@@ -269,9 +269,7 @@ namespace Calnorex.BaiDuBCE.Model
                     // Starting progress when resuming. 5 MiB / 16 KiB = 320 blocks per part, so
                     // round 2 starts at 640.
                     var process = cRound * (PartSize / _blocksize);
-                    // The loop condition needs running, so the pause branch below is never
-                    // reached.
-                    while (size > 0 && uploadStatusEnum == UploadStatusEnum.running)
+                    while (size > 0 && uploadStatusEnum != UploadStatusEnum.stop)
                     {
                         long currentlyPartSizeInByte = size > PartSize ? PartSize : size;
                         if (this.UploadStatusEnum == UploadStatusEnum.pause)
@@ -300,7 +298,7 @@ namespace Calnorex.BaiDuBCE.Model
                         (httpWebRequest as HttpWebRequest).Headers.Add("Authorization", authorizationStrb);
                         try
                         {
-                            while (currentlyPartSizeInByte > 0 && uploadStatusEnum == UploadStatusEnum.running)
+                            while (currentlyPartSizeInByte > 0 && uploadStatusEnum != UploadStatusEnum.stop)
                             {
                                 buff = new byte[currentlyPartSizeInByte > _blocksize ? _blocksize : currentlyPartSizeInByte];
                                 count = fileStream.Read(buff, 0, buff.Length);
@@ -366,7 +364,7 @@ namespace Calnorex.BaiDuBCE.Model
                         }
                     }
                 }
-                return true;
+                return uploadStatusEnum != UploadStatusEnum.stop;
             }
             catch (WebException webException)
             {

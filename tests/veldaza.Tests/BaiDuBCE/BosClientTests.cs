@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using Calnorex.BaiDuBCE;
 using Calnorex.BaiDuBCE.Model;
 using Stubs;
@@ -185,6 +186,45 @@ namespace veldaza.Tests.BaiDuBCE
         }
 
         [Fact]
+        public void APausedMultipartUploadWaitsUntilItIsStartedAgain()
+        {
+            string path = WriteFile(3 * PartSize), key = "uploads/paused.bin";
+            var request = new PutMultipartObjectRequest(Bucket) { PartSize = PartSize };
+            request.OnUploadedPart += a =>
+            {
+                if (a.byteCount == 0 && a.round == 1)
+                    request.Pause();
+            };
+            var upload = new Thread(() => request.AsyncPutPartObject(path, key));
+            upload.Start();
+
+            Assert.False(upload.Join(1000));
+            Assert.Throws<BaiDuBosException>(() => new BosClient(Bucket).GetObjectMeta(key));
+            request.Start();
+            Assert.True(upload.Join(10000));
+            AssertStoredAs(path, key);
+        }
+
+        [Fact]
+        public void AStoppedMultipartUploadIsNotCompleted()
+        {
+            string path = WriteFile(3 * PartSize), key = "uploads/stopped.bin";
+            var request = new PutMultipartObjectRequest(Bucket) { PartSize = PartSize };
+            bool completed = false;
+            request.OnUploadedPart += a =>
+            {
+                if (a.byteCount == 0 && a.round == 1)
+                    request.Stop();
+            };
+            request.OnUploadCompleted += a => completed = true;
+
+            request.AsyncPutPartObject(path, key);
+
+            Assert.False(completed);
+            Assert.Throws<BaiDuBosException>(() => new BosClient(Bucket).GetObjectMeta(key));
+        }
+
+        [Fact]
         public void ListMultipartUploadsShowsAnUnfinishedUploadUntilItIsAborted()
         {
             var client = new BosClient(Bucket);
@@ -223,6 +263,19 @@ namespace veldaza.Tests.BaiDuBCE
 
             using (var web = new WebClient())
                 Assert.Equal(File.ReadAllBytes(path), web.DownloadData(client.GetObjectUrl(key, 60)));
+        }
+
+        [Fact]
+        public void ASignatureOfPathQueryAndHeadersIsAccepted()
+        {
+            var client = new BosClient(Bucket);
+            string path = WriteFile(700), key = "pictures/head (2).png";
+            client.PutObject(path, key);
+
+            // The headers that GetObjectBytes sends: its content type and the host.
+            string auth = client.GetSignature(Bucket + "/" + HttpUtils.normalizePath(key), "", "content-type:" + HttpUtils.UriEncode("application/json; charset=utf-8", true) + "\nhost:" + BceClientConfiguration.HOST);
+
+            Assert.Equal(File.ReadAllBytes(path), client.GetObjectBytes(key, 0, 700, auth));
         }
 
         [Fact]

@@ -499,12 +499,12 @@ namespace Calnorex.BaiDuBCE
         }
 
         /// <summary>
-        /// path, queryString and headers are signed exactly as passed, so they must already be in
-        /// canonical form, as HttpUtils produces it.
+        /// The signature of a GET: path, queryString and headers are signed exactly as passed, so
+        /// they must already be in canonical form, as HttpUtils produces it.
         /// </summary>
         public string GetSignature(string path, string queryString, string headers, int expiration_in_seconds = 1800)
         {
-            ObjectRequest or = new ObjectRequest(this._bucketName);
+            ObjectRequest or = new GetObjectRequest(this._bucketName);
             return or.GetSignature(path, queryString, headers, expiration_in_seconds);
         }
     }
