@@ -9,13 +9,11 @@
 //   Reply.Text    - a plain text (the update files' versions);
 //   Reply.File    - the bytes of a file (the training tools' downloads).
 // A route whose path ends in "/*" serves every name under that folder (Call.Name).
-// Replies are gzipped when the request's Accept-Encoding asks for it. A handler answers an error by
-// throwing ApiError: its status, and its text as the body, which the clients turn into the message
-// of a WebException (013's TerminalPool hands it to ErrorChanged).
+// A handler answers an error by throwing ApiError: its status, and its text as the body, which the
+// clients turn into the message of a WebException (013's TerminalPool hands it to ErrorChanged).
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Reflection;
@@ -183,14 +181,6 @@ namespace PlatformServer
         {
             HttpListenerResponse response = context.Response;
             byte[] bytes = body as byte[] ?? Encoding.UTF8.GetBytes((string)body);
-            if ((context.Request.Headers["Accept-Encoding"] ?? "").Contains("gzip"))
-            {
-                var zipped = new MemoryStream();
-                using (var gzip = new GZipStream(zipped, CompressionMode.Compress))
-                    gzip.Write(bytes, 0, bytes.Length);
-                bytes = zipped.ToArray();
-                response.AddHeader("Content-Encoding", "gzip");
-            }
             response.StatusCode = (int)status;
             response.ContentType = body is byte[] ? "application/octet-stream" : "application/json; charset=utf-8";
             response.ContentLength64 = bytes.Length;

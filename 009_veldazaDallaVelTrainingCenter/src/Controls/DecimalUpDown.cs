@@ -1,3 +1,5 @@
+// Stands in for the toolkit's DecimalUpDown (Extended WPF Toolkit), which is not served: only what
+// 009's exam form uses.
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;

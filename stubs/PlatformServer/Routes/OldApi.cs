@@ -1,7 +1,8 @@
 // Stand-in for the teaching platform's web API: the older resource API under Url (005's ResourceCore
 // and BillCore), answering plain JSON that they read with DataContractJsonSerializer. Its user
 // authorisation answers (api/Sel/PostUserAuth, api/Auch/PostAddAuchTab) are a licence check and always
-// refuse: null, which the client reads as "not authorised".
+// refuse: null, which the client reads as "not authorised". Its bills are a plain billing stand-in
+// that takes no payment: each bill is kept as posted and none comes back paid (null).
 using System.Linq;
 
 namespace PlatformServer.Routes
@@ -37,6 +38,14 @@ namespace PlatformServer.Routes
         [Route("api/Auch/PostAddAuchTab", Reply.Raw, Anonymous = true)]
         static object Refuse(Call call)
         {
+            return null;
+        }
+
+        [Route("api/UserBills/PostAddUserBills", Reply.Raw, Anonymous = true)]
+        [Route("api/UBC/Post", Reply.Raw, Anonymous = true)]
+        static object Bill(Call call)
+        {
+            Server.Data.List("bills").Add(call.Body);
             return null;
         }
     }
