@@ -16,10 +16,7 @@ namespace Microsoft.Shell
     {
         bool SignalExternalCommandLineArgs(IList<string> args);
     }
-}
 
-namespace Microsoft.Shell
-{
     /// <summary>
     /// One running instance per unique name (per user). The first instance owns a mutex and an
     /// IPC channel; a later one hands its command line to the first over that channel and quits.
