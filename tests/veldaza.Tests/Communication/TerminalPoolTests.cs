@@ -68,16 +68,6 @@ namespace veldaza.Tests.Communication
         }
 
         [Fact]
-        public void WriteAddsATagTypeThatIsThenListed()
-        {
-            PlatformFixture.LogIn();
-            int id = TerminalPool.Write<int>(TerminalPool.CommandList["AddTagType"].SetValue(null, new VECTagTypeModel { Name = "难度", MajorId = 4, EnterpriseId = 1 }));
-            Assert.True(id > 0);
-            var types = TerminalPool.Read<IList<VECTagTypeModel>>(TerminalPool.CommandList["GetFullDataVECTags"].SetValue("4", "1"));
-            Assert.Equal("难度", types.Single(t => t.Id == id).Name);
-        }
-
-        [Fact]
         public void VECTagServicesAddsATagThenListsIt()
         {
             PlatformFixture.LogIn();

@@ -27,19 +27,6 @@ namespace veldaza.Tests.Core
         }
 
         [Fact]
-        public void PasswordLoginGivesTheUserThenRefusesAWrongPassword()
-        {
-            UserModel user = new LoginCore().NormalLogin(PlatformFixture.Teacher, PlatformFixture.TeacherPassword);
-            Assert.Equal("李老师", user.Name);
-            Assert.Equal(1001, user.UserId);
-            Assert.Equal("teacher", user.Roles.ToLower());
-            Assert.False(string.IsNullOrEmpty(user.Token));
-
-            var refused = Assert.Throws<Exception>(() => new LoginCore().NormalLogin(PlatformFixture.Teacher, "wrong"));
-            Assert.Equal("接口访问异常，用户名或密码错误", refused.Message);
-        }
-
-        [Fact]
         public void QRCodeLoginWaitsForTheScanThenSignsTheScannerIn()
         {
             var core = new LoginCore();

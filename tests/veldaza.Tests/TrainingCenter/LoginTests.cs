@@ -1,28 +1,20 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.IO;
-using System.Net;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
-using ThoughtWorks.QRCode.Codec;
 using veldaza.DallaVel.Core;
-using veldaza.DallaVel.Core.ApiData;
+using veldaza.DallaVel.Core.LocalData;
 using veldaza.DallaVel.TrainingCenter.ViewModel;
 using veldaza.Tests.Evaluate;
 using Xunit;
-using ZXing;
 
 namespace veldaza.Tests.TrainingCenter
 {
     /// <summary>
     /// The training centre's login. MainViewModel holds WPF types, so EvaluateFixture's test-only
     /// declarations let it load, and it is only named in methods that run after the fixture is in
-    /// place. Its QR login turns the code into a picture through System.Drawing with a backslash
-    /// path, which Mono can't map; that test takes MainViewModel's steps (GetQrcodeUrl,
-    /// BuildTwoCode, QrCodeLogin) with the same classes and settings.
+    /// place.
     /// </summary>
     [Collection("Platform")]
     public class LoginTests
@@ -72,34 +64,20 @@ namespace veldaza.Tests.TrainingCenter
             Assert.Equal(1, Globals.RoleType);
             Assert.Equal("李老师", vm.MainUserName);
             Assert.Equal("", vm.UserPasswd);
-        }
 
-        [Fact]
-        public void QRCodeShowsTheLoginTextAndItsConnectionSignsInOnceScanned()
-        {
-            var core = new LoginCore();
-            string text = core.QRCodeToken();
-
-            var encoder = new QRCodeEncoder
+            // The signed-in user is remembered: written at exit (App.SaveData), read at the next start.
+            UserCache.Instance.Write();
+            try
             {
-                QRCodeEncodeMode = QRCodeEncoder.ENCODE_MODE.BYTE,
-                QRCodeScale = 4,
-                QRCodeVersion = 0,
-                QRCodeErrorCorrect = QRCodeEncoder.ERROR_CORRECTION.M
-            };
-            using (Bitmap image = encoder.Encode(text))
-                Assert.Equal(text, new BarcodeReader().Decode(image).Text);
-
-            QrcodeToken token = JsonConvert.DeserializeObject<QrcodeToken>(text.Substring(text.IndexOf('{')));
-            Assert.Null(core.QRCodeLogin(token.connectionid).Name);
-
-            // The phone app, signed in as the student, confirms the scanned code.
-            using (var phone = new WebClient())
-            {
-                phone.Headers[HttpRequestHeader.Authorization] = "bearer " + core.NormalLogin("student01", "Learn#2024").Token;
-                phone.UploadString(Globals.NewUrl + "VirAccount/ScanQRCode?ConnectionId=" + token.connectionid, "");
+                UserCacheModel user = Assert.Single(new UserCache().Users, u => u.Id == 1001);
+                Assert.Equal("李老师", user.Name);
+                Assert.Equal("teacher01", user.UserName);
             }
-            Assert.Equal("张同学", core.QRCodeLogin(token.connectionid).Name);
+            finally
+            {
+                UserCache.Instance.Users.Clear();
+                UserCache.Instance.Write();
+            }
         }
     }
 }

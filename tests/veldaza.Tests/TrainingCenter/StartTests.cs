@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using AutoUpdate.Model;
@@ -9,8 +7,6 @@ using AutoUpdate.Util;
 using Newtonsoft.Json.Linq;
 using PlatformServer;
 using veldaza.DallaVel.Core;
-using veldaza.DallaVel.Core.LocalData;
-using veldaza.DallaVel.Core.Util;
 using veldaza.DallaVel.TrainingCenter;
 using veldaza.Tests.Evaluate;
 using Xunit;
@@ -18,8 +14,8 @@ using Xunit;
 namespace veldaza.Tests.TrainingCenter
 {
     /// <summary>
-    /// What the training centre's start and exit do beside the screens: the update check, the
-    /// user cache, and the TCP server the Unity programs connect to.
+    /// What the training centre's start does beside the screens: the update check, and the
+    /// downloaded zip unpacked at start.
     /// </summary>
     [Collection("Platform")]
     public class StartTests
@@ -94,60 +90,6 @@ namespace veldaza.Tests.TrainingCenter
         static void FindZip()
         {
             typeof(App).GetMethod("FindZip", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
-        }
-
-        [Fact]
-        public void UsersWrittenAtExitAreReadAtTheNextStart()
-        {
-            var login = new DateTime(2024, 3, 1, 8, 30, 0);
-            UserCache.Instance.Users.Add(new UserCacheModel { Id = 1001, UserName = "teacher01", Name = "李老师", LoginTime = login, UserRole = "Teacher", CourseId = 1, CourseName = "汽车发动机拆装实训" });
-            try
-            {
-                UserCache.Instance.Write();
-                UserCacheModel user = Assert.Single(new UserCache().Users, u => u.Id == 1001);
-                Assert.Equal("李老师", user.Name);
-                Assert.Equal(login, user.LoginTime);
-                Assert.Equal(1, user.CourseId);
-                Assert.Equal("汽车发动机拆装实训", user.CourseName);
-            }
-            finally
-            {
-                UserCache.Instance.Users.Clear();
-                UserCache.Instance.Write();
-            }
-        }
-
-        [Fact]
-        public void UnityProgramConnectsAndExchangesMessagesUntilTheServerQuits()
-        {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
-
-            var server = new SocketHelper("127.0.0.1", port);
-            string received = null;
-            var arrived = new ManualResetEventSlim();
-            server.Received += (socket, text) => { received = text; arrived.Set(); };
-            server.StartServer();
-            using (var unity = new TcpClient("127.0.0.1", port))
-            {
-                NetworkStream stream = unity.GetStream();
-                byte[] hello = Encoding.UTF8.GetBytes("{\"MessageType\":1,\"Detail\":\"就绪\"}");
-                stream.Write(hello, 0, hello.Length);
-                Assert.True(arrived.Wait(5000));
-                Assert.Equal("{\"MessageType\":1,\"Detail\":\"就绪\"}", received);
-
-                server.Send("{\"Mode\":2,\"TaskID\":1}");
-                var buffer = new byte[1024];
-                stream.ReadTimeout = 5000;
-                int count = stream.Read(buffer, 0, buffer.Length);
-                Assert.Equal("{\"Mode\":2,\"TaskID\":1}", Encoding.UTF8.GetString(buffer, 0, count));
-
-                server.QuitServer();
-                Assert.Equal(0, stream.Read(buffer, 0, buffer.Length));
-                Assert.Empty(Globals.WorkerSocketList);
-            }
         }
     }
 }

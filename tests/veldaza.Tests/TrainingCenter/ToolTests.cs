@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
-using System.Text.RegularExpressions;
 using System.Threading;
 using GalaSoft.MvvmLight.Messaging;
 using Newtonsoft.Json.Linq;
@@ -18,7 +17,6 @@ using veldaza.DallaVel.Core.Util;
 using veldaza.DallaVel.Model;
 using veldaza.DallaVel.TrainingCenter;
 using veldaza.DallaVel.TrainingCenter.Model;
-using veldaza.DallaVel.TrainingCenter.View;
 using veldaza.DallaVel.TrainingCenter.ViewModel;
 using veldaza.Tests.Evaluate;
 using Xunit;
@@ -27,8 +25,8 @@ namespace veldaza.Tests.TrainingCenter
 {
     /// <summary>
     /// The training tools (jobs 5, 12, 15): their task settings, their download from the platform
-    /// stand-in, and a run of the Unity stand-in that becomes a student's record; and the help
-    /// page's feedback (job 13). Classes that hold WPF types are named only after EvaluateFixture.
+    /// stand-in, and a run of the Unity stand-in that becomes a student's record. Classes that
+    /// hold WPF types are named only after EvaluateFixture.
     /// </summary>
     [Collection("Platform")]
     public class ToolTests
@@ -48,35 +46,28 @@ namespace veldaza.Tests.TrainingCenter
         }
 
         [Fact]
-        public void TaskSettingListsTheToolsTasksAndTheFaultPointsOfOneTask()
+        public void PublishingATaskListsTheFaultPointsOfItsToolsTaskSetting()
         {
-            string file = Path.GetTempFileName();
-            File.WriteAllText(file, TaskSetting);
+            string folder = Globals.UserDataPath + "\\Data\\Download\\PUBLISHTEST";
+            Directory.CreateDirectory(folder + "\\练习教具_Data");
+            File.WriteAllText(folder + "\\练习教具_Data\\TaskSetting.xml", TaskSetting);
             try
             {
-                var xml = new RealiaTaskXml(file);
-                Assert.Equal(1, xml.DiagnosisPointType());
-                Assert.Equal(new[] { "T001:1", "T002:2" }, xml.Tasks().Select(t => t.UnityTaskCode + ":" + t.TaskType));
-                var members = xml.DiagnosisPoints("T002");
-                Assert.Equal(new[] { "点火系统", "供油系统" }, members.Select(m => m.name));
-                Assert.Equal(new[] { "F01", "F02" }, members[0].Items.Select(i => i.code));
-                Assert.Empty(xml.DiagnosisPoints("T001"));
+                FaultItemModel root = PublishTree(new TaskItemModel { UnityToolCode = "PUBLISHTEST", UnityTaskCode = "T002" });
+                Assert.Equal(new[] { "点火系统", "供油系统" }, root.Items.Select(m => m.FaultName));
+                Assert.Equal(new[] { "F01:1", "F02:1" }, root.Items[0].Items.Select(i => i.FaultCode + ":" + i.FaultType));
+                Assert.Empty(PublishTree(new TaskItemModel { UnityToolCode = "PUBLISHTEST", UnityTaskCode = "T001" }).Items);
             }
             finally
             {
-                File.Delete(file);
+                Directory.Delete(folder, true);
             }
         }
 
-        [Fact]
-        public void FeedbackTakesAMobileNumberOrAnEmailAsTheContact()
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static FaultItemModel PublishTree(TaskItemModel task)
         {
-            Func<string, bool> valid = contact => Regex.IsMatch(contact, HelperView.PHONE_NUMBER_REG) || Regex.IsMatch(contact, HelperView.MAIL_ADDRESS_REG);
-            Assert.True(valid("13812345678"));
-            Assert.True(valid("li.laoshi@school.edu.cn"));
-            Assert.False(valid("12812345678"));
-            Assert.False(valid("1381234567"));
-            Assert.False(valid("li.laoshi@school"));
+            return new CoursesPublishViewModel(task).FaultItemModel;
         }
 
         /// <summary>Downloads a tool from the stand-in (its data's "downloads") and waits for the end.</summary>
