@@ -19,12 +19,14 @@ namespace veldaza.ResLibrary.Control
 
         private static readonly object gate = new object();
 
-        /// <summary>Stores data under name; downloads that finish at once store the list one after the other.</summary>
+        /// <summary>
+        /// Stores data under name. Downloads that finish at once store the list one after the other,
+        /// each as it is then, so the last one stored holds them all finished.
+        /// </summary>
         public static void Cache(string name, object data)
         {
-            byte[] bytes = Binary.BinarySerialize(data);
             lock (gate)
-                File.WriteAllBytes(FileOf(name), bytes);
+                File.WriteAllBytes(FileOf(name), Binary.BinarySerialize(data));
         }
 
         /// <summary>What Cache stored under name, or null.</summary>
