@@ -17,9 +17,16 @@ namespace veldaza.ResLibrary.Control
             return Globals.appCachePath + "\\" + name;
         }
 
+        private static readonly object gate = new object();
+
+        /// <summary>
+        /// Stores data under name. Downloads that finish at once store the list one after the other,
+        /// each as it is then, so the last one stored holds them all finished.
+        /// </summary>
         public static void Cache(string name, object data)
         {
-            File.WriteAllBytes(FileOf(name), Binary.BinarySerialize(data));
+            lock (gate)
+                File.WriteAllBytes(FileOf(name), Binary.BinarySerialize(data));
         }
 
         /// <summary>What Cache stored under name, or null.</summary>
