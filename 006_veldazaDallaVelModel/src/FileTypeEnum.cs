@@ -1,6 +1,10 @@
 namespace veldaza.DallaVel.Model
 {
-    /// <summary>The kinds of file in the teacher client's file-type table.</summary>
+    /// <summary>
+    /// The kinds of file in the teacher client's file-type table. Its screens name some kinds in
+    /// several ways (the table's lower-case names, and the upper-case ones of the resource
+    /// library's type buttons); Banner is the buttons' "all types".
+    /// </summary>
     public enum FileTypeEnum
     {
         word,
@@ -16,6 +20,32 @@ namespace veldaza.DallaVel.Model
         Exercises,
         Training,
         Testing,
-        directory
+        directory,
+        Banner,
+        Word = word,
+        Doc = word,
+        doc = word,
+        Excel = excel,
+        XLS = excel,
+        xls = excel,
+        PPt = ppt,
+        PPT = ppt,
+        Pdf = pdf,
+        PDF = pdf,
+        Video = video,
+        MP4 = video,
+        Unity3d = unity3d,
+        Flash = flash,
+        FLASH = flash,
+        Picture = img,
+        PNG = img,
+        Image = img,
+        Image_Res = img,
+        Img = img,
+        Other = other,
+        Unknown = other,
+        unknow = other,
+        xxx = other,
+        Folder = directory
     }
 }

@@ -1,6 +1,7 @@
 using veldaza.DallaVel.Model;
 using veldaza.DallaVel.Model.WebModel;
-using veldaza.DallaVel.Model.WebModel2.Login;
+using veldaza.Communication.Model;
+using AppLoginModel = veldaza.ResLibrary.Control.UserCommand.AppLoginModel;
 using veldaza.DallaVel.WPF.Command;
 using veldaza.DallaVel.WPF.Control;
 using veldaza.DallaVel.WPF.View.Login;

@@ -14,17 +14,12 @@ using veldaza.DallaVel.WPF.ViewModel;
 using veldaza.DallaVel.WPF.Model;
 using veldaza.Communication;
 using veldaza.DallaVel.WPF.Control;
-using veldaza.DallaVel.ApiSystem.Models;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse;
 using veldaza.DallaVel.WPF.ViewModel.CourseSpace;
-using veldaza.DallaVel.WPF.ViewModel.CourseLibrary;
 using veldaza.DallaVel.WPF.Common;
 using veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage;
 using log4net;
-using veldaza.DallaVel.WPF.Services;
 using veldaza.DallaVel.WPF.ViewModel.ResourceLibrary;
-using veldaza.DallaVel.ApiSystem.Dtos;
-using veldaza.DallaVel.WPF.View.CloudCoursePackage.MarkOneMarking;
 using System.Reflection;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity;
@@ -131,7 +126,7 @@ namespace veldaza.DallaVel.WPF
                 //判断是否存在授权码
                 Globals.AuthValid = string.IsNullOrEmpty(Globals.AuthNumber) ? false : true;
                 //获取授权码安全凭据
-                veldaza.Communication.SouceLoad.NEW_SECURITY = System.Text.Encoding.Default.GetBytes(Globals.AuthCode);
+                veldaza.ResLibrary.Control.SouceLoad.NEW_SECURITY = System.Text.Encoding.Default.GetBytes(Globals.AuthCode);
             }
             catch (Exception)
             {

@@ -92,12 +92,12 @@ namespace veldaza.Communication
         }
 
         /// <summary>The values of the log headers (SystemEdition, ClientEdition, Module, ObjectName, TaskType, ActivityType).</summary>
-        public CommandInfo SetLogArgs(string operationSystem, string systemVersion, string moduleName, string objectName, string taskType = "", string activityType = "")
+        public CommandInfo SetLogArgs(string operationSystem, string softVersion, string sourceClassify, string logContent, string taskType = "", string activityType = "")
         {
             OperationSystem = operationSystem;
-            SystemVersion = systemVersion;
-            ModuleName = moduleName;
-            ObjectName = objectName;
+            SystemVersion = softVersion;
+            ModuleName = sourceClassify;
+            ObjectName = logContent;
             TaskType = taskType;
             ActivityType = activityType;
             return this;

@@ -1,4 +1,5 @@
-// Stands in for LiveCharts.Wpf (not served): a plain chart. CartesianChart draws its series (columns
+// Stands in for LiveCharts.Wpf (not served): plain charts. PieChart draws its slices in proportion.
+// CartesianChart draws its series (columns
 // or a line) over the labels of its X axis, writes each value beside its point (through the series'
 // LabelPoint), and reports a click as the nearest point (DataClick). Series and axes are declared in
 // XAML inside the chart and bind to the chart's DataContext.
@@ -55,7 +56,7 @@ namespace LiveCharts.Wpf
         /// <summary>The values as points: X the index, Y the value.</summary>
         internal List<ChartPoint> Points()
         {
-            return (Values ?? new object[0]).Cast<object>().Select((v, i) => new ChartPoint { X = i, Y = ChartPoint.ValueOf(v) }).ToList();
+            return (Values ?? new object[0]).Cast<object>().Select((v, i) => new ChartPoint { X = ChartPoint.XOf(v, i), Y = ChartPoint.ValueOf(v) }).ToList();
         }
 
         internal static void Redraw(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -86,6 +87,84 @@ namespace LiveCharts.Wpf
     /// <summary>Values drawn as a line through their points.</summary>
     public class LineSeries : Series
     {
+    }
+
+    /// <summary>One slice of a pie chart, as large as the sum of its values; DataLabels writes the value on it.</summary>
+    public class PieSeries : Series
+    {
+        public static readonly DependencyProperty DataLabelsProperty = DependencyProperty.Register(
+            "DataLabels", typeof(bool), typeof(PieSeries), new PropertyMetadata(false, Redraw));
+
+        public bool DataLabels
+        {
+            get { return (bool)GetValue(DataLabelsProperty); }
+            set { SetValue(DataLabelsProperty, value); }
+        }
+    }
+
+    /// <summary>A pie of its series: each PieSeries a slice in proportion to its values, with the titles as a legend.</summary>
+    public class PieChart : Control
+    {
+        private static readonly Color[] Colors = { Color.FromRgb(33, 149, 242), Color.FromRgb(243, 67, 54), Color.FromRgb(254, 192, 7), Color.FromRgb(76, 175, 80), Color.FromRgb(156, 39, 176), Color.FromRgb(0, 150, 136) };
+
+        public static readonly DependencyProperty SeriesProperty = DependencyProperty.Register(
+            "Series", typeof(SeriesCollection), typeof(PieChart), new PropertyMetadata(null, OnSeriesChanged));
+
+        public PieChart()
+        {
+            MinHeight = 120;
+        }
+
+        public SeriesCollection Series
+        {
+            get { return (SeriesCollection)GetValue(SeriesProperty); }
+            set { SetValue(SeriesProperty, value); }
+        }
+
+        private static void OnSeriesChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var chart = (PieChart)d;
+            if (e.OldValue is INotifyCollectionChanged old)
+                old.CollectionChanged -= chart.OnCollectionChanged;
+            if (e.NewValue is INotifyCollectionChanged added)
+                added.CollectionChanged += chart.OnCollectionChanged;
+            chart.InvalidateVisual();
+        }
+
+        private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            InvalidateVisual();
+        }
+
+        protected override void OnRender(DrawingContext dc)
+        {
+            base.OnRender(dc);
+            List<PieSeries> slices = Series == null ? new List<PieSeries>() : Series.OfType<PieSeries>().ToList();
+            double[] values = slices.Select(s => s.Points().Sum(p => Math.Max(0, p.Y))).ToArray();
+            double total = values.Sum();
+            double radius = Math.Min(ActualWidth * 0.6, ActualHeight) / 2 - 4;
+            if (total <= 0 || radius <= 0)
+                return;
+            var center = new Point(radius + 4, ActualHeight / 2);
+            double angle = -Math.PI / 2;
+            for (int i = 0; i < slices.Count; i++)
+            {
+                var brush = new SolidColorBrush(Colors[i % Colors.Length]);
+                double sweep = values[i] / total * 2 * Math.PI;
+                Point from = new Point(center.X + radius * Math.Cos(angle), center.Y + radius * Math.Sin(angle));
+                Point to = new Point(center.X + radius * Math.Cos(angle + sweep), center.Y + radius * Math.Sin(angle + sweep));
+                var figure = new PathFigure { StartPoint = center, IsClosed = true };
+                figure.Segments.Add(new LineSegment(from, true));
+                figure.Segments.Add(new ArcSegment(to, new Size(radius, radius), 0, sweep > Math.PI, SweepDirection.Clockwise, true));
+                if (values[i] >= total)
+                    dc.DrawEllipse(brush, null, center, radius, radius);
+                else
+                    dc.DrawGeometry(brush, null, new PathGeometry(new[] { figure }));
+                var text = new FormattedText((slices[i].Title ?? "") + (slices[i].DataLabels ? " " + values[i].ToString("0.##") : ""), CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Microsoft YaHei"), 11, brush);
+                dc.DrawText(text, new Point(center.X + radius + 12, 4 + i * 16));
+                angle += sweep;
+            }
+        }
     }
 
     /// <summary>An axis: the labels of the X positions, or the format of the values.</summary>

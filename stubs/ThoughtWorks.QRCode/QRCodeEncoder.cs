@@ -23,9 +23,19 @@ namespace ThoughtWorks.QRCode.Codec
 
         public Bitmap Encode(string content)
         {
+            return Encode(content, QRCodeEncodeMode == ENCODE_MODE.BYTE);
+        }
+
+        /// <summary>BYTE mode takes the text's bytes in encoding: UTF-8, or else ISO-8859-1.</summary>
+        public Bitmap Encode(string content, System.Text.Encoding encoding)
+        {
+            return Encode(content, QRCodeEncodeMode == ENCODE_MODE.BYTE && encoding is System.Text.UTF8Encoding);
+        }
+
+        private Bitmap Encode(string content, bool bytes)
+        {
             var level = (QRCodeGenerator.ECCLevel)System.Enum.Parse(typeof(QRCodeGenerator.ECCLevel), QRCodeErrorCorrect.ToString());
-            // BYTE mode takes the text's UTF-8 bytes; the other modes are left to QRCoder's choice.
-            bool bytes = QRCodeEncodeMode == ENCODE_MODE.BYTE;
+            // bytes: the text's UTF-8 bytes; otherwise the mode is left to QRCoder's choice.
             using (var generator = new QRCodeGenerator())
             using (QRCodeData data = generator.CreateQrCode(content, level, bytes, false, QRCodeGenerator.EciMode.Default, QRCodeVersion == 0 ? -1 : QRCodeVersion))
             using (var code = new QRCoder.QRCode(data))

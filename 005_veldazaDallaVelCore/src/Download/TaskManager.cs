@@ -196,7 +196,7 @@ namespace veldaza.DallaVel.Core.Download
                 slot = true;
                 Send(task.Context, new DownloadStateChangedEventArgs(vb.vbId, DownloadStateEnum.Waiting, DownloadStateEnum.Downloading));
                 task.Request = (HttpWebRequest)WebRequest.Create(Globals.DownUrl + vb.vbCode + ".zip");
-                long have = File.Exists(path) ? new FileInfo(path).Length : 0;
+                long have = File.Exists(path) ? new System.IO.FileInfo(path).Length : 0;
                 if (have > 0)
                     task.Request.AddRange(have);
                 using (var response = (HttpWebResponse)task.Request.GetResponse())

@@ -14,6 +14,7 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
 using GalaSoft.MvvmLight.CommandWpf;
+using FileInfo = System.IO.FileInfo;
 
 namespace veldaza.DallaVel.TrainingCenter.ViewModel
 {

@@ -6,7 +6,6 @@ using Microsoft.Win32;
 using System.Management;
 using System.Security.Cryptography;
 using System.Web;
-using veldaza.DallaVel.Model.ExtExternalModel;
 
 namespace veldaza.DallaVel.WPF.Command
 {

@@ -7,7 +7,7 @@ using System.Management;
 using System.Security.Cryptography;
 using System.Text;
 using System.Web;
-using veldaza.DallaVel.Model.ExtExternalModel;
+using veldaza.ResLibrary.Model;
 
 namespace veldaza.DallaVel.WPF.Command
 {

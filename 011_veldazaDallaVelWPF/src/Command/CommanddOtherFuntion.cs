@@ -2,11 +2,12 @@ using System;
 using System.Linq;
 using log4net;
 using ssk;
-using veldaza.DallaVel.Model.WebModel.Cloubeservice;
+using Serializer = ssk.Serializer;
 using System.IO;
 using veldaza.DallaVel.WPF.Common;
 using veldaza.DallaVel.Model;
 using veldaza.Communication;
+using LoginModel = veldaza.ResLibrary.Control.UserCommand.LoginModel;
 
 namespace veldaza.DallaVel.WPF.Command
 {
@@ -88,14 +89,14 @@ namespace veldaza.DallaVel.WPF.Command
             // sign-in is refused.
             Authorization.userName = userName;
             Authorization.pwd = Pwd;
-            Model.WebModel2.LoginModel model = new Model.WebModel2.LoginModel()
+            LoginModel model = new LoginModel()
             {
                 UsernameOrEmailAddress = userName,
                 Password = Pwd,
                 TenancyName = "Default",
             };
 
-            veldaza.DallaVel.Model.WebModel2.Login.Authenticate2Result authenticate2Result = TerminalPool.Read<veldaza.DallaVel.Model.WebModel2.Login.Authenticate2Result>(TerminalPool.CommandList["Authenticate2"].SetValue(null, model).SetLogArgs(Globals.OperationSystem,Globals.SoftVersion,"登录模块","登录","",""));
+            veldaza.Communication.Model.Authenticate2Result authenticate2Result = TerminalPool.Read<veldaza.Communication.Model.Authenticate2Result>(TerminalPool.CommandList["Authenticate2"].SetValue(null, model).SetLogArgs(Globals.OperationSystem,Globals.SoftVersion,"登录模块","登录","",""));
             // Cleared only after the server call. A null result leaves the message empty and
             // Globals.LoginUserInfo unchanged, so callers must check LoginUserInfo as well as the
             // message.

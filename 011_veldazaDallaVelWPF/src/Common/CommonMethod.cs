@@ -12,7 +12,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using veldaza.DallaVel.Model.ExtExternalModel;
 using veldaza.DallaVel.WPF.Command;
 using veldaza.DallaVel.WPF.Model;
 using veldaza.DallaVel.WPF.View;
@@ -21,17 +20,17 @@ using ThoughtWorks.QRCode.Codec;
 using veldaza.DallaVel.WPF.Properties;
 using veldaza.Communication;
 using veldaza.Transmission;
-using veldaza.Transmission.Command;
 using veldaza.DallaVel.Model;
 using log4net;
 using veldaza.CloudCude.Evaluate;
+using FileInfo = System.IO.FileInfo;
 namespace veldaza.DallaVel.WPF.Common
 {
     /// <summary>
     /// Static helpers shared by the views. Most methods here catch exceptions, log them to the
     /// "Error" logger and return a fallback value instead of rethrowing.
     /// </summary>
-    public class CommonMethod
+    public static class CommonMethod
     {
         /// <summary>
         /// Opens a local file with the program that handles it. A null or empty path does nothing,
@@ -695,7 +694,7 @@ namespace veldaza.DallaVel.WPF.Common
         /// <typeparam name="T"></typeparam>
         /// <param name="collection">集合</param>
         /// <returns></returns>
-        public static DataTable ToDataTable<T>(IEnumerable<T> collection)
+        public static DataTable ToDataTable<T>(this IEnumerable<T> collection)
         {
             // Columns follow the public properties in GetProperties order, and row values are read
             // in the same order, so the two stay aligned.

@@ -1,5 +1,4 @@
 using Aspose.Words;
-using Aspose.Words.Drawing;
 using Aspose.Words.Reporting;
 using veldaza.DallaVel.WPF.Common;
 using veldaza.DallaVel.WPF.Model;

@@ -1,11 +1,8 @@
 using veldaza.DallaVel.Model.WebModel;
 using veldaza.DallaVel.Model.WebModel2.MyCourse;
-using veldaza.DallaVel.WPF.AttachedProperty;
 using veldaza.DallaVel.WPF.Command;
 using veldaza.DallaVel.WPF.Control;
-using veldaza.DallaVel.WPF.UserUtil;
 using veldaza.DallaVel.WPF.ViewModel;
-using veldaza.UILibrary.Utilities;
 using Microsoft.Practices.Prism.Commands;
 using System;
 using System.Collections.Generic;

@@ -10,10 +10,8 @@ using System.Windows.Input;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Media.Effects;
-using veldaza.DallaVel.WPF.ChildWindow;
 using veldaza.DallaVel.Model;
 using System.Windows.Controls.Primitives;
-using veldaza.DallaVel.WPF.AttachedProperty;
 using veldaza.Communication;
 using ThoughtWorks.QRCode.Codec;
 

@@ -3,8 +3,6 @@ using veldaza.DallaVel.WPF.Common;
 using veldaza.DallaVel.WPF.Control;
 using veldaza.DallaVel.WPF.View.Login;
 using veldaza.DallaVel.WPF.View.More;
-using veldaza.DallaVel.WPF.View.Resource;
-using veldaza.DallaVel.WPF.View.SchoolResource;
 using veldaza.DallaVel.WPF.ViewModel;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse;
 using veldaza.DallaVel.WPF.ViewModel.CourseSpace;
@@ -20,6 +18,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using veldaza.Communication;
+using veldaza.ResLibrary.Control;
 
 namespace veldaza.DallaVel.WPF.View
 {
@@ -35,7 +34,7 @@ namespace veldaza.DallaVel.WPF.View
             GetAuthMessage();
             // The permission result is read synchronously here, before the window exists, so the
             // e-course flag is set before any binding reads it.
-            int state = TerminalPool.Read<int>(TerminalPool.CommandList["CheckSystemPermission"].SetValue("0004", Authorization.userName));
+            int state = TerminalPool.Read<int>(TerminalPool.CommandList["CheckSystemPermission"].SetValue("0004", Command.Authorization.userName));
             // Only a state of 2 turns e-course authorisation off; every other value leaves it on.
             GlobalVariable.IsECourseAuthorization = state == 2 ? false : true;
             InitializeComponent();
@@ -297,7 +296,7 @@ namespace veldaza.DallaVel.WPF.View
                     if (File.Exists(path))
                     {
                         // User name and password are passed as two separately quoted arguments.
-                        Process.Start(path, QuoteArgument(Authorization.userName) + " " + QuoteArgument(Authorization.pwd));
+                        Process.Start(path, QuoteArgument(Command.Authorization.userName) + " " + QuoteArgument(Command.Authorization.pwd));
                     }
                     else
                     {
@@ -312,7 +311,7 @@ namespace veldaza.DallaVel.WPF.View
                 }
                 else
                 {
-                    Process.Start(AppDomain.CurrentDomain.BaseDirectory + "ECourse\\veldaza.DallaVel.Use.Course.exe", QuoteArgument(Authorization.userName) + " " + QuoteArgument(Authorization.pwd));
+                    Process.Start(AppDomain.CurrentDomain.BaseDirectory + "ECourse\\veldaza.DallaVel.Use.Course.exe", QuoteArgument(Command.Authorization.userName) + " " + QuoteArgument(Command.Authorization.pwd));
                 }
             }
             catch (Exception ex)

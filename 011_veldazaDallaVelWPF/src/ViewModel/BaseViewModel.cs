@@ -1,6 +1,4 @@
 using veldaza.DallaVel.Model.WebModel2;
-using veldaza.DallaVel.Model.WebModel2.Requsets.ClassRoom;
-using veldaza.DallaVel.WPF.Communication;
 using veldaza.DallaVel.WPF.Control;
 using veldaza.Communication;
 using veldaza.Transmission;
@@ -123,7 +121,7 @@ namespace veldaza.DallaVel.WPF.ViewModel
         /// <param name="strLen">变量值</param>
         /// <param name="model">使用指令时的默认html内容model</param>
         /// <returns></returns>
-        public T GetDataList<T>(string apiName, string[] strLen, object model) 
+        public T GetDataList<T>(string apiName, string[] strLen = null, object model = null) 
         {
             // Stays default(T) if the call throws, so callers get null for reference types.
             var t = default(T);

@@ -1,4 +1,3 @@
-using veldaza.DallaVel.WPF.Communication;
 using veldaza.DallaVel.WPF.Control;
 using System;
 using System.Windows;

@@ -1,5 +1,3 @@
-using veldaza.DallaVel.Communication.Models;
-using veldaza.DallaVel.WPF.Communication;
 using veldaza.DallaVel.WPF.Control;
 using veldaza.DallaVel.WPF.Model;
 using veldaza.DallaVel.WPF.Model.Notify;

@@ -1,9 +1,8 @@
-using veldaza.DallaVel.Model.WebModel2.Login;
+using veldaza.Communication.Model;
 using System;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Input;
-using veldaza.DallaVel.WPF.Communication;
 using veldaza.DallaVel.WPF.Control;
 using veldaza.Communication;
 

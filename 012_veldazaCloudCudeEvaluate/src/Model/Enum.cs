@@ -36,6 +36,9 @@ namespace veldaza.CloudCude.Evaluate.Model
         Text,
         Image,
         // The numbered question item, under the name the preview uses.
-        Answer = Item
+        Answer = Item,
+        // The scored item and the text-only item, under the names the teacher client uses.
+        Task = Item,
+        Information = Text
     }
 }

@@ -1,4 +1,5 @@
 using veldaza.DallaVel.Model;
+using RelayCommand = veldaza.DallaVel.WPF.Control.RelayCommand;
 using veldaza.DallaVel.WPF.Command;
 using ssk.Model;
 using System;

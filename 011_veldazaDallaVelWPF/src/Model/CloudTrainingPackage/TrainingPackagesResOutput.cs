@@ -17,6 +17,9 @@ namespace veldaza.DallaVel.WPF.Model.CloudTrainingPackage
         /// </summary>
         public int? PTResourceId { get; set; }
 
+        /// <summary>The id its download carries (the resource's id).</summary>
+        public int Id => PTResourceId ?? 0;
+
         /// <summary>
         /// 报告ID
         /// </summary>

@@ -1,4 +1,3 @@
-using veldaza.CloudCude.Model;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using veldaza.CloudCude.Model;
 using Newtonsoft.Json;
 
 namespace veldaza.DallaVel.WPF.Model.CoursePackage

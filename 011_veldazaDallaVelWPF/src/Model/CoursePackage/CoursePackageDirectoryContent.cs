@@ -1,4 +1,3 @@
-using veldaza.CloudCude.Model;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,5 @@
 using veldaza.DallaVel.WPF.ViewModel;
-using veldaza.DallaVel.WPF.ViewModel.Controls;
 using veldaza.DallaVel.WPF.ViewModel.QuestionBank;
-using veldaza.DallaVel.WPF.ViewModel.TopicSelection;
 using ssk.Model;
 
 namespace veldaza.DallaVel.WPF.Model.CoursePackage

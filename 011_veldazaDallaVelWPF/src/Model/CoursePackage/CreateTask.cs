@@ -17,6 +17,8 @@ using Calnorex.BaiDuBCE;
 using Calnorex.BaiDuBCE.Model;
 using ssk.Serializer;
 using veldaza.DallaVel.WPF.Model.Training;
+using veldaza.CloudCude.Evaluate.Model;
+using veldaza.DallaVel.WPF.Command;
 
 namespace veldaza.DallaVel.WPF.Model.CoursePackage
 {

@@ -1,4 +1,3 @@
-using veldaza.DallaVel.WPF.Enums;
 using System.Collections.Generic;
 
 namespace veldaza.DallaVel.WPF.Model.CoursePackage

@@ -1,6 +1,3 @@
-using veldaza.DallaVel.WPF.Data;
-using veldaza.DallaVel.WPF.Model.Students;
-using veldaza.DallaVel.WPF.Model.TopicSelection;
 using Newtonsoft.Json;
 using ssk.Model;
 

@@ -1,4 +1,3 @@
-using veldaza.CloudCude.Model;
 using System.Collections.Generic;
 
 namespace veldaza.DallaVel.WPF.Model.CoursePackage

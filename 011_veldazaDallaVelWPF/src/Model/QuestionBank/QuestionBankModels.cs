@@ -1,6 +1,4 @@
-using veldaza.DallaVel.WPF.Tools;
 using Newtonsoft.Json;
-using ssk.Helper;
 using ssk.Model;
 using System;
 using System.Collections.Generic;

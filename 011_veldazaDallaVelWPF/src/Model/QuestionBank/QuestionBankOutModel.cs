@@ -1,6 +1,4 @@
-using veldaza.DallaVel.WPF.Model.TopicSelection;
 using Newtonsoft.Json;
-using ssk.ExtendMethods;
 
 namespace veldaza.DallaVel.WPF.Model.QuestionBank
 {

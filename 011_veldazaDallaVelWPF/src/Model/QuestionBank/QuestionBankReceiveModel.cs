@@ -1,4 +1,3 @@
-using veldaza.DallaVel.WPF.Model.TopicSelection;
 using System.Collections.Generic;
 
 namespace veldaza.DallaVel.WPF.Model.QuestionBank

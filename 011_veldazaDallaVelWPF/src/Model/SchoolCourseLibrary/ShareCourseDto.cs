@@ -1,5 +1,4 @@
 using veldaza.DallaVel.WPF.Control;
-using veldaza.DallaVel.WPF.Model.Common;
 using Microsoft.Win32;
 using System;
 using System.Collections.ObjectModel;
@@ -13,13 +12,10 @@ using System.Windows.Media.Imaging;
 namespace veldaza.DallaVel.WPF.Model.SchoolCourseLibrary
 {
     using veldaza.DallaVel.WPF.Command;
-    using veldaza.DallaVel.WPF.Model.Base;
     using ssk.Model;
     using ssk.Utility;
     using System.Windows.Controls;
-    using veldaza.DallaVel.WPF.JsonContainer;
     using veldaza.DallaVel.WPF.ViewModel;
-    using veldaza.DallaVel.WPF.Module.SchoolCourseLibrary;
     using System.Web;
 
     /// <summary>

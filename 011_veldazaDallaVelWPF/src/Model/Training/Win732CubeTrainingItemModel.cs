@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using veldaza.CloudCude.Evaluate.Model;
 
 namespace veldaza.DallaVel.WPF.Model.Training
 {

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 
+using Win732TrainingStatus = veldaza.DallaVel.Model.WebModel2.MyCourse.Training.TrainingStatus;
+
 namespace veldaza.DallaVel.WPF.Model.Training
 {
     public class Win732CubeTrainingModel

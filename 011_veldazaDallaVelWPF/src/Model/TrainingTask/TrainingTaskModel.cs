@@ -2,7 +2,6 @@ using veldaza.DallaVel.WPF.Model.CloudTrainingPackage;
 using ssk.Model;
 using System;
 using System.Collections.Generic;
-using static veldaza.DallaVel.WPF.Model.CloudTrainingPackage.TaskDir;
 
 namespace veldaza.DallaVel.WPF.Model.TrainingTask
 {
@@ -327,6 +326,9 @@ namespace veldaza.DallaVel.WPF.Model.TrainingTask
         /// 资源ID
         /// </summary>
         public int? PTResourceId { get; set; }
+
+        /// <summary>The id its download carries (the resource's id).</summary>
+        public int Id => PTResourceId ?? 0;
 
         /// <summary>
         /// 本地资源ID

@@ -1,8 +1,6 @@
-using veldaza.DallaVel.WPF.View.ClassCourse.Resource;
 using veldaza.UILibrary.Controls;
 using System.Windows;
 using System.Windows.Controls;
-using veldaza.DallaVel.WPF.ViewModel.ClassCourse.Resource;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse;
 namespace veldaza.DallaVel.WPF.View.ClassCourse
 {

@@ -1,7 +1,6 @@
 using veldaza.DallaVel.WPF.Common;
 using veldaza.DallaVel.WPF.Control;
 using veldaza.DallaVel.WPF.Model.SchoolCourseLibrary;
-using veldaza.DallaVel.WPF.View.ClassCourse.Resource;
 using veldaza.DallaVel.WPF.View.ClassCourse.Student;
 using veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse;
@@ -12,9 +11,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Input;
-using veldaza.DallaVel.Model.Response;
 using veldaza.Communication;
-using veldaza.DallaVel.WPF.ViewModel.CommonModel;
 
 namespace veldaza.DallaVel.WPF.View.ClassCourse
 {

@@ -1,5 +1,4 @@
 using veldaza.DallaVel.WPF.Common;
-using veldaza.DallaVel.WPF.View.ClassCourse.Resource;
 using veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse;
 using veldaza.UILibrary.Controls;

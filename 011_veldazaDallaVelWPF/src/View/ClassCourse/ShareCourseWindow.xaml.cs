@@ -1,24 +1,16 @@
 using veldaza.DallaVel.WPF.Common;
-using veldaza.DallaVel.WPF.View.ClassCourse.Resource;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse;
 using veldaza.UILibrary.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using veldaza.DallaVel.WPF.Model.SchoolCourseLibrary;
-using veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary.CoursePackage;
-using veldaza.DallaVel.WPF.ViewModel.Facilitator;
-using veldaza.DallaVel.WPF.Model.Facilitator;
-using veldaza.DallaVel.WPF.UserControls.Facilitator;
 using veldaza.DallaVel.WPF.ViewModel;
-using veldaza.DallaVel.WPF.UserControls;
 using Microsoft.Win32;
 using System.Windows.Forms;
 using veldaza.DallaVel.Model;
-using veldaza.DallaVel.Excel;
 using System.IO.Compression;
 using System.Windows.Interop;
 using veldaza.DallaVel.WPF.Model;
-using veldaza.DallaVel.WPF.UserControls.Evaluate;
 
 namespace veldaza.DallaVel.WPF.View.ClassCourse
 {

@@ -1,6 +1,7 @@
 using veldaza.DallaVel.Model;
 using veldaza.DallaVel.WPF.Command;
 using veldaza.DallaVel.WPF.View.Dialogs;
+using veldaza.ResLibrary.Model;
 using veldaza.Communication;
 using veldaza.UILibrary.Controls;
 using System;
@@ -51,7 +52,7 @@ namespace veldaza.DallaVel.WPF.View.More
                     // then Base64-encoded from UTF-8 bytes before being sent.
                     string signal = Globals.MacAddress + "÷" + Globals.AuthCode + "÷" + Globals.ComputerUser + "÷" + Globals.LoginUserInfo.UserId;
                     signal = Convert.ToBase64String(Encoding.UTF8.GetBytes(signal));
-                    CommandMeta command = TerminalPool.CommandList["GenerateCode"].SetValue(null, new GenerateCodeModel { VertifyCode = signal });
+                    CommandInfo command = TerminalPool.CommandList["GenerateCode"].SetValue(null, new GenerateCodeModel { VertifyCode = signal });
                     Globals.AuthNumber = TerminalPool.Write<string>(command);
                     // Authorization counts as valid only when the server returns a non-empty
                     // number. Null or empty means failure.

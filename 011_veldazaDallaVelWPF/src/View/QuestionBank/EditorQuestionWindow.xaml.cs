@@ -1,6 +1,5 @@
 using veldaza.DallaVel.WPF.Command;
 using veldaza.DallaVel.WPF.Model.QuestionBank;
-using veldaza.DallaVel.WPF.View.Material;
 using veldaza.DallaVel.WPF.ViewModel.QuestionBank;
 using System.Windows;
 using System.Windows.Controls;

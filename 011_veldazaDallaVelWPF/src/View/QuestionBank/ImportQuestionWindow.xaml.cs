@@ -1,4 +1,3 @@
-using veldaza.DallaVel.WPF.Model.Common;
 using veldaza.DallaVel.WPF.Model.QuestionBank;
 using veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity;
 using veldaza.DallaVel.WPF.ViewModel.QuestionBank;

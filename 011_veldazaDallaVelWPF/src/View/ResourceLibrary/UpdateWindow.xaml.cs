@@ -1,6 +1,5 @@
 using veldaza.DallaVel.Model;
 using veldaza.DallaVel.WPF.Control;
-using veldaza.DallaVel.WPF.Control.DataPager;
 using veldaza.DallaVel.WPF.ViewModel.ResourceLibrary;
 using veldaza.UILibrary.Controls;
 using ssk.Common;

@@ -9,7 +9,6 @@ using veldaza.DallaVel.WPF.ViewModel.ClassCourse.Student;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity;
 using veldaza.DallaVel.WPF.View.ClassCourse;
 using veldaza.DallaVel.WPF.View.ClassCourse.Student;
-using veldaza.DallaVel.WPF.View.ClassCourse.SubProjects;
 using veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity;
 using veldaza.Communication;
 using System;

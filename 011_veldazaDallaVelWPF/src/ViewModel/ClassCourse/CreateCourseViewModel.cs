@@ -2,6 +2,7 @@ using veldaza.DallaVel.Model;
 using veldaza.DallaVel.Model.WebModel2;
 using veldaza.DallaVel.Model.WebModel2.MyCourse;
 using veldaza.DallaVel.Model.WebModel2.MyCourse.Training;
+using TaskFileEnum = veldaza.CloudCude.Evaluate.Model.TaskFileEnum;
 using veldaza.DallaVel.WPF.Command;
 using veldaza.DallaVel.WPF.Control;
 using veldaza.DallaVel.WPF.Model;

@@ -1,7 +1,6 @@
 using veldaza.DallaVel.WPF.Command;
 using veldaza.DallaVel.WPF.Control;
 using veldaza.DallaVel.WPF.Model.CoursePackage.Student;
-using veldaza.DallaVel.WPF.Model.Student;
 using veldaza.DallaVel.WPF.View.ClassCourse.CreateCourse;
 using veldaza.UILibrary.Controls;
 using System;
@@ -12,9 +11,7 @@ using veldaza.DallaVel.WPF.Model;
 using veldaza.DallaVel.Model.WebModel2.MyCourse;
 using veldaza.DallaVel.Model;
 using System.Collections.ObjectModel;
-using veldaza.CloudCude.Evaluate;
 using System.IO;
-using veldaza.DallaVel.WPF.Model.MyCourse;
 using veldaza.Communication;
 
 namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse

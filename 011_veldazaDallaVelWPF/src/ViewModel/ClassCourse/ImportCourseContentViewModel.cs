@@ -3,8 +3,6 @@ using veldaza.DallaVel.WPF.Model;
 using veldaza.DallaVel.WPF.Model.CloudCoursePackage;
 using veldaza.DallaVel.WPF.Model.CoursePackage;
 using veldaza.DallaVel.WPF.View.ClassCourse.CreateCourse;
-using veldaza.DallaVel.WPF.View.Public;
-using veldaza.DallaVel.WPF.ViewModel.Course;
 using veldaza.Communication;
 using System;
 using System.Collections.Generic;

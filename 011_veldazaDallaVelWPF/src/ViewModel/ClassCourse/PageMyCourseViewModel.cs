@@ -21,11 +21,7 @@ using System.Net;
 using System.Runtime.Remoting.Messaging;
 using veldaza.DallaVel.WPF.Command;
 using veldaza.DallaVel.WPF.Control;
-using veldaza.DallaVel.WPF.View.Simi.Chat;
-using veldaza.DallaVel.WPF.View.Simi.GroupChat;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project;
-using veldaza.DallaVel.WPF.ViewModel.Simi;
-using veldaza.CloudCude.Evaluate.Common;
 using veldaza.Transmission;
 using log4net;
 using veldaza.UILibrary.Controls;
@@ -405,7 +401,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                 // The public flag decides both the local-existence check and the save file name,
                 // so it is worked out once and reused.
                 bool isPublic = CommonMethod.GetIsPublic(model.ResOwner);
-                string localPath = CommonMethod.LocalFileIsExists(model.Hash, model.Type, isPublic, model.Id);
+                var localPath = CommonMethod.LocalFileIsExists(model.Hash, model.Type, isPublic, model.Id);
                 // DownloadModel repeats the local-file check, so it also skips existing files when
                 // called on its own.
                 if (localPath != null)
@@ -852,7 +848,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                                         {
                                             Element.Dispatcher.Invoke(new Action(() =>
                                             {
-                                                Authorization win = new Authorization();
+                                                View.More.Authorization win = new View.More.Authorization();
                                                 win.Owner = Globals.mainWindowNew;
 
                                                 win.ShowDialog();
@@ -866,7 +862,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                                     foreach (var model in resultRes.Result)
                                     {
                                         //判断文件是否已下载
-                                        string localPath = CommonMethod.LocalFileIsExists(model.Hash, model.Type, CommonMethod.GetIsPublic(model.ResOwner), model.Id);
+                                        var localPath = CommonMethod.LocalFileIsExists(model.Hash, model.Type, CommonMethod.GetIsPublic(model.ResOwner), model.Id);
                                         // A resource already present locally is not queued again.
                                         if (localPath != null)
                                         {

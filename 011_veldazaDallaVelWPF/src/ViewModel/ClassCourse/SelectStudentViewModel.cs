@@ -7,12 +7,10 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using veldaza.DallaVel.WPF.View;
-using veldaza.DallaVel.WPF.Model.CourseEditorContent;
 using veldaza.DallaVel.WPF.Command;
 using System.Collections.ObjectModel;
 using veldaza.UILibrary.Controls;
 using veldaza.DallaVel.Model.WebModel2.MyCourse;
-using veldaza.DallaVel.Model.MyCourse;
 using veldaza.Communication;
 using System.Diagnostics;
 

@@ -1,17 +1,10 @@
 using veldaza.DallaVel.Model;
 using veldaza.DallaVel.Model.Common;
-using veldaza.DallaVel.WPF.Api.CloudCoursePackage;
-using veldaza.DallaVel.WPF.Api.Dictionary;
-using veldaza.DallaVel.WPF.Api.Share;
 using veldaza.DallaVel.WPF.Common;
 using veldaza.DallaVel.WPF.Control;
 using veldaza.DallaVel.WPF.Model;
 using veldaza.DallaVel.WPF.Model.CloudCoursePackage;
-using veldaza.DallaVel.WPF.Model.Common;
-using veldaza.DallaVel.WPF.Views.PageViews;
-using veldaza.DallaVel.WPF.Views.Windows;
 using veldaza.Communication;
-using veldaza.Communication.CommunicationModel;
 using veldaza.Transmission;
 using log4net;
 using System;

@@ -1,6 +1,4 @@
 using veldaza.DallaVel.WPF.Model.CloudCoursePackage;
-using veldaza.DallaVel.WPF.Model.PlatformSetting;
-using veldaza.DallaVel.WPF.Model.UserLogin;
 using veldaza.DallaVel.WPF.View.CloudCoursePackage;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse;
 using veldaza.UILibrary.Controls;
@@ -14,7 +12,6 @@ using System.Windows.Input;
 using veldaza.DallaVel.WPF.Common;
 using veldaza.DallaVel.WPF.Control;
 using veldaza.DallaVel.WPF.View.ClassCourse.CreateCourse;
-using veldaza.DallaVel.Model.WebModel2.CloudCoursePackage.LearningResOrTask.Output;
 
 namespace veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage
 {

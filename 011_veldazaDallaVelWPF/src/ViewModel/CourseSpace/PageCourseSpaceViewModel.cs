@@ -5,7 +5,6 @@ using veldaza.DallaVel.WPF.Model.CourseSpace;
 using veldaza.DallaVel.WPF.View.More;
 using veldaza.UILibrary.Controls;
 using veldaza.CloudCude.Evaluate;
-using veldaza.CloudCude.Evaluate.Web.Admin;
 using veldaza.Communication;
 using veldaza.Communication.Services;
 using veldaza.Transmission;
@@ -1434,7 +1433,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.CourseSpace
                         fs.Position = fs.Length - 8;
                         byte[] bufferString = new byte[8];
                         fs.Read(bufferString, 0, 8);
-                        if (Encoding.Unicode.GetString(bufferString) == Encoding.Unicode.GetString(Communication.SouceLoad.BUFFER_NE) || Encoding.Unicode.GetString(bufferString) == Encoding.Unicode.GetString(Communication.SouceLoad.BUFFER_ND))
+                        if (Encoding.Unicode.GetString(bufferString) == Encoding.Unicode.GetString(ResLibrary.Control.SouceLoad.BUFFER_NE) || Encoding.Unicode.GetString(bufferString) == Encoding.Unicode.GetString(ResLibrary.Control.SouceLoad.BUFFER_ND))
                         {
                             byte[] pwdBuffer = new byte[32];
                             // The 9 bytes just before the 8-byte trailer decide where the 32-byte
@@ -1460,7 +1459,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.CourseSpace
                                 fs.Read(pwdBuffer, 0, 32);
                             }
                             string pwdString = Encoding.Unicode.GetString(pwdBuffer);
-                            string portString = Encoding.Unicode.GetString(Communication.SouceLoad.NEW_SECURITY);
+                            string portString = Encoding.Unicode.GetString(ResLibrary.Control.SouceLoad.NEW_SECURITY);
                             // A marked file uploads only if its key block equals the configured
                             // buffer. A mismatch adds to uploadCountError and stops here. A .jgr
                             // file with neither marker goes on to the upload.

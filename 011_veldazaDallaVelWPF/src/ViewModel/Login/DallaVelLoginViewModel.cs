@@ -14,7 +14,8 @@ using log4net;
 using Newtonsoft.Json;
 using veldaza.DallaVel.Model.WebModel2;
 using System.Threading;
-using veldaza.DallaVel.Model.WebModel2.Login;
+using veldaza.Communication.Model;
+using LoginModel = veldaza.ResLibrary.Control.UserCommand.LoginModel;
 
 namespace veldaza.DallaVel.WPF.ViewModel.Login
 {

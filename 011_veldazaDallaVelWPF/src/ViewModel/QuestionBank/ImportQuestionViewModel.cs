@@ -1,7 +1,6 @@
 using veldaza.DallaVel.Model;
+using RelayCommand = veldaza.DallaVel.WPF.Control.RelayCommand;
 using veldaza.DallaVel.WPF.Model;
-using veldaza.DallaVel.WPF.Model.Business;
-using veldaza.DallaVel.WPF.Model.Ending;
 using veldaza.DallaVel.WPF.Model.QuestionBank;
 using veldaza.DallaVel.WPF.View.Dialogs;
 using veldaza.Communication;

@@ -1,10 +1,8 @@
 using veldaza.DallaVel.WPF.Common;
 using veldaza.DallaVel.WPF.Control;
-using veldaza.DallaVel.WPF.Function;
 using veldaza.DallaVel.WPF.Model;
 using veldaza.DallaVel.WPF.Model.QuestionBank;
 using veldaza.DallaVel.WPF.View;
-using veldaza.DallaVel.WPF.View.Configs;
 using veldaza.DallaVel.WPF.View.Dialogs;
 using veldaza.DallaVel.WPF.View.QuestionBank;
 using veldaza.Communication;

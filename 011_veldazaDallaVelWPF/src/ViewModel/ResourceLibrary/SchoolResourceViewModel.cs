@@ -1,4 +1,5 @@
 using veldaza.DallaVel.Model;
+using RelayCommand = veldaza.DallaVel.WPF.Control.RelayCommand;
 using veldaza.DallaVel.Model.WebModel;
 using veldaza.DallaVel.WPF.Command;
 using veldaza.DallaVel.WPF.Common;
@@ -706,7 +707,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
                         {
                             if (!Globals.AuthValid)
                             {
-                                Authorization authorization = new Authorization();
+                                View.More.Authorization authorization = new View.More.Authorization();
                                 authorization.Owner = Globals.mainWindowNew;
                                 authorization.ShowDialog();
                             }

@@ -2,7 +2,6 @@ using veldaza.DallaVel.Model;
 using veldaza.DallaVel.Model.WebModel;
 using veldaza.DallaVel.WPF.Command;
 using veldaza.DallaVel.WPF.Common;
-using veldaza.DallaVel.WPF.Dialog;
 using System.IO;
 using System;
 using System.Collections.Generic;
@@ -240,14 +239,14 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
             }
         }
 
-        veldaza.DallaVel.Model.RelayCommand selectThumbnail = null;
+        veldaza.DallaVel.WPF.Control.RelayCommand selectThumbnail = null;
         public ICommand SelectThumbnail
         {
             get
             {
                 if ( selectThumbnail == null )
                 {
-                    selectThumbnail = new veldaza.DallaVel.Model.RelayCommand( new Action<object>( param => {
+                    selectThumbnail = new veldaza.DallaVel.WPF.Control.RelayCommand( new Action<object>( param => {
                         OpenFileDialog openFileDialog = new OpenFileDialog( );
                         openFileDialog.Filter = FileDialogFilter.PictureFilter;
                         if ( openFileDialog.ShowDialog( ) == DialogResult.OK )

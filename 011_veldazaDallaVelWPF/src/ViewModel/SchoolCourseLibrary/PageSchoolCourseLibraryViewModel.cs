@@ -2,7 +2,6 @@ using veldaza.DallaVel.WPF.Command;
 using veldaza.DallaVel.WPF.Control;
 using veldaza.DallaVel.WPF.Model;
 using veldaza.DallaVel.WPF.Model.SchoolCourseLibrary;
-using veldaza.DallaVel.WPF.View.Class;
 using veldaza.DallaVel.WPF.View.ClassCourse;
 using veldaza.DallaVel.WPF.View.SchoolCourseLibrary;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse;

@@ -1,4 +1,3 @@
-using veldaza.DallaVel.Model.WebModel.Course;
 
 namespace veldaza.DallaVel.WPF.Model.CoursePackage.Student
 {

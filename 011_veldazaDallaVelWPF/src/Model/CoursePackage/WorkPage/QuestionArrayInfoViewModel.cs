@@ -1,7 +1,4 @@
-using veldaza.DallaVel.WPF.Utility;
 using veldaza.DallaVel.Model.WebModel2.MyCourse;
-using veldaza.DallaVel.WPF.Model.QuestionArray;
-using veldaza.Transmission.Utility;
 using log4net;
 using Newtonsoft.Json;
 using ssk.Model;

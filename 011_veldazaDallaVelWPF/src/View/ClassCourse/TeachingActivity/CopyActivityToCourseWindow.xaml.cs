@@ -74,7 +74,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
             {
                                   
                 var result = Communication.TerminalPool.Read<ResultResponseModel<object>>(Communication.TerminalPool.CommandList["CopyExercise"].
-                        SetValue(inData: new CopyExerciseModel { ExerciseId = activityID, TargetCourseId = courseID }));
+                        SetValue(obj: new CopyExerciseModel { ExerciseId = activityID, TargetCourseId = courseID }));
 
                 this.Dispatcher.Invoke(new Action(() =>
                 {

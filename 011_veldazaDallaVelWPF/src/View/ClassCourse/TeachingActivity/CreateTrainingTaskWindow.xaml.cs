@@ -93,7 +93,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
             // back through the Dispatcher.
             Task.Factory.StartNew(() =>
             {
-                var result = TerminalPool.Read<Model.ResultResponseModel<int>>(TerminalPool.CommandList["CreatePTTask"].SetValue(body: createModel).SetLogArgs(operationSystem: Globals.OperationSystem, softVersion: Globals.SoftVersion, 
+                var result = TerminalPool.Read<Model.ResultResponseModel<int>>(TerminalPool.CommandList["CreatePTTask"].SetValue(obj: createModel).SetLogArgs(operationSystem: Globals.OperationSystem, softVersion: Globals.SoftVersion, 
                     sourceClassify: "我的课群", logContent: createModel.Name));
                 this.Dispatcher.Invoke(() =>
                 {

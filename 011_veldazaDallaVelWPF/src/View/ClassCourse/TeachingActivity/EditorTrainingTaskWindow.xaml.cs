@@ -110,7 +110,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
             loading.Visibility = Visibility.Visible;
             Task.Factory.StartNew(() =>
             {
-                var result = TerminalPool.Read<Model.ResultResponseModel<int>>(TerminalPool.CommandList["UpdatePTTask"].SetValue(body: updateModel).SetLogArgs(operationSystem: Globals.OperationSystem, softVersion: Globals.SoftVersion,
+                var result = TerminalPool.Read<Model.ResultResponseModel<int>>(TerminalPool.CommandList["UpdatePTTask"].SetValue(obj: updateModel).SetLogArgs(operationSystem: Globals.OperationSystem, softVersion: Globals.SoftVersion,
                     sourceClassify: "我的课群", logContent: updateModel.Name));
                 this.Dispatcher.Invoke(() =>
                 {

@@ -12,7 +12,6 @@ using veldaza.DallaVel.WPF.Model;
 using veldaza.DallaVel.WPF.Model.TrainingTask;
 using veldaza.Communication;
 using veldaza.Transmission;
-using veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity.PlayerVideo;
 
 namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
 {

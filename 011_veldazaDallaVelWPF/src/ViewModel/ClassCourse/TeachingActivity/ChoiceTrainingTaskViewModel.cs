@@ -1,7 +1,6 @@
 using Microsoft.Win32;
 using veldaza.DallaVel.WPF.Common;
 using veldaza.DallaVel.WPF.Model.CloudTrainingPackage;
-using veldaza.DallaVel.WPF.View.MyCourseView;
 using veldaza.Transmission;
 using System;
 using System.Collections.Generic;

@@ -117,10 +117,10 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
             }
         }
 
-        veldaza.DallaVel.Model.RelayCommand _addImageCommand = null;
-        veldaza.DallaVel.Model.RelayCommand _removeImageCommand = null;
-        veldaza.DallaVel.Model.RelayCommand _confirmCommand = null;
-        veldaza.DallaVel.Model.RelayCommand _cancelCommand = null;
+        veldaza.DallaVel.WPF.Control.RelayCommand _addImageCommand = null;
+        veldaza.DallaVel.WPF.Control.RelayCommand _removeImageCommand = null;
+        veldaza.DallaVel.WPF.Control.RelayCommand _confirmCommand = null;
+        veldaza.DallaVel.WPF.Control.RelayCommand _cancelCommand = null;
 
         /// <summary>
         /// taskId 0 means create a new homework. Any other value loads that task's details
@@ -179,7 +179,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
             {
                 if (_addImageCommand == null)
                 {
-                    _addImageCommand = new veldaza.DallaVel.Model.RelayCommand((param) =>
+                    _addImageCommand = new veldaza.DallaVel.WPF.Control.RelayCommand((param) =>
                     {
                         try
                         {
@@ -224,7 +224,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
             {
                 if (_removeImageCommand == null)
                 {
-                    _removeImageCommand = new veldaza.DallaVel.Model.RelayCommand((param) =>
+                    _removeImageCommand = new veldaza.DallaVel.WPF.Control.RelayCommand((param) =>
                     {
                         TaskImgModel existing = param as TaskImgModel;
                         // The id is recorded before the model leaves the list.
@@ -243,7 +243,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
             {
                 if (_confirmCommand == null)
                 {
-                    _confirmCommand = new veldaza.DallaVel.Model.RelayCommand((p) =>
+                    _confirmCommand = new veldaza.DallaVel.WPF.Control.RelayCommand((p) =>
                     {
                         //显示loading
                         LoadingVisibility = Visibility.Visible;
@@ -260,7 +260,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
             {
                 if (_cancelCommand == null)
                 {
-                    _cancelCommand = new veldaza.DallaVel.Model.RelayCommand((p) =>
+                    _cancelCommand = new veldaza.DallaVel.WPF.Control.RelayCommand((p) =>
                     {
                         DialogResult = true;
                     });

@@ -3,6 +3,7 @@ using veldaza.DallaVel.WPF.Control;
 using veldaza.DallaVel.WPF.Model.CoursePackage.TeachingActivity;
 using veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity;
 using veldaza.Communication;
+using veldaza.Communication.Model;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -5,12 +5,10 @@ using System.Windows;
 using System.Windows.Input;
 using veldaza.DallaVel.Model;
 using veldaza.DallaVel.Model.WebModel2.MyCourse;
-using veldaza.DallaVel.WPF.Framework;
 using veldaza.DallaVel.WPF.Model;
 using veldaza.DallaVel.WPF.Model.Course;
 using veldaza.DallaVel.WPF.View;
 using veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity;
-using veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity.TestActivityMgmt;
 using veldaza.Communication.Services;
 using ActivityTypeEnum = veldaza.DallaVel.Model.WebModel2.MyCourse.ActivityTypeEnum;
 
@@ -206,7 +204,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                     this.PageIndex < 1 ? pageIndex : PageIndex - 1,
                     this.PageSize,
                     status,
-                    actionResult: (GetEducationActivityPageOutputModel result) =>
+                    action: (GetEducationActivityPageOutputModel result) =>
                     {
                         var model = result;
                         // ActivityViewModels is bound to the UI, so it must be rebuilt on the
@@ -259,7 +257,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
         /// <summary>
         /// 创建活动命令
         /// </summary>
-        private veldaza.DallaVel.Model.RelayCommand _createActivity = null;
+        private veldaza.DallaVel.WPF.Control.RelayCommand _createActivity = null;
         /// <summary>
         /// Created once on first read. It opens the create dialog for this list's type and reloads
         /// only after a confirmed save. A type with no case here, such as ActivityList, does
@@ -271,7 +269,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
             {
                 if (this._createActivity == null)
                 {
-                    this._createActivity = new veldaza.DallaVel.Model.RelayCommand(
+                    this._createActivity = new veldaza.DallaVel.WPF.Control.RelayCommand(
                         new System.Action<object>((object param) =>
                         {
                             switch (this.activityTypeEnum)
@@ -355,7 +353,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
         /// <summary>
         /// 创建测试练习命令
         /// </summary>
-        private veldaza.DallaVel.Model.RelayCommand _createTestExercise = null;
+        private veldaza.DallaVel.WPF.Control.RelayCommand _createTestExercise = null;
         /// <summary>
         /// The command parameter must hold the numeric value of a CreateTestMode member; a string
         /// such as "1" also converts. A null parameter converts to 0, and a non-numeric string
@@ -367,7 +365,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
             {
                 if (this._createTestExercise == null)
                 {
-                    this._createTestExercise = new veldaza.DallaVel.Model.RelayCommand(
+                    this._createTestExercise = new veldaza.DallaVel.WPF.Control.RelayCommand(
                         new System.Action<object>((object param) =>
                         {
                             CreateTestMode model = (CreateTestMode)Convert.ToInt32(param);

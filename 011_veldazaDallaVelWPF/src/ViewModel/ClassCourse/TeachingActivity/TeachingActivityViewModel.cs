@@ -1,16 +1,10 @@
 using veldaza.DallaVel.Model;
 using veldaza.DallaVel.Model.WebModel2.MyCourse;
-using veldaza.DallaVel.WPF.Control.MultilingualResource;
-using veldaza.DallaVel.WPF.Framework.Config;
-using veldaza.DallaVel.WPF.Framework.Net;
 using veldaza.DallaVel.WPF.Model;
 using veldaza.DallaVel.WPF.Model.Course;
-using veldaza.DallaVel.WPF.Model.Course.TrainingTaskMgmt;
 using veldaza.DallaVel.WPF.View;
 using veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity;
-using veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity.TestActivityMgmt;
 using veldaza.Communication.Services;
-using veldaza.UILibrary.Message;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
@@ -325,7 +319,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
             // Unlike TeachingActivityItemViewModel, this request is issued on the calling thread.
             // Only the callback is moved to the dispatcher.
             vecMyCourseGroupActivityServices.GetEducationActivityPage(CourseID, type, pageindex, PageSize, null,
-                actionResult:(GetEducationActivityPageOutputModel result) =>
+                action:(GetEducationActivityPageOutputModel result) =>
             {
                 GetEducationActivityPageOutputModel model = result;
                 Application.Current.Dispatcher.Invoke(new Action(() =>

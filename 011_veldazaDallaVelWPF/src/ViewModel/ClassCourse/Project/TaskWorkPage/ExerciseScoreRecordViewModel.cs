@@ -1,12 +1,8 @@
-using ExcelReport;
 using ExcelUtility;
 using ExcelUtility.Base;
 using veldaza.DallaVel.WPF.Control;
-using veldaza.DallaVel.WPF.Helper;
 using veldaza.DallaVel.WPF.Model;
 using veldaza.DallaVel.WPF.Model.Course;
-using veldaza.DallaVel.WPF.Model.CoursePackage.TestPage;
-using veldaza.DallaVel.WPF.Model.CoursePackage.TimeAxis;
 using veldaza.DallaVel.WPF.Model.CoursePackage.WorkPage;
 using veldaza.DallaVel.WPF.Model.QuestionBank;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity;

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Specialized;
+using veldaza.DallaVel.WPF.Model;
+
+namespace veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage
+{
+    /// <summary>
+    /// The cloud course package tab's view of one package: its folders, resources and tasks, with
+    /// the same loading and downloads as the import dialog's (ImportCloudCoursePackageItemViewModel),
+    /// kept in an instance of its own so that the tab and the dialog do not share a selection. A
+    /// package the school has on trial lends its trial state and end to each item listed, so that
+    /// their downloads are trial downloads.
+    /// </summary>
+    public class CloudCoursePackageItemViewModel : ImportCloudCoursePackageItemViewModel
+    {
+        private int trialStatus;
+        private DateTime trialEndTime;
+
+        /// <summary>
+        /// Backs Instance. Each instance subscribes to the download pool's events, so call
+        /// UnSubscribe on the old one before replacing it.
+        /// </summary>
+        public static new CloudCoursePackageItemViewModel _instance;
+
+        public static new CloudCoursePackageItemViewModel Instance
+        {
+            get
+            {
+                if (_instance == null)
+                {
+                    _instance = new CloudCoursePackageItemViewModel();
+                }
+                return _instance;
+            }
+            set
+            {
+                _instance = value;
+            }
+        }
+
+        public CloudCoursePackageItemViewModel()
+        {
+            ResourceOrFolderModelList.CollectionChanged += ResourceOrFolderModelList_CollectionChanged;
+        }
+
+        /// <summary>Loads the package, whose trial state (0 bought, 1 trial) and trial end its items take.</summary>
+        public void IntializeData(int coursePackageID, string name, int trialStatus, DateTime endDatetime)
+        {
+            this.trialStatus = trialStatus;
+            trialEndTime = endDatetime;
+            IntializeData(coursePackageID, name);
+        }
+
+        private void ResourceOrFolderModelList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            foreach (ResourceOrFolderModel model in e.NewItems ?? new ResourceOrFolderModel[0])
+            {
+                model.TrialStatus = trialStatus;
+                model.TrialEndTime = trialEndTime;
+            }
+        }
+    }
+}
