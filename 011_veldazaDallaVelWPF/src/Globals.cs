@@ -64,10 +64,10 @@ namespace veldaza.DallaVel.WPF
         public static readonly string windowPath = Environment.GetFolderPath(Environment.SpecialFolder.Windows);
 
         /// <summary>
-        /// Directory of the running executable: everything before the last backslash, so
+        /// Directory of the running executable: everything before the last path separator, so
         /// "C:\App\x.exe" gives "C:\App".
         /// </summary>
-        public static readonly string appStartupPath = Process.GetCurrentProcess().MainModule.FileName.Substring(0, Process.GetCurrentProcess().MainModule.FileName.LastIndexOf("\\"));
+        public static readonly string appStartupPath = Process.GetCurrentProcess().MainModule.FileName.Substring(0, Process.GetCurrentProcess().MainModule.FileName.LastIndexOf(Path.DirectorySeparatorChar));
 
         /// <summary>
         /// Roaming application data folder; the cache and login paths below all sit under it.

@@ -59,7 +59,7 @@ namespace PlatformServer.Routes
             return user;
         }
 
-        static JObject WithoutPassword(JObject user)
+        internal static JObject WithoutPassword(JObject user)
         {
             var result = (JObject)user.DeepClone();
             result.Remove("Password");

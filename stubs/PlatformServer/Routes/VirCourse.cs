@@ -95,6 +95,7 @@ namespace PlatformServer.Routes
         /// that the client then polls with and the phone confirms.
         /// </summary>
         [Route("VirAccount/GetJsonQRCode", Reply.Raw, Anonymous = true)]
+        [Route("QRCode/GetJsonQRCode", Reply.Raw, Anonymous = true)]
         static object GetJsonQRCode(Call call)
         {
             string connectionId = Guid.NewGuid().ToString("N");
@@ -123,6 +124,7 @@ namespace PlatformServer.Routes
 
         /// <summary>The phone app's call (not 005's): the signed-in user confirms the scanned code.</summary>
         [Route("VirAccount/ScanQRCode", Reply.Raw)]
+        [Route("QRCode/ScanQRCode", Reply.Raw)]
         static object ScanQRCode(Call call)
         {
             JObject code = QRCode(call);

@@ -12,11 +12,19 @@ namespace System.Windows
 {
     public enum Visibility { Visible, Hidden, Collapsed }
 
-    /// <summary>The base of the training centre's App (009), whose start code runs without it.</summary>
-    public class Application
+    /// <summary>
+    /// The base of the training centre's App (009), whose start code runs without it, and of the
+    /// teacher client's (011), whose code reaches its UI thread through Current's dispatcher.
+    /// </summary>
+    public class Application : Threading.DispatcherObject
     {
+        public static Application Current { get; set; }
+
         protected virtual void OnStartup(StartupEventArgs e) { }
         protected virtual void OnExit(ExitEventArgs e) { }
+
+        /// <summary>A control's XAML (InitializeComponent): none is loaded here.</summary>
+        public static void LoadComponent(object component, Uri resourceLocator) { }
     }
 
     public class StartupEventArgs : EventArgs { }
@@ -104,7 +112,11 @@ namespace System.Windows.Media.Imaging
 
 namespace System.Windows.Controls
 {
-    public class ContentControl { }
+    public class ContentControl : FrameworkElement { }
+
+    /// <summary>A part of the resource player's (017) controls, which its tests load but never build
+    /// (their bases, Window and UserControl, are declared in Use/UseFixture.cs).</summary>
+    public class Border { }
 }
 
 namespace veldaza.Tests.Evaluate

@@ -11,6 +11,7 @@ using PlatformServer;
 using veldaza.DallaVel.Core;
 using veldaza.DallaVel.Core.ApiData;
 using veldaza.DallaVel.Model;
+using FileInfo = System.IO.FileInfo;
 using veldaza.DallaVel.TrainingCenter.ViewModel;
 using veldaza.Tests.Evaluate;
 using Xunit;
@@ -108,8 +109,8 @@ namespace veldaza.Tests.TrainingCenter
                 Exception shown = Export(file);
                 // The success box ("导出成功!") comes last; it is a WPF window, which can't open here.
                 Assert.IsAssignableFrom<TypeLoadException>(shown.InnerException);
-                Assert.Contains("System.Windows.Window", shown.InnerException.Message);
-                using (var package = new ExcelPackage(new System.IO.FileInfo(file)))
+                Assert.Contains("PresentationFramework", shown.InnerException.Message);
+                using (var package = new ExcelPackage(new FileInfo(file)))
                 {
                     ExcelWorksheet sheet = package.Workbook.Worksheets[1];
                     Assert.Equal(new[] { "项目名称", "实训类型", "平均分", "合格率", "考核日期" }, Enumerable.Range(1, 5).Select(c => sheet.Cells[1, c].Text));

@@ -1,0 +1,111 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Threading;
+using Mono.Cecil;
+using Mono.Cecil.Cil;
+using Newtonsoft.Json.Linq;
+using veldaza.Tests.Evaluate;
+
+// Test-only declarations of the WPF types of the teacher client's main window's fields (beside
+// those of EvaluateFixture.cs and Use/UseFixture.cs), so that the window's class loads. Nothing
+// here is WPF.
+namespace System.Windows.Controls
+{
+    public class Frame : ContentControl { }
+}
+
+namespace System.Windows.Controls.Primitives
+{
+    public class ToggleButton : FrameworkElement { }
+}
+
+namespace System.Windows.Shapes
+{
+    public class Path : FrameworkElement { }
+}
+
+namespace veldaza.Tests.TeacherClient
+{
+    /// <summary>
+    /// Loads the teacher client (011) for its tests. The client reaches its UI thread with
+    /// Dispatcher.Invoke(Action), which Mono's WindowsBase lacks, so every method that calls it
+    /// fails to compile there. The test project does not copy 011 (Private="false"): this fixture
+    /// answers its load with 011's own build, each of those calls turned into a call of Invoke
+    /// below, which runs the action at once on the calling thread, as WPF does on the UI thread.
+    /// 011's other libraries come from its output folder; EvaluateFixture's declarations stand in
+    /// for WPF. Application.Current is set, as the program's App sets it.
+    /// </summary>
+    public static class TeacherClientFixture
+    {
+        static readonly string output;
+
+        static TeacherClientFixture()
+        {
+            new EvaluateFixture();
+            // This project's output is tests/veldaza.Tests/bin/<configuration>/<framework>/; 011's is the same below its folder.
+            string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\');
+            string framework = Path.GetFileName(bin), configuration = Path.GetFileName(Path.GetDirectoryName(bin));
+            output = Path.GetFullPath(Path.Combine(bin, "../../../../../011_veldazaDallaVelWPF/bin", configuration, framework));
+            AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
+            {
+                string name = new AssemblyName(args.Name).Name;
+                if (name == "veldaza.DallaVel.WPF")
+                    return Rewritten(Path.Combine(output, name + ".exe"));
+                string file = Path.Combine(output, name + ".dll");
+                return File.Exists(file) ? Assembly.LoadFrom(file) : null;
+            };
+            Application.Current = new Application();
+        }
+
+        /// <summary>Makes sure the fixture is in place before a test names 011's types.</summary>
+        public static void Load()
+        {
+        }
+
+        public static void Invoke(Dispatcher dispatcher, Action action)
+        {
+            action();
+        }
+
+        static Assembly Rewritten(string file)
+        {
+            using (ModuleDefinition module = ModuleDefinition.ReadModule(file))
+            {
+                MethodReference invoke = module.ImportReference(typeof(TeacherClientFixture).GetMethod(nameof(Invoke)));
+                foreach (MethodDefinition method in module.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody))
+                    foreach (Instruction instruction in method.Body.Instructions)
+                        if (instruction.Operand is MethodReference called && called.Name == "Invoke" && called.DeclaringType.FullName == "System.Windows.Threading.Dispatcher"
+                            && called.Parameters.Count == 1 && called.Parameters[0].ParameterType.FullName == "System.Action")
+                        {
+                            instruction.OpCode = OpCodes.Call;
+                            instruction.Operand = invoke;
+                        }
+                var image = new MemoryStream();
+                module.Write(image);
+                return Assembly.Load(image.ToArray());
+            }
+        }
+
+        /// <summary>The seeded user of that name in the platform stand-in's store.</summary>
+        public static JObject User(string userName)
+        {
+            return PlatformServer.Server.Data.List("users").OfType<JObject>().First(u => (string)u["UserName"] == userName);
+        }
+
+        /// <summary>Grants or withdraws the paid client right "0001" of the teacher client for the seeded school.</summary>
+        public static void GrantClient(bool granted)
+        {
+            lock (PlatformServer.Server.Data)
+                foreach (JObject user in PlatformServer.Server.Data.List("users").OfType<JObject>())
+                {
+                    var clients = (JArray)user["EnterpriseAuthClients"];
+                    clients.Where(c => (string)c == "0001").ToList().ForEach(c => c.Remove());
+                    if (granted)
+                        clients.Add("0001");
+                }
+        }
+    }
+}
