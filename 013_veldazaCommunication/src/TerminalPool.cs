@@ -71,6 +71,8 @@ namespace veldaza.Communication
             CommandList.Add("GetCubeSchoolResourceForTask", new CommandInfo("GetCubeSchoolResourceForTask", null, EnumCommandAction.Read, string.Format("{0}api/DallaVel/GetCubeSchoolResourceForTask?parentId={{0}}&cubeMajorId={{1}}&isTrial={{2}}", WebApiAddress2), "", null, "GET"));
             CommandList.Add("GetVECMajorsList", new CommandInfo("GetVECMajorsList", null, EnumCommandAction.Read, WebApiAddress2 + "api/VECMajor/GetVECMajorsList?updatetime={0}", "", null, "GET"));
             CommandList.Add("GetCubeSchoolResource", new CommandInfo("GetCubeSchoolResource", null, EnumCommandAction.Read, string.Format("{0}api/DallaVel/GetCubeSchoolResource?parentId={{0}}&cubeMajorId={{1}}&isTrial={{2}}", WebApiAddress2), "", null, "Get"));
+            // 011's DataPool: the user's own space resources under a parent, as InsertCubeResource/DeleteCubeResource name them.
+            CommandList.Add("GetCubeResource", new CommandInfo("GetCubeResource", null, EnumCommandAction.Read, string.Format("{0}api/DallaVel/GetCubeResource?parentId={{0}}", WebApiAddress2), "", null, "Get"));
             CommandList.Add("AddVECResources", new CommandInfo("AddVECResources", null, EnumCommandAction.Write, string.Format("{0}api/DallaVel/AddVECResourcesBase64", WebApiAddress2), "", null, "POST"));
             CommandList.Add("UpdateVECResources", new CommandInfo("UpdateVECResources", null, EnumCommandAction.Write, string.Format("{0}api/DallaVel/UpdateVECResources", WebApiAddress2), "", null, "POST"));
             CommandList.Add("DeleteVECResourcesBase64", new CommandInfo("DeleteVECResourcesBase64", null, EnumCommandAction.Write, string.Format("{0}api/DallaVel/DeleteVECResourcesBase64?id={{0}}", WebApiAddress2), "", null, "GET"));
