@@ -1,6 +1,7 @@
 using veldaza.DallaVel.Model;
 using veldaza.DallaVel.Model.WebModel;
-using veldaza.DallaVel.Model.WebModel2.Login;
+using veldaza.Communication.Model;
+using AppLoginModel = veldaza.ResLibrary.Control.UserCommand.AppLoginModel;
 using veldaza.DallaVel.WPF.Command;
 using veldaza.DallaVel.WPF.Control;
 using veldaza.DallaVel.WPF.View.Login;
@@ -63,10 +64,10 @@ namespace veldaza.DallaVel.WPF
         public static readonly string windowPath = Environment.GetFolderPath(Environment.SpecialFolder.Windows);
 
         /// <summary>
-        /// Directory of the running executable: everything before the last backslash, so
+        /// Directory of the running executable: everything before the last path separator, so
         /// "C:\App\x.exe" gives "C:\App".
         /// </summary>
-        public static readonly string appStartupPath = Process.GetCurrentProcess().MainModule.FileName.Substring(0, Process.GetCurrentProcess().MainModule.FileName.LastIndexOf("\\"));
+        public static readonly string appStartupPath = Process.GetCurrentProcess().MainModule.FileName.Substring(0, Process.GetCurrentProcess().MainModule.FileName.LastIndexOf(Path.DirectorySeparatorChar));
 
         /// <summary>
         /// Roaming application data folder; the cache and login paths below all sit under it.

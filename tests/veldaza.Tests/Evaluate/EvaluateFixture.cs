@@ -12,9 +12,14 @@ namespace System.Windows
 {
     public enum Visibility { Visible, Hidden, Collapsed }
 
-    /// <summary>The base of the training centre's App (009), whose start code runs without it.</summary>
-    public class Application
+    /// <summary>
+    /// The base of the training centre's App (009), whose start code runs without it, and of the
+    /// teacher client's (011), whose code reaches its UI thread through Current's dispatcher.
+    /// </summary>
+    public class Application : Threading.DispatcherObject
     {
+        public static Application Current { get; set; }
+
         protected virtual void OnStartup(StartupEventArgs e) { }
         protected virtual void OnExit(ExitEventArgs e) { }
 

@@ -11,6 +11,7 @@ using PlatformServer;
 using veldaza.DallaVel.Core;
 using veldaza.DallaVel.Core.ApiData;
 using veldaza.DallaVel.Model;
+using FileInfo = System.IO.FileInfo;
 using veldaza.DallaVel.TrainingCenter.ViewModel;
 using veldaza.Tests.Evaluate;
 using Xunit;
