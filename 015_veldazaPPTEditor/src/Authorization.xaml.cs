@@ -4,6 +4,8 @@ using System.Windows.Controls;
 using veldaza.ResLibrary;
 using veldaza.ResLibrary.Model;
 using veldaza.PPTEditor.Common;
+using veldaza.DallaVel.WPF.Command;
+using veldaza.DallaVel.WPF.View.Dialogs;
 using System.Text;
 
 namespace veldaza.PPTEditor

@@ -16,10 +16,4 @@ namespace veldaza.PPTEditor
         flash,
         other,
     }
-
-    public enum YunMessageBoxImageType
-    {
-        Right,
-        Error,
-    }
 }

@@ -9,11 +9,14 @@ using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Office.Tools.Ribbon;
 using Newtonsoft.Json;
 using veldaza.Communication;
-using veldaza.PPTEditor.BLL;
+using veldaza.Communication.Model;
+using veldaza.DallaVel.WPF.Command;
+using veldaza.DallaVel.WPF.Common;
 using veldaza.PPTEditor.Common;
-using veldaza.PPTEditor.Model;
 using veldaza.ResLibrary;
+using veldaza.ResLibrary.Control;
 using veldaza.ResLibrary.Model;
+using LoginModel = veldaza.ResLibrary.Control.UserCommand.LoginModel;
 
 namespace veldaza.PPTEditor
 {

@@ -1,5 +1,3 @@
-using veldaza.PPTEditor.BLL;
-using veldaza.PPTEditor.Model;
 using veldaza.ResLibrary;
 using veldaza.ResLibrary.Control;
 using veldaza.ResLibrary.Model;

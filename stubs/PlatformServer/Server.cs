@@ -62,6 +62,8 @@ namespace PlatformServer
         public JObject User { get; set; }
         /// <summary>The last segment of the path (the name a "folder/*" route serves).</summary>
         public string Name { get; set; }
+        /// <summary>The address asked for.</summary>
+        public Uri Url { get; set; }
 
         public int IntArg(string name)
         {
@@ -154,7 +156,7 @@ namespace PlatformServer
             string text;
             using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
                 text = reader.ReadToEnd();
-            var call = new Call { Query = request.QueryString, Body = text.Trim().Length == 0 ? null : JToken.Parse(text), Name = Uri.UnescapeDataString(path.Substring(folder + 1)) };
+            var call = new Call { Query = request.QueryString, Body = text.Trim().Length == 0 ? null : JToken.Parse(text), Name = Uri.UnescapeDataString(path.Substring(folder + 1)), Url = request.Url };
             object result;
             lock (Data)
             {

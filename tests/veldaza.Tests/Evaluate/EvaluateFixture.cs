@@ -40,11 +40,20 @@ namespace System.Windows
 
     public enum MessageBoxResult { None = 0, OK = 1, Cancel = 2, Yes = 6, No = 7 }
 
+    public enum MessageBoxButton { OK = 0, OKCancel = 1, YesNoCancel = 3, YesNo = 4 }
+
+    public enum MessageBoxImage { None = 0, Error = 16, Question = 32, Warning = 48, Information = 64 }
+
     public static class MessageBox
     {
         public static MessageBoxResult Show(string messageBoxText)
         {
             throw new InvalidOperationException("MessageBox: " + messageBoxText);
+        }
+
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
+        {
+            return Show(messageBoxText);
         }
     }
 }
@@ -107,7 +116,17 @@ namespace Microsoft.Win32
 
 namespace System.Windows.Media.Imaging
 {
-    public class BitmapImage { }
+    public enum BitmapCacheOption { OnDemand, OnLoad, None }
+
+    /// <summary>The PowerPoint add-in's (015) picture of the user: it keeps its stream.</summary>
+    public class BitmapImage : Freezable
+    {
+        public BitmapCacheOption CacheOption { get; set; }
+        public IO.Stream StreamSource { get; set; }
+        public void BeginInit() { }
+        public void EndInit() { }
+        protected override Freezable CreateInstanceCore() { return new BitmapImage(); }
+    }
 }
 
 namespace System.Windows.Controls
