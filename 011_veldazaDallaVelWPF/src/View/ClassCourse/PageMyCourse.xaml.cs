@@ -25,7 +25,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse
         void PageMyCourse_Loaded(object sender, RoutedEventArgs e)
         {
             //界面刷新的时候更新一下我的课程列表
-            if(!Common.Globals.IsInDesignMode(Window.GetWindow(this)))
+            if(!Globals.IsInDesignMode(Window.GetWindow(this)))
             this.DataContext = PageMyCourseViewModel.Instance;
         }
 

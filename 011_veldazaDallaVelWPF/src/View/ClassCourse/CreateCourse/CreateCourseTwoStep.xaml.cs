@@ -1,5 +1,4 @@
 using veldaza.DallaVel.WPF.Control;
-using veldaza.DallaVel.WPF.ViewModel.ClassCourse.CreateCourseNew;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;

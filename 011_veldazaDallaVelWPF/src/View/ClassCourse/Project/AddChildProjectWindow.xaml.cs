@@ -1,5 +1,4 @@
 using veldaza.DallaVel.WPF.Common;
-using veldaza.DallaVel.WPF.View.HelpCenter;
 using veldaza.UILibrary.Controls;
 using System.Windows;
 using System.Windows.Controls;

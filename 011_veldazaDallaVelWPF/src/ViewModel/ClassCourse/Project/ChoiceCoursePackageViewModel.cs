@@ -6,7 +6,6 @@ using veldaza.DallaVel.WPF.Model.CoursePackage;
 using veldaza.Communication;
 using veldaza.Transmission;
 using log4net;
-using veldaza.DallaVel.Model.JsonModel;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,7 +17,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Threading;
 using System.Collections.ObjectModel;
-using veldaza.DallaVel.WPF.Model.CourseWare;
 namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project
 {
     public class ChoiceCoursePackageViewModel : ViewModelBase
