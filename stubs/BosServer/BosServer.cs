@@ -87,6 +87,9 @@ namespace Stubs
             string host = req.Headers["Host"] ?? "";
             if (host.EndsWith(".images.example"))
                 raw = "/v1/" + host.Substring(0, host.IndexOf('.')) + raw.Split('@')[0];
+            // So does an object's address with an image style (KEY@s_1,w_100,h_100), as the teacher client reads course covers.
+            else if (req.HttpMethod == "GET")
+                raw = raw.Split('@')[0];
             int mark = raw.IndexOf('?');
             string path = mark < 0 ? raw : raw.Substring(0, mark), query = mark < 0 ? "" : raw.Substring(mark + 1);
             var args = query.Split('&').Where(p => p != "").Select(p => p.Split(new[] { '=' }, 2))

@@ -9,12 +9,28 @@ using Mono.Cecil.Cil;
 using Newtonsoft.Json.Linq;
 using veldaza.Tests.Evaluate;
 
-// Test-only declarations of the WPF types of the teacher client's main window's fields (beside
+// Test-only declarations of the WPF types of the teacher client's main window's and course views' fields (beside
 // those of EvaluateFixture.cs and Use/UseFixture.cs), so that the window's class loads. Nothing
 // here is WPF.
 namespace System.Windows.Controls
 {
     public class Frame : ContentControl { }
+
+    /// <summary>Named parts of the course list and of the create wizard's first step.</summary>
+    public class ListBox : FrameworkElement { }
+
+    public class RowDefinition
+    {
+        public GridLength Height { get; set; }
+    }
+}
+
+namespace System.Windows
+{
+    public struct GridLength
+    {
+        public GridLength(double pixels) { }
+    }
 }
 
 namespace System.Windows.Controls.Primitives
@@ -58,6 +74,9 @@ namespace veldaza.Tests.TeacherClient
                 return File.Exists(file) ? Assembly.LoadFrom(file) : null;
             };
             Application.Current = new Application();
+            // WPF registers the pack scheme of its resource URIs; the client's view models make such URIs.
+            if (!UriParser.IsKnownScheme("pack"))
+                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
         }
 
         /// <summary>Makes sure the fixture is in place before a test names 011's types.</summary>

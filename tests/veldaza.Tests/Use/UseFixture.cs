@@ -35,6 +35,8 @@ namespace System.Windows
     {
         public object DataContext { get; set; }
 
+        public double Height { get; set; }
+
         public event RoutedEventHandler Loaded;
     }
 

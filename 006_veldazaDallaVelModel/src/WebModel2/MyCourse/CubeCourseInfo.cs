@@ -21,6 +21,9 @@ namespace veldaza.DallaVel.Model.WebModel2.MyCourse
         public int IsEnd { get; set; }
         public bool IsView { get; set; }
         public bool IsJoin { get; set; }
+        /// <summary>The invite code with which students join, and the teacher, as the course lists give them.</summary>
+        public string UniqueCode { get; set; }
+        public string TeacherName { get; set; }
         public IList<int> SelectUserId { get; set; }
         public CubeCourseGroupInputModel[] GroupModels { get; set; }
         public int CoursePackageId { get; set; }

@@ -64,8 +64,19 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
             });
         }
 
-        public CreateCourseViewModel(Window window,int coursePackageID)
+        public CreateCourseViewModel(Window window,int coursePackageID) : this(window)
         {
+            // A course built from a cloud course package takes all the package's projects, as if
+            // they were picked in the import window.
+            var projects = TerminalPool.Read<List<MajorCoursePackageModel>>(TerminalPool.CommandList["GetCubeSchoolResource"].SetValue(new string[] { coursePackageID.ToString(), "0", "false" }));
+            if (projects == null) return;
+            CurrentImportCourseContent = new ImportCourseContentModel
+            {
+                ContentType = CourseContentEnum.CoursePackage,
+                CoursePackage = new ImportDirectoryModel { ID = coursePackageID },
+                ProjectPackageList = projects.Select(p => new ImportDirectoryModel { ID = p.Id, Name = p.Name }).ToList()
+            };
+            IsChoiceCoursePackage = CurrentImportCourseContent.ProjectPackageList.Count > 0;
         }
         
 
