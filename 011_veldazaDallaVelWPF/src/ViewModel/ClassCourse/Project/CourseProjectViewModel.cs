@@ -514,11 +514,17 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project
             }
         }
 
+        /// <summary>Sends a task operation (start, close, delete) to the platform; false when refused.</summary>
+        private static bool SendTaskOperation(string command, ProjectTaskModel task, int timeLimit = 0)
+        {
+            var model = new TaskOperationModel { Id = task.Id, TaskId = task.TaskId, TaskType = task.TaskType, TimeLimit = timeLimit };
+            return TerminalPool.Read<int>(TerminalPool.CommandList[command].SetValue(null, model)) != 0;
+        }
+
         /// <summary>Starts a task for the students, with the time limit of a test; false when refused.</summary>
         public bool BeginTask(ProjectTaskModel task, int timeLimit)
         {
-            var model = new TaskOperationModel { Id = task.Id, TaskId = task.TaskId, TaskType = task.TaskType, TimeLimit = timeLimit };
-            if (TerminalPool.Read<int>(TerminalPool.CommandList["StartTaskInProject"].SetValue(null, model)) == 0)
+            if (!SendTaskOperation("StartTaskInProject", task, timeLimit))
             {
                 return false;
             }
@@ -560,8 +566,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project
                     {
                         return;
                     }
-                    var model = new TaskOperationModel { Id = task.Id, TaskId = task.TaskId, TaskType = task.TaskType };
-                    if (TerminalPool.Read<int>(TerminalPool.CommandList["CloseTaskInProject"].SetValue(null, model)) != 0)
+                    if (SendTaskOperation("CloseTaskInProject", task))
                     {
                         task.TaskStatus = 2;
                     }
@@ -581,8 +586,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project
                     {
                         return;
                     }
-                    var model = new TaskOperationModel { Id = task.Id, TaskId = task.TaskId, TaskType = task.TaskType };
-                    if (TerminalPool.Read<int>(TerminalPool.CommandList["DelTaskInProject"].SetValue(null, model)) != 0)
+                    if (SendTaskOperation("DelTaskInProject", task))
                     {
                         TaskList.Remove(task);
                     }
