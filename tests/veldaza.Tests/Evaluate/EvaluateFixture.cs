@@ -126,6 +126,8 @@ namespace System.Windows.Media.Imaging
         public void BeginInit() { }
         public void EndInit() { }
         protected override Freezable CreateInstanceCore() { return new BitmapImage(); }
+        public BitmapImage() { }
+        public BitmapImage(Uri uriSource) { }
     }
 }
 
