@@ -19,20 +19,38 @@ namespace veldaza.DallaVel.Model
         private bool isChecked;
         private Visibility isCheckedVisibility = Visibility.Collapsed;
 
-        public int Id { get; set; }
-
-        public string Name
+        /// <summary>The record's id (BaseModel), 0 without a record.</summary>
+        public int Id
         {
-            get { return name; }
-            set { name = value; NotifyPropertyChanged("Name"); }
+            get { return BaseModel == null ? 0 : BaseModel.Id; }
         }
 
-        /// <summary>The extension of a file, with its dot.</summary>
-        public string Extend { get; set; }
+        /// <summary>The record's name (BaseModel), which a rename writes and sends back.</summary>
+        public string Name
+        {
+            get { return BaseModel == null ? name : BaseModel.Name; }
+            set
+            {
+                name = value;
+                if (BaseModel != null)
+                    BaseModel.Name = value;
+                NotifyPropertyChanged("Name");
+            }
+        }
+
+        /// <summary>The extension of a file, with its dot (the record's FileType).</summary>
+        public string Extend
+        {
+            get { return BaseModel == null ? null : BaseModel.FileType; }
+        }
 
         public string HashCode { get; set; }
 
-        public string Url { get; set; }
+        /// <summary>The record's address in object storage.</summary>
+        public string Url
+        {
+            get { return BaseModel == null ? null : BaseModel.Url; }
+        }
 
         public string LocalPath
         {

@@ -275,7 +275,8 @@ namespace veldaza.ResLibrary.Control
         /// 加密
         /// </summary>
         /// <param name="_fs"></param>
-        public static void Encrypt(FileStream _fs)
+        /// <param name="newSecurity">under NEW_SECURITY (256), whatever EncryGlobals says</param>
+        public static void Encrypt(FileStream _fs, bool newSecurity = false)
         {
                 long valuePosition = _fs.Position;
                 byte[] valueBuffer = new byte[8192];
@@ -287,7 +288,7 @@ namespace veldaza.ResLibrary.Control
                 {
                     var valueBufferT = valueBuffer.Skip(len).ToArray();
                   
-                    if (!EncryGlobals.GetInstance().IsEncryption)
+                    if (!newSecurity && !EncryGlobals.GetInstance().IsEncryption)
                     {
                         byte[] _value = valueBufferT.Take(1024).ToArray();
                         Security _security = new Security(Globals.SECURITY);

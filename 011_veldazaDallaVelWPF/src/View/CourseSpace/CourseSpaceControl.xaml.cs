@@ -51,6 +51,25 @@ namespace veldaza.DallaVel.WPF.View.CourseSpace
             }
         }
 
+        /// <summary>
+        /// 重命名：the name typed in an entry's editor is checked against the folder
+        /// (UpdateModeling) and saved (UpdateModel); the editor then closes.
+        /// </summary>
+        private void txtRename_LostFocus(object sender, RoutedEventArgs e)
+        {
+            TextBox textBox = sender as TextBox;
+            Model.FileInfoViewModel model = textBox.DataContext as Model.FileInfoViewModel;
+            PageCourseSpaceViewModel viewModel = DataContext as PageCourseSpaceViewModel;
+            if (model == null || viewModel == null || !model.IsEditor)
+                return;
+            model.IsEditor = false;
+            if (textBox.Text != model.Name && viewModel.UpdateModeling(textBox.Text))
+            {
+                model.Name = textBox.Text;
+                viewModel.UpdateModel(model);
+            }
+        }
+
         private void NavigateListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Keeps the end of the navigation bar in view after each change.

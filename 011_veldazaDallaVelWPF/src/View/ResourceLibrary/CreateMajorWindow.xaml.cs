@@ -20,7 +20,7 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
         /// <summary>
         /// 专业类初始化
         /// </summary>
-        public CreateMajorWindow(VECMajorModel vecMajorModel, bool isEditor)
+        public CreateMajorWindow(VECMajorModel vecMajorModel, bool isEditor = false)
         {
             InitializeComponent();
             // The caller's object is kept and written to, so after DialogResult is true it holds

@@ -254,7 +254,7 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
                         // The category is removed from the tree only when the server returns a
                         // non-zero result. The removal runs on the UI thread because the callback
                         // does not.
-                        TerminalPool.AsyncRead(TerminalPool.CommandList["DeleteVECMajor"].SetValue(
+                        TerminalPool.AsyncRead<int>(TerminalPool.CommandList["DeleteVECMajor"].SetValue(
                             new string[] { model.MyMajorModel.Id.ToString() }).SetLogArgs(Globals.OperationSystem, Globals.SoftVersion,
                             "共享资源库", model.MajorName, "", ""),
                         delegate (IAsyncResult iar2)
@@ -366,7 +366,7 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
                     // The server decides whether the download is allowed. The callback runs off
                     // the UI thread, which is why the dialog below is marshalled through the
                     // Dispatcher.
-                    TerminalPool.AsyncRead(TerminalPool.CommandList["IsCanBeDownload"].SetValue(new string[] { resinfo.Id.ToString() }),
+                    TerminalPool.AsyncRead<bool>(TerminalPool.CommandList["IsCanBeDownload"].SetValue(new string[] { resinfo.Id.ToString() }),
                         delegate (IAsyncResult iar2)
                         {
                             try
@@ -463,7 +463,7 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
                 {
                     if (CustomerMssageBox.Question("是否确定删除?"))
                     {
-                        TerminalPool.AsyncRead(TerminalPool.CommandList["DeleteVECResourcesBase64"]
+                        TerminalPool.AsyncRead<int>(TerminalPool.CommandList["DeleteVECResourcesBase64"]
                             .SetValue(new string[] { resinfo.MyResourcesModel.Id.ToString() }, null, resinfo.MyResourcesModel.Id.ToString(),0),
                             delegate (IAsyncResult iar2)
                             {
@@ -586,7 +586,7 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
         {
             try
             {
-                TerminalPool.AsyncRead(TerminalPool.CommandList["UpdateVECResourcesFromLibrary"].SetValue(null, model.MyResourcesModel),
+                TerminalPool.AsyncRead<int>(TerminalPool.CommandList["UpdateVECResourcesFromLibrary"].SetValue(null, model.MyResourcesModel),
                     delegate (IAsyncResult iar)
                     {
                         try

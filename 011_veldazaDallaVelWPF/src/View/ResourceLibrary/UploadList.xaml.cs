@@ -1,7 +1,5 @@
 using veldaza.DallaVel.WPF.ViewModel.ResourceLibrary;
-using veldaza.IoT.Transmission;
 using Calnorex.BaiDuBCE;
-using Calnorex.BaiDuBCE.Http;
 using veldaza.UILibrary.Controls;
 using log4net;
 using ssk.Common;

@@ -10,6 +10,8 @@ using veldaza.Communication;
 using veldaza.Transmission;
 using veldaza.UILibrary.Controls;
 using ssk;
+using SouceLoad = veldaza.ResLibrary.Control.SouceLoad;
+using MediaType = veldaza.ResLibrary.MediaType;
 
 namespace veldaza.DallaVel.WPF.View.TransMission
 {

@@ -1,28 +1,32 @@
+using System;
 using System.Collections.ObjectModel;
 using veldaza.DallaVel.Model;
 
 namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
 {
     /// <summary>
-    /// The cloud (public) resource library: a resource library view model of its own
-    /// (SchoolResourceViewModel's majors, tags, paging, downloads and upload notices), one for the
-    /// library tab (Instance) and one for the add-resources dialog (AddResourcesInstance); its rows
-    /// are PublicResList.
+    /// The cloud (public) resource library: the school library's majors, tags, paging, downloads and
+    /// upload notices over the public resource list (GetVECResourcesList, the same search), one for
+    /// the library tab (Instance) and one for the add-resources dialog (AddResourcesInstance).
     /// </summary>
-    public class PublicResourceViewModel
+    public class PublicResourceViewModel : SchoolResourceViewModel
     {
-        private readonly SchoolResourceViewModel library;
-
-        public PublicResourceViewModel(bool _isAddRes = false)
+        public PublicResourceViewModel(bool _isAddRes = false) : base(_isAddRes)
         {
-            library = new SchoolResourceViewModel(_isAddRes);
+            PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "VECTagBindViewModels")
+                {
+                    tagAction?.Invoke();
+                }
+            };
         }
 
-        public static PublicResourceViewModel _instance = null;
+        public static new PublicResourceViewModel _instance = null;
 
-        public static PublicResourceViewModel _addResourcesInstance = null;
+        public static new PublicResourceViewModel _addResourcesInstance = null;
 
-        public static PublicResourceViewModel Instance
+        public static new PublicResourceViewModel Instance
         {
             get
             {
@@ -34,7 +38,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
             }
         }
 
-        public static PublicResourceViewModel AddResourcesInstance
+        public static new PublicResourceViewModel AddResourcesInstance
         {
             get
             {
@@ -46,16 +50,18 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
             }
         }
 
+        /// <summary>Run once the tag rows of the selected major are bound (the page sizes its rows).</summary>
+        public Action tagAction;
+
+        /// <summary>Shows a new total without moving the pager.</summary>
+        public Action<int> pageChangeNumAction;
+
+        protected override string ResourceListCommand { get { return "GetVECResourcesList"; } }
+
         /// <summary>The library's rows: the resources of the page last searched.</summary>
         public ObservableCollection<ResInfo> PublicResList
         {
-            get { return library.ResList; }
-        }
-
-        /// <summary>Stops listening to the transfer pools.</summary>
-        public void UnSubscribe()
-        {
-            library.UnSubscribe();
+            get { return ResList; }
         }
     }
 }

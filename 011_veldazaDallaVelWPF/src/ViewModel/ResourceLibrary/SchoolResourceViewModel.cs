@@ -237,6 +237,11 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
         /// </summary>
         private int PageSize { get; set; } = 60;
 
+        /// <summary>
+        /// 资源列表指令（学校资源库）
+        /// </summary>
+        protected virtual string ResourceListCommand { get { return "GetYunLiFangSchoolResourceLibrary"; } }
+
         private ObservableCollection<VECTagBindViewModel> _VECTagBindViewModels;
         /// <summary>
         /// 标签列表
@@ -1020,7 +1025,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
                 // the selected node's id, is sent, never majorid. customerId is set only when
                 // IsMyRes is on.
                 GetVECResourcesOutputModel dataModel = GetDataList<GetVECResourcesOutputModel>
-                    ("GetYunLiFangSchoolResourceLibrary", new string[] { searchParam.majorid2, searchParam.resType,
+                    (ResourceListCommand, new string[] { searchParam.majorid2, searchParam.resType,
                                                                                             searchParam.enterpriseId.ToString(), searchParam.keyWord,
                                                                                             searchParam.isPublic.ToString(), searchParam.pageSize.ToString(),
                                                                                             searchParam.pageIndex.ToString(),searchParam.tagIds,searchParam.customerId.ToString()}, null);

@@ -1,4 +1,3 @@
-using veldaza.DallaVel.WPF.Dialog;
 using System;
 using System.Collections.ObjectModel;
 using System.IO;

@@ -19,6 +19,8 @@ using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
+using FileInfo = System.IO.FileInfo;
+using SouceLoad = veldaza.ResLibrary.Control.SouceLoad;
 namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
 {
     /// <summary>

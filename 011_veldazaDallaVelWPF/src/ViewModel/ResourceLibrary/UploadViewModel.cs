@@ -23,6 +23,8 @@ using log4net;
 using ssk.Common;
 using ssk.Model;
 using File = System.IO.File;
+using FileInfo = System.IO.FileInfo;
+using SouceLoad = veldaza.ResLibrary.Control.SouceLoad;
 
 namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
 {
