@@ -24,6 +24,7 @@ namespace veldaza.Transmission
     {
         private const int PartSize = 20 * 1024 * 1024;
         private static string bucket;
+        private static string publicBucket;
 
         [NonSerialized]
         private CommandInfo[] _postCommands;
@@ -39,6 +40,7 @@ namespace veldaza.Transmission
             Name = info.Name;
             LocalPath = info.LocalPath;
             Url = info.Url;
+            LocalThumbnail = info.LocalThumbnail;
             ResType = info.ResType;
             FileType = Path.GetExtension(info.LocalPath);
             if (File.Exists(LocalPath))
@@ -64,6 +66,8 @@ namespace veldaza.Transmission
         /// <summary>The stored file's address (http://bj.bcebos.com/v1/bucket/key), known once the upload starts.</summary>
         public string Url { get; set; }
         public string ResType { get; set; }
+        /// <summary>The picture shown for the resource, stored in the public bucket after the file (PicturePath of the records).</summary>
+        public string LocalThumbnail { get; set; }
         public string FileType { get; set; }
         public long Size { get; set; }
         /// <summary>MD5 of the file.</summary>
@@ -120,8 +124,9 @@ namespace veldaza.Transmission
                     return;
                 }
                 SaveState(null);
+                string picture = File.Exists(LocalThumbnail) ? StoreThumbnail() : null;
                 foreach (CommandInfo command in PostCommands ?? new CommandInfo[0])
-                    RunPostCommand(command);
+                    RunPostCommand(command, picture);
                 UploadStatus = UploadStatus.已完成;
                 OnComplate?.Invoke(this, EventArgs.Empty);
             }
@@ -140,14 +145,26 @@ namespace veldaza.Transmission
             UploadStatus = UploadStatus.已暂停;
         }
 
-        private void RunPostCommand(CommandInfo command)
+        /// <summary>Stores LocalThumbnail in the public bucket under a key the web API gives; its address.</summary>
+        private string StoreThumbnail()
+        {
+            string key = Read(Globals.WebApiAddress2 + "api/DallaVel/GetVECloudHeadPicture?fileName=" + Uri.EscapeDataString(Path.GetFileName(LocalThumbnail)), true);
+            var request = new PutMultipartObjectRequest(publicBucket ?? (publicBucket = Read(Globals.WebApiAddress2 + "api/DallaVel/GetServerPublicBucket", false))) { PartSize = PartSize };
+            bool stored = false;
+            request.OnCreateSignature += CreateSignature;
+            request.OnUploadCompleted += args => stored = true;
+            request.AsyncPutPartObject(LocalThumbnail, key, null, 0, null);
+            return stored ? request.GetTagetUri(key) : null;
+        }
+
+        private void RunPostCommand(CommandInfo command, string picture)
         {
             object model = command.Model;
-            foreach (string name in new[] { "Url", "ServerPath" })
+            foreach (string name in new[] { "Url", "ServerPath", "PicturePath" })
             {
                 PropertyInfo property = model?.GetType().GetProperty(name);
-                if (property != null && property.PropertyType == typeof(string))
-                    property.SetValue(model, Url);
+                if (property != null && property.PropertyType == typeof(string) && (name != "PicturePath" || picture != null))
+                    property.SetValue(model, name == "PicturePath" ? picture : Url);
             }
             object reply = TerminalPool.Write<object>(command);
             PropertyInfo id = model?.GetType().GetProperty("Id");

@@ -50,6 +50,7 @@ namespace PlatformServer.Routes
 
         /// <summary>A new object key (in the public bucket) for an uploaded head picture named fileName.</summary>
         [Route("api/PublicApi/GetVECloudHeadPicture", Reply.Text, Anonymous = true)]
+        [Route("api/DallaVel/GetVECloudHeadPicture", Reply.Raw)]
         static object GetVECloudHeadPicture(Call call)
         {
             return Base64("VECloud/HeadPicture/" + Guid.NewGuid().ToString("N") + Path.GetExtension(call.Query["fileName"]));

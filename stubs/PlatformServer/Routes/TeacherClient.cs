@@ -44,11 +44,16 @@ namespace PlatformServer.Routes
             return Server.Data.List("systemNotifications");
         }
 
-        /// <summary>The bytes of the resources the user has registered (api/DallaVel/AddVECResources).</summary>
+        /// <summary>
+        /// The megabytes (as the client's quota counts them) of the resources the user has registered
+        /// (api/DallaVel/AddVECResources) and of the files in the user's space (CourseSpace.cs).
+        /// </summary>
         [Route("api/AccountV3/GetUserCurrentStorageSize", Reply.Base64)]
         static object GetUserCurrentStorageSize(Call call)
         {
-            return Server.Data.List("resources").OfType<JObject>().Where(r => (int?)r["OwnerId"] == (int)call.User["UserId"]).Sum(r => (long?)r["Size"] ?? 0);
+            long bytes = Server.Data.List("resources").OfType<JObject>().Where(r => (int?)r["OwnerId"] == (int)call.User["UserId"]).Sum(r => (long?)r["Size"] ?? 0)
+                + Server.Data.List("spaceItems").OfType<JObject>().Where(i => (int)i["CustomerId"] == (int)call.User["CustomerId"]).Sum(i => (long?)i["Size"] ?? 0);
+            return bytes / 1048576m;
         }
     }
 }

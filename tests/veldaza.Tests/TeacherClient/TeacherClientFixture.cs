@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -12,9 +13,63 @@ using veldaza.Tests.Evaluate;
 // Test-only declarations of the WPF types of the teacher client's main window's fields (beside
 // those of EvaluateFixture.cs and Use/UseFixture.cs), so that the window's class loads. Nothing
 // here is WPF.
+namespace System.Windows
+{
+    public class Style { }
+
+    /// <summary>The clipboard: the object last copied, found again by its type.</summary>
+    public static class Clipboard
+    {
+        static object data;
+
+        public static void SetDataObject(object data, bool copy)
+        {
+            Clipboard.data = data;
+        }
+
+        public static IDataObject GetDataObject()
+        {
+            return new DataObject(data);
+        }
+    }
+
+    public class DataObject : IDataObject
+    {
+        readonly object data;
+
+        public DataObject(object data)
+        {
+            this.data = data;
+        }
+
+        public object GetData(string format) { return null; }
+
+        public bool GetDataPresent(string format) { return false; }
+
+        public object GetData(Type format) { return GetDataPresent(format) ? data : null; }
+
+        public bool GetDataPresent(Type format) { return data != null && data.GetType() == format; }
+    }
+}
+
 namespace System.Windows.Controls
 {
     public class Frame : ContentControl { }
+
+    public class Page : FrameworkElement { }
+
+    public class ListBox : FrameworkElement { }
+
+    public class ScrollViewer : FrameworkElement { }
+
+    public class TabControl : FrameworkElement { }
+
+    public class TabItem : FrameworkElement { }
+
+    public class TextBox : FrameworkElement
+    {
+        public string Text { get; set; }
+    }
 }
 
 namespace System.Windows.Controls.Primitives
@@ -58,6 +113,9 @@ namespace veldaza.Tests.TeacherClient
                 return File.Exists(file) ? Assembly.LoadFrom(file) : null;
             };
             Application.Current = new Application();
+            // The pack: scheme of the view models' pictures, which WPF registers at its start.
+            if (!UriParser.IsKnownScheme("pack"))
+                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
         }
 
         /// <summary>Makes sure the fixture is in place before a test names 011's types.</summary>
@@ -68,6 +126,24 @@ namespace veldaza.Tests.TeacherClient
         public static void Invoke(Dispatcher dispatcher, Action action)
         {
             action();
+        }
+
+        /// <summary>The texts of the message boxes (CustomerMssageBox) that the client showed, in order.</summary>
+        public static readonly List<string> Messages = new List<string>();
+
+        /// <summary>How the user answers the client's questions (CustomerMssageBox.Question).</summary>
+        public static bool Answer { get; set; } = true;
+
+        public static void Show(string message, Window owner)
+        {
+            lock (Messages)
+                Messages.Add(message);
+        }
+
+        public static bool Question(string message, Window owner)
+        {
+            Show(message, owner);
+            return Answer;
         }
 
         static Assembly Rewritten(string file)
@@ -82,6 +158,10 @@ namespace veldaza.Tests.TeacherClient
                         {
                             instruction.OpCode = OpCodes.Call;
                             instruction.Operand = invoke;
+                        }
+                        else if (instruction.Operand is MethodReference box && box.DeclaringType.FullName == "veldaza.UILibrary.Controls.CustomerMssageBox" && !box.HasThis)
+                        {
+                            instruction.Operand = module.ImportReference(typeof(TeacherClientFixture).GetMethod(box.Name == "Question" ? nameof(Question) : nameof(Show)));
                         }
                 var image = new MemoryStream();
                 module.Write(image);

@@ -14,6 +14,8 @@ namespace System.Windows
     public class RoutedEventArgs : EventArgs
     {
         public bool Handled { get; set; }
+
+        public object Source { get; set; }
     }
 
     public class UIElement : DependencyObject
@@ -40,11 +42,28 @@ namespace System.Windows
 
     public class Window : Controls.ContentControl
     {
+        public bool? DialogResult { get; set; }
+
+        public void Close()
+        {
+        }
+
+        /// <summary>There is no screen: a dialog that the code opens fails the test with its type.</summary>
+        public bool? ShowDialog()
+        {
+            throw new InvalidOperationException("ShowDialog: " + GetType().FullName);
+        }
     }
 
     public interface IDataObject
     {
         object GetData(string format);
+
+        bool GetDataPresent(string format);
+
+        object GetData(Type format);
+
+        bool GetDataPresent(Type format);
     }
 
     public static class DataFormats
@@ -71,6 +90,21 @@ namespace System.Windows
         {
             return format == DataFormats.FileDrop ? files : null;
         }
+
+        public bool GetDataPresent(string format)
+        {
+            return GetData(format) != null;
+        }
+
+        public object GetData(Type format)
+        {
+            return null;
+        }
+
+        public bool GetDataPresent(Type format)
+        {
+            return false;
+        }
     }
 }
 
@@ -86,8 +120,11 @@ namespace System.Windows.Input
 {
     public delegate void MouseButtonEventHandler(object sender, MouseButtonEventArgs e);
 
+    public enum MouseButtonState { Released, Pressed }
+
     public class MouseButtonEventArgs : RoutedEventArgs
     {
+        public MouseButtonState ButtonState { get; set; }
     }
 
     public class RoutedUICommand

@@ -2048,8 +2048,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.CourseSpace
                 // pass as a child. Example: root "D:\Down" becomes "D:\Down\", and
                 // "D:\Downloads\a" becomes "D:\Downloads\a\", which does not start with it.
                 // "D:\Down\..\x" resolves to "D:\x\" and fails too.
-                string root = Path.GetFullPath(basePath).TrimEnd('\\', '/') + "\\";
-                string full = Path.GetFullPath(path).TrimEnd('\\', '/') + "\\";
+                string root = Path.GetFullPath(basePath).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+                string full = Path.GetFullPath(path).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
                 // The comparison ignores case, as Windows paths do. A path equal to the root
                 // counts as inside.
                 return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
