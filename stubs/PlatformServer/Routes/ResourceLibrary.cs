@@ -55,7 +55,8 @@ namespace PlatformServer.Routes
             var list = found.Skip(call.IntArg("pageIndex") * pageSize).Take(pageSize).Select(r =>
             {
                 var row = (JObject)r.DeepClone();
-                row["HttpPath"] = row["HttpPath"] ?? row["ServerPath"];
+                if (string.IsNullOrEmpty((string)row["HttpPath"]))
+                    row["HttpPath"] = row["ServerPath"];
                 return row;
             });
             return new { Count = found.Count, List = list };

@@ -17,6 +17,11 @@ namespace System.Windows
 {
     public class Style { }
 
+    public class FrameworkPropertyMetadata : PropertyMetadata
+    {
+        public FrameworkPropertyMetadata(object defaultValue) : base(defaultValue) { }
+    }
+
     /// <summary>The clipboard: the object last copied, found again by its type.</summary>
     public static class Clipboard
     {
@@ -70,6 +75,21 @@ namespace System.Windows.Controls
     {
         public string Text { get; set; }
     }
+
+    public class TextBlock : FrameworkElement { }
+
+    public class Control : FrameworkElement { }
+
+    public class ItemsControl : FrameworkElement { }
+
+    public class TreeView : FrameworkElement { }
+
+    public class TreeViewItem : FrameworkElement { }
+}
+
+namespace System.Windows.Documents
+{
+    public class Run { }
 }
 
 namespace System.Windows.Controls.Primitives

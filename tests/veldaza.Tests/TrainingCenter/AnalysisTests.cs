@@ -108,8 +108,8 @@ namespace veldaza.Tests.TrainingCenter
             {
                 Exception shown = Export(file);
                 // The success box ("导出成功!") comes last; it is a WPF window, which can't open here.
-                Assert.IsAssignableFrom<TypeLoadException>(shown.InnerException);
-                Assert.Contains("PresentationFramework", shown.InnerException.Message);
+                Assert.True(shown.InnerException is TypeLoadException || shown.InnerException is MissingMethodException);
+                Assert.Contains("System.Windows", shown.InnerException.Message);
                 using (var package = new ExcelPackage(new FileInfo(file)))
                 {
                     ExcelWorksheet sheet = package.Workbook.Worksheets[1];

@@ -35,14 +35,24 @@ namespace System.Windows
 
     public class FrameworkElement : UIElement
     {
+        public static readonly DependencyProperty DefaultStyleKeyProperty = DependencyProperty.Register("DefaultStyleKey", typeof(object), typeof(FrameworkElement));
+
         public object DataContext { get; set; }
 
         public event RoutedEventHandler Loaded;
     }
 
+    public enum WindowStartupLocation { Manual, CenterScreen, CenterOwner }
+
     public class Window : Controls.ContentControl
     {
         public bool? DialogResult { get; set; }
+
+        public Window Owner { get; set; }
+
+        public string Title { get; set; }
+
+        public WindowStartupLocation WindowStartupLocation { get; set; }
 
         public void Close()
         {
