@@ -10,9 +10,9 @@ using Mono.Cecil.Cil;
 using Newtonsoft.Json.Linq;
 using veldaza.Tests.Evaluate;
 
-// Test-only declarations of the WPF types of the teacher client's main window's fields (beside
-// those of EvaluateFixture.cs and Use/UseFixture.cs), so that the window's class loads. Nothing
-// here is WPF.
+// Test-only declarations of the WPF types of the teacher client's fields (its main window, pages,
+// controls and dialogs, beside those of EvaluateFixture.cs and Use/UseFixture.cs), so that their
+// classes load, and the clipboard, which keeps the object last copied. Nothing here is WPF.
 namespace System.Windows
 {
     public class Style { }
@@ -76,7 +76,10 @@ namespace System.Windows.Controls
         public string Text { get; set; }
     }
 
-    public class TextBlock : FrameworkElement { }
+    public class TextBlock : FrameworkElement
+    {
+        public string Text { get; set; }
+    }
 
     public class Control : FrameworkElement { }
 
@@ -90,6 +93,11 @@ namespace System.Windows.Controls
 namespace System.Windows.Documents
 {
     public class Run { }
+}
+
+namespace System.Windows.Media
+{
+    public class RotateTransform { }
 }
 
 namespace System.Windows.Controls.Primitives
@@ -109,9 +117,12 @@ namespace veldaza.Tests.TeacherClient
     /// Dispatcher.Invoke(Action), which Mono's WindowsBase lacks, so every method that calls it
     /// fails to compile there. The test project does not copy 011 (Private="false"): this fixture
     /// answers its load with 011's own build, each of those calls turned into a call of Invoke
-    /// below, which runs the action at once on the calling thread, as WPF does on the UI thread.
+    /// below, which runs the action at once on the calling thread, as WPF does on the UI thread;
+    /// Dispatcher.BeginInvoke runs its delegate the same way (Mono's dispatcher objects have none).
+    /// The message boxes it shows (018's CustomerMssageBox) are recorded in Messages, and its
+    /// questions answered with Answer, as the user would click.
     /// 011's other libraries come from its output folder; EvaluateFixture's declarations stand in
-    /// for WPF. Application.Current is set, as the program's App sets it.
+    /// for WPF. Application.Current is set and the pack: scheme registered, as the program's start does.
     /// </summary>
     public static class TeacherClientFixture
     {
@@ -148,6 +159,13 @@ namespace veldaza.Tests.TeacherClient
             action();
         }
 
+        /// <summary>Dispatcher.BeginInvoke(Delegate, params object[]): runs the delegate, as the UI thread would.</summary>
+        public static DispatcherOperation BeginInvoke(Dispatcher dispatcher, Delegate method, object[] args)
+        {
+            method.DynamicInvoke(args);
+            return null;
+        }
+
         /// <summary>The texts of the message boxes (CustomerMssageBox) that the client showed, in order.</summary>
         public static readonly List<string> Messages = new List<string>();
 
@@ -171,6 +189,7 @@ namespace veldaza.Tests.TeacherClient
             using (ModuleDefinition module = ModuleDefinition.ReadModule(file))
             {
                 MethodReference invoke = module.ImportReference(typeof(TeacherClientFixture).GetMethod(nameof(Invoke)));
+                MethodReference beginInvoke = module.ImportReference(typeof(TeacherClientFixture).GetMethod(nameof(BeginInvoke)));
                 foreach (MethodDefinition method in module.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody))
                     foreach (Instruction instruction in method.Body.Instructions)
                         if (instruction.Operand is MethodReference called && called.Name == "Invoke" && called.DeclaringType.FullName == "System.Windows.Threading.Dispatcher"
@@ -178,6 +197,12 @@ namespace veldaza.Tests.TeacherClient
                         {
                             instruction.OpCode = OpCodes.Call;
                             instruction.Operand = invoke;
+                        }
+                        else if (instruction.Operand is MethodReference later && later.Name == "BeginInvoke" && later.DeclaringType.FullName == "System.Windows.Threading.Dispatcher"
+                            && later.Parameters.Count == 2 && later.Parameters[0].ParameterType.FullName == "System.Delegate")
+                        {
+                            instruction.OpCode = OpCodes.Call;
+                            instruction.Operand = beginInvoke;
                         }
                         else if (instruction.Operand is MethodReference box && box.DeclaringType.FullName == "veldaza.UILibrary.Controls.CustomerMssageBox" && !box.HasThis)
                         {
