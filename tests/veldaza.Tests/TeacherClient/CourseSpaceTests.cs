@@ -30,13 +30,18 @@ namespace veldaza.Tests.TeacherClient
     {
         readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
 
+        readonly string savedConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+
+        /// <summary>AppData, where the transfer pools keep their finished lists, is a folder of the test's own (XDG_CONFIG_HOME, read by Mono).</summary>
         public CourseSpaceTests()
         {
             TeacherClientFixture.Load();
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
         }
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", savedConfigHome);
             Directory.Delete(dir, true);
         }
 

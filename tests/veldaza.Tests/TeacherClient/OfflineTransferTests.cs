@@ -28,13 +28,18 @@ namespace veldaza.Tests.TeacherClient
     {
         readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
 
+        readonly string savedConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+
+        /// <summary>AppData, where the transfer pools keep their finished lists, is a folder of the test's own (XDG_CONFIG_HOME, read by Mono).</summary>
         public OfflineTransferTests()
         {
             TeacherClientFixture.Load();
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
         }
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", savedConfigHome);
             Directory.Delete(dir, true);
         }
 
@@ -99,8 +104,6 @@ namespace veldaza.Tests.TeacherClient
             Assert.Equal(new[] { "用户不匹配，请用同一用户导入导出", "该电脑未授权，请先去授权在进行操作" }, TeacherClientFixture.Messages);
             Assert.Empty(Directory.GetFileSystemEntries(target));
             Assert.Equal(finished, DownloadPool.DownloadCompleteList.Count);
-            DownloadPool.DownloadCompleteList.Remove(model);
-            DownloadPool.Cache();
         }
     }
 }

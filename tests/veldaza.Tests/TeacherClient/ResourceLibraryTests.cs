@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Text;
+using System.Threading;
 using System.Windows;
 using Calnorex.BaiDuBCE;
 using Newtonsoft.Json.Linq;
@@ -34,13 +35,18 @@ namespace veldaza.Tests.TeacherClient
     {
         readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
 
+        readonly string savedConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+
+        /// <summary>AppData, where the transfer pools keep their finished lists, is a folder of the test's own (XDG_CONFIG_HOME, read by Mono).</summary>
         public ResourceLibraryTests()
         {
             TeacherClientFixture.Load();
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
         }
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", savedConfigHome);
             Directory.Delete(dir, true);
         }
 
@@ -224,6 +230,46 @@ namespace veldaza.Tests.TeacherClient
             library.SelectedItemChangedCommand.Execute(new ExCommandParameter { Parameter = Major(library, 4) });
             ResInfo listed = Until(() => library.ResList.ToList().FirstOrDefault(r => r.Id == (int)record["Id"]));
             Assert.Equal(new object[] { "数控编程基础", ".txt", (string)record["PicturePath"], (string)record["ServerPath"] }, new object[] { listed.Name, listed.Extend, listed.ImageUrl, listed.URL });
+        }
+
+        [Fact]
+        public void APublicResourceDownloadsOnlyWithThePaidRightForCloudResources()
+        {
+            DownloadPublic(dir);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void DownloadPublic(string dir)
+        {
+            lock (PlatformServer.Server.Data)
+                PlatformServer.Server.Data.Root["files"] = new JObject { ["safety.pdf"] = "%PDF 安全用电规范" };
+            JObject resource = Add("resources", new JObject
+            {
+                ["Name"] = "安全用电规范", ["Type"] = ".pdf", ["ResType"] = "pdf", ["MajorId2"] = 3, ["ResOwner"] = "CALNOREX",
+                ["ServerPath"] = veldaza.Communication.TerminalPool.WebApiAddress2 + "files?name=safety.pdf"
+            });
+            OpenLibrary();
+            TeacherClientFixture.GrantClient(false, "00012");
+            PublicResourceViewModel._addResourcesInstance = null;
+            PublicResourceViewModel cloud = PublicResourceViewModel.AddResourcesInstance;
+            ResInfo row = Until(() => cloud.PublicResList.ToList().FirstOrDefault(r => r.Id == (int)resource["Id"]));
+            Globals.config.CacheResource = dir;
+
+            cloud.DownLoadCommand.Execute(row);
+            Thread.Sleep(500);
+            TeacherClientFixture.GrantClient(true, "00012");
+            try
+            {
+                cloud.DownLoadCommand.Execute(row);
+                Until(() => veldaza.Transmission.DownloadPool.DownloadCompleteList.Any(m => m.Id == row.Id));
+            }
+            finally
+            {
+                TeacherClientFixture.GrantClient(false, "00012");
+            }
+            Assert.Equal("%PDF 安全用电规范", File.ReadAllText(Path.Combine(dir, "安全用电规范.pdf")));
+            Assert.Single(veldaza.Transmission.DownloadPool.DownloadCompleteList.Where(m => m.Id == row.Id));
+            Assert.True(row.Downloaded);
         }
 
         [Fact]

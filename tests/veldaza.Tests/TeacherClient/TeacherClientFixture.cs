@@ -220,16 +220,16 @@ namespace veldaza.Tests.TeacherClient
             return PlatformServer.Server.Data.List("users").OfType<JObject>().First(u => (string)u["UserName"] == userName);
         }
 
-        /// <summary>Grants or withdraws the paid client right "0001" of the teacher client for the seeded school.</summary>
-        public static void GrantClient(bool granted)
+        /// <summary>Grants or withdraws a paid client right (by default "0001", the teacher client's) for the seeded school.</summary>
+        public static void GrantClient(bool granted, string client = "0001")
         {
             lock (PlatformServer.Server.Data)
                 foreach (JObject user in PlatformServer.Server.Data.List("users").OfType<JObject>())
                 {
                     var clients = (JArray)user["EnterpriseAuthClients"];
-                    clients.Where(c => (string)c == "0001").ToList().ForEach(c => c.Remove());
+                    clients.Where(c => (string)c == client).ToList().ForEach(c => c.Remove());
                     if (granted)
-                        clients.Add("0001");
+                        clients.Add(client);
                 }
         }
     }
