@@ -26,39 +26,8 @@ namespace veldaza.Tests.TeacherClient
     /// platform stand-in, which keeps the space's folders and files for the next read.
     /// </summary>
     [Collection("Platform")]
-    public class CourseSpaceTests : IClassFixture<BosServerFixture>, IDisposable
+    public class CourseSpaceTests : TeacherClientTests, IClassFixture<BosServerFixture>
     {
-        readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-
-        readonly string savedConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-
-        /// <summary>AppData, where the transfer pools keep their finished lists, is a folder of the test's own (XDG_CONFIG_HOME, read by Mono).</summary>
-        public CourseSpaceTests()
-        {
-            TeacherClientFixture.Load();
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", savedConfigHome);
-            Directory.Delete(dir, true);
-        }
-
-        internal static T Until<T>(Func<T> found) where T : class
-        {
-            T value = null;
-            for (int i = 0; i < 200 && (value = found()) == null; i++)
-                Thread.Sleep(100);
-            Assert.NotNull(value);
-            return value;
-        }
-
-        internal static void Until(Func<bool> condition)
-        {
-            Until(() => condition() ? "" : null);
-        }
-
         /// <summary>The space (PageCourseSpaceViewModel) of the teacher, logged in, once its top folder is listed.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         static object OpenSpace()

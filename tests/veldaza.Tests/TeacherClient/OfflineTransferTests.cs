@@ -11,7 +11,6 @@ using veldaza.DallaVel.WPF.View.TransMission;
 using veldaza.Tests.Communication;
 using veldaza.Transmission;
 using Xunit;
-using static veldaza.Tests.TeacherClient.CourseSpaceTests;
 using Globals = veldaza.DallaVel.WPF.Globals;
 
 namespace veldaza.Tests.TeacherClient
@@ -24,25 +23,8 @@ namespace veldaza.Tests.TeacherClient
     /// tests end at that gate.
     /// </summary>
     [Collection("Platform")]
-    public class OfflineTransferTests : IDisposable
+    public class OfflineTransferTests : TeacherClientTests
     {
-        readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-
-        readonly string savedConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-
-        /// <summary>AppData, where the transfer pools keep their finished lists, is a folder of the test's own (XDG_CONFIG_HOME, read by Mono).</summary>
-        public OfflineTransferTests()
-        {
-            TeacherClientFixture.Load();
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", savedConfigHome);
-            Directory.Delete(dir, true);
-        }
-
         static void Click(object window, string handler)
         {
             window.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { null, null });

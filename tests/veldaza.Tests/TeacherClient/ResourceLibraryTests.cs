@@ -19,7 +19,6 @@ using veldaza.DallaVel.WPF.ViewModel.ResourceLibrary;
 using veldaza.Tests.BaiDuBCE;
 using veldaza.Tests.Communication;
 using Xunit;
-using static veldaza.Tests.TeacherClient.CourseSpaceTests;
 using SouceLoad = veldaza.ResLibrary.Control.SouceLoad;
 using UploadPool = veldaza.Transmission.UploadPool;
 
@@ -31,25 +30,8 @@ namespace veldaza.Tests.TeacherClient
     /// and library resources; uploads go to the BOS stand-in (the proxy).
     /// </summary>
     [Collection("Platform")]
-    public class ResourceLibraryTests : IClassFixture<BosServerFixture>, IDisposable
+    public class ResourceLibraryTests : TeacherClientTests, IClassFixture<BosServerFixture>
     {
-        readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-
-        readonly string savedConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-
-        /// <summary>AppData, where the transfer pools keep their finished lists, is a folder of the test's own (XDG_CONFIG_HOME, read by Mono).</summary>
-        public ResourceLibraryTests()
-        {
-            TeacherClientFixture.Load();
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", savedConfigHome);
-            Directory.Delete(dir, true);
-        }
-
         static JObject Add(string list, JObject item)
         {
             lock (PlatformServer.Server.Data)

@@ -4,11 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
+using System.Threading;
 using System.Windows.Threading;
 using Mono.Cecil;
 using Mono.Cecil.Cil;
 using Newtonsoft.Json.Linq;
 using veldaza.Tests.Evaluate;
+using Xunit;
 
 // Test-only declarations of the WPF types of the teacher client's fields (its main window, pages,
 // controls and dialogs, beside those of EvaluateFixture.cs and Use/UseFixture.cs), so that their
@@ -231,6 +233,43 @@ namespace veldaza.Tests.TeacherClient
                     if (granted)
                         clients.Add(client);
                 }
+        }
+    }
+
+    /// <summary>
+    /// The base of the teacher client's tests of its areas: a folder of the test's own (dir), which
+    /// also holds AppData, where the transfer pools keep their finished lists (XDG_CONFIG_HOME, read by
+    /// Mono), and waiting for what the client does on its worker threads.
+    /// </summary>
+    public abstract class TeacherClientTests : IDisposable
+    {
+        protected readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+        readonly string savedConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+
+        protected TeacherClientTests()
+        {
+            TeacherClientFixture.Load();
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(dir, "config"));
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", savedConfigHome);
+            Directory.Delete(dir, true);
+        }
+
+        internal static T Until<T>(Func<T> found) where T : class
+        {
+            T value = null;
+            for (int i = 0; i < 200 && (value = found()) == null; i++)
+                Thread.Sleep(100);
+            Assert.NotNull(value);
+            return value;
+        }
+
+        internal static void Until(Func<bool> condition)
+        {
+            Until(() => condition() ? "" : null);
         }
     }
 }
