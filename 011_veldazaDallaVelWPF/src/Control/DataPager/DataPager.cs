@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 namespace veldaza.DallaVel.WPF.Control.DataPager
 {
-    /// <summary>The page a pager moved to (1-based).</summary>
+    /// <summary>The page the user moved to (counted from 1).</summary>
     public class PageChangedEventArgs : EventArgs
     {
         public PageChangedEventArgs(int currentPageIndex)
@@ -16,30 +16,33 @@ namespace veldaza.DallaVel.WPF.Control.DataPager
     }
 
     /// <summary>
-    /// Pages through TotalCount items, PageSize a page: its two buttons move PageIndex (1-based) one
-    /// page back or on and raise PageChanged; setting TotalCount or PageIndex from code only shows them.
+    /// The pager under the resource and question lists: previous and next buttons around "page of
+    /// pages". TotalCount (the rows of the whole query) and PageSize give the pages; PageIndex
+    /// (from 1) is the page shown. Only the user's clicks raise PageChanged.
     /// </summary>
-    public class DataPager : StackPanel
+    public class DataPager : UserControl
     {
-        private readonly Button previous = new Button { Content = "上一页", Margin = new Thickness(4, 0, 4, 0) };
-        private readonly Button next = new Button { Content = "下一页", Margin = new Thickness(4, 0, 4, 0) };
-        private readonly TextBlock text = new TextBlock { VerticalAlignment = VerticalAlignment.Center };
+        private readonly Button btnPrevious = new Button { Content = "上一页" };
+        private readonly Button btnNext = new Button { Content = "下一页" };
+        private readonly TextBlock txtPage = new TextBlock { VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(8, 0, 8, 0) };
         private int totalCount;
         private int pageIndex = 1;
 
+        public event EventHandler<PageChangedEventArgs> PageChanged;
+
         public DataPager()
         {
-            Orientation = Orientation.Horizontal;
-            previous.Click += (s, e) => MoveTo(pageIndex - 1);
-            next.Click += (s, e) => MoveTo(pageIndex + 1);
-            Children.Add(previous);
-            Children.Add(text);
-            Children.Add(next);
+            btnPrevious.Click += (s, e) => MoveTo(pageIndex - 1);
+            btnNext.Click += (s, e) => MoveTo(pageIndex + 1);
+            StackPanel panel = new StackPanel { Orientation = Orientation.Horizontal };
+            panel.Children.Add(btnPrevious);
+            panel.Children.Add(txtPage);
+            panel.Children.Add(btnNext);
+            Content = panel;
             Show();
         }
 
-        public event EventHandler<PageChangedEventArgs> PageChanged;
-
+        /// <summary>Rows on one page.</summary>
         public int PageSize { get; set; } = 10;
 
         public int PageCount
@@ -53,6 +56,7 @@ namespace veldaza.DallaVel.WPF.Control.DataPager
             set
             {
                 totalCount = value;
+                pageIndex = Math.Min(pageIndex, PageCount);
                 Show();
             }
         }
@@ -62,24 +66,24 @@ namespace veldaza.DallaVel.WPF.Control.DataPager
             get { return pageIndex; }
             set
             {
-                pageIndex = value;
+                pageIndex = Math.Max(1, Math.Min(value, PageCount));
                 Show();
             }
         }
 
-        private void MoveTo(int page)
+        private void MoveTo(int index)
         {
-            if (page < 1 || page > PageCount)
+            if (index < 1 || index > PageCount)
                 return;
-            PageIndex = page;
-            PageChanged?.Invoke(this, new PageChangedEventArgs(page));
+            PageIndex = index;
+            PageChanged?.Invoke(this, new PageChangedEventArgs(index));
         }
 
         private void Show()
         {
-            text.Text = pageIndex + " / " + PageCount;
-            previous.IsEnabled = pageIndex > 1;
-            next.IsEnabled = pageIndex < PageCount;
+            txtPage.Text = pageIndex + " / " + PageCount;
+            btnPrevious.IsEnabled = pageIndex > 1;
+            btnNext.IsEnabled = pageIndex < PageCount;
         }
     }
 }
