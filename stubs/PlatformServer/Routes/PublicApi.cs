@@ -48,8 +48,9 @@ namespace PlatformServer.Routes
             return Base64("VECloud/Resources/" + call.Query["ResType"] + "/" + Guid.NewGuid().ToString("N") + Path.GetExtension(call.Query["fileName"]));
         }
 
-        /// <summary>A new object key (in the public bucket) for an uploaded head picture named fileName.</summary>
+        /// <summary>A new object key (in the public bucket) for an uploaded picture named fileName (a head picture, 011's question images).</summary>
         [Route("api/PublicApi/GetVECloudHeadPicture", Reply.Text, Anonymous = true)]
+        [Route("api/DallaVel/GetVECloudHeadPicture", Reply.Raw)]
         static object GetVECloudHeadPicture(Call call)
         {
             return Base64("VECloud/HeadPicture/" + Guid.NewGuid().ToString("N") + Path.GetExtension(call.Query["fileName"]));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -9,12 +10,58 @@ using Mono.Cecil.Cil;
 using Newtonsoft.Json.Linq;
 using veldaza.Tests.Evaluate;
 
-// Test-only declarations of the WPF types of the teacher client's main window's fields (beside
-// those of EvaluateFixture.cs and Use/UseFixture.cs), so that the window's class loads. Nothing
-// here is WPF.
+// Test-only declarations of the WPF types of the teacher client's main window's fields and of the
+// controls its tabs' view models hold (beside those of EvaluateFixture.cs and Use/UseFixture.cs), so
+// that those classes load and their constructors run. Nothing here is WPF.
 namespace System.Windows.Controls
 {
     public class Frame : ContentControl { }
+
+    public class ScrollViewer : ContentControl { }
+
+    public class ItemsControl : FrameworkElement { }
+
+    public class ListBox : ItemsControl { }
+
+    public class TreeView : ItemsControl { }
+
+    public class TextBox : FrameworkElement { }
+
+    public class TextBlock : FrameworkElement { }
+
+    public class RowDefinition
+    {
+        public GridLength Height { get; set; }
+    }
+}
+
+namespace System.Windows
+{
+    public class Style { }
+
+    public struct GridLength
+    {
+        public GridLength(double pixels) { Value = pixels; }
+
+        public double Value { get; }
+    }
+
+    public class FrameworkPropertyMetadata : PropertyMetadata
+    {
+        public FrameworkPropertyMetadata(object defaultValue) : base(defaultValue) { }
+    }
+}
+
+namespace System.Windows.Documents
+{
+    public class Run { }
+}
+
+namespace System.Windows.Input
+{
+    public delegate void MouseWheelEventHandler(object sender, MouseWheelEventArgs e);
+
+    public class MouseWheelEventArgs : RoutedEventArgs { }
 }
 
 namespace System.Windows.Controls.Primitives
@@ -34,7 +81,10 @@ namespace veldaza.Tests.TeacherClient
     /// Dispatcher.Invoke(Action), which Mono's WindowsBase lacks, so every method that calls it
     /// fails to compile there. The test project does not copy 011 (Private="false"): this fixture
     /// answers its load with 011's own build, each of those calls turned into a call of Invoke
-    /// below, which runs the action at once on the calling thread, as WPF does on the UI thread.
+    /// below, which runs the action at once on the calling thread, as WPF does on the UI thread;
+    /// so are its Invoke and BeginInvoke of a delegate (which Mono does not implement): a posted
+    /// action runs at once too, in the order posted. Its message boxes (CustomerMssageBox, windows
+    /// of WPF) are turned into Show and Ask below: the test reads the messages and gives the answer.
     /// 011's other libraries come from its output folder; EvaluateFixture's declarations stand in
     /// for WPF. Application.Current is set, as the program's App sets it.
     /// </summary>
@@ -58,6 +108,9 @@ namespace veldaza.Tests.TeacherClient
                 return File.Exists(file) ? Assembly.LoadFrom(file) : null;
             };
             Application.Current = new Application();
+            // The pack:// scheme of the client's pictures, which WPF registers as it starts.
+            if (!UriParser.IsKnownScheme("pack"))
+                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
         }
 
         /// <summary>Makes sure the fixture is in place before a test names 011's types.</summary>
@@ -70,19 +123,61 @@ namespace veldaza.Tests.TeacherClient
             action();
         }
 
+        public static object Invoke(Dispatcher dispatcher, Delegate method, object[] args)
+        {
+            return method.DynamicInvoke(args);
+        }
+
+        public static DispatcherOperation BeginInvoke(Dispatcher dispatcher, Delegate method, object[] args)
+        {
+            method.DynamicInvoke(args);
+            return null;
+        }
+
+        /// <summary>The texts of the client's message boxes, oldest first.</summary>
+        public static readonly List<string> Messages = new List<string>();
+
+        /// <summary>What the user answers the client's questions (CustomerMssageBox.Question).</summary>
+        public static bool Answer { get; set; } = true;
+
+        public static void Show(string message, Window owner)
+        {
+            lock (Messages)
+                Messages.Add(message);
+        }
+
+        public static bool Ask(string message, Window owner)
+        {
+            Show(message, owner);
+            return Answer;
+        }
+
         static Assembly Rewritten(string file)
         {
             using (ModuleDefinition module = ModuleDefinition.ReadModule(file))
             {
-                MethodReference invoke = module.ImportReference(typeof(TeacherClientFixture).GetMethod(nameof(Invoke)));
+                MethodInfo[] replacements = typeof(TeacherClientFixture).GetMethods(BindingFlags.Public | BindingFlags.Static);
+                MethodReference Replacement(string name, int parameters, Type returns) =>
+                    module.ImportReference(replacements.Single(m => m.Name == name && m.GetParameters().Length == parameters && m.ReturnType == returns));
                 foreach (MethodDefinition method in module.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody))
                     foreach (Instruction instruction in method.Body.Instructions)
-                        if (instruction.Operand is MethodReference called && called.Name == "Invoke" && called.DeclaringType.FullName == "System.Windows.Threading.Dispatcher"
-                            && called.Parameters.Count == 1 && called.Parameters[0].ParameterType.FullName == "System.Action")
+                    {
+                        if (!(instruction.Operand is MethodReference called))
+                            continue;
+                        MethodReference replacement = null;
+                        string type = called.DeclaringType.FullName, first = called.Parameters.FirstOrDefault()?.ParameterType.FullName;
+                        if (type == "System.Windows.Threading.Dispatcher" && called.Name == "Invoke" && called.Parameters.Count == 1 && first == "System.Action")
+                            replacement = Replacement(nameof(Invoke), 2, typeof(void));
+                        else if (type == "System.Windows.Threading.Dispatcher" && (called.Name == "Invoke" || called.Name == "BeginInvoke") && called.Parameters.Count == 2 && first == "System.Delegate")
+                            replacement = Replacement(called.Name, 3, called.Name == "Invoke" ? typeof(object) : typeof(DispatcherOperation));
+                        else if (type == "veldaza.UILibrary.Controls.CustomerMssageBox" && !called.HasThis && called.Parameters.Count == 2)
+                            replacement = called.ReturnType.FullName == "System.Boolean" ? Replacement(nameof(Ask), 2, typeof(bool)) : Replacement(nameof(Show), 2, typeof(void));
+                        if (replacement != null)
                         {
                             instruction.OpCode = OpCodes.Call;
-                            instruction.Operand = invoke;
+                            instruction.Operand = replacement;
                         }
+                    }
                 var image = new MemoryStream();
                 module.Write(image);
                 return Assembly.Load(image.ToArray());

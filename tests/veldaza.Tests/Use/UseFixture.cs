@@ -24,6 +24,8 @@ namespace System.Windows
 
         public event Input.MouseButtonEventHandler MouseUp;
 
+        public event Input.MouseWheelEventHandler PreviewMouseWheel;
+
         /// <summary>The end of a press on the element, as the mouse would raise it.</summary>
         public void RaiseMouseUp()
         {
@@ -35,11 +37,30 @@ namespace System.Windows
     {
         public object DataContext { get; set; }
 
+        public double Height { get; set; }
+
+        protected internal static readonly DependencyProperty DefaultStyleKeyProperty = DependencyProperty.Register("DefaultStyleKey", typeof(object), typeof(FrameworkElement));
+
         public event RoutedEventHandler Loaded;
     }
 
     public class Window : Controls.ContentControl
     {
+        /// <summary>The windows shown as dialogs, oldest first; each is closed at once without a result.</summary>
+        public static readonly List<Window> Dialogs = new List<Window>();
+
+        public bool? ShowDialog()
+        {
+            lock (Dialogs)
+                Dialogs.Add(this);
+            return false;
+        }
+
+        public void Close()
+        {
+        }
+
+        public Window Owner { get; set; }
     }
 
     public interface IDataObject

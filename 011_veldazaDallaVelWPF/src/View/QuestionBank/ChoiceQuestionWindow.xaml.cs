@@ -1,4 +1,3 @@
-using veldaza.DallaVel.WPF.View.Material;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,10 +1,8 @@
 using veldaza.DallaVel.WPF.Command;
 using veldaza.DallaVel.WPF.Control.DataPager;
-using veldaza.DallaVel.WPF.Model.ClassCourse;
 using veldaza.DallaVel.WPF.Model.QuestionBank;
 using veldaza.DallaVel.WPF.View.ClassCourse;
 using veldaza.DallaVel.WPF.View.Dialogs;
-using veldaza.DallaVel.WPF.View.PersonalCenter;
 using veldaza.DallaVel.WPF.ViewModel.QuestionBank;
 using System;
 using System.Windows;

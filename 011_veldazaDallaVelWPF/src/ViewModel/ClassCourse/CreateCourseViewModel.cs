@@ -64,8 +64,26 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
             });
         }
 
-        public CreateCourseViewModel(Window window,int coursePackageID)
+        /// <summary>
+        /// The wizard for a course built from a cloud course package (its tab's build command): the
+        /// package's projects, all of them, are the new course's content, as if chosen in the import
+        /// dialog, and its name the course's title.
+        /// </summary>
+        public CreateCourseViewModel(Window window,int coursePackageID) : this(window)
         {
+            var package = GetDataList<Model.CloudCoursePackage.GetCourseAllDirectorysOutput>("GetCourseAllDirectorys", new string[] { coursePackageID.ToString() });
+            if (package == null)
+            {
+                return;
+            }
+            CurrentImportCourseContent = new ImportCourseContentModel()
+            {
+                ContentType = CourseContentEnum.CoursePackage,
+                CoursePackage = new ImportDirectoryModel { ID = coursePackageID, Name = package.Name },
+                ProjectPackageList = package.Children.Where(d => d.ParentId == coursePackageID).Select(d => new ImportDirectoryModel { ID = d.Id, Name = d.Name }).ToList()
+            };
+            IsChoiceCoursePackage = CurrentImportCourseContent.ProjectPackageList.Count > 0;
+            myCourseInfo.Title = package.Name;
         }
         
 

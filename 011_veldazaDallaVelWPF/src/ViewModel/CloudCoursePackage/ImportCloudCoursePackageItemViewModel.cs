@@ -83,6 +83,12 @@ namespace veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage
 
         private List<NavigateModel> SelectedDirectoryNavigateList { get; set; } = new List<NavigateModel>();
 
+        /// <summary>What the import dialog imports (1 resources, 2 a task's resources); 0 on the cloud course package tab.</summary>
+        protected virtual int ImportType
+        {
+            get { return ImportCloudCoursePackageViewModel.ImportResourceInstance.ImportType; }
+        }
+
         public GetCourseAllDirectorysOutput CoursePackageDirectory
         {
             get
@@ -232,7 +238,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage
                 string url = "GetCubeSchoolResource";
                 // ImportType 2 asks a different endpoint. Both take the folder id followed by "0"
                 // and "false".
-                if (ImportCloudCoursePackageViewModel.ImportResourceInstance.ImportType == 2)
+                if (ImportType == 2)
                 {
                     url = "GetCubeSchoolResourceForTask";
                 }
@@ -269,7 +275,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage
             try
             {
                 //判断是否是导入导出功能进入，如果是只允许选资源
-                if (ImportCloudCoursePackageViewModel.ImportResourceInstance.ImportType == 2)
+                if (ImportType == 2)
                 {
                     //作业管理导入资源默认选中文件夹就好，文件就不让选择
                     resOrFolderModel.IsCheckedVisibility = Visibility.Collapsed;
@@ -445,7 +451,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage
                             {
                                 if (item.ID == 0)
                                 {
-                                    ImportCloudCoursePackageViewModel.ImportResourceInstance.ShowSchoolCourseControl = ImportCloudCoursePackageViewModel.ImportResourceInstance.CloudCoursePackageControl;
+                                    ShowPackageList();
                                 }
                                 else
                                 {
@@ -760,6 +766,12 @@ namespace veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage
             base.Refresh();
         }
 
+        /// <summary>The breadcrumb's root: back to the list of packages.</summary>
+        protected virtual void ShowPackageList()
+        {
+            ImportCloudCoursePackageViewModel.ImportResourceInstance.ShowSchoolCourseControl = ImportCloudCoursePackageViewModel.ImportResourceInstance.CloudCoursePackageControl;
+        }
+
         /// <summary>
         /// 下载资源
         /// </summary>
@@ -769,7 +781,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage
             try
             {
                 //校本资源导入，不需要下载
-                if (ImportCloudCoursePackageViewModel.ImportResourceInstance.ImportType == 1)
+                if (ImportType == 1)
                 {
                     return;
                 }
