@@ -107,7 +107,11 @@ namespace Microsoft.Win32
 
 namespace System.Windows.Media.Imaging
 {
-    public class BitmapImage { }
+    public class BitmapImage
+    {
+        public BitmapImage() { }
+        public BitmapImage(Uri uriSource) { }
+    }
 }
 
 namespace System.Windows.Controls

@@ -9,9 +9,14 @@ using veldaza.DallaVel.Model;
 using veldaza.DallaVel.WPF;
 using veldaza.DallaVel.WPF.Command;
 using veldaza.DallaVel.WPF.View.ClassCourse.CreateCourse;
+using veldaza.DallaVel.WPF.View.CloudTrainingPackage;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse;
+using veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage;
 using veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage;
+using veldaza.DallaVel.WPF.ViewModel.CloudTrainingPackage;
+using veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary;
 using Xunit;
+using static veldaza.Tests.TeacherClient.TeacherClientFixture;
 
 namespace veldaza.Tests.TeacherClient
 {
@@ -34,14 +39,19 @@ namespace veldaza.Tests.TeacherClient
         {
             Directory.Delete(dir, true);
             lock (PlatformServer.Server.Data)
+            {
                 SchoolAuth(101)["TrialStatus"] = 1;
+                PlatformServer.Server.Data.List("shareCourses").OfType<JObject>().Single(c => (int)c["Id"] == 301)["Status"] = 0;
+                PlatformServer.Server.Data.List("schoolPTPackages").Clear();
+            }
         }
 
+        /// <summary>Waits (10 s at most) until condition, seen from the UI thread, holds.</summary>
         internal static void Until(Func<bool> condition)
         {
-            for (int i = 0; i < 100 && !condition(); i++)
+            for (int i = 0; i < 100 && !OnUi(condition); i++)
                 Thread.Sleep(100);
-            Assert.True(condition());
+            Assert.True(OnUi(condition));
         }
 
         /// <summary>The teacher logs in, with the main window on the tab of that name, downloads going to folder.</summary>
@@ -73,7 +83,7 @@ namespace veldaza.Tests.TeacherClient
         {
             LogIn("CloudCoursePackage", dir);
             PageCloudCoursePackageViewModel._instance = null;
-            var page = PageCloudCoursePackageViewModel.Instance;
+            var page = OnUi(() => PageCloudCoursePackageViewModel.Instance);
             Until(() => page.CloudAuthCoursePackageList.Count == 1);
             var major = page.CloudAuthCoursePackageList.Single();
             Assert.Equal("电气自动化技术", major.Major);
@@ -83,15 +93,15 @@ namespace veldaza.Tests.TeacherClient
             Assert.Equal(2, refused.TrialStatus);
 
             // A refused package does not open; one on trial lists its folders and resources.
-            refused.OpenCommand.Execute(refused);
+            OnUi(() => refused.OpenCommand.Execute(refused));
             Assert.Equal("试用期已过，您没有该权限!", TeacherClientFixture.Messages.Last());
-            trial.OpenCommand.Execute(trial);
-            var item = CloudCoursePackageItemViewModel.Instance;
+            OnUi(() => trial.OpenCommand.Execute(trial));
+            var item = OnUi(() => CloudCoursePackageItemViewModel.Instance);
             Until(() => item.CoursePackageDirectoryList.Count == 2 && item.CoursePackageDirectoryList[0].Children.Count == 1);
             Assert.Equal(new[] { "项目一 安全用电", "项目二 直流电路" }, item.CoursePackageDirectoryList.Select(d => d.Name));
             Assert.Equal("任务1 触电急救", item.CoursePackageDirectoryList[0].Children.Single().Name);
             Assert.Same(page.CloudCoursePackageItemControl, page.ShowSchoolCourseControl);
-            item.SelectedDirectoryCommand.Execute(item.CoursePackageDirectoryList[0]);
+            OnUi(() => item.SelectedDirectoryCommand.Execute(item.CoursePackageDirectoryList[0]));
             Until(() => item.ResourceOrFolderModelList.Count == 2);
             Assert.Equal(new[] { "云立方课程包", "电工技术基础", "项目一 安全用电" }, item.NavigateList.Select(n => n.Name));
 
@@ -100,7 +110,7 @@ namespace veldaza.Tests.TeacherClient
             Assert.Equal(1, rules.TrialStatus);
             lock (PlatformServer.Server.Data)
                 PlatformServer.Server.Data.Root["files"]["safety-rules.pdf"] = "停电、验电、挂接地线";
-            item.DownloadCommand.Execute(rules);
+            OnUi(() => item.DownloadCommand.Execute(rules));
             Until(() => rules.IsDownloaded);
             Assert.Equal("停电、验电、挂接地线", File.ReadAllText(rules.LocalPath));
             Assert.StartsWith(dir, rules.LocalPath);
@@ -111,21 +121,101 @@ namespace veldaza.Tests.TeacherClient
             {
                 page.CurrentSelectCoursePackage = package;
                 Thread.Sleep(350);
-                page.BuildCourseCommand.Execute(null);
+                OnUi(() => page.BuildCourseCommand.Execute(null));
                 Assert.Equal("试用和过期课程包不能生成课程!", TeacherClientFixture.Messages.Last());
             }
             lock (PlatformServer.Server.Data)
                 SchoolAuth(101)["TrialStatus"] = 0;
-            page.RefreshCommand.Execute(null);
+            OnUi(() => page.RefreshCommand.Execute(null));
             Until(() => page.CloudAuthCoursePackageList.Count == 1);
             page.CurrentSelectCoursePackage = page.CloudAuthCoursePackageList.Single().SchoolAuthCourses.Single(c => c.Id == 101);
             Assert.Equal(0, page.CurrentSelectCoursePackage.TrialStatus);
             Thread.Sleep(350);
-            page.BuildCourseCommand.Execute(null);
+            OnUi(() => page.BuildCourseCommand.Execute(null));
             var wizard = (CreateCourseViewModel)((CreateCourseWindow)(object)System.Windows.Window.Dialogs.Last()).DataContext;
             Assert.Equal(101, wizard.CurrentImportCourseContent.CoursePackage.ID);
             Assert.Equal(new[] { 1101, 1102 }, wizard.CurrentImportCourseContent.ProjectPackageList.Select(p => p.ID));
             Assert.Equal("电工技术基础", wizard.myCourseInfo.Title);
+        }
+    
+        [Fact]
+        public void SharedCoursesOpenToTheirFoldersAndTasksAndOnlyTheirSharerDeletesOne()
+        {
+            SharedCourses(dir);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void SharedCourses(string dir)
+        {
+            LogIn("SchoolCourseLibrary", dir);
+            PageSchoolCourseLibraryViewModel._instance = null;
+            var page = OnUi(() => PageSchoolCourseLibraryViewModel.Instance);
+            Until(() => page.SchoolCourseLibraryList.Count == 1 && page.SchoolCourseLibraryMajor.Count == 1);
+            var own = page.SchoolCourseLibraryList.Single();
+            var other = page.SchoolCourseLibraryMajor.Single().SchoolCourseLibraryList.Single();
+            Assert.Equal("电工基础（共享）", own.Title);
+            Assert.Equal("王老师", other.ShareUserName);
+
+            // A course opens on its folders and the resources at its root; a task folder lists its
+            // tasks, whose exercise previews in the exercise editor's window.
+            OnUi(() => own.OpenCommand.Execute(own));
+            var item = OnUi(() => SchoolCourseLibraryItemViewModel.Instance);
+            Until(() => item.CoursePackageDirectoryList.Count == 2 && item.ResourceOrFolderModelList.Count == 1);
+            Assert.Same(page.schoolCourseLibraryItemControl, page.ShowSchoolCourseLibraryControl);
+            OnUi(() => item.SelectedDirectoryCommand.Execute(item.CoursePackageDirectoryList[0]));
+            Until(() => item.ResourceOrFolderModelList.Count == 1 && item.ResourceOrFolderModelList[0].Name == "课程标准");
+            OnUi(() => item.SelectedDirectoryCommand.Execute(item.CoursePackageDirectoryList[1]));
+            Until(() => item.TaskModelList.Count == 1);
+            Assert.Same(item.taskListControl, item.ShowItemControl);
+            // (The window itself needs WPF past its first lines, after the exercise is read.)
+            Record.Exception(() => OnUi(() => item.ShowPreviewCommand.Execute(item.TaskModelList[0])));
+            Assert.Equal("安全用电练习", ExerciseEvaluationViewModel.Instance.ExerciseAnswerRecordsDetail.CubeExerciseName);
+
+            // Only its sharer deletes a course; it leaves the library.
+            OnUi(() => page.DeleteCourseCommand.Execute(other));
+            Assert.Equal("只能删除自己共享的课程", TeacherClientFixture.Messages.Last());
+            OnUi(() => page.DeleteCourseCommand.Execute(own));
+            Until(() => page.SchoolCourseLibraryList.Count == 0);
+            OnUi(() => page.RefreshCommand.Execute(null));
+            Until(() => page.SchoolCourseLibraryMajor.Count == 1);
+            Assert.Empty(page.SchoolCourseLibraryList);
+            lock (PlatformServer.Server.Data)
+                Assert.Equal(-1, (int)PlatformServer.Server.Data.List("shareCourses").OfType<JObject>().Single(c => (int)c["Id"] == 301)["Status"]);
+        }
+    
+        [Fact]
+        public void TheSchoolsTrainingPackagesListAndTheirResourcesDownloadThroughThePool()
+        {
+            TrainingPackages(dir);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void TrainingPackages(string dir)
+        {
+            LogIn("CloudTrainingPackage", dir);
+            PageCloudTrainingPackageViewModel._instance = null;
+            var page = OnUi(() => PageCloudTrainingPackageViewModel.Instance);
+            Until(() => page.IsNoDataVisibility.ToString() == "Visible");
+
+            // The school's package (a right that no seed grants) lists its folders.
+            lock (PlatformServer.Server.Data)
+                PlatformServer.Server.Data.List("schoolPTPackages").Add(new JObject { ["EnterpriseId"] = 1, ["PTPackageId"] = 201 });
+            OnUi(() => page.RefreshCommand.Execute(null));
+            Until(() => page.TrainingPackageList.Count == 1);
+            var folder = page.TrainingPackageList.Single().ptPackageDirs.Single();
+            OnUi(() => folder.OpenCommand.Execute(folder));
+            Assert.Same(folder, page.SelectedPackageDir);
+            Assert.Same(page.cloudTrainingPackageItemControl, page.ShowContentControl);
+
+            // A resource downloads (its menu's "下载") through the download pool into the folder chosen.
+            var guide = folder.PTDirRess.Single(r => r.Name == "照明电路安装指导书");
+            lock (PlatformServer.Server.Data)
+                PlatformServer.Server.Data.Root["files"]["lighting-guide.pdf"] = "单控开关接线";
+            typeof(CloudTrainingPackageItemControl).GetMethod("DownloadModel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(page.cloudTrainingPackageItemControl, new object[] { guide });
+            Until(() => guide.IsDownloaded);
+            Assert.Equal("单控开关接线", File.ReadAllText(guide.LocalPath));
+            Assert.StartsWith(dir, guide.LocalPath);
         }
     }
 }

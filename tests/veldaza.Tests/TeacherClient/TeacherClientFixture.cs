@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 using Mono.Cecil;
@@ -81,12 +84,14 @@ namespace veldaza.Tests.TeacherClient
     /// Dispatcher.Invoke(Action), which Mono's WindowsBase lacks, so every method that calls it
     /// fails to compile there. The test project does not copy 011 (Private="false"): this fixture
     /// answers its load with 011's own build, each of those calls turned into a call of Invoke
-    /// below, which runs the action at once on the calling thread, as WPF does on the UI thread;
-    /// so are its Invoke and BeginInvoke of a delegate (which Mono does not implement): a posted
-    /// action runs at once too, in the order posted. Its message boxes (CustomerMssageBox, windows
-    /// of WPF) are turned into Show and Ask below: the test reads the messages and gives the answer.
-    /// 011's other libraries come from its output folder; EvaluateFixture's declarations stand in
-    /// for WPF. Application.Current is set, as the program's App sets it.
+    /// below, and so are its Invoke and BeginInvoke of a delegate (which Mono does not implement).
+    /// They run on a UI thread of the fixture's, as WPF's dispatcher does: posted actions in the
+    /// order posted, Invoke after what was posted before it, waiting for it (or at once on the UI
+    /// thread itself). Tests act and look on that thread too (OnUi). Its message boxes
+    /// (CustomerMssageBox, windows of WPF) are turned into Show and Ask below: the test reads the
+    /// messages and gives the answer. 011's other libraries come from its output folder;
+    /// EvaluateFixture's declarations stand in for WPF. Application.Current is set, as the
+    /// program's App sets it.
     /// </summary>
     public static class TeacherClientFixture
     {
@@ -107,6 +112,7 @@ namespace veldaza.Tests.TeacherClient
                 string file = Path.Combine(output, name + ".dll");
                 return File.Exists(file) ? Assembly.LoadFrom(file) : null;
             };
+            ui.Start();
             Application.Current = new Application();
             // The pack:// scheme of the client's pictures, which WPF registers as it starts.
             if (!UriParser.IsKnownScheme("pack"))
@@ -118,19 +124,84 @@ namespace veldaza.Tests.TeacherClient
         {
         }
 
+        static readonly BlockingCollection<Action> posted = new BlockingCollection<Action>();
+        static readonly Thread ui = new Thread(() =>
+        {
+            foreach (Action action in posted.GetConsumingEnumerable())
+                action();
+        }) { IsBackground = true, Name = "UI" };
+
+        /// <summary>What failed in the actions posted to the UI thread (BeginInvoke), oldest first.</summary>
+        public static readonly List<Exception> UiFailures = new List<Exception>();
+
+        /// <summary>Runs action on the UI thread after what was posted before it, and waits for it.</summary>
+        public static void OnUi(Action action)
+        {
+            if (Thread.CurrentThread == ui)
+            {
+                action();
+                return;
+            }
+            Exception failure = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                posted.Add(() =>
+                {
+                    try
+                    {
+                        action();
+                    }
+                    catch (Exception e)
+                    {
+                        failure = e;
+                    }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            if (failure != null)
+                ExceptionDispatchInfo.Capture(failure).Throw();
+        }
+
+        public static T OnUi<T>(Func<T> function)
+        {
+            T result = default(T);
+            OnUi(() => { result = function(); });
+            return result;
+        }
+
         public static void Invoke(Dispatcher dispatcher, Action action)
         {
-            action();
+            OnUi(action);
         }
 
         public static object Invoke(Dispatcher dispatcher, Delegate method, object[] args)
         {
-            return method.DynamicInvoke(args);
+            try
+            {
+                return OnUi(() => method.DynamicInvoke(args));
+            }
+            catch (TargetInvocationException e)
+            {
+                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
         }
 
         public static DispatcherOperation BeginInvoke(Dispatcher dispatcher, Delegate method, object[] args)
         {
-            method.DynamicInvoke(args);
+            posted.Add(() =>
+            {
+                try
+                {
+                    method.DynamicInvoke(args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    lock (UiFailures)
+                        UiFailures.Add(e.InnerException);
+                }
+            });
             return null;
         }
 
