@@ -6,7 +6,8 @@
 // packages ("ptPackages") reach a school only through "schoolPTPackages" ({EnterpriseId, PTPackageId}),
 // which no seed fills. Shared courses ("shareCourses") hold their folders, resources and tasks (each
 // task's exercise for its preview); deleting one sets its Status to -1, and the library no longer
-// lists it.
+// lists it. A course built from a package (the create-course wizard's AddCourses, then ImportProject
+// for each of the package's projects) is kept in "courses", its imported projects in "courseProjects".
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -172,6 +173,35 @@ namespace PlatformServer.Routes
             int exercise = call.IntArg("exerciseid");
             JObject course = SharedCourse(call, c => c["Tasks"].Any(t => (int)t["TaskId"] == exercise));
             return course["Tasks"].First(t => (int)t["TaskId"] == exercise)["Exercise"];
+        }
+
+        /// <summary>A new course of the user's (CubeCourseInfo); "joining code|course id".</summary>
+        [Route("api/MyCourseContentV3/AddCourses", Reply.Base64)]
+        static object AddCourses(Call call)
+        {
+            var course = (JObject)call.Body;
+            string code = new Random().Next(100000, 1000000).ToString();
+            course["OwnerId"] = call.User["UserId"];
+            course["UniqueCode"] = code;
+            return code + "|" + Server.Data.Add("courses", course);
+        }
+
+        /// <summary>Copies a project of a package the school may use into the user's new course; the copy's id.</summary>
+        [Route("api/coursepackage/ImportProject", Reply.Base64)]
+        static object ImportProject(Call call)
+        {
+            JToken project = OpenPackage(call, (int)call.Body["OldPackageId"])["Items"].FirstOrDefault(i => (int)i["Id"] == (int)call.Body["ProjectId"] && (int)i["Type"] == 0);
+            bool owned = All("courses").Any(c => (int)c["Id"] == (int)call.Body["NewCourseId"] && (int)c["OwnerId"] == (int)call.User["UserId"]);
+            if (project == null || !owned)
+                return 0;
+            return Server.Data.Add("courseProjects", new JObject { ["CourseId"] = call.Body["NewCourseId"], ["Name"] = project["Name"], ["ProjectId"] = project["Id"], ["Tasks"] = new JArray() });
+        }
+
+        /// <summary>The task files of an imported project.</summary>
+        [Route("api/CoursePackage/GetTaskResInProject", Reply.Base64)]
+        static object GetTaskResInProject(Call call)
+        {
+            return All("courseProjects").FirstOrDefault(p => (int)p["Id"] == call.IntArg("projectId"))?["Tasks"];
         }
     }
 }

@@ -43,6 +43,11 @@ namespace veldaza.Tests.TeacherClient
                 SchoolAuth(101)["TrialStatus"] = 1;
                 PlatformServer.Server.Data.List("shareCourses").OfType<JObject>().Single(c => (int)c["Id"] == 301)["Status"] = 0;
                 PlatformServer.Server.Data.List("schoolPTPackages").Clear();
+                foreach (JObject course in PlatformServer.Server.Data.List("courses").OfType<JObject>().Where(c => (int?)c["CoursePackageId"] == 101).ToList())
+                {
+                    PlatformServer.Server.Data.List("courseProjects").Where(p => (int)p["CourseId"] == (int)course["Id"]).ToList().ForEach(p => p.Remove());
+                    course.Remove();
+                }
             }
         }
 
@@ -116,7 +121,7 @@ namespace veldaza.Tests.TeacherClient
             Assert.StartsWith(dir, rules.LocalPath);
 
             // Only a package the school has bought (TrialStatus 0) builds a course: the wizard opens
-            // with the package's projects as the course's content.
+            // with the package's projects as the course's content, and creates the course with them.
             foreach (var package in new[] { trial, refused })
             {
                 page.CurrentSelectCoursePackage = package;
@@ -136,6 +141,17 @@ namespace veldaza.Tests.TeacherClient
             Assert.Equal(101, wizard.CurrentImportCourseContent.CoursePackage.ID);
             Assert.Equal(new[] { 1101, 1102 }, wizard.CurrentImportCourseContent.ProjectPackageList.Select(p => p.ID));
             Assert.Equal("电工技术基础", wizard.myCourseInfo.Title);
+            Thread.Sleep(350);
+            OnUi(() => wizard.NextCreateCourseCommand.Execute(null));
+            Until(() => wizard.CurrentStep == 3);
+            lock (PlatformServer.Server.Data)
+            {
+                JObject course = PlatformServer.Server.Data.List("courses").OfType<JObject>().Last();
+                Assert.Equal("电工技术基础", (string)course["Title"]);
+                Assert.Equal(101, (int)course["CoursePackageId"]);
+                Assert.Equal(wizard.InvitedCode, ((string)course["UniqueCode"]).Select(c => c - '0'));
+                Assert.Equal(new[] { "项目一 安全用电", "项目二 直流电路" }, PlatformServer.Server.Data.List("courseProjects").Where(p => (int)p["CourseId"] == (int)course["Id"]).Select(p => (string)p["Name"]));
+            }
         }
     
         [Fact]
