@@ -109,11 +109,16 @@ namespace PlatformServer.Routes
             }).ToList();
         }
 
-        /// <summary>Sets a shared course's Status ({id, Status}; -1 deletes it); 1 when done, 0 when the course is not the user's.</summary>
+        /// <summary>
+        /// Sets the Status of a course the user shared or owns ({id, Status}; -1 deletes it); 1 when
+        /// done, 0 when the course is not the user's.
+        /// </summary>
         [Route("api/Course/UpdateCourseStatus", Reply.Base64)]
         static object UpdateCourseStatus(Call call)
         {
-            JObject course = All("shareCourses").FirstOrDefault(c => (int)c["Id"] == (int)call.Body["id"] && (int)c["ShareUserId"] == (int)call.User["UserId"]);
+            int id = (int)call.Body["id"], user = (int)call.User["UserId"];
+            JObject course = All("shareCourses").FirstOrDefault(c => (int)c["Id"] == id && (int)c["ShareUserId"] == user)
+                ?? All("courses").FirstOrDefault(c => (int)c["Id"] == id && (int)c["OwnerId"] == user);
             if (course == null)
                 return 0;
             course["Status"] = call.Body["Status"];
