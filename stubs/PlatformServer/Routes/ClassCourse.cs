@@ -92,6 +92,7 @@ namespace PlatformServer.Routes
                 ["TeacherId"] = UserId(call),
                 ["TeacherName"] = call.User["Name"],
                 ["EnterpriseId"] = call.User["EnterpriseId"],
+                ["CoursePackageId"] = body["CoursePackageId"],
                 ["Students"] = new JArray(students)
             };
             string code;
@@ -165,6 +166,9 @@ namespace PlatformServer.Routes
         [Route("api/Course/UpdateCourseStatus", Reply.Base64)]
         static object UpdateCourseStatus(Call call)
         {
+            object shared = CloudLibraries.UpdateSharedCourseStatus(call);
+            if (shared != null)
+                return shared;
             JObject course = OwnCourse(call, (int)call.Body["id"]);
             int status = (int)call.Body["Status"];
             if (status == -1)
@@ -341,14 +345,14 @@ namespace PlatformServer.Routes
         [Route("api/CoursePackage/GetResourceList", Reply.Base64)]
         static object GetResourceList(Call call)
         {
-            return Page(call, All("classCourseResources").Where(r => (int)r["ParentId"] == call.IntArg("coursePackageId")));
+            return CloudLibraries.SharedResourceList(call) ?? Page(call, All("classCourseResources").Where(r => (int)r["ParentId"] == call.IntArg("coursePackageId")));
         }
 
         /// <summary>The tasks of a folder (ProjectTaskModel), paged.</summary>
         [Route("api/CoursePackage/GetTasksInProject", Reply.Base64)]
         static object GetTasksInProject(Call call)
         {
-            return Page(call, All("classCourseTasks").Where(t => (int)t["CoursePackageDirId"] == call.IntArg("parentId")));
+            return CloudLibraries.SharedTasksInProject(call) ?? Page(call, All("classCourseTasks").Where(t => (int)t["CoursePackageDirId"] == call.IntArg("parentId")));
         }
 
         static JObject Task(Call call)
@@ -400,8 +404,15 @@ namespace PlatformServer.Routes
         [Route("api/coursepackage/ImportProject", Reply.Base64)]
         static object ImportProject(Call call)
         {
+            JToken fromPackage = CloudLibraries.PackageProject(call);
             JObject project = Find("classCourseDirs", (int)call.Body["ProjectId"]);
             int courseId = (int)OwnCourse(call, (int)call.Body["NewCourseId"])["Id"];
+            if (fromPackage != null)
+                return fromPackage["Name"] == null ? 0 : Server.Data.Add("classCourseDirs", new JObject
+                {
+                    ["CubeCourseId"] = courseId, ["ParentId"] = 0, ["Name"] = fromPackage["Name"], ["DirectoryType"] = 1, ["IsView"] = true, ["CreateDate"] = DateTime.Now,
+                    ["Order"] = All("classCourseDirs").Count(d => (int)d["CubeCourseId"] == courseId && (int)d["ParentId"] == 0)
+                });
             return project == null || (int)project["CubeCourseId"] != (int)call.Body["OldPackageId"] ? 0 : CopyDir(project, courseId, 0, true);
         }
 

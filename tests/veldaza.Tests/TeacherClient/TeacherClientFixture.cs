@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Windows;
+using System.Runtime.ExceptionServices;
 using System.Threading;
+using System.Windows;
 using System.Windows.Threading;
 using Mono.Cecil;
 using Mono.Cecil.Cil;
@@ -14,10 +16,56 @@ using Xunit;
 
 // Test-only declarations of the WPF types of the teacher client's fields (its main window, pages,
 // controls and dialogs, beside those of EvaluateFixture.cs and Use/UseFixture.cs), so that their
-// classes load, and the clipboard, which keeps the object last copied. Nothing here is WPF.
+// classes load and their constructors run, and the clipboard, which keeps the object last copied.
+// Nothing here is WPF.
+namespace System.Windows.Controls
+{
+    public class Frame : ContentControl { }
+
+    public class Page : FrameworkElement { }
+
+    public class ScrollViewer : ContentControl { }
+
+    public class TabControl : FrameworkElement { }
+
+    public class TabItem : FrameworkElement { }
+
+    public class Control : FrameworkElement { }
+
+    public class ItemsControl : FrameworkElement { }
+
+    public class ListBox : ItemsControl { }
+
+    public class TreeView : ItemsControl { }
+
+    public class TreeViewItem : FrameworkElement { }
+
+    public class TextBox : FrameworkElement
+    {
+        public string Text { get; set; }
+    }
+
+    public class TextBlock : FrameworkElement
+    {
+        public string Text { get; set; }
+    }
+
+    public class RowDefinition
+    {
+        public GridLength Height { get; set; }
+    }
+}
+
 namespace System.Windows
 {
     public class Style { }
+
+    public struct GridLength
+    {
+        public GridLength(double pixels) { Value = pixels; }
+
+        public double Value { get; }
+    }
 
     public class FrameworkPropertyMetadata : PropertyMetadata
     {
@@ -59,52 +107,6 @@ namespace System.Windows
     }
 }
 
-namespace System.Windows.Controls
-{
-    public class Frame : ContentControl { }
-
-    public class Page : FrameworkElement { }
-
-    public class ListBox : FrameworkElement { }
-
-    public class ScrollViewer : FrameworkElement { }
-
-    public class TabControl : FrameworkElement { }
-
-    public class TabItem : FrameworkElement { }
-
-    public class TextBox : FrameworkElement
-    {
-        public string Text { get; set; }
-    }
-
-    public class TextBlock : FrameworkElement
-    {
-        public string Text { get; set; }
-    }
-
-    public class Control : FrameworkElement { }
-
-    public class ItemsControl : FrameworkElement { }
-
-    public class TreeView : FrameworkElement { }
-
-    public class TreeViewItem : FrameworkElement { }
-
-    public class RowDefinition
-    {
-        public GridLength Height { get; set; }
-    }
-}
-
-namespace System.Windows
-{
-    public struct GridLength
-    {
-        public GridLength(double pixels) { }
-    }
-}
-
 namespace System.Windows.Documents
 {
     public class Run { }
@@ -113,6 +115,13 @@ namespace System.Windows.Documents
 namespace System.Windows.Media
 {
     public class RotateTransform { }
+}
+
+namespace System.Windows.Input
+{
+    public delegate void MouseWheelEventHandler(object sender, MouseWheelEventArgs e);
+
+    public class MouseWheelEventArgs : RoutedEventArgs { }
 }
 
 namespace System.Windows.Controls.Primitives
@@ -132,12 +141,14 @@ namespace veldaza.Tests.TeacherClient
     /// Dispatcher.Invoke(Action), which Mono's WindowsBase lacks, so every method that calls it
     /// fails to compile there. The test project does not copy 011 (Private="false"): this fixture
     /// answers its load with 011's own build, each of those calls turned into a call of Invoke
-    /// below, which runs the action at once on the calling thread, as WPF does on the UI thread;
-    /// Dispatcher.BeginInvoke runs its delegate the same way (Mono's dispatcher objects have none).
-    /// The message boxes it shows (018's CustomerMssageBox) are recorded in Messages, and its
-    /// questions answered with Answer, as the user would click.
-    /// 011's other libraries come from its output folder; EvaluateFixture's declarations stand in
-    /// for WPF. Application.Current is set and the pack: scheme registered, as the program's start does.
+    /// below, and so are its Invoke and BeginInvoke of a delegate (which Mono does not implement).
+    /// They run on a UI thread of the fixture's, as WPF's dispatcher does: posted actions in the
+    /// order posted, Invoke after what was posted before it, waiting for it (or at once on the UI
+    /// thread itself). Tests act and look on that thread too (OnUi). Its message boxes
+    /// (CustomerMssageBox, windows of WPF) are turned into Show and Ask below: the test reads the
+    /// messages and gives the answer. 011's other libraries come from its output folder;
+    /// EvaluateFixture's declarations stand in for WPF. Application.Current is set, as the
+    /// program's App sets it.
     /// </summary>
     public static class TeacherClientFixture
     {
@@ -158,8 +169,9 @@ namespace veldaza.Tests.TeacherClient
                 string file = Path.Combine(output, name + ".dll");
                 return File.Exists(file) ? Assembly.LoadFrom(file) : null;
             };
+            ui.Start();
             Application.Current = new Application();
-            // The pack: scheme of the view models' pictures, which WPF registers at its start.
+            // The pack:// scheme of the client's pictures, which WPF registers as it starts.
             if (!UriParser.IsKnownScheme("pack"))
                 UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
         }
@@ -169,22 +181,91 @@ namespace veldaza.Tests.TeacherClient
         {
         }
 
-        public static void Invoke(Dispatcher dispatcher, Action action)
+        static readonly BlockingCollection<Action> posted = new BlockingCollection<Action>();
+        static readonly Thread ui = new Thread(() =>
         {
-            action();
+            foreach (Action action in posted.GetConsumingEnumerable())
+                action();
+        }) { IsBackground = true, Name = "UI" };
+
+        /// <summary>What failed in the actions posted to the UI thread (BeginInvoke), oldest first.</summary>
+        public static readonly List<Exception> UiFailures = new List<Exception>();
+
+        /// <summary>Runs action on the UI thread after what was posted before it, and waits for it.</summary>
+        public static void OnUi(Action action)
+        {
+            if (Thread.CurrentThread == ui)
+            {
+                action();
+                return;
+            }
+            Exception failure = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                posted.Add(() =>
+                {
+                    try
+                    {
+                        action();
+                    }
+                    catch (Exception e)
+                    {
+                        failure = e;
+                    }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            if (failure != null)
+                ExceptionDispatchInfo.Capture(failure).Throw();
         }
 
-        /// <summary>Dispatcher.BeginInvoke(Delegate, params object[]): runs the delegate, as the UI thread would.</summary>
+        public static T OnUi<T>(Func<T> function)
+        {
+            T result = default(T);
+            OnUi(() => { result = function(); });
+            return result;
+        }
+
+        public static void Invoke(Dispatcher dispatcher, Action action)
+        {
+            OnUi(action);
+        }
+
+        public static object Invoke(Dispatcher dispatcher, Delegate method, object[] args)
+        {
+            try
+            {
+                return OnUi(() => method.DynamicInvoke(args));
+            }
+            catch (TargetInvocationException e)
+            {
+                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
+
         public static DispatcherOperation BeginInvoke(Dispatcher dispatcher, Delegate method, object[] args)
         {
-            method.DynamicInvoke(args);
+            posted.Add(() =>
+            {
+                try
+                {
+                    method.DynamicInvoke(args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    lock (UiFailures)
+                        UiFailures.Add(e.InnerException);
+                }
+            });
             return null;
         }
 
-        /// <summary>The texts of the message boxes (CustomerMssageBox) that the client showed, in order.</summary>
+        /// <summary>The texts of the client's message boxes, oldest first.</summary>
         public static readonly List<string> Messages = new List<string>();
 
-        /// <summary>How the user answers the client's questions (CustomerMssageBox.Question).</summary>
+        /// <summary>What the user answers the client's questions (CustomerMssageBox.Question).</summary>
         public static bool Answer { get; set; } = true;
 
         public static void Show(string message, Window owner)
@@ -193,7 +274,7 @@ namespace veldaza.Tests.TeacherClient
                 Messages.Add(message);
         }
 
-        public static bool Question(string message, Window owner)
+        public static bool Ask(string message, Window owner)
         {
             Show(message, owner);
             return Answer;
@@ -203,26 +284,28 @@ namespace veldaza.Tests.TeacherClient
         {
             using (ModuleDefinition module = ModuleDefinition.ReadModule(file))
             {
-                MethodReference invoke = module.ImportReference(typeof(TeacherClientFixture).GetMethod(nameof(Invoke)));
-                MethodReference beginInvoke = module.ImportReference(typeof(TeacherClientFixture).GetMethod(nameof(BeginInvoke)));
+                MethodInfo[] replacements = typeof(TeacherClientFixture).GetMethods(BindingFlags.Public | BindingFlags.Static);
+                MethodReference Replacement(string name, int parameters, Type returns) =>
+                    module.ImportReference(replacements.Single(m => m.Name == name && m.GetParameters().Length == parameters && m.ReturnType == returns));
                 foreach (MethodDefinition method in module.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody))
                     foreach (Instruction instruction in method.Body.Instructions)
-                        if (instruction.Operand is MethodReference called && called.Name == "Invoke" && called.DeclaringType.FullName == "System.Windows.Threading.Dispatcher"
-                            && called.Parameters.Count == 1 && called.Parameters[0].ParameterType.FullName == "System.Action")
+                    {
+                        if (!(instruction.Operand is MethodReference called))
+                            continue;
+                        MethodReference replacement = null;
+                        string type = called.DeclaringType.FullName, first = called.Parameters.FirstOrDefault()?.ParameterType.FullName;
+                        if (type == "System.Windows.Threading.Dispatcher" && called.Name == "Invoke" && called.Parameters.Count == 1 && first == "System.Action")
+                            replacement = Replacement(nameof(Invoke), 2, typeof(void));
+                        else if (type == "System.Windows.Threading.Dispatcher" && (called.Name == "Invoke" || called.Name == "BeginInvoke") && called.Parameters.Count == 2 && first == "System.Delegate")
+                            replacement = Replacement(called.Name, 3, called.Name == "Invoke" ? typeof(object) : typeof(DispatcherOperation));
+                        else if (type == "veldaza.UILibrary.Controls.CustomerMssageBox" && !called.HasThis && called.Parameters.Count == 2)
+                            replacement = called.ReturnType.FullName == "System.Boolean" ? Replacement(nameof(Ask), 2, typeof(bool)) : Replacement(nameof(Show), 2, typeof(void));
+                        if (replacement != null)
                         {
                             instruction.OpCode = OpCodes.Call;
-                            instruction.Operand = invoke;
+                            instruction.Operand = replacement;
                         }
-                        else if (instruction.Operand is MethodReference later && later.Name == "BeginInvoke" && later.DeclaringType.FullName == "System.Windows.Threading.Dispatcher"
-                            && later.Parameters.Count == 2 && later.Parameters[0].ParameterType.FullName == "System.Delegate")
-                        {
-                            instruction.OpCode = OpCodes.Call;
-                            instruction.Operand = beginInvoke;
-                        }
-                        else if (instruction.Operand is MethodReference box && box.DeclaringType.FullName == "veldaza.UILibrary.Controls.CustomerMssageBox" && !box.HasThis)
-                        {
-                            instruction.Operand = module.ImportReference(typeof(TeacherClientFixture).GetMethod(box.Name == "Question" ? nameof(Question) : nameof(Show)));
-                        }
+                    }
                 var image = new MemoryStream();
                 module.Write(image);
                 return Assembly.Load(image.ToArray());

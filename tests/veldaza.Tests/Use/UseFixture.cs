@@ -26,6 +26,8 @@ namespace System.Windows
 
         public event Input.MouseButtonEventHandler MouseUp;
 
+        public event Input.MouseWheelEventHandler PreviewMouseWheel;
+
         /// <summary>The end of a press on the element, as the mouse would raise it.</summary>
         public void RaiseMouseUp()
         {
@@ -56,14 +58,18 @@ namespace System.Windows
 
         public WindowStartupLocation WindowStartupLocation { get; set; }
 
-        public void Close()
-        {
-        }
+        /// <summary>The windows shown as dialogs, oldest first; each is closed at once without a result.</summary>
+        public static readonly List<Window> Dialogs = new List<Window>();
 
-        /// <summary>There is no screen: a dialog that the code opens fails the test with its type.</summary>
         public bool? ShowDialog()
         {
-            throw new InvalidOperationException("ShowDialog: " + GetType().FullName);
+            lock (Dialogs)
+                Dialogs.Add(this);
+            return false;
+        }
+
+        public void Close()
+        {
         }
     }
 

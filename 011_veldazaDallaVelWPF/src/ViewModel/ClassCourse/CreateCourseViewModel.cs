@@ -64,19 +64,26 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
             });
         }
 
+        /// <summary>
+        /// The wizard for a course built from a cloud course package (its tab's build command): the
+        /// package's projects, all of them, are the new course's content, as if chosen in the import
+        /// dialog, and its name the course's title.
+        /// </summary>
         public CreateCourseViewModel(Window window,int coursePackageID) : this(window)
         {
-            // A course built from a cloud course package takes all the package's projects, as if
-            // they were picked in the import window.
-            var projects = TerminalPool.Read<List<MajorCoursePackageModel>>(TerminalPool.CommandList["GetCubeSchoolResource"].SetValue(new string[] { coursePackageID.ToString(), "0", "false" }));
-            if (projects == null) return;
-            CurrentImportCourseContent = new ImportCourseContentModel
+            var package = GetDataList<Model.CloudCoursePackage.GetCourseAllDirectorysOutput>("GetCourseAllDirectorys", new string[] { coursePackageID.ToString() });
+            if (package == null)
+            {
+                return;
+            }
+            CurrentImportCourseContent = new ImportCourseContentModel()
             {
                 ContentType = CourseContentEnum.CoursePackage,
-                CoursePackage = new ImportDirectoryModel { ID = coursePackageID },
-                ProjectPackageList = projects.Select(p => new ImportDirectoryModel { ID = p.Id, Name = p.Name }).ToList()
+                CoursePackage = new ImportDirectoryModel { ID = coursePackageID, Name = package.Name },
+                ProjectPackageList = package.Children.Where(d => d.ParentId == coursePackageID).Select(d => new ImportDirectoryModel { ID = d.Id, Name = d.Name }).ToList()
             };
             IsChoiceCoursePackage = CurrentImportCourseContent.ProjectPackageList.Count > 0;
+            myCourseInfo.Title = package.Name;
         }
         
 
