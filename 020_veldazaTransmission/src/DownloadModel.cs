@@ -1,9 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Text;
 using System.Threading.Tasks;
 using log4net;
 using ssk.Model;
+using veldaza.ResLibrary.Control;
 
 namespace veldaza.Transmission
 {
@@ -31,6 +34,8 @@ namespace veldaza.Transmission
             LocalPath = info.LocalPath;
             FileType = Path.GetExtension(info.LocalPath);
             IsPublic = info.IsPublic;
+            IsTrial = info.IsTrial;
+            EndDateTime = info.EndDateTime;
         }
 
         public int Id { get; set; }
@@ -41,6 +46,8 @@ namespace veldaza.Transmission
         /// <summary>The extension of the local file with its dot, e.g. ".mp4".</summary>
         public string FileType { get; set; }
         public bool IsPublic { get; set; }
+        public bool IsTrial { get; set; }
+        public DateTime EndDateTime { get; set; }
         public DateTime StartTime { get; set; }
 
         public string LocalPath
@@ -83,6 +90,8 @@ namespace veldaza.Transmission
                 }
                 if (Status == DownloadStatus.Downloading)
                 {
+                    if (IsPublic && (FileType == ".swf" || FileType == ".mp4" || FileType == ".unity3d"))
+                        Seal();
                     Status = DownloadStatus.Complete;
                     return;
                 }
@@ -94,6 +103,39 @@ namespace veldaza.Transmission
                     Status = DownloadStatus.Stopping;
             }
             File.Delete(LocalPath);
+        }
+
+        /// <summary>
+        /// A public Flash, video or Unity file is kept as a .jgr beside LocalPath (where the client's
+        /// LocalFileIsExists looks), encrypted for this device as the offline import writes it: under
+        /// SouceLoad.NEW_SECURITY (the device's code), which follows it with BUFFER_NE. A trial's key is
+        /// the code's first 23 bytes, "@" and its last day (yyyyMMdd), the stamp that the player checks.
+        /// </summary>
+        private void Seal()
+        {
+            string jgr = Path.ChangeExtension(LocalPath, ".jgr");
+            File.Delete(jgr);
+            File.Move(LocalPath, jgr);
+            lock (SouceLoad.BUFFER_NE)
+            {
+                byte[] device = SouceLoad.NEW_SECURITY;
+                byte[] key = IsTrial ? device.Take(23).Concat(Encoding.Default.GetBytes("@" + EndDateTime.ToString("yyyyMMdd"))).ToArray() : device;
+                SouceLoad.NEW_SECURITY = key;
+                try
+                {
+                    using (var file = new FileStream(jgr, FileMode.Open))
+                    {
+                        SouceLoad.Encrypt(file, true);
+                        file.Position = file.Length;
+                        file.Write(key, 0, key.Length);
+                        file.Write(SouceLoad.BUFFER_NE, 0, SouceLoad.BUFFER_NE.Length);
+                    }
+                }
+                finally
+                {
+                    SouceLoad.NEW_SECURITY = device;
+                }
+            }
         }
     }
 }

@@ -11,9 +11,9 @@ namespace veldaza.ResPlayer.Control
     /// The player's SouceLoad: the resource library's (016), whose trailers, keys, head sniffing and
     /// transform it takes, with what the player reads besides. It knows pictures, PDF and zip files
     /// too, and in the newer format (a 32-byte key before the BUFFER_NE / BUFFER_ND trailer) it decrypts
-    /// a file under this machine's key (NEW_SECURITY), or under the file's own key while it is a trial
-    /// (the key ends in "@" and the stamp that ControlPlayer.Play checks first); a file that carries
-    /// another machine's key is refused (AuthFlag 2) and stays encrypted.
+    /// a file under this machine's key (NEW_SECURITY), or while it is a trial of this machine (the key is
+    /// the machine's first 23 bytes, "@" and the stamp that ControlPlayer.Play checks first) under that
+    /// key; a file that carries another machine's key is refused (AuthFlag 2) and stays encrypted.
     /// </summary>
     public class SouceLoad : veldaza.ResLibrary.Control.SouceLoad
     {
@@ -50,7 +50,7 @@ namespace veldaza.ResPlayer.Control
                     {
                         byte[] key = Read(fs.Length - 40, 32);
                         pdfIsPrint = key.SequenceEqual(NEW_SECURITY);
-                        if (!pdfIsPrint && key[23] != '@')
+                        if (!pdfIsPrint && !(key[23] == '@' && key.Take(23).SequenceEqual(NEW_SECURITY.Take(23))))
                         {
                             AuthFlag = 2;
                         }

@@ -136,8 +136,13 @@ namespace veldaza.Tests.ResPlayer
             SouceLoad.GetType(damaged);
             Assert.Equal(3, SouceLoad.AuthFlag);
 
-            // A trial carries its own key: 23 bytes, "@" and the last day it plays, which Play checks first.
-            string trial = Package("trial.jgr", content, Encoding.Default.GetBytes("TRIAL-KEY-OF-A-RESOURCE@20991231"));
+            // A trial carries its own key: this machine's first 23 bytes, "@" and the last day it
+            // plays, which Play checks first; another machine's trial is refused.
+            string foreign = Package("foreign.jgr", content, Encoding.Default.GetBytes("TRIAL-KEY-OF-A-RESOURCE@20991231"));
+            SouceLoad.Encrypt(foreign);
+            SouceLoad.GetType(foreign);
+            Assert.Equal(2, SouceLoad.AuthFlag);
+            string trial = Package("trial.jgr", content, SouceLoad.NEW_SECURITY.Take(23).Concat(Encoding.Default.GetBytes("@20991231")).ToArray());
             SouceLoad.Encrypt(trial);
             SouceLoad.GetType(trial);
             Assert.Equal(1, SouceLoad.AuthFlag);
