@@ -96,6 +96,12 @@ namespace PlatformServer.Routes
             return All("shareCourses").Where(c => (int)c["EnterpriseId"] == school && (int)c["Status"] != -1);
         }
 
+        /// <summary>The resource of that id in a folder of a course shared in the user's school, or null.</summary>
+        internal static JObject SharedResource(Call call, int folderId, int id)
+        {
+            return SharedIn(School(call)).SelectMany(c => c["Resources"]).OfType<JObject>().FirstOrDefault(r => (int)r["Id"] == id && (int)r["ParentId"] == folderId);
+        }
+
         /// <summary>The courses shared in the school (ShareCourseDto), newest first.</summary>
         [Route("api/Course/GetShareCourses", Reply.Base64)]
         static object GetShareCourses(Call call)

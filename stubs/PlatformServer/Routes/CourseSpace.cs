@@ -163,6 +163,38 @@ namespace PlatformServer.Routes
             return added;
         }
 
+        /// <summary>
+        /// Copies a resource of a course shared in the school ({PackageDirId, SpaceDirId, DirOrResId,
+        /// DirOrResType 1}) into a folder of the space; the new file as a ProjectResourceModel, null
+        /// when there is no such resource or the folder is not the user's.
+        /// </summary>
+        [Route("api/coursepackage/CopyPackageResToSpace", Reply.Base64)]
+        static object CopyPackageResToSpace(Call call)
+        {
+            int parentId = (int)call.Body["SpaceDirId"];
+            JObject resource = CloudLibraries.SharedResource(call, (int)call.Body["PackageDirId"], (int)call.Body["DirOrResId"]);
+            if (resource == null || (int)call.Body["DirOrResType"] != 1 || parentId != 0 && Item(call, parentId)?.Value<int>("Type") != 0)
+                return null;
+            JObject file = Add(call, new JObject
+            {
+                ["Name"] = resource["Name"],
+                ["Type"] = 1,
+                ["FileName"] = (string)resource["Name"] + resource["Type"],
+                ["FileType"] = resource["Type"],
+                ["Url"] = resource["Url"],
+                ["Size"] = resource["Size"],
+                ["Hash"] = resource["HashCode"],
+                ["ResOwner"] = resource["ResOwner"],
+                ["ResType"] = resource["ResType"],
+                ["UpdateDate"] = DateTime.Now
+            }, parentId);
+            var copy = (JObject)resource.DeepClone();
+            copy["Id"] = file["Id"];
+            copy["ParentId"] = parentId;
+            copy["UpdateDate"] = file["UpdateDate"];
+            return copy;
+        }
+
         /// <summary>The names of the folders above an item (type 0: a file, 1: a folder), the nearest first.</summary>
         [Route("api/dallavel/GetCubeCourseDirtectoryResParents", Reply.Base64)]
         static object GetResParents(Call call)

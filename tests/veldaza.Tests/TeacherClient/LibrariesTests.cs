@@ -14,6 +14,7 @@ using veldaza.DallaVel.WPF.ViewModel.ClassCourse;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage;
 using veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage;
 using veldaza.DallaVel.WPF.ViewModel.CloudTrainingPackage;
+using veldaza.DallaVel.WPF.ViewModel.CourseSpace;
 using veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary;
 using Xunit;
 using static veldaza.Tests.TeacherClient.TeacherClientFixture;
@@ -180,6 +181,14 @@ namespace veldaza.Tests.TeacherClient
             Assert.Same(page.schoolCourseLibraryItemControl, page.ShowSchoolCourseLibraryControl);
             OnUi(() => item.SelectedDirectoryCommand.Execute(item.CoursePackageDirectoryList[0]));
             Until(() => item.ResourceOrFolderModelList.Count == 1 && item.ResourceOrFolderModelList[0].Name == "课程标准");
+            // A resource of it, copied, is pasted into the teacher's space.
+            OnUi(() => item.CopyCommand.Execute(item.ResourceOrFolderModelList[0]));
+            var space = OnUi(() => new PageCourseSpaceViewModel());
+            Until(() => space.Navigate.Count == 1);
+            OnUi(() => space.PasteCommand.Execute(null));
+            Until(() => space.SelectedList.Any(f => f.Name == "课程标准"));
+            lock (PlatformServer.Server.Data)
+                Assert.Contains(PlatformServer.Server.Data.List("spaceItems").OfType<JObject>(), f => (string)f["Name"] == "课程标准" && (string)f["Url"] == "http://127.0.0.1:18080/files?name=course-outline.pdf");
             OnUi(() => item.SelectedDirectoryCommand.Execute(item.CoursePackageDirectoryList[1]));
             Until(() => item.TaskModelList.Count == 1);
             Assert.Same(item.taskListControl, item.ShowItemControl);
