@@ -46,6 +46,9 @@ namespace veldaza.DallaVel.Model
         Unknown = other,
         unknow = other,
         xxx = other,
-        Folder = directory
+        Folder = directory,
+        /// <summary>A course package's project (a folder of it), and its micro-lessons (videos), as a task's import picks them.</summary>
+        Project = directory,
+        Micro = video
     }
 }

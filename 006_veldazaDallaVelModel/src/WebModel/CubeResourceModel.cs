@@ -55,7 +55,7 @@ namespace veldaza.DallaVel.Model.WebModel
         public string ServerPath { get; set; }
         public long Size { get; set; }
         public int CubeResourceRecordId { get; set; }
-        public int VECResourcesId { get; set; }
+        public int? VECResourcesId { get; set; }
         public string ResOwner { get; set; }
         public string ResType { get; set; }
         public string Hash { get; set; }

@@ -1,6 +1,4 @@
-using veldaza.DallaVel.Service;
 using veldaza.DallaVel.WPF.Model.CoursePackage.TeachingActivity.AutoTest;
-using veldaza.DallaVel.WPF.Service.CoursePackage;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity;
 using veldaza.UILibrary.Controls;
 using System;

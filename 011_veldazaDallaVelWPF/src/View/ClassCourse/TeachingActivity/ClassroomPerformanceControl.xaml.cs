@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using veldaza.DallaVel.WPF.Model.ClassCourse;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity;
 using LiveCharts;
 using LiveCharts.Configurations;

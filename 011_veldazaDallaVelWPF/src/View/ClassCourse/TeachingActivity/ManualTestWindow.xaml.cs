@@ -1,5 +1,4 @@
 using veldaza.DallaVel.WPF.View.QuestionBank;
-using veldaza.DallaVel.WPF.ViewModel.CourseQuestionBank;
 using veldaza.UILibrary.Controls;
 using System;
 using System.Windows;

@@ -1,14 +1,9 @@
-using veldaza.DallaVel.WPF.View.Choice;
-using veldaza.DallaVel.WPF.ViewModel.Choice;
 using System.Windows.Controls;
 using LiveCharts;
 using LiveCharts.Wpf;
 using System.Windows;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity;
-using veldaza.UILibrary.GlobalHelper;
-using veldaza.DallaVel.ServiceHelper.CourseStore;
 using veldaza.DallaVel.WPF.Model.CoursePackage;
-using veldaza.DallaVel.WPF.Model.CoursePackage.TeachingActivity.ClassTest;
 
 namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
 {

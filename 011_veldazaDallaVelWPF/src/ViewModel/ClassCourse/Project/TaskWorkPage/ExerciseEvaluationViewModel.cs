@@ -26,6 +26,28 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage
             }
         }
 
+        /// <summary>The mode this part's answer windows open in (1 answering, 2 submitting, 3 scores).</summary>
+        public int OperationType { get; set; }
+
+        /// <summary>
+        /// Shows a group's answers and score in a group assessment (taskType 2), in this part's
+        /// group window; userId 0 takes the group's record.
+        /// </summary>
+        public void GroupShowAnswerRecord(int userId, int trainingId, int taskType, int groupId)
+        {
+            GroupExerciseRecords records = TerminalPool.Read<GroupExerciseRecords>(TerminalPool.CommandList["GetCubeTrainingGroupRecords"].SetValue(
+                trainingId.ToString(), groupId.ToString(), userId.ToString()));
+            if (records == null)
+            {
+                return;
+            }
+            IsPreView = false;
+            GroupExerciseRecordsDetail = records;
+            var window = new veldaza.DallaVel.WPF.View.ClassCourse.Project.TaskWorkPage.GroupExerciseWindow(3);
+            window.Owner = Globals.mainWindowNew;
+            window.ShowDialog();
+        }
+
         /// <summary>Shows a task's questions with their answers, over owner (or the main window).</summary>
         public void PreViewQuestion(int taskId, int taskType, Window owner)
         {

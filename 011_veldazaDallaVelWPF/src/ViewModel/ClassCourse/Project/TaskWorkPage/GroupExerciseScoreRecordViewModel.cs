@@ -14,9 +14,6 @@ using System.Collections.ObjectModel;
 using ExcelUtility;
 using veldaza.DallaVel.WPF.Properties;
 using System.IO;
-using ssk.face;
-using ssk.control.view;
-using ssk.Const;
 
 namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage
 {

@@ -1,12 +1,6 @@
 using veldaza.DallaVel.Model.WebModel2.MyCourse;
 using veldaza.DallaVel.Model.WebModel2.MyCourse.Training;
-using veldaza.DallaVel.Model.WebModel2.Res.Model;
-using veldaza.DallaVel.Model.WebModel2.Resource;
-using veldaza.DallaVel.Model.WebModel2.Student;
 using veldaza.DallaVel.WPF.Control;
-using veldaza.DallaVel.WPF.ViewModel.ResDesign.Catalog;
-using veldaza.DallaVel.WPF.ViewModel.School.Message;
-using veldaza.DallaVel.WPF.ViewModel.Project.Media;
 using veldaza.Communication;
 using veldaza.Transmission;
 using log4net;
@@ -27,15 +21,10 @@ using System.IO;
 using System.Runtime.Remoting.Messaging;
 using System.Timers;
 using System.Windows.Media.Effects;
-using veldaza.DallaVel.WPF.ViewModel.ResDesign.BaiduAI;
 using System.Threading.Tasks;
 using Calnorex.BaiDuBCE;
 using ssk.Model;
-using veldaza.Transmission.Ftp;
-using veldaza.DallaVel.WPF.Control.ModelView;
 using System.Runtime.Serialization.Json;
-using veldaza.DallaVel.Logic;
-using veldaza.DallaVel.WPF.ViewModel.Project.CubeTraining;
 
 namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage
 {
