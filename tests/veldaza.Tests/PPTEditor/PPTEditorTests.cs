@@ -26,13 +26,7 @@ namespace veldaza.Tests.PPTEditor
     {
         static PPTEditorTests()
         {
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-            {
-                // Xvfb says its display number on the pipe; the shell ends it once the test host is gone.
-                string watch = "Xvfb -displayfd 1 -nolisten tcp & while kill -0 " + Process.GetCurrentProcess().Id + " 2>/dev/null; do sleep 1; done; kill $!";
-                var xvfb = Process.Start(new ProcessStartInfo("bash", "-c \"" + watch + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
-                Environment.SetEnvironmentVariable("DISPLAY", ":" + xvfb.StandardOutput.ReadLine());
-            }
+            TeacherClientFixture.Display();
         }
 
         static readonly string AutoLoginFile = veldaza.ResLibrary.Globals.appCachePath + "\\" + ControlLogin.AutoLoginFlag;

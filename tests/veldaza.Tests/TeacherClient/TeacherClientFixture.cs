@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -50,13 +51,18 @@ namespace veldaza.Tests.TeacherClient
     /// Dispatcher.Invoke(Action), which Mono's WindowsBase lacks, so every method that calls it
     /// fails to compile there. The test project does not copy 011 (Private="false"): this fixture
     /// answers its load with 011's own build, each of those calls turned into a call of Invoke
-    /// below, which runs the action at once on the calling thread, as WPF does on the UI thread.
-    /// 011's other libraries come from its output folder; EvaluateFixture's declarations stand in
+    /// below, which runs the action at once on the calling thread, as WPF does on the UI thread
+    /// (BeginInvoke too: no dispatcher loop runs here). Its message boxes (CustomerMssageBox, WPF
+    /// windows) and notices are turned into calls that note the message and answer Answer, and its save
+    /// dialogs (its own, and ExcelUtility's) answer with SaveFile. 011's other libraries come from its output folder; EvaluateFixture's declarations stand in
     /// for WPF. Application.Current is set, as the program's App sets it.
     /// </summary>
     public static class TeacherClientFixture
     {
         static readonly string output;
+
+        /// <summary>011's output folder (the program's folder, with its templates).</summary>
+        public static string Output => output;
 
         static TeacherClientFixture()
         {
@@ -74,9 +80,10 @@ namespace veldaza.Tests.TeacherClient
                 return File.Exists(file) ? Assembly.LoadFrom(file) : null;
             };
             Application.Current = new Application();
-            // WPF registers the pack scheme of its resource URIs; the client's view models make such URIs.
-            if (!UriParser.IsKnownScheme("pack"))
-                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
+            // WPF registers the pack scheme of its resource URIs (WindowsBase's PackUriHelper, whose
+            // packages the Word exports open too); the client's view models make such URIs.
+            if (System.IO.Packaging.PackUriHelper.UriSchemePack != "pack")
+                throw new InvalidOperationException("pack");
         }
 
         /// <summary>Makes sure the fixture is in place before a test names 011's types.</summary>
@@ -89,19 +96,97 @@ namespace veldaza.Tests.TeacherClient
             action();
         }
 
+        /// <summary>Dispatcher.BeginInvoke(Delegate, object[]): runs the call at once (no dispatcher loop runs here).</summary>
+        public static DispatcherOperation BeginInvoke(Dispatcher dispatcher, Delegate method, object[] args)
+        {
+            method.DynamicInvoke(args);
+            return null;
+        }
+
+        /// <summary>What the client's message boxes (CustomerMssageBox) said, and the answer its questions get.</summary>
+        public static readonly List<string> Messages = new List<string>();
+        public static bool Answer { get; set; } = true;
+
+        public static bool Question(string message, object owner)
+        {
+            lock (Messages)
+                Messages.Add(message);
+            return Answer;
+        }
+
+        public static void Info(string message, object owner)
+        {
+            Question(message, owner);
+        }
+
+        /// <summary>The main window's notice strip (Globals.ShowToolTip): the notice is noted.</summary>
+        public static void ShowToolTip(string message)
+        {
+            Question(message, null);
+        }
+
+        /// <summary>
+        /// Windows Forms (a save dialog, even unshown) need an X display: where there is none
+        /// (DISPLAY unset), this starts Xvfb, which ends after the test host.
+        /// </summary>
+        public static void Display()
+        {
+            lock (Messages)
+                if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
+                {
+                    // Xvfb says its display number on the pipe; the shell ends it once the test host is gone.
+                    string watch = "Xvfb -displayfd 1 -nolisten tcp & while kill -0 " + System.Diagnostics.Process.GetCurrentProcess().Id + " 2>/dev/null; do sleep 1; done; kill $!";
+                    var xvfb = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("bash", "-c \"" + watch + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+                    Environment.SetEnvironmentVariable("DISPLAY", ":" + xvfb.StandardOutput.ReadLine());
+                }
+        }
+
+        /// <summary>The file that the client's save dialogs answer with.</summary>
+        public static string SaveFile { get; set; }
+
+        /// <summary>A save dialog's ShowDialog (Windows Forms): it answers with SaveFile.</summary>
+        public static System.Windows.Forms.DialogResult ShowDialog(System.Windows.Forms.CommonDialog dialog)
+        {
+            ((System.Windows.Forms.FileDialog)dialog).FileName = SaveFile;
+            return SaveFile == null ? System.Windows.Forms.DialogResult.Cancel : System.Windows.Forms.DialogResult.OK;
+        }
+
+        /// <summary>The Excel export (ExcelUtility), whose own save dialog answers with SaveFile.</summary>
+        public static string ToExcelWithTemplate(string templateFile, string sheetName, object container, string saveFile)
+        {
+            return (string)Type.GetType("ExcelUtility.Export, ExcelUtility").GetMethod("ToExcelWithTemplate").Invoke(null, new[] { templateFile, sheetName, container, SaveFile });
+        }
+
         static Assembly Rewritten(string file)
         {
             using (ModuleDefinition module = ModuleDefinition.ReadModule(file))
             {
-                MethodReference invoke = module.ImportReference(typeof(TeacherClientFixture).GetMethod(nameof(Invoke)));
+                Func<string, MethodReference> own = name => module.ImportReference(typeof(TeacherClientFixture).GetMethod(name));
                 foreach (MethodDefinition method in module.GetTypes().SelectMany(t => t.Methods).Where(m => m.HasBody))
                     foreach (Instruction instruction in method.Body.Instructions)
-                        if (instruction.Operand is MethodReference called && called.Name == "Invoke" && called.DeclaringType.FullName == "System.Windows.Threading.Dispatcher"
-                            && called.Parameters.Count == 1 && called.Parameters[0].ParameterType.FullName == "System.Action")
+                    {
+                        if (!(instruction.Operand is MethodReference called))
+                            continue;
+                        string type = called.DeclaringType.FullName;
+                        MethodReference replacement = null;
+                        if (type == "System.Windows.Threading.Dispatcher" && called.Name == "Invoke" && called.Parameters.Count == 1 && called.Parameters[0].ParameterType.FullName == "System.Action")
+                            replacement = own(nameof(Invoke));
+                        else if (type == "System.Windows.Threading.Dispatcher" && called.Name == "BeginInvoke" && called.Parameters.Count == 2 && called.Parameters[0].ParameterType.FullName == "System.Delegate")
+                            replacement = own(nameof(BeginInvoke));
+                        else if (type == "veldaza.UILibrary.Controls.CustomerMssageBox" && !called.HasThis)
+                            replacement = own(called.Name == "Question" ? nameof(Question) : nameof(Info));
+                        else if (type == "veldaza.DallaVel.WPF.Globals" && called.Name == "ShowToolTip")
+                            replacement = own(nameof(ShowToolTip));
+                        else if (type == "System.Windows.Forms.CommonDialog" && called.Name == "ShowDialog" && called.Parameters.Count == 0)
+                            replacement = own(nameof(ShowDialog));
+                        else if (type == "ExcelUtility.Export" && called.Name == "ToExcelWithTemplate")
+                            replacement = own(nameof(ToExcelWithTemplate));
+                        if (replacement != null)
                         {
                             instruction.OpCode = OpCodes.Call;
-                            instruction.Operand = invoke;
+                            instruction.Operand = replacement;
                         }
+                    }
                 var image = new MemoryStream();
                 module.Write(image);
                 return Assembly.Load(image.ToArray());

@@ -32,6 +32,8 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse
             // Points the shared TeachingActivityViewModel singleton at this course, so the most
             // recently built control decides which course it uses.
             TeachingActivityViewModel.Instance.CourseID = currentCourse.Id;
+            // The classroom performance tab shows this course's ranking.
+            ClassroomPerformanceViewModel.Instance.Initializetion(currentCourse.Id);
             this.DataContext = new CourseContentViewModel(currentCourse);
         }
 

@@ -83,6 +83,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
             this.Status = webModel.Status.ToString();
             this.Id = webModel.Id;
             this.ActivityName = webModel.Type.ToString();
+            this.Type = (int)webModel.Type;
             this.ActivityTime = webModel.ActivityTime;
             if (webModel.Type == ActivityTypeEnum.Sign)
             {

@@ -1,0 +1,346 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using System.Windows;
+using Newtonsoft.Json.Linq;
+using NPOI.SS.UserModel;
+using veldaza.Communication;
+using veldaza.Communication.Services;
+using veldaza.DallaVel.Model.Homework;
+using veldaza.DallaVel.Model.WebModel2.MyCourse;
+using veldaza.DallaVel.WPF;
+using veldaza.DallaVel.WPF.Command;
+using veldaza.DallaVel.WPF.ExportWord;
+using veldaza.DallaVel.WPF.Model;
+using veldaza.DallaVel.WPF.Model.CoursePackage.TeachingActivity;
+using veldaza.DallaVel.WPF.Model.CoursePackage.TeachingActivity.AutoTest;
+using veldaza.DallaVel.WPF.Model.TrainingTask;
+using veldaza.DallaVel.WPF.ViewModel.ClassCourse;
+using veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage;
+using veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity;
+using veldaza.Tests.Communication;
+using Xunit;
+
+namespace veldaza.Tests.TeacherClient
+{
+    /// <summary>
+    /// The teacher client's (011) teaching activities and task work pages, through its own view
+    /// models and classes as its screens drive them (a screen's own code, WPF's, sends what the
+    /// screen would: the same commands with the client's models). What students do on their phones
+    /// (hand in homework, answer an exercise) the tests put in the platform stand-in's store. The
+    /// methods that name 011's types run after TeacherClientFixture.Load.
+    /// </summary>
+    [Collection("Platform")]
+    public class TeachingActivityTests : IDisposable
+    {
+        readonly string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "activity-" + Guid.NewGuid().ToString("N"))).FullName;
+
+        public TeachingActivityTests()
+        {
+            TeacherClientFixture.Load();
+            TeacherClientFixture.Display();
+            TeacherClientFixture.GrantClient(true);
+            LogIn();
+        }
+
+        public void Dispose()
+        {
+            TeacherClientFixture.SaveFile = null;
+            Directory.Delete(root, true);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void LogIn()
+        {
+            CommanddOtherFuntion.Login(PlatformFixture.Teacher, PlatformFixture.TeacherPassword);
+            PageMyCourseViewModel.Instance.SelectedCourseInfo = new MyCourseInfo { Id = 1, Title = "汽车电气系统检修" };
+        }
+
+        static void Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 200 && !condition(); i++)
+                Thread.Sleep(50);
+            Assert.True(condition());
+        }
+
+        static List<JObject> Stored(string list)
+        {
+            lock (PlatformServer.Server.Data)
+                return PlatformServer.Server.Data.List(list).OfType<JObject>().Select(i => (JObject)i.DeepClone()).ToList();
+        }
+
+        static void Store(string list, JObject item)
+        {
+            lock (PlatformServer.Server.Data)
+                PlatformServer.Server.Data.Add(list, item);
+        }
+
+        /// <summary>
+        /// Creates homework of course 1 as its dialog does; answers its activity's id and the
+        /// homework's, after the homework list shows it not started.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static Tuple<int, int> CreateHomework(string name)
+        {
+            var dialog = new CreateHomeworkViewModel(1, 0) { TaskName = name, TaskContent = "测量并记录蓄电池电压。" };
+            dialog.ConfirmCommand.Execute(null);
+            Until(() => dialog.DialogResult == true);
+            var list = new TeachingActivityItemViewModel(1, ActivityTypeEnum.Homework);
+            Until(() => list.ActivityViewModels.Any(a => a.Name == name));
+            var row = list.ActivityViewModels.Single(a => a.Name == name);
+            Assert.Equal("NotStart", row.Status);
+            return Tuple.Create(row.Id, (int)row.webModel.ActivityForeignId);
+        }
+
+        [Fact]
+        public void PublishedThenStoppedActivityShowsEachStatus()
+        {
+            PublishAndStop();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void PublishAndStop()
+        {
+            string name = "课后作业 " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            int id = CreateHomework(name).Item1;
+            var list = new TeachingActivityItemViewModel(1, ActivityTypeEnum.Homework);
+            Func<string> status = () =>
+            {
+                list.InitActivity();
+                Until(() => list.IsWaitVisibility.ToString() != "Visible");
+                return list.ActivityViewModels.Single(a => a.Id == id).Status;
+            };
+            // As the row's publish and stop commands send them, once confirmed.
+            var service = new MyCourseGroupActivityV3Services();
+            Assert.Equal(1, service.PublishCubeExercise(id, Globals.OperationSystem, Globals.SoftVersion, "我的课群", name, "", "5"));
+            Assert.Equal("Executing", status());
+            Assert.Equal(1, service.StopCubeExercise(id, Globals.OperationSystem, Globals.SoftVersion, "我的课群", name, "", "5"));
+            Assert.Equal("End", status());
+        }
+
+        [Fact]
+        public void HomeworkReadsBackAndAStudentsReplyIsMarked()
+        {
+            HomeworkAndMark();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void HomeworkAndMark()
+        {
+            string name = "蓄电池电压测量 " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            int taskId = CreateHomework(name).Item2;
+            var detail = new CreateHomeworkViewModel(1, taskId);
+            Until(() => detail.TaskName == name);
+            Assert.Equal("测量并记录蓄电池电压。", detail.TaskContent);
+
+            // The student hands it in from the phone.
+            Store("classHomeworkReplies", new JObject { ["TaskId"] = taskId, ["StuId"] = 2001, ["JobContent"] = "12.6V", ["ReplayTime"] = DateTime.Now });
+            var marking = new HomeworkAppraiseViewModel(taskId);
+            marking.HomeworkType = marking.HomeworkTypes.Single(t => t.Value == "未评价");
+            Assert.Equal("张同学", marking.TaskSubmitStudent.StuName);
+            marking.TaskSubmitStudent.TeacherGrade = TaskReplayGrade.优;
+            marking.TaskSubmitStudent.TeacherComment = "数据准确。" + name;
+            marking.ConfirmCommand.Execute(null);
+            Assert.Contains("提交完成", TeacherClientFixture.Messages);
+
+            var again = new HomeworkAppraiseViewModel(taskId);
+            TaskSubmitStudentModel marked = again.TaskSubmitStudents.Single(s => s.StuId == 2001);
+            Assert.Equal(2, marked.Statue);
+            Assert.Equal(TaskReplayGrade.优, marked.TeacherGrade);
+            Assert.Equal("数据准确。" + name, marked.TeacherComment);
+            Assert.Contains(again.CommentTemps, c => c.Value == "数据准确。" + name);
+        }
+
+        [Fact]
+        public void AutomaticTestPaperTakesTheAskedNumberOfEachType()
+        {
+            AutomaticTestPaper();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void AutomaticTestPaper()
+        {
+            string title = "自动组卷 " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var paper = new AotoTestViewModel(new SubmitAutoQuestionBankInput { TaskType = 4, CourseId = 1, QuestionTitle = title, AutoQuestionBankItems = new List<AutoQuestionBankItem>() });
+            Func<int> drawn = () => paper.AutoTestQuestionItem?.QuestionbanksItems.Sum(p => p.QuestionNumber) ?? 0;
+            // Every point starts ticked.
+            Until(() => paper.QuestionBankKnowledgePointList.Count > 0 && drawn() == 6);
+            Assert.Equal(new[] { "全部", "蓄电池", "起动机", "未设置" }, paper.QuestionBankKnowledgePointList.Select(k => k.Title));
+            // Without the battery's: the starter's and those of no point; then every point again.
+            paper.QuestionBankKnowledgePointList.Single(k => k.Title == "蓄电池").IsChecked = false;
+            Until(() => drawn() == 3);
+            Assert.False(paper.QuestionBankKnowledgePointList[0].IsChecked);
+            paper.QuestionBankKnowledgePointList[0].IsChecked = true;
+            Until(() => drawn() == 6);
+            var pools = paper.AutoTestQuestionItem.QuestionbanksItems;
+            Assert.Equal(new[] { 3, 1, 2 }, pools.Select(p => p.QuestionNumber));
+            // As the paper's count boxes set them.
+            pools[0].AutoQuestionNumber = 2;
+            pools[2].AutoQuestionNumber = 1;
+            paper.ComputeChoiceQuetionStr();
+            Assert.Equal(3, paper.QuestionCount);
+            Assert.Equal(5, paper.QuestionScore);
+
+            paper.BuildCommand.Execute(new object());
+
+            Until(() => Stored("classExercises").Any(e => (string)e["CubeExerciseModel"]["Name"] == title));
+            JObject exercise = Stored("classExercises").Single(e => (string)e["CubeExerciseModel"]["Name"] == title);
+            var questions = exercise["QuestionModels"].ToList();
+            Assert.Equal(2, questions.Count(q => (int)q["Pattern"] == 0));
+            Assert.Equal(1, questions.Count(q => (int)q["Pattern"] == 2));
+            Assert.Equal(questions.Count, questions.Select(q => (string)q["Name"]).Distinct().Count());
+            Assert.Contains(Stored("classActivities"), a => (int)a["Type"] == 3 && (int)a["ActivityForeignId"] == (int)exercise["Id"]);
+        }
+
+        [Fact]
+        public void ScoreLevelsAreSubmittedAndReadBack()
+        {
+            ScoreLevels();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void ScoreLevels()
+        {
+            var levels = new SetCourseScoreLevelViewModel(1);
+            Assert.Contains(levels.CoursePlusScoreLevelsList, l => l.Name == "回答正确" && l.Score == 2);
+            string name = "作业优秀" + Guid.NewGuid().ToString("N").Substring(0, 4);
+            // As the add window puts a new level before the add button.
+            levels.CoursePlusScoreLevelsList.Insert(levels.CoursePlusScoreLevelsList.Count - 1, new CourseScoreLevelsModel { Name = name, Score = 3 });
+            levels.CourseReduceScoreLevelsList.Remove(levels.CourseReduceScoreLevelsList.Single(l => l.Name == "迟到"));
+
+            levels.SaveCommand.Execute(new Window());
+
+            Until(() => Stored("classScoreLevels").Any(l => (string)l["Name"] == name));
+            var again = new SetCourseScoreLevelViewModel(1);
+            Assert.Contains(again.CoursePlusScoreLevelsList, l => l.Name == name && l.Score == 3 && l.LevelId > 0);
+            Assert.DoesNotContain(again.CourseReduceScoreLevelsList, l => l.Name == "迟到");
+        }
+
+        /// <summary>A training task of course 1, as its create window sends it; answers its id.</summary>
+        static int CreateTrainingTask(string name)
+        {
+            var result = TerminalPool.Read<ResultResponseModel<int>>(TerminalPool.CommandList["CreatePTTask"].SetValue(obj: new CompletePTTaskInput
+            {
+                CourseId = 1, Name = name, PTPackDirId = 11, PTPackDirName = "蓄电池拆装", GroupLimitCount = 4, PTReportRate = 40, PTProcessRate = 60
+            }));
+            Assert.True(result.Result > 0);
+            return result.Result;
+        }
+
+        [Fact]
+        public void WordExportOfATrainingTaskHoldsTheStudentsAndTheirScores()
+        {
+            string file = Path.Combine(root, "实训记录.doc");
+            WordExport(file);
+            string text;
+            using (ZipArchive document = ZipFile.OpenRead(file))
+            using (var reader = new StreamReader(document.GetEntry("word/document.xml").Open()))
+                text = reader.ReadToEnd();
+            Assert.Contains("蓄电池拆装实训", text);
+            Assert.Contains("张同学", text);
+            // The mark of 90 at 60 % of the total, with no report yet.
+            Assert.Contains("54", text);
+            Assert.DoesNotContain("MERGEFIELD", text);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void WordExport(string file)
+        {
+            int ptTaskId = CreateTrainingTask("蓄电池拆装实训");
+            // As the student's score window sends the teacher's mark.
+            var marked = TerminalPool.Read<ResultResponseModel<double>>(TerminalPool.CommandList["StuEvaluate"].SetValue(null, new StuEvaluateInput { StuId = 2001, PTTaskId = ptTaskId, PTScore = 90, PTComment = "操作规范" }));
+            Assert.Equal(54, marked.Result);
+            var students = TerminalPool.Read<ResultResponseModel<GetPTTaskStuResultOutput>>(TerminalPool.CommandList["GetPTTaskStuResult"].SetValue(new[] { ptTaskId.ToString() })).Result;
+            TeacherClientFixture.SaveFile = file;
+            bool? exported = null;
+            InProgramFolder(() => exported = new TrainingRecordScore().StudentListExportWord(students));
+            Assert.True(exported);
+        }
+
+        [Fact]
+        public void ExcelExportOfExerciseScoresHasARowForEachStudent()
+        {
+            string file = Path.Combine(root, "成绩.xls");
+            ExcelExport(file);
+            IWorkbook workbook;
+            using (var input = File.OpenRead(file))
+                workbook = WorkbookFactory.Create(input);
+            ISheet sheet = workbook.GetSheetAt(0);
+            var rows = Enumerable.Range(3, sheet.LastRowNum - 2).Select(r => sheet.GetRow(r)).Where(r => r != null).ToList();
+            Assert.Equal(new[] { "张同学", "王同学" }, rows.Select(r => r.GetCell(0).StringCellValue));
+            Assert.Equal(new[] { 8.0, 4.0 }, rows.Select(r => double.Parse(r.GetCell(2).StringCellValue)));
+            Assert.Equal(new[] { "已提交", "已提交" }, rows.Select(r => r.GetCell(4).StringCellValue));
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void ExcelExport(string file)
+        {
+            // A test of two questions that two students answered.
+            var exercise = new JObject
+            {
+                ["CubeExerciseModel"] = new JObject { ["Name"] = "蓄电池小测", ["TaskType"] = 4, ["CubeCourseId"] = 1 },
+                ["QuestionModels"] = new JArray(
+                    new JObject { ["Name"] = "额定电压", ["Pattern"] = 0, ["Score"] = 4, ["Options"] = new JArray() },
+                    new JObject { ["Name"] = "先拆负极", ["Pattern"] = 2, ["Score"] = 4, ["Options"] = new JArray() })
+            };
+            Store("classExercises", exercise);
+            int exerciseId = (int)exercise["Id"];
+            Store("classExerciseRecords", new JObject { ["ExerciseId"] = exerciseId, ["UserId"] = 2001, ["Score"] = 8, ["IsSubmit"] = true, ["EndDate"] = DateTime.Now, ["Answers"] = new JArray(true, true) });
+            Store("classExerciseRecords", new JObject { ["ExerciseId"] = exerciseId, ["UserId"] = 2002, ["UserName"] = "王同学", ["Score"] = 4, ["IsSubmit"] = true, ["EndDate"] = DateTime.Now, ["Answers"] = new JArray(false, true) });
+
+            var record = ExerciseScoreRecordViewModel.Instance;
+            record.GetScoreSection(exerciseId, 4, 1);
+            Until(() => record.TotalScore == "总分：8");
+            Assert.Equal(new[] { 50.0, 100.0 }, record.QuestionAccuracyList.Select(a => a.Accuracy));
+            Assert.Equal(2, record.StudentScoreDetailList.Count);
+
+            TeacherClientFixture.SaveFile = file;
+            InProgramFolder(() => record.ExportExcelCommand.Execute(null));
+        }
+
+        /// <summary>Runs an export from the program's folder, where its templates are, as the program runs.</summary>
+        static void InProgramFolder(Action export)
+        {
+            string directory = Environment.CurrentDirectory;
+            try
+            {
+                Environment.CurrentDirectory = TeacherClientFixture.Output;
+                export();
+            }
+            finally
+            {
+                Environment.CurrentDirectory = directory;
+            }
+        }
+
+        [Fact]
+        public void TrainingTasksGroupScoreIsEvaluatedAndReadBack()
+        {
+            GroupScore();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void GroupScore()
+        {
+            int ptTaskId = CreateTrainingTask("起动机检修实训");
+            // As the group score window sends them.
+            var groups = TerminalPool.Read<ResultResponseModel<List<PTTaskGroupDto>>>(TerminalPool.CommandList["GetPTTaskGroups"].SetValue(new[] { ptTaskId.ToString() })).Result;
+            PTTaskGroupDto group = Assert.Single(groups);
+            Assert.Equal("分组一", group.Name);
+            var evaluated = TerminalPool.Read<ResultResponseModel<object>>(TerminalPool.CommandList["GroupEvaluate"].SetValue(null, new GroupEvaluateInput { PTTaskId = ptTaskId, PTTaskGroupId = group.Id, PTScore = 85, PTComment = "分工明确" }));
+            Assert.True(evaluated.Success);
+
+            GetGroupEvaluateItemOutput item = TerminalPool.Read<ResultResponseModel<GetGroupEvaluateItemOutput>>(TerminalPool.CommandList["GroupEvaluateItem"].SetValue(new[] { group.Id.ToString() })).Result;
+            Assert.Equal(85, item.PTScore);
+            Assert.Equal("分工明确", item.PTComment);
+            TaskStuInfo student = Assert.Single(item.TaskStuInfoes);
+            Assert.Equal("张同学", student.StuName);
+            Assert.Equal(85, student.PTScore);
+            Assert.Equal(51, student.PTTotalScore);
+        }
+    }
+}
