@@ -318,7 +318,7 @@ namespace PlatformServer.Routes
             };
         }
 
-        /// <summary>The changed statuses of a sign-in (UpdateSignRecordModel: its records by Id); answers 1.</summary>
+        /// <summary>The changed statuses, name and time of a sign-in (UpdateSignRecordModel: its records by Id); answers 1.</summary>
         [Route("api/MyCourseGroupActivityV3/UpdateCourseSignRecord", Reply.Base64)]
         static object UpdateCourseSignRecord(Call call)
         {
@@ -327,6 +327,8 @@ namespace PlatformServer.Routes
                 sign["Records"].OfType<JObject>().First(r => (int)r["Id"] == (int)model["Id"])["SignStatue"] = model["SignStatue"];
             if (!string.IsNullOrEmpty((string)call.Body["SignName"]))
                 ActivityOf(1, (int)sign["Id"])["Name"] = sign["SignName"] = call.Body["SignName"];
+            if (call.Body["SignTime"] != null)
+                sign["SignTime"] = call.Body["SignTime"];
             return 1;
         }
         #endregion

@@ -52,7 +52,7 @@ namespace veldaza.Tests.TeacherClient
     /// fails to compile there. The test project does not copy 011 (Private="false"): this fixture
     /// answers its load with 011's own build, each of those calls turned into a call of Invoke
     /// below, which runs the action at once on the calling thread, as WPF does on the UI thread
-    /// (BeginInvoke too: no dispatcher loop runs here). Its message boxes (CustomerMssageBox, WPF
+    /// (Invoke and BeginInvoke of a Delegate too: no dispatcher loop runs here). Its message boxes (CustomerMssageBox, WPF
     /// windows) and notices are turned into calls that note the message and answer Answer, and its save
     /// dialogs (its own, and ExcelUtility's) answer with SaveFile. 011's other libraries come from its output folder; EvaluateFixture's declarations stand in
     /// for WPF. Application.Current is set, as the program's App sets it.
@@ -94,6 +94,12 @@ namespace veldaza.Tests.TeacherClient
         public static void Invoke(Dispatcher dispatcher, Action action)
         {
             action();
+        }
+
+        /// <summary>Dispatcher.Invoke(Delegate, object[]): runs the call at once, as Invoke(Action).</summary>
+        public static object InvokeDelegate(Dispatcher dispatcher, Delegate method, object[] args)
+        {
+            return method.DynamicInvoke(args);
         }
 
         /// <summary>Dispatcher.BeginInvoke(Delegate, object[]): runs the call at once (no dispatcher loop runs here).</summary>
@@ -171,8 +177,8 @@ namespace veldaza.Tests.TeacherClient
                         MethodReference replacement = null;
                         if (type == "System.Windows.Threading.Dispatcher" && called.Name == "Invoke" && called.Parameters.Count == 1 && called.Parameters[0].ParameterType.FullName == "System.Action")
                             replacement = own(nameof(Invoke));
-                        else if (type == "System.Windows.Threading.Dispatcher" && called.Name == "BeginInvoke" && called.Parameters.Count == 2 && called.Parameters[0].ParameterType.FullName == "System.Delegate")
-                            replacement = own(nameof(BeginInvoke));
+                        else if (type == "System.Windows.Threading.Dispatcher" && called.Parameters.Count == 2 && called.Parameters[0].ParameterType.FullName == "System.Delegate" && called.Parameters[1].ParameterType.FullName == "System.Object[]")
+                            replacement = own(called.Name == "Invoke" ? nameof(InvokeDelegate) : nameof(BeginInvoke));
                         else if (type == "veldaza.UILibrary.Controls.CustomerMssageBox" && !called.HasThis)
                             replacement = own(called.Name == "Question" ? nameof(Question) : nameof(Info));
                         else if (type == "veldaza.DallaVel.WPF.Globals" && called.Name == "ShowToolTip")

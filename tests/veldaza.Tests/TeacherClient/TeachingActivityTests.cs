@@ -18,6 +18,7 @@ using veldaza.DallaVel.WPF.ExportWord;
 using veldaza.DallaVel.WPF.Model;
 using veldaza.DallaVel.WPF.Model.CoursePackage.TeachingActivity;
 using veldaza.DallaVel.WPF.Model.CoursePackage.TeachingActivity.AutoTest;
+using veldaza.DallaVel.WPF.Model.CoursePackage.TeachingActivity.Sign;
 using veldaza.DallaVel.WPF.Model.TrainingTask;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage;
@@ -218,6 +219,65 @@ namespace veldaza.Tests.TeacherClient
             var again = new SetCourseScoreLevelViewModel(1);
             Assert.Contains(again.CoursePlusScoreLevelsList, l => l.Name == name && l.Score == 3 && l.LevelId > 0);
             Assert.DoesNotContain(again.CourseReduceScoreLevelsList, l => l.Name == "迟到");
+        }
+
+        [Fact]
+        public void SignInIsCheckedThenCorrected()
+        {
+            SignIn();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void SignIn()
+        {
+            string name = "签到" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            // As the create window sends the course's students with the statuses set.
+            var roster = TerminalPool.Read<GetCourseSignRecords>(TerminalPool.CommandList["GetCourseSignRecords"].SetValue(new[] { "1" }));
+            Assert.Equal(new[] { "张同学" }, roster.UserCourseSignRecords.Select(r => r.UserName));
+            var create = new CreateSignRecordModel
+            {
+                CourseId = 1, SignName = name, SignTime = DateTime.Today.ToString("yyyy-MM-dd") + " 08:00",
+                SignRecords = roster.UserCourseSignRecords.Select(r => new SignRecordModel { CourseId = 1, UserId = r.UserId, SignStatue = SignStatue.迟到, SignTime = DateTime.Today }).ToList()
+            };
+            Assert.Equal(1, TerminalPool.Read<int>(TerminalPool.CommandList["CreateSignRecords"].SetValue(null, create)));
+
+            var attendance = AttendanceCheckViewModel.Instance;
+            attendance.Initializetion(1);
+            Until(() => attendance.SignRecordsList.Any(s => s.Name == name));
+            EducationActivityModel activity = attendance.SignRecordsList.Single(s => s.Name == name);
+            Assert.Equal(1, activity.SubmitNumber);
+            Assert.Equal(0, activity.UnSubmitNumber);
+
+            // As the update window reads the sign-in and sends it back corrected.
+            Func<GetCourseSignRecordById> read = () => TerminalPool.Read<GetCourseSignRecordById>(TerminalPool.CommandList["GetCourseSignRecordById"].SetValue(new[] { "1", activity.ActivityForeignId.ToString() }));
+            var record = read().CourseUserSignRecords.Single();
+            Assert.Equal(SignStatue.迟到, record.SignStatue);
+            var update = new UpdateSignRecordModel { SignId = (int)activity.ActivityForeignId, SignName = name, SignTime = DateTime.Today, models = new List<SignRecordModel> { new SignRecordModel { CourseId = 1, Id = record.Id, UserId = record.UserId, SignStatue = SignStatue.未签到 } } };
+            Assert.Equal(1, TerminalPool.Read<int>(TerminalPool.CommandList["UpdateCourseSignRecord"].SetValue(null, update)));
+            Assert.Equal(SignStatue.未签到, read().CourseUserSignRecords.Single().SignStatue);
+            attendance.Initializetion(1);
+            Until(() => attendance.SignRecordsList.Any(s => s.Name == name && s.UnSubmitNumber == 1));
+        }
+
+        [Fact]
+        public void ClassroomPerformanceRanksTheStudentsByTheirPoints()
+        {
+            Ranking();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void Ranking()
+        {
+            var performance = ClassroomPerformanceViewModel.Instance;
+            performance.Initializetion(1);
+            Until(() => performance.CourseStudentsRankingList.Count == 1 && performance.SelectedStudentRanking != null);
+            CourseStudentsRankingModel first = performance.CourseStudentsRankingList[0];
+            Assert.Equal("张同学", first.UserName);
+            Assert.Equal(1, first.Ranking);
+            Assert.Equal(5, first.TotalScore);
+            // The selected student's score report, by level, as its pie chart takes it.
+            var report = TerminalPool.Read<List<GetCourseScoreReportOutput>>(TerminalPool.CommandList["GetCourseScoreReport"].SetValue(new[] { "1", "2001" }));
+            Assert.Equal(new[] { "回答正确:4:2", "积极发言:1:1" }, report.Select(r => r.Name + ":" + r.Score + ":" + r.Count));
         }
 
         /// <summary>A training task of course 1, as its create window sends it; answers its id.</summary>
