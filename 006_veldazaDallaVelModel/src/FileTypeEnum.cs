@@ -42,10 +42,16 @@ namespace veldaza.DallaVel.Model
         Image = img,
         Image_Res = img,
         Img = img,
-        Other = other,
+        // ResTypeCommon takes other's name (ToString, lower-cased) as the platform's type "other". Of
+        // a value's names the runtime gives the one that its binary search over the sorted names
+        // meets: for other, the third of its names (Mono), so that one is Other.
         Unknown = other,
+        Other = other,
         unknow = other,
         xxx = other,
-        Folder = directory
+        Folder = directory,
+        /// <summary>A course package's project (a folder of it), and its micro-lessons (videos), as a task's import picks them.</summary>
+        Project = directory,
+        Micro = video
     }
 }

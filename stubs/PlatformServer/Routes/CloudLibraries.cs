@@ -175,13 +175,12 @@ namespace PlatformServer.Routes
             }));
         }
 
-        /// <summary>A shared task's exercise with its questions, to preview.</summary>
-        [Route("api/exercises/CubeExercisePreView", Reply.Base64)]
-        static object CubeExercisePreView(Call call)
+        /// <summary>A shared task's exercise with its questions, to preview; null for an exercise of no shared course.</summary>
+        internal static JToken SharedExercise(Call call)
         {
             int exercise = call.IntArg("exerciseid");
-            JObject course = SharedCourse(call, c => c["Tasks"].Any(t => (int)t["TaskId"] == exercise));
-            return course["Tasks"].First(t => (int)t["TaskId"] == exercise)["Exercise"];
+            JObject course = SharedIn(School(call)).FirstOrDefault(c => c["Tasks"].Any(t => (int)t["TaskId"] == exercise));
+            return course?["Tasks"].First(t => (int)t["TaskId"] == exercise)["Exercise"];
         }
 
         /// <summary>

@@ -146,13 +146,17 @@ namespace veldaza.Tests.TeacherClient
     /// order posted, Invoke after what was posted before it, waiting for it (or at once on the UI
     /// thread itself). Tests act and look on that thread too (OnUi). Its message boxes
     /// (CustomerMssageBox, windows of WPF) are turned into Show and Ask below: the test reads the
-    /// messages and gives the answer. 011's other libraries come from its output folder;
+    /// messages and gives the answer; so are its notices (Globals.ShowToolTip), and its save dialogs
+    /// (its own, and ExcelUtility's) answer with SaveFile. 011's other libraries come from its output folder;
     /// EvaluateFixture's declarations stand in for WPF. Application.Current is set, as the
     /// program's App sets it.
     /// </summary>
     public static class TeacherClientFixture
     {
         static readonly string output;
+
+        /// <summary>011's output folder (the program's folder, with its templates).</summary>
+        public static string Output => output;
 
         static TeacherClientFixture()
         {
@@ -171,9 +175,10 @@ namespace veldaza.Tests.TeacherClient
             };
             ui.Start();
             Application.Current = new Application();
-            // The pack:// scheme of the client's pictures, which WPF registers as it starts.
-            if (!UriParser.IsKnownScheme("pack"))
-                UriParser.Register(new GenericUriParser(GenericUriParserOptions.GenericAuthority), "pack", -1);
+            // WPF registers the pack scheme of its resource URIs (WindowsBase's PackUriHelper, whose
+            // packages the Word exports open too); the client's view models make such URIs.
+            if (System.IO.Packaging.PackUriHelper.UriSchemePack != "pack")
+                throw new InvalidOperationException("pack");
         }
 
         /// <summary>Makes sure the fixture is in place before a test names 011's types.</summary>
@@ -280,6 +285,44 @@ namespace veldaza.Tests.TeacherClient
             return Answer;
         }
 
+        /// <summary>The main window's notice strip (Globals.ShowToolTip): the notice is noted.</summary>
+        public static void ShowToolTip(string message)
+        {
+            Show(message, null);
+        }
+
+        /// <summary>
+        /// Windows Forms (a save dialog, even unshown) need an X display: where there is none
+        /// (DISPLAY unset), this starts Xvfb, which ends after the test host.
+        /// </summary>
+        public static void Display()
+        {
+            lock (Messages)
+                if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
+                {
+                    // Xvfb says its display number on the pipe; the shell ends it once the test host is gone.
+                    string watch = "Xvfb -displayfd 1 -nolisten tcp & while kill -0 " + System.Diagnostics.Process.GetCurrentProcess().Id + " 2>/dev/null; do sleep 1; done; kill $!";
+                    var xvfb = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("bash", "-c \"" + watch + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
+                    Environment.SetEnvironmentVariable("DISPLAY", ":" + xvfb.StandardOutput.ReadLine());
+                }
+        }
+
+        /// <summary>The file that the client's save dialogs answer with.</summary>
+        public static string SaveFile { get; set; }
+
+        /// <summary>A save dialog's ShowDialog (Windows Forms): it answers with SaveFile.</summary>
+        public static System.Windows.Forms.DialogResult ShowDialog(System.Windows.Forms.CommonDialog dialog)
+        {
+            ((System.Windows.Forms.FileDialog)dialog).FileName = SaveFile;
+            return SaveFile == null ? System.Windows.Forms.DialogResult.Cancel : System.Windows.Forms.DialogResult.OK;
+        }
+
+        /// <summary>The Excel export (ExcelUtility), whose own save dialog answers with SaveFile.</summary>
+        public static string ToExcelWithTemplate(string templateFile, string sheetName, object container, string saveFile)
+        {
+            return (string)Type.GetType("ExcelUtility.Export, ExcelUtility").GetMethod("ToExcelWithTemplate").Invoke(null, new[] { templateFile, sheetName, container, SaveFile });
+        }
+
         static Assembly Rewritten(string file)
         {
             using (ModuleDefinition module = ModuleDefinition.ReadModule(file))
@@ -300,6 +343,12 @@ namespace veldaza.Tests.TeacherClient
                             replacement = Replacement(called.Name, 3, called.Name == "Invoke" ? typeof(object) : typeof(DispatcherOperation));
                         else if (type == "veldaza.UILibrary.Controls.CustomerMssageBox" && !called.HasThis && called.Parameters.Count == 2)
                             replacement = called.ReturnType.FullName == "System.Boolean" ? Replacement(nameof(Ask), 2, typeof(bool)) : Replacement(nameof(Show), 2, typeof(void));
+                        else if (type == "veldaza.DallaVel.WPF.Globals" && called.Name == "ShowToolTip")
+                            replacement = Replacement(nameof(ShowToolTip), 1, typeof(void));
+                        else if (type == "System.Windows.Forms.CommonDialog" && called.Name == "ShowDialog" && called.Parameters.Count == 0)
+                            replacement = Replacement(nameof(ShowDialog), 1, typeof(System.Windows.Forms.DialogResult));
+                        else if (type == "ExcelUtility.Export" && called.Name == "ToExcelWithTemplate")
+                            replacement = Replacement(nameof(ToExcelWithTemplate), 4, typeof(string));
                         if (replacement != null)
                         {
                             instruction.OpCode = OpCodes.Call;
