@@ -350,8 +350,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
 
         /// <summary>
         /// Both loaders share this task field and lockObj. Starting a new one while this task is
-        /// still running sets isStop, so the running loop breaks. The running task clears isStop
-        /// before it releases the lock, so the next task starts with the flag cleared.
+        /// still running sets isStop, so the running loop breaks. Each task clears isStop as it
+        /// takes the lock, so a stop meant for the task before it does not reach it.
         /// </summary>
         Task task;
         /// <param name="stuctID">父节点id</param>
@@ -377,6 +377,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
 
                     lock (lockObj)
                     {
+                        isStop = false;
                         // The old points are cleared before the read, so they disappear while the
                         // new ones load.
                         App.Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -398,11 +399,6 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                                     Title = "全部",
                                     QuestionCount = QuestionBankStuctList.First(x => x.Id == stuctID).QuestionCount
                                 });
-                                // Selecting the "全部" entry runs the SelectedKnowledgePoint setter,
-                                // which clears the knowledge-point filter and calls
-                                // GetQuetionBank. This is how a category click also reloads the
-                                // question list.
-                                SelectedKnowledgePoint = QuestionBankKnowledgePointList[0];
                             }));
 
                             foreach (var item in queKnowledgeResult.Result)
@@ -416,9 +412,16 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                                     QuestionBankKnowledgePointList.Add(item);
                                 }));
                             }
+                            App.Current.Dispatcher.BeginInvoke(new Action(() =>
+                            {
+                                // Selecting the "全部" entry runs the SelectedKnowledgePoint setter,
+                                // which clears the knowledge-point filter and calls
+                                // GetQuetionBank. This is how a category click also reloads the
+                                // question list. It comes after the points: that load stops this
+                                // loop if it is still running.
+                                SelectedKnowledgePoint = QuestionBankKnowledgePointList[0];
+                            }));
                         }
-                        // Cleared inside the lock so that the next waiting task starts unflagged.
-                        isStop = false;
                     }
 
                 });
@@ -441,11 +444,11 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                 
                     lock (lockObj)
                     {
+                        isStop = false;
 
                         FillQuetionBank();
 
 
-                        isStop = false;
                 }
             });
             task.Start();
