@@ -42,11 +42,8 @@ namespace veldaza.DallaVel.Model
         Image = img,
         Image_Res = img,
         Img = img,
-        // ResTypeCommon takes other's name (ToString, lower-cased) as the platform's type "other". Of
-        // a value's names the runtime gives the one that its binary search over the sorted names
-        // meets: for other, the third of its names (Mono), so that one is Other.
-        Unknown = other,
         Other = other,
+        Unknown = other,
         unknow = other,
         xxx = other,
         Folder = directory,

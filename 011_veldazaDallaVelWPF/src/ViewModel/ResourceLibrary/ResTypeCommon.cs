@@ -70,8 +70,9 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
 
                 default:
                     // Unlisted extensions such as "jpeg" or "gif" map to the enum name of
-                    // FileTypeEnum.other.
-                    strReturn = FileTypeEnum.other.ToString();
+                    // FileTypeEnum.other (by nameof: the value has other names too, and ToString
+                    // may give any of them).
+                    strReturn = nameof(FileTypeEnum.other);
                     break;
             }
             // Lowercasing only changes the default branch; every other branch is already
