@@ -11,9 +11,10 @@ using Xunit;
 namespace veldaza.Tests
 {
     /// <summary>
-    /// Every pack URI that the training centre (009, with 005's images of it) and the exercise
-    /// editor (012) name for their own assembly, and every relative resource URI of 009, is a
-    /// resource of the built assembly, or the window that asks for it dies at start.
+    /// Every pack URI that the training centre (009, with 005's images of it), the exercise
+    /// editor (012) and the teacher client (011) name for their own assembly, and every relative
+    /// resource URI of 009 and 011, is a resource of the built assembly, or the window that asks for
+    /// it dies at start.
     /// </summary>
     public class PackUriTests
     {
@@ -23,8 +24,10 @@ namespace veldaza.Tests
         [Theory]
         [InlineData("veldaza.DallaVel.TrainingCenter", "009_veldazaDallaVelTrainingCenter", "005_veldazaDallaVelCore")]
         [InlineData("veldaza.CloudCude.Evaluate", "012_veldazaCloudCudeEvaluate")]
+        [InlineData("veldaza.DallaVel.WPF", "011_veldazaDallaVelWPF")]
         public void EveryResourceTheCodeNamesIsInItsAssembly(string assembly, string part, params string[] others)
         {
+            TeacherClient.TeacherClientFixture.Load();
             var names = new HashSet<string>();
             using (var reader = new ResourceReader(Assembly.Load(assembly).GetManifestResourceStream(assembly + ".g.resources")))
                 foreach (DictionaryEntry entry in reader)
@@ -50,7 +53,8 @@ namespace veldaza.Tests
             }
 
             Assert.NotEmpty(named);
-            var missing = named.Select(ResourceName).Where(n => !names.Contains(n)).Distinct().ToList();
+            // A format string's URI ({0}) is filled in at run time.
+            var missing = named.Where(n => !n.Contains("{")).Select(ResourceName).Where(n => !names.Contains(n)).Distinct().ToList();
             Assert.True(missing.Count == 0, assembly + " lacks " + string.Join(", ", missing));
         }
 
