@@ -18,10 +18,12 @@ namespace PlatformServer.Routes
 
         /// <summary>
         /// Registers an uploaded resource (016's VECResourcesInfo, 020's VECResourcesPageModel) with
-        /// the user as its owner; returns its new Id.
+        /// the user as its owner; returns its new Id. A task file that 011 uploaded is recorded the
+        /// same way (020's CubeResourceRecordModel); it has no school or owner mark, so no library lists it.
         /// </summary>
         [Route("api/DallaVel/AddVECResources", Reply.Raw)]
         [Route("api/DallaVel/AddVECResourcesBase64", Reply.Base64)]
+        [Route("api/DallaVel/InsertCubeResourceRecord", Reply.Base64)]
         static object AddVECResources(Call call)
         {
             var resource = (Newtonsoft.Json.Linq.JObject)call.Body;

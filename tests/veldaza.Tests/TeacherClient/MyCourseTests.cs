@@ -253,5 +253,43 @@ namespace veldaza.Tests.TeacherClient
             tree.OpenProjectCommand.Execute(tree.TreeProjectList.SelectMany(p => p.TreeCourseProjectModelList).Single(c => c.Id == 3));
             Assert.Contains(tree.TaskList, t => t.TaskId == id && t.TaskType == 2);
         }
+
+        [Fact]
+        public void TrainingMadeInATaskFolderIsPostedThereAndEditedInPlace()
+        {
+            var training = PageTrainingViewModel.Instance;
+            training.TrainingList.Clear();
+            training.Title = "小组测评：检查电解液";
+            training.TrainingList.Add(new TrainingInfo { ItemType = TrainingItemType.Item, Title = "检查液面", Score = 10 });
+
+            MakeAndEditTraining(training);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void MakeAndEditTraining(PageTrainingViewModel training)
+        {
+            // As the task folder's create and edit commands post what CreateTaskWindow saved and uploaded.
+            var tree = CourseProjectViewModel.Instance;
+            tree.Initializetion(1, true);
+            tree.OpenProjectCommand.Execute(tree.TreeProjectList.SelectMany(p => p.TreeCourseProjectModelList).Single(c => c.Id == 3));
+            const string url = "http://bj.bcebos.com/v1/vecloud/task/检查.jgt";
+
+            int id = tree.SaveTraining(training, url, null);
+
+            ProjectTaskModel task = tree.TaskList.Single(t => t.TaskId == id && t.TaskType == 2);
+            Assert.Equal("小组测评：检查电解液", task.Name);
+            int count = tree.TaskList.Count;
+            training.Title = "小组测评：检查电解液密度";
+
+            Assert.Equal(id, tree.SaveTraining(training, url, task));
+
+            Assert.Equal(count, tree.TaskList.Count);
+            Assert.Equal("小组测评：检查电解液密度", tree.TaskList.Single(t => t.TaskId == id && t.TaskType == 2).Name);
+            JObject posted;
+            lock (PlatformServer.Server.Data)
+                posted = (JObject)PlatformServer.Server.Data.List("classTrainings").Single(t => (int)t["Id"] == id).DeepClone();
+            Assert.Equal("小组测评：检查电解液密度", (string)posted["Title"]);
+            Assert.Equal(new[] { "检查液面" }, posted["CubeTrainingList"].Select(t => (string)t["Title"]));
+        }
     }
 }

@@ -72,7 +72,9 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
                     TerminalPool.WebApiAddress2, exerciseId, TestTaskType, courseId, Uri.EscapeDataString(title), timeLimit,
                     cbAnonymous.IsChecked == true ? 1 : 0, cbViewAnswer.IsChecked == true ? 1 : 0, cbAllowRedo.IsChecked == true ? 1 : 0,
                     cbDisorder.IsChecked == true ? 1 : 0, Globals.LoginUserInfo.UserId);
-                TestAndExerciseWebBrower.ShowWebBrowerDialog(url, title);
+                // A paper composed by hand: the editor's requests for questions from the bank or from an
+                // import open ManualTestWindow on that tab, which hands them back to the editor.
+                TestAndExerciseWebBrower.ShowWebBrowerDialog(url, title, () => new ManualTestWindow(1).ShowDialog(), () => new ManualTestWindow(0).ShowDialog());
                 result = TestAndExerciseWebBrower.IsWebClosed;
                 Close();
             }

@@ -25,8 +25,9 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project
     /// resource folders (DirectoryType 3) and task folders (DirectoryType 4) as the platform lists
     /// them for the teacher (DirectoryList), each under its parent, with the commands of a node
     /// (add a resource or task folder, rename, delete, show to students, reorder); the resources or
-    /// tasks of the folder that is open with theirs; and the title of the task whose scores are
-    /// exported. The tree changes only while the course has not ended.
+    /// tasks of the folder that is open with theirs (a task folder also creates its tasks, and a
+    /// task is edited, started, ended, deleted, previewed, its scores shown); and the title of the
+    /// task whose scores are exported. The tree changes only while the course has not ended.
     /// </summary>
     public class CourseProjectViewModel : BaseViewModel
     {
@@ -510,7 +511,129 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project
                 task.DeleteTaskCommand = DeleteTaskCommand;
                 task.QrCodeCommand = QrCodeCommand;
                 task.ShowPreviewCommand = ShowPreviewCommand;
+                task.EditorTaskCommand = EditorTaskCommand;
+                task.AgentCommand = AgentCommand;
+                task.ShowScoreCommand = ShowScoreCommand;
                 TaskList.Add(task);
+            }
+        }
+
+        private RelayCommand _createTaskCommand;
+        /// <summary>
+        /// Creates a task of the type the parameter names (TaskType) in the open task folder: a test,
+        /// exercise or classroom interaction in the platform's editor (TaskCreateDialog), a group
+        /// training in the exercise editor's training page (CreateTaskWindow), posted with the file it saved.
+        /// </summary>
+        public ICommand CreateTaskCommand
+        {
+            get
+            {
+                return _createTaskCommand ?? (_createTaskCommand = new RelayCommand(param =>
+                {
+                    int taskType = Convert.ToInt32(param);
+                    if (SelectedProject == null || !IsEditable)
+                    {
+                        return;
+                    }
+                    if (taskType == (int)TaskType.小组测评)
+                    {
+                        var window = new CreateTaskWindow(taskType, null);
+                        if (window.ShowDialog() == true)
+                        {
+                            SaveTraining(window.pageTrainingViewModel, window.Url, null);
+                        }
+                    }
+                    else if (new TaskCreateDialog(taskType, CourseId, SelectedProject.Id).ShowDialog() == true)
+                    {
+                        LoadTasks();
+                    }
+                }));
+            }
+        }
+
+        private RelayCommand _editorTaskCommand;
+        /// <summary>Edits a task: a group training in CreateTaskWindow, the others in TaskCreateDialog.</summary>
+        public ICommand EditorTaskCommand
+        {
+            get
+            {
+                return _editorTaskCommand ?? (_editorTaskCommand = new RelayCommand(param =>
+                {
+                    var task = param as ProjectTaskModel;
+                    if (task == null || !IsEditable)
+                    {
+                        return;
+                    }
+                    if (task.TaskType == (int)TaskType.小组测评)
+                    {
+                        var window = new CreateTaskWindow(task);
+                        if (window.ShowDialog() == true)
+                        {
+                            SaveTraining(window.pageTrainingViewModel, window.Url, task);
+                        }
+                    }
+                    else if (new TaskCreateDialog(task.TaskType, CourseId, SelectedProject.Id, task.TaskId, task.TimeLimit, task.Name, task.IsDisorder).ShowDialog() == true)
+                    {
+                        LoadTasks();
+                    }
+                }));
+            }
+        }
+
+        /// <summary>
+        /// Posts a group training that the exercise editor saved (its training page and the address of
+        /// its uploaded file) into the open task folder, as a new task or in place of task, and reads
+        /// the tasks again; the training's id, 0 when the platform refused it.
+        /// </summary>
+        public int SaveTraining(veldaza.CloudCude.Evaluate.PageTrainingViewModel training, string url, ProjectTaskModel task)
+        {
+            var model = CreateTask.SubjectiveJgtPageModel(training, CourseId, SelectedProject.Id, url);
+            if (model == null)
+            {
+                return 0;
+            }
+            int id = task == null ? CreateTask.SubjectiveJgtData(model) : CreateTask.SubjectiveEditorJgtData(model, task.Id, task.TaskId);
+            LoadTasks();
+            return id;
+        }
+
+        private RelayCommand _agentCommand;
+        /// <summary>Picks the agent student of each group of a group training.</summary>
+        public ICommand AgentCommand
+        {
+            get
+            {
+                return _agentCommand ?? (_agentCommand = new RelayCommand(
+                    param => new GroupAgentWindow(((ProjectTaskModel)param).TaskId).ShowDialog(),
+                    param => (param as ProjectTaskModel)?.TaskType == (int)TaskType.小组测评));
+            }
+        }
+
+        private RelayCommand _showScoreCommand;
+        /// <summary>Shows a task's scores, whose export is titled with its name: a group training's by group, the others' by student.</summary>
+        public ICommand ShowScoreCommand
+        {
+            get
+            {
+                return _showScoreCommand ?? (_showScoreCommand = new RelayCommand(param =>
+                {
+                    var task = param as ProjectTaskModel;
+                    if (task == null)
+                    {
+                        return;
+                    }
+                    ExportTaskTitle = task.Name;
+                    if (task.TaskType == (int)TaskType.小组测评)
+                    {
+                        GroupExerciseScoreRecordViewModel.Instance.GetScoreSection(task.TaskId);
+                        new GroupExerciseScoreRecordControl().ShowDialog();
+                    }
+                    else
+                    {
+                        ExerciseScoreRecordViewModel.Instance.GetScoreSection(task.TaskId, task.TaskType, task.DiffType);
+                        new ExerciseScoreRecordControl().ShowDialog();
+                    }
+                }));
             }
         }
 
