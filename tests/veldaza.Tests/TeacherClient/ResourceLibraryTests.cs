@@ -64,7 +64,8 @@ namespace veldaza.Tests.TeacherClient
         static void Listed(object library, IEnumerable<JObject> mine, params JObject[] expected)
         {
             var rows = ((SchoolResourceViewModel)library).ResList;
-            Until(() => mine.Select(r => (int)r["Id"]).Intersect(rows.ToList().Select(r => r.Id)).OrderBy(i => i).SequenceEqual(expected.Select(r => (int)r["Id"]).OrderBy(i => i)));
+            // The list is filled on the UI thread: it is read there.
+            Until(() => TeacherClientFixture.OnUi(() => mine.Select(r => (int)r["Id"]).Intersect(rows.Select(r => r.Id)).OrderBy(i => i).SequenceEqual(expected.Select(r => (int)r["Id"]).OrderBy(i => i))));
         }
 
         [Fact]

@@ -162,6 +162,9 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
             {
                 lock (lockObj)
                 {
+                    // Each load clears isStop as it takes the lock, so a stop meant for the load
+                    // before it does not reach it.
+                    isStop = false;
                     // The list is bound to the view, so it is cleared and filled only through the
                     // UI dispatcher. Invoke blocks until the UI thread has run the action.
                     Element.Dispatcher.Invoke(new Action(() =>
@@ -169,10 +172,6 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                         MyCourseList.Clear();
                     }));
                     FillMyCourseList();
-                    // isStop is cleared only after this load has finished. That way a stop request
-                    // raised during the wait on lockObj is seen by the earlier load before being
-                    // reset.
-                    isStop = false;
                 }
             });
             task.Start();

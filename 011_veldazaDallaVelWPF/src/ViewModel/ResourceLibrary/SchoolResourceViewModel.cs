@@ -945,8 +945,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
         {
             // Starting a new search while an older task is still filling sets isStop, so the older
             // task leaves its item loop early. The new task then waits on lockObj until the older
-            // one has released it. isStop is cleared inside the lock by whichever task finishes
-            // its fill.
+            // one has released it. Each task clears isStop as it takes the lock, so a stop meant
+            // for the task before it does not reach it.
             if (task != null && !task.IsCompleted)
             {
                 isStop = true;
@@ -955,6 +955,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
             {
                 lock (lockObj)
                 {
+                    isStop = false;
                     // The clear runs under the lock and before FillResInfo, so ResList only ever
                     // holds rows from the one query currently filling. Rows are added on the UI
                     // thread because ResList is bound to the view.
@@ -963,7 +964,6 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
                         ResList.Clear();
                     }));
                     FillResInfo();
-                    isStop = false;
                 }
             });
             task.Start();

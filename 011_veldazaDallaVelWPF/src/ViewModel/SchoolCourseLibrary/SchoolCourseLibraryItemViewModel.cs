@@ -146,8 +146,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary
 			}), new object[0]);
 			this.IsNoDataVisibility = Visibility.Collapsed;
 			// Asks a load still in flight to stop. That load checks isStop before and after the
-			// server call and before each item. The flag is cleared again only after a load
-			// finishes inside the lock.
+			// server call and before each item. Each load clears the flag as it takes the lock, so
+			// a stop meant for the load before it does not reach it.
 			if (this.task != null && !this.task.IsCompleted)
 			{
 				this.isStop = true;
@@ -159,6 +159,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary
 			{
 				lock (this.lockObj)
 				{
+					this.isStop = false;
 					if (parentID == this.SelectedNavigateID)
 					{
 						Application.Current.Dispatcher.Invoke(new Action(delegate()
@@ -168,7 +169,6 @@ namespace veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary
 							this.ResourceOrFolderModelList.Clear();
 						}), new object[0]);
 						this.GetDirectoryResource(parentID);
-						this.isStop = false;
 					}
 				}
 			});
