@@ -16,4 +16,10 @@ namespace veldaza.PPTEditor
         flash,
         other,
     }
+
+    public enum YunMessageBoxImageType
+    {
+        Right,
+        Error,
+    }
 }

@@ -116,25 +116,14 @@ namespace veldaza.Transmission
             string jgr = Path.ChangeExtension(LocalPath, ".jgr");
             File.Delete(jgr);
             File.Move(LocalPath, jgr);
-            lock (SouceLoad.BUFFER_NE)
+            byte[] device = SouceLoad.NEW_SECURITY;
+            byte[] key = IsTrial ? device.Take(23).Concat(Encoding.Default.GetBytes("@" + EndDateTime.ToString("yyyyMMdd"))).ToArray() : device;
+            using (var file = new FileStream(jgr, FileMode.Open))
             {
-                byte[] device = SouceLoad.NEW_SECURITY;
-                byte[] key = IsTrial ? device.Take(23).Concat(Encoding.Default.GetBytes("@" + EndDateTime.ToString("yyyyMMdd"))).ToArray() : device;
-                SouceLoad.NEW_SECURITY = key;
-                try
-                {
-                    using (var file = new FileStream(jgr, FileMode.Open))
-                    {
-                        SouceLoad.Encrypt(file, true);
-                        file.Position = file.Length;
-                        file.Write(key, 0, key.Length);
-                        file.Write(SouceLoad.BUFFER_NE, 0, SouceLoad.BUFFER_NE.Length);
-                    }
-                }
-                finally
-                {
-                    SouceLoad.NEW_SECURITY = device;
-                }
+                SouceLoad.Encrypt(file, true, key);
+                file.Position = file.Length;
+                file.Write(key, 0, key.Length);
+                file.Write(SouceLoad.BUFFER_NE, 0, SouceLoad.BUFFER_NE.Length);
             }
         }
     }

@@ -276,7 +276,8 @@ namespace veldaza.ResLibrary.Control
         /// </summary>
         /// <param name="_fs"></param>
         /// <param name="newSecurity">under NEW_SECURITY (256), whatever EncryGlobals says</param>
-        public static void Encrypt(FileStream _fs, bool newSecurity = false)
+        /// <param name="key">with newSecurity: this key (a trial's) instead of NEW_SECURITY</param>
+        public static void Encrypt(FileStream _fs, bool newSecurity = false, byte[] key = null)
         {
                 long valuePosition = _fs.Position;
                 byte[] valueBuffer = new byte[8192];
@@ -304,7 +305,7 @@ namespace veldaza.ResLibrary.Control
                     else
                     {
                         byte[] _value = valueBufferT.Take(1024).ToArray();
-                        Security _security = new Security(NEW_SECURITY);
+                        Security _security = new Security(key ?? NEW_SECURITY);
                         _value = _security.Encrypt256(_value, 1024);
 
                         _fs.Position = 0;

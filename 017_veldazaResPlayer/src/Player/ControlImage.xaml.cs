@@ -40,10 +40,13 @@ namespace veldaza.ResPlayer.Player
             }
         }
         /// <summary>
-        /// Prints the picture, fitted to the page (PrintService).
+        /// Prints the picture, fitted to the page (PrintService), where the resource may be printed
+        /// as a PDF may (SouceLoad.pdfIsPrint: authorised on this machine, no trial).
         /// </summary>
         private void Print_Click(object sender, RoutedEventArgs e)
         {
+            if (!veldaza.ResPlayer.Control.SouceLoad.pdfIsPrint)
+                return;
             using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
                 new Command.PrintService().StartPrint(stream, "image");

@@ -34,12 +34,18 @@ namespace PlatformServer.Routes
             return All("schoolAuthCourses").FirstOrDefault(a => (int)a["EnterpriseId"] == School(call) && (int)a["CoursePackageId"] == packageId);
         }
 
+        /// <summary>A right's TrialStatus, a trial past its EndDatetime counting as refused (2).</summary>
+        static int Status(JObject auth)
+        {
+            return (int)auth["TrialStatus"] == 1 && (DateTime)auth["EndDatetime"] < DateTime.Now ? 2 : (int)auth["TrialStatus"];
+        }
+
         /// <summary>The package that holds the folder (or is the package) of that id, when the school may open it.</summary>
         static JObject OpenPackage(Call call, int id)
         {
             JObject package = All("coursePackages").FirstOrDefault(p => (int)p["Id"] == id || p["Items"].Any(i => (int)i["Id"] == id));
             JObject auth = package == null ? null : Auth(call, (int)package["Id"]);
-            if (auth == null || (int)auth["TrialStatus"] == 2)
+            if (auth == null || Status(auth) == 2)
                 throw new ApiError(HttpStatusCode.Forbidden, "没有该课程包的权限");
             return package;
         }
@@ -51,16 +57,16 @@ namespace PlatformServer.Routes
             bool filter = string.Equals(call.Query["isFilter"], "true", StringComparison.OrdinalIgnoreCase);
             var courses = from package in All("coursePackages")
                           let auth = Auth(call, (int)package["Id"])
-                          where auth != null && !(filter && (int)auth["TrialStatus"] == 2)
+                          where auth != null && !(filter && Status(auth) == 2)
                           select new
                           {
                               Major = (string)package["Major"],
                               Id = (int)package["Id"],
                               Name = (string)package["Name"],
                               ImgUrl = (string)package["ImgUrl"],
-                              TrialStatus = (int)auth["TrialStatus"],
+                              TrialStatus = Status(auth),
                               EndDatetime = (DateTime)auth["EndDatetime"],
-                              EndDatetimeView = (int)auth["TrialStatus"] == 0 ? "" : (int)auth["TrialStatus"] == 1 ? "试用至 " + ((DateTime)auth["EndDatetime"]).ToString("yyyy-MM-dd") : "试用已过期"
+                              EndDatetimeView = Status(auth) == 0 ? "" : Status(auth) == 1 ? "试用至 " + ((DateTime)auth["EndDatetime"]).ToString("yyyy-MM-dd") : "试用已过期"
                           };
             return courses.GroupBy(c => c.Major).Select(g => new { Major = g.Key, SchoolAuthCourses = g.ToList() }).ToList();
         }

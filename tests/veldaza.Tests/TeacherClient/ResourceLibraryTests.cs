@@ -238,8 +238,11 @@ namespace veldaza.Tests.TeacherClient
             ResInfo row = Until(() => cloud.PublicResList.ToList().FirstOrDefault(r => r.Id == (int)resource["Id"]));
             Globals.config.CacheResource = dir;
 
+            lock (TeacherClientFixture.Messages)
+                TeacherClientFixture.Messages.Clear();
             cloud.DownLoadCommand.Execute(row);
-            Thread.Sleep(500);
+            Until(() => { lock (TeacherClientFixture.Messages) return TeacherClientFixture.Messages.Contains("该资源尚未授权,无法下载!"); });
+            Assert.DoesNotContain(veldaza.Transmission.DownloadPool.DownloadCompleteList, m => m.Id == row.Id);
             TeacherClientFixture.GrantClient(true, "00012");
             try
             {

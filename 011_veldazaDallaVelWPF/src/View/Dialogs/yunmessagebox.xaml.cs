@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
+using veldaza.PPTEditor;
 
 namespace veldaza.DallaVel.WPF.View.Dialogs
 {

@@ -8,6 +8,7 @@ using System;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
+using veldaza.PPTEditor;
 
 namespace veldaza.DallaVel.WPF.View.More
 {

@@ -25,6 +25,7 @@ using ssk.Model;
 using File = System.IO.File;
 using FileInfo = System.IO.FileInfo;
 using SouceLoad = veldaza.ResLibrary.Control.SouceLoad;
+using veldaza.PPTEditor;
 
 namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
 {
