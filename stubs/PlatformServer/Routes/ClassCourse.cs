@@ -4,7 +4,7 @@
 // DirectoryType 3, and task folders, DirectoryType 4), the resources and tasks in its folders
 // (classCourseResources, classCourseTasks), the task files a project brings along when it is imported
 // (classTaskFiles), the exercises and group trainings the client posts from task files
-// (classExercises, classTrainings), the courses shared to the school (classShareCourses) and who
+// (classExercises, classTrainings), the courses shared to the school (CloudLibraries' shareCourses) and who
 // viewed which resource (classResourceViews). What a call writes is what the next read returns.
 // Replies are Base64 JSON (013's 7-argument commands) unless the route says otherwise.
 using System;
@@ -205,25 +205,56 @@ namespace PlatformServer.Routes
             return (string)call.User["EnterpriseUrl"] + "course/join?courseId=" + course["Id"] + "&code=" + Uri.EscapeDataString((string)course["UniqueCode"]);
         }
 
-        /// <summary>Shares a course ({CourseId, Title, CourseExplain, CourseImg}) to the school's course library.</summary>
+        /// <summary>
+        /// Shares a course ({CourseId, Title, CourseExplain, CourseImg}) to the school's course library
+        /// (CloudLibraries' "shareCourses"): a copy of its folders, resources and tasks as they are now,
+        /// under ids of its own (the shared course's id times 100 and up, its root folder the first).
+        /// </summary>
         [Route("api/Course/ShareCourse", Reply.Base64)]
         static object ShareCourse(Call call)
         {
             JObject course = OwnCourse(call, (int)call.Body["CourseId"]);
             var shared = new JObject
             {
-                ["CourseId"] = course["Id"],
                 ["Title"] = call.Body["Title"],
                 ["CourseExplain"] = call.Body["CourseExplain"],
                 ["CourseImg"] = call.Body["CourseImg"],
                 ["ClassName"] = course["ClassName"],
+                ["Major"] = "",
                 ["ShareUserId"] = UserId(call),
                 ["ShareUserName"] = call.User["Name"],
                 ["EnterpriseId"] = call.User["EnterpriseId"],
-                ["CreationTime"] = DateTime.Now
+                ["CreationTime"] = DateTime.Now,
+                ["Status"] = 0
             };
-            Server.Data.Add("classShareCourses", shared);
-            return shared;
+            int next = Server.Data.Add("shareCourses", shared) * 100, root = next;
+            List<JObject> dirs = All("classCourseDirs").Where(d => (int)d["CubeCourseId"] == (int)course["Id"]).ToList();
+            var ids = dirs.ToDictionary(d => (int)d["Id"], d => ++next);
+            Func<JObject, int> parent = item => (int)item["ParentId"] == 0 ? root : ids[(int)item["ParentId"]];
+            shared["Directories"] = new JArray(dirs.Select(d => new JObject { ["Id"] = ids[(int)d["Id"]], ["ParentId"] = parent(d), ["Name"] = d["Name"], ["DirectoryType"] = d["DirectoryType"] }));
+            var resources = dirs.Where(d => (int)d["DirectoryType"] != 4).Select(d => new JObject
+            {
+                ["Id"] = ids[(int)d["Id"]], ["ParentId"] = parent(d), ["Name"] = d["Name"], ["Type"] = "", ["ResType"] = "", ["Url"] = "", ["resOrDirType"] = 0, ["ResOwner"] = "", ["HashCode"] = "", ["Size"] = 0
+            }).ToList();
+            foreach (JObject res in All("classCourseResources").Where(r => ids.ContainsKey((int)r["ParentId"])).ToList())
+            {
+                var copy = (JObject)res.DeepClone();
+                copy["Id"] = ++next;
+                copy["ParentId"] = ids[(int)res["ParentId"]];
+                resources.Add(copy);
+            }
+            shared["Resources"] = new JArray(resources);
+            shared["Tasks"] = new JArray(All("classCourseTasks").Where(t => ids.ContainsKey((int)t["CoursePackageDirId"])).ToList().Select(t => new JObject
+            {
+                ["Id"] = ++next, ["ParentId"] = ids[(int)t["CoursePackageDirId"]], ["TaskId"] = t["TaskId"], ["Name"] = t["Name"], ["TaskType"] = t["TaskType"],
+                ["Exercise"] = new JObject
+                {
+                    ["CubeExerciseName"] = t["Name"], ["Score"] = 0, ["TimeLimit"] = t["TimeLimit"], ["UserName"] = call.User["Name"],
+                    ["QuestionModels"] = Find("classExercises", (int)t["TaskId"])?["QuestionModels"]?.DeepClone() ?? new JArray()
+                }
+            }));
+            return new JObject { ["Id"] = shared["Id"], ["Title"] = shared["Title"], ["CourseImg"] = shared["CourseImg"], ["CourseExplain"] = shared["CourseExplain"],
+                ["ClassName"] = shared["ClassName"], ["ShareUserId"] = shared["ShareUserId"], ["ShareUserName"] = shared["ShareUserName"], ["CreationTime"] = shared["CreationTime"] };
         }
 
         /// <summary>The school's courses to import projects from ({Id, Title}).</summary>

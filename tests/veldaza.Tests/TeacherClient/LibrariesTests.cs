@@ -8,6 +8,7 @@ using Newtonsoft.Json.Linq;
 using veldaza.DallaVel.Model;
 using veldaza.DallaVel.WPF;
 using veldaza.DallaVel.WPF.Command;
+using veldaza.DallaVel.WPF.Model.SchoolCourseLibrary;
 using veldaza.DallaVel.WPF.View.ClassCourse.CreateCourse;
 using veldaza.DallaVel.WPF.View.CloudTrainingPackage;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse;
@@ -208,6 +209,36 @@ namespace veldaza.Tests.TeacherClient
                 Assert.Equal(-1, (int)PlatformServer.Server.Data.List("shareCourses").OfType<JObject>().Single(c => (int)c["Id"] == 301)["Status"]);
         }
     
+        [Fact]
+        public void ACourseSharedFromMyCoursesOpensInTheSchoolLibraryOnItsProjects()
+        {
+            ShareAndBrowse(dir);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void ShareAndBrowse(string dir)
+        {
+            LogIn("SchoolCourseLibrary", dir);
+            const string title = "汽车电气系统检修（共享）";
+            var share = new ShareCourseViewModel(new ShareCourseInput { CourseId = 1, Title = title, CourseExplain = "" });
+            try
+            {
+                OnUi(() => share.ShareCourseCommand.Execute(new System.Windows.Window()));
+                PageSchoolCourseLibraryViewModel._instance = null;
+                var page = OnUi(() => PageSchoolCourseLibraryViewModel.Instance);
+                Until(() => page.SchoolCourseLibraryList.Any(c => c.Title == title));
+                var own = page.SchoolCourseLibraryList.Single(c => c.Title == title);
+                OnUi(() => own.OpenCommand.Execute(own));
+                var item = OnUi(() => SchoolCourseLibraryItemViewModel.Instance);
+                Until(() => item.CoursePackageDirectoryList.Any(d => d.Name == "项目一 蓄电池检测"));
+            }
+            finally
+            {
+                lock (PlatformServer.Server.Data)
+                    PlatformServer.Server.Data.List("shareCourses").OfType<JObject>().Where(c => (string)c["Title"] == title).ToList().ForEach(c => c.Remove());
+            }
+        }
+
         [Fact]
         public void TheSchoolsTrainingPackagesListAndTheirResourcesDownloadThroughThePool()
         {
