@@ -85,6 +85,13 @@ namespace veldaza.DallaVel.WPF
                         this.newECourse.Visibility = Visibility.Collapsed;
                     }
                 }
+
+                // The first-run guide opens on its first mask until that one is seen (a first start has no flags saved).
+                if (GlobalVariable.GuideMask == null || !GlobalVariable.GuideMask.IsECourseMask)
+                {
+                    this.maskContent.Content = new View.GuideMask.ECourseMask();
+                    this.gridGuideMask.Visibility = Visibility.Visible;
+                }
             }
         }
 

@@ -92,7 +92,8 @@ namespace veldaza.Transmission
         /// <summary>
         /// Uploads on the calling thread. round 0 starts anew; a later round resumes the upload that
         /// stopped after that many parts (its state kept here or in CacheFilePath). Ends in 已完成
-        /// (then OnComplate is raised), 已失败, or 已暂停 when Stop was called meanwhile.
+        /// (then OnComplate is raised), 已失败 when storage or the platform (the record) refuses it, or 已暂停
+        /// when Stop was called meanwhile.
         /// </summary>
         public void Start(int round)
         {
@@ -126,7 +127,12 @@ namespace veldaza.Transmission
                 SaveState(null);
                 string picture = File.Exists(LocalThumbnail) ? StoreThumbnail() : null;
                 foreach (CommandInfo command in PostCommands ?? new CommandInfo[0])
-                    RunPostCommand(command, picture);
+                    if (!RunPostCommand(command, picture))
+                    {
+                        // The file is stored, but the platform refused its record.
+                        UploadStatus = UploadStatus.已失败;
+                        return;
+                    }
                 UploadStatus = UploadStatus.已完成;
                 OnComplate?.Invoke(this, EventArgs.Empty);
             }
@@ -157,7 +163,8 @@ namespace veldaza.Transmission
             return stored ? request.GetTagetUri(key) : null;
         }
 
-        private void RunPostCommand(CommandInfo command, string picture)
+        /// <summary>Posts the record of the stored file; false when the platform refuses it (answers 0 or nothing).</summary>
+        private bool RunPostCommand(CommandInfo command, string picture)
         {
             object model = command.Model;
             foreach (string name in new[] { "Url", "ServerPath", "PicturePath" })
@@ -167,9 +174,12 @@ namespace veldaza.Transmission
                     property.SetValue(model, name == "PicturePath" ? picture : Url);
             }
             object reply = TerminalPool.Write<object>(command);
+            if (reply == null || reply is long && (long)reply == 0)
+                return false;
             PropertyInfo id = model?.GetType().GetProperty("Id");
             if (reply is long && id != null)
                 id.SetValue(model, Convert.ChangeType(reply, id.PropertyType));
+            return true;
         }
 
         private string CreateSignature(string path, string queryString, string headers, string httpMethod, int expiration_in_seconds)

@@ -31,9 +31,6 @@ namespace Stubs
         readonly Dictionary<string, Upload> uploads = new Dictionary<string, Upload>();
         readonly Dictionary<string, JObject> jobs = new Dictionary<string, JObject>();
 
-        /// <summary>The Range header of the last object read, as it arrived.</summary>
-        public string LastRange { get; private set; }
-
         /// <summary>Buckets whose objects anyone may read unsigned (public-read, as the platform's public bucket).</summary>
         public ISet<string> PublicReadBuckets { get; } = new HashSet<string>();
 
@@ -195,13 +192,13 @@ namespace Stubs
                 case "GET":
                     if (!objects.TryGetValue(name, out data))
                         return Error(404, "NoSuchKey", "No such key: " + key);
-                    LastRange = req.Headers["Range"];
-                    if (LastRange == null)
+                    string asked = req.Headers["Range"];
+                    if (asked == null)
                         return new Reply { Body = data, ETag = Md5(data) };
-                    string[] range = LastRange.Substring("bytes=".Length).Split('-');
+                    string[] range = asked.Substring("bytes=".Length).Split('-');
                     long from = long.Parse(range[0]), to = range[1] == "" ? data.Length - 1 : Math.Min(long.Parse(range[1]), data.Length - 1);
                     if (from >= data.Length || from > to)
-                        return Error(416, "InvalidRange", LastRange);
+                        return Error(416, "InvalidRange", asked);
                     return new Reply { Status = 206, Body = data.Skip((int)from).Take((int)(to - from + 1)).ToArray(), ETag = Md5(data), ContentRange = $"bytes {from}-{to}/{data.Length}" };
                 case "DELETE":
                     return objects.Remove(name) ? new Reply() : Error(404, "NoSuchKey", "No such key: " + key);

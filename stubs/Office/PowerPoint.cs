@@ -9,8 +9,7 @@ namespace Microsoft.Office.Core
 {
     public enum MsoTriState
     {
-        msoTrue = -1,
-        msoFalse = 0
+        msoTrue = -1
     }
 }
 
@@ -18,8 +17,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 {
     public enum PpMouseActivation
     {
-        ppMouseClick = 1,
-        ppMouseOver = 2
+        ppMouseClick = 1
     }
 
     public class Application
@@ -70,8 +68,6 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         private readonly List<Shape> shapes = new List<Shape>();
 
-        public int Count => shapes.Count;
-
         /// <summary>Puts the picture file on the slide at left, top (points) in width x height.</summary>
         public Shape AddPicture(string FileName, MsoTriState LinkToFile, MsoTriState SaveWithDocument, float Left, float Top, float Width = -1, float Height = -1)
         {
@@ -115,13 +111,12 @@ namespace Microsoft.Office.Interop.PowerPoint
         }
     }
 
-    /// <summary>What a click on the shape and the mouse over it do.</summary>
+    /// <summary>What a click on the shape does.</summary>
     public class ActionSettings
     {
         private readonly Dictionary<PpMouseActivation, ActionSetting> settings = new Dictionary<PpMouseActivation, ActionSetting>
         {
-            { PpMouseActivation.ppMouseClick, new ActionSetting() },
-            { PpMouseActivation.ppMouseOver, new ActionSetting() }
+            { PpMouseActivation.ppMouseClick, new ActionSetting() }
         };
 
         public ActionSetting this[PpMouseActivation index] => settings[index];

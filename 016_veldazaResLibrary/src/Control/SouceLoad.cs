@@ -288,31 +288,33 @@ namespace veldaza.ResLibrary.Control
                 if (len != -1)
                 {
                     var valueBufferT = valueBuffer.Skip(len).ToArray();
+                    // At most 1024 bytes past the head: those that the file holds.
+                    int count = Math.Min(1024, valueRead - len);
                   
                     if (!newSecurity && !EncryGlobals.GetInstance().IsEncryption)
                     {
-                        byte[] _value = valueBufferT.Take(1024).ToArray();
+                        byte[] _value = valueBufferT.Take(count).ToArray();
                         Security _security = new Security(Globals.SECURITY);
-                        _value = _security.Encrypt(_value, 1024);
+                        _value = _security.Encrypt(_value, count);
 
                         _fs.Position = 0;
                         _fs.Write(valueBuffer, 0, len);
                         _fs.Write(_value, 0, _value.Length);
 
-                        _fs.Write(valueBuffer, len + 1024, valueRead - len - 1024);
+                        _fs.Write(valueBuffer, len + count, valueRead - len - count);
 
                     }
                     else
                     {
-                        byte[] _value = valueBufferT.Take(1024).ToArray();
+                        byte[] _value = valueBufferT.Take(count).ToArray();
                         Security _security = new Security(key ?? NEW_SECURITY);
-                        _value = _security.Encrypt256(_value, 1024);
+                        _value = _security.Encrypt256(_value, count);
 
                         _fs.Position = 0;
                         _fs.Write(valueBuffer, 0, len);
                         _fs.Write(_value, 0, _value.Length);
 
-                        _fs.Write(valueBuffer, len + 1024, valueRead - len - 1024);
+                        _fs.Write(valueBuffer, len + count, valueRead - len - count);
 
                     }
 
@@ -330,6 +332,7 @@ namespace veldaza.ResLibrary.Control
         public static void Encrypt(string str)
         {
 
+            FileStream _fs = null;
             try
             {
                 if (str != null && str != "")
@@ -337,7 +340,7 @@ namespace veldaza.ResLibrary.Control
                     string extension = System.IO.Path.GetExtension(str);
                     if (extension == ".jgr" || extension == ".zip")
                     {
-                        FileStream _fs = new FileStream(str, FileMode.OpenOrCreate);
+                        _fs = new FileStream(str, FileMode.OpenOrCreate);
                         long valuePosition = _fs.Position;
                         byte[] valueBuffer = new byte[8192];
 
@@ -364,16 +367,18 @@ namespace veldaza.ResLibrary.Control
                                     _fs.Position = _fs.Length - BUFFER_D.Length;
                                 }
                                 _fs.Write(BUFFER_E, 0, BUFFER_E.Length);
+                                // At most 1024 bytes past the head: those that the file holds before its trailer.
+                                int end = (int)Math.Min(valueRead, _fs.Length - BUFFER_E.Length), count = Math.Min(1024, end - len);
                                 var valueBufferT = valueBuffer.Skip(len).ToArray();
-                                byte[] _value = valueBufferT.Take(1024).ToArray();
+                                byte[] _value = valueBufferT.Take(count).ToArray();
                                 Security _security = new Security(Globals.SECURITY);
-                                _value = _security.Encrypt(_value, 1024);
+                                _value = _security.Encrypt(_value, count);
 
                                 _fs.Position = 0;
                                 _fs.Write(valueBuffer, 0, len);
                                 _fs.Write(_value, 0, _value.Length);
 
-                                _fs.Write(valueBuffer, len + 1024, valueRead - len - 1024);
+                                _fs.Write(valueBuffer, len + count, end - len - count);
 
 
 
@@ -400,6 +405,10 @@ namespace veldaza.ResLibrary.Control
             {
                 Common.SaveLog(ex.StackTrace + "\t\n" + ex.Message);
             }
+            finally
+            {
+                _fs?.Close();
+            }
 
         }
 
@@ -410,6 +419,7 @@ namespace veldaza.ResLibrary.Control
         public static void Encrypt_and_Del_MP4(string str)
         {
 
+            FileStream _fs = null;
             try
             {
                 if (str != null && str != "")
@@ -417,7 +427,7 @@ namespace veldaza.ResLibrary.Control
                    
                     DelMp4(str);
 
-                    FileStream _fs = new FileStream(str, FileMode.OpenOrCreate);
+                    _fs = new FileStream(str, FileMode.OpenOrCreate);
                         long valuePosition = _fs.Position;
                         byte[] valueBuffer = new byte[8192];
 
@@ -444,16 +454,18 @@ namespace veldaza.ResLibrary.Control
                                     _fs.Position = _fs.Length - BUFFER_D.Length;
                                 }
                                 _fs.Write(BUFFER_E, 0, BUFFER_E.Length);
+                                // At most 1024 bytes past the head: those that the file holds before its trailer.
+                                int end = (int)Math.Min(valueRead, _fs.Length - BUFFER_E.Length), count = Math.Min(1024, end - len);
                                 var valueBufferT = valueBuffer.Skip(len).ToArray();
-                                byte[] _value = valueBufferT.Take(1024).ToArray();
+                                byte[] _value = valueBufferT.Take(count).ToArray();
                                 Security _security = new Security(Globals.SECURITY);
-                                _value = _security.Encrypt(_value, 1024);
+                                _value = _security.Encrypt(_value, count);
 
                                 _fs.Position = 0;
                                 _fs.Write(valueBuffer, 0, len);
                                 _fs.Write(_value, 0, _value.Length);
 
-                                _fs.Write(valueBuffer, len + 1024, valueRead - len - 1024);
+                                _fs.Write(valueBuffer, len + count, end - len - count);
                                
                             }
 
@@ -477,6 +489,10 @@ namespace veldaza.ResLibrary.Control
             catch (Exception)
             {
               
+            }
+            finally
+            {
+                _fs?.Close();
             }
 
         }
@@ -597,12 +613,14 @@ namespace veldaza.ResLibrary.Control
                         
                        
                         byte[] _buffer = buffer.Skip(len).ToArray();
+                        // At most 1024 bytes past the head: those that the file holds before its trailer.
+                        int count = (int)Math.Min(1024, fs.Length - BUFFER_E.Length - len);
                         Security _security = new Security(Globals.SECURITY);
-                        byte[] _value = _security.Decrypt(_buffer, 1024);
+                        byte[] _value = _security.Decrypt(_buffer, count);
 
                         fs.Position = 0;
                         fs.Write(buffer, 0, len);
-                        fs.Write(_value, 0, 1024);
+                        fs.Write(_value, 0, count);
 
                     }
                     return true;

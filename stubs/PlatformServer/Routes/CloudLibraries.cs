@@ -92,9 +92,13 @@ namespace PlatformServer.Routes
         [Route("api/PTPackage/GetEPTPackages", Reply.Raw)]
         static object GetEPTPackages(Call call)
         {
-            int school = call.IntArg("eId");
-            var packages = All("ptPackages").Where(p => All("schoolPTPackages").Any(s => (int)s["EnterpriseId"] == school && (int)s["PTPackageId"] == (int)p["Id"]));
-            return new { Result = packages, Success = true };
+            return new { Result = PTPackagesOf(call.IntArg("eId")), Success = true };
+        }
+
+        /// <summary>The training packages granted to the school (schoolPTPackages).</summary>
+        internal static IEnumerable<JObject> PTPackagesOf(int school)
+        {
+            return All("ptPackages").Where(p => All("schoolPTPackages").Any(s => (int)s["EnterpriseId"] == school && (int)s["PTPackageId"] == (int)p["Id"]));
         }
 
         static IEnumerable<JObject> SharedIn(int school)
@@ -190,15 +194,18 @@ namespace PlatformServer.Routes
         }
 
         /// <summary>
-        /// The project of that id of a package the school may open ({OldPackageId, ProjectId}), to import
-        /// into a course; null when OldPackageId is no package (ClassCourse's ImportProject then copies a
-        /// course's project).
+        /// The project of that id of a package the school bought ({OldPackageId, ProjectId}), to import
+        /// into a course (a trial's builds none, as the client says); null when OldPackageId is no
+        /// package (ClassCourse's ImportProject then copies a course's project).
         /// </summary>
         internal static JToken PackageProject(Call call)
         {
             if (!All("coursePackages").Any(p => (int)p["Id"] == (int)call.Body["OldPackageId"]))
                 return null;
-            return OpenPackage(call, (int)call.Body["OldPackageId"])["Items"].FirstOrDefault(i => (int)i["Id"] == (int)call.Body["ProjectId"] && (int)i["Type"] == 0) ?? new JObject();
+            JObject package = OpenPackage(call, (int)call.Body["OldPackageId"]);
+            if (Status(Auth(call, (int)package["Id"])) != 0)
+                throw new ApiError(HttpStatusCode.Forbidden, "试用和过期课程包不能生成课程");
+            return package["Items"].FirstOrDefault(i => (int)i["Id"] == (int)call.Body["ProjectId"] && (int)i["Type"] == 0) ?? new JObject();
         }
     }
 }

@@ -776,18 +776,27 @@ namespace PlatformServer.Routes
             return Find("classPTTasks", id) ?? throw new ApiError(HttpStatusCode.InternalServerError, "实训任务不存在");
         }
 
-        static JObject PackageDir(int dirId)
+        /// <summary>The training package that holds the section, refused unless the caller's school was granted it.</summary>
+        static JObject PTPackageOf(Call call, int dirId)
         {
-            return All("ptPackages").SelectMany(p => p["ptPackageDirs"].OfType<JObject>()).FirstOrDefault(d => (int)d["PTPackDirId"] == dirId);
+            return CloudLibraries.PTPackagesOf((int)call.User["EnterpriseId"]).FirstOrDefault(p => p["ptPackageDirs"].Any(d => (int)d["PTPackDirId"] == dirId))
+                ?? throw new ApiError(HttpStatusCode.Forbidden, "没有该实训包的权限");
+        }
+
+        static JObject PackageDir(Call call, int dirId)
+        {
+            return PTPackageOf(call, dirId)["ptPackageDirs"].OfType<JObject>().First(d => (int)d["PTPackDirId"] == dirId);
         }
 
         /// <summary>
-        /// A training task (CompletePTTaskInput) and its activity; its groups are the course's groups,
+        /// A training task (CompletePTTaskInput), on a section of a package granted to the caller's school,
+        /// and its activity; its groups are the course's groups,
         /// each split into workplaces of GroupLimitCount students. Answers its id.
         /// </summary>
         [Route("api/MyCourseGroupActivityV3/CreatePTTask", Reply.Raw)]
         static object CreatePTTask(Call call)
         {
+            PTPackageOf(call, (int)call.Body["PTPackDirId"]);
             var task = (JObject)call.Body.DeepClone();
             task["CubeStatus"] = 0;
             int id = Server.Data.Add("classPTTasks", task);
@@ -810,7 +819,7 @@ namespace PlatformServer.Routes
         {
             JObject task = PTTask(call.IntArg("ptTaskId"));
             var edit = (JObject)task.DeepClone();
-            edit["PTPackId"] = All("ptPackages").Where(p => p["ptPackageDirs"].Any(d => (int)d["PTPackDirId"] == (int)task["PTPackDirId"])).Select(p => (int)p["Id"]).FirstOrDefault();
+            edit["PTPackId"] = PTPackageOf(call, (int)task["PTPackDirId"])["Id"];
             return Result(edit);
         }
 
@@ -837,8 +846,7 @@ namespace PlatformServer.Routes
         static object GetPTTaskResDetail(Call call)
         {
             JObject task = PTTask(call.IntArg("ptTaskId"));
-            JObject dir = PackageDir((int)task["PTPackDirId"]);
-            var resources = dir?["PTDirRess"].OfType<JObject>().ToList() ?? new List<JObject>();
+            var resources = PackageDir(call, (int)task["PTPackDirId"])["PTDirRess"].OfType<JObject>().ToList();
             var views = All("ptResourceViews").Where(v => (int)v["PTTaskId"] == (int)task["Id"]).ToList();
             var students = Students((int)task["CourseId"]).ToList();
             return Result(new
@@ -911,7 +919,7 @@ namespace PlatformServer.Routes
             JObject task = PTTask(call.IntArg("ptTaskId"));
             long stuId = call.IntArg("stuId");
             JObject group = GroupOf((int)task["Id"], stuId), score = ScoreOf((int)task["Id"], stuId), report = ReportOf((int)task["Id"], stuId);
-            int? reportId = PackageDir((int)task["PTPackDirId"])?["PTDirRess"].Select(r => (int?)r["PTReportId"]).FirstOrDefault(r => r != null);
+            int? reportId = PackageDir(call, (int)task["PTPackDirId"])["PTDirRess"].Select(r => (int?)r["PTReportId"]).FirstOrDefault(r => r != null);
             return Result(new
             {
                 StuId = stuId, StuName = NameOf(stuId), StudentNumber = (string)User(stuId)?["StudentNumber"], PTTaskGroupId = (int?)group?["Id"], PTTaskGroupName = (string)group?["Name"],

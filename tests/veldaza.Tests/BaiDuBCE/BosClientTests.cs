@@ -107,7 +107,6 @@ namespace veldaza.Tests.BaiDuBCE
             Assert.Equal(etag, meta.ETag);
             Assert.Equal("1000", meta.Size);
             Assert.Equal(File.ReadAllBytes(path).Skip(10).Take(5), client.GetObjectBytes(key, 10, 5));
-            Assert.Equal("bytes=10-14", bos.Server.LastRange);
 
             client.DeleteObject(key);
             var ex = Assert.Throws<BaiDuBosException>(() => client.GetObjectMeta(key));

@@ -77,6 +77,7 @@ namespace System.Windows.Media
         public float ScG { get; set; }
         public float ScB { get; set; }
         public static Color FromRgb(byte r, byte g, byte b) { return new Color { ScA = 1, ScR = r / 255f, ScG = g / 255f, ScB = b / 255f }; }
+        public static Color FromArgb(byte a, byte r, byte g, byte b) { return new Color { ScA = a / 255f, ScR = r / 255f, ScG = g / 255f, ScB = b / 255f }; }
     }
 
     public static class ColorConverter
@@ -133,11 +134,14 @@ namespace System.Windows.Media.Imaging
 
 namespace System.Windows.Controls
 {
-    public class ContentControl : FrameworkElement { }
+    public class ContentControl : FrameworkElement
+    {
+        public object Content { get; set; }
+    }
 
-    /// <summary>A part of the resource player's (017) controls, which its tests load but never build
-    /// (their bases, Window and UserControl, are declared in Use/UseFixture.cs).</summary>
-    public class Border { }
+    /// <summary>A part of the resource player's (017) and the teacher client's (011) controls (their
+    /// bases, FrameworkElement, Window and UserControl, are declared in Use/UseFixture.cs).</summary>
+    public class Border : FrameworkElement { }
 }
 
 namespace veldaza.Tests.Evaluate

@@ -55,6 +55,7 @@ namespace veldaza.Tests.ResLibrary
         [InlineData("unity", MediaType.U3d, 8, Length)]
         [InlineData("mp4", MediaType.Video, 32, Length)]
         [InlineData("mp4", MediaType.Video, 32, 3000)] // shorter than the 8 KB that is read
+        [InlineData("swf", MediaType.Flash, 3, 600)] // shorter than its head and the 1 KB encrypted
         public void EncryptThenGetTypeGivesTheSameBytesBack(string kind, MediaType type, int header, int length)
         {
             byte[] data = Make(kind, length);
@@ -92,7 +93,8 @@ namespace veldaza.Tests.ResLibrary
         [Fact]
         public void TheTrailerKeepsEachStepFromRunningTwice()
         {
-            string path = Write("lesson.jgr", Make("swf"));
+            // Shorter than the 8 KB read: the trailer is read with the file.
+            string path = Write("lesson.jgr", Make("swf", 3000));
 
             SouceLoad.Encrypt(path);
             byte[] encrypted = File.ReadAllBytes(path);

@@ -118,18 +118,18 @@ namespace veldaza.Tests.TeacherClient
             JObject source = Stored("复制源讲义", 1, 0, "http://bj.bcebos.com/v1/vecloud/VECloud/Resources/other/copy.txt");
             JObject target = Stored("复制目标", 0, 0);
             var space = (PageCourseSpaceViewModel)OpenSpace();
-            var file = (FileInfoViewModel)space.SelectedList.Single(m => m.Id == (int)source["Id"]);
-            FileInfo folder = space.SelectedList.Single(m => m.Id == (int)target["Id"]);
+            var file = (FileInfoViewModel)TeacherClientFixture.OnUi(() => space.SelectedList.Single(m => m.Id == (int)source["Id"]));
+            FileInfo folder = TeacherClientFixture.OnUi(() => space.SelectedList.Single(m => m.Id == (int)target["Id"]));
 
             file.CopyCommand.Execute(null);
             Open(space, folder);
             space.PasteCommand.Execute(null);
 
-            FileInfo copy = space.SelectedList.Single();
+            FileInfo copy = TeacherClientFixture.OnUi(() => space.SelectedList.Single());
             Assert.Equal(new object[] { "复制源讲义", (string)source["Url"] }, new object[] { copy.Name, copy.Url });
             var again = (PageCourseSpaceViewModel)OpenSpaceAgain();
-            Open(again, again.SelectedList.Single(m => m.Id == folder.Id));
-            Assert.Equal(copy.Id, again.SelectedList.Single().Id);
+            Open(again, TeacherClientFixture.OnUi(() => again.SelectedList.Single(m => m.Id == folder.Id)));
+            Assert.Equal(copy.Id, TeacherClientFixture.OnUi(() => again.SelectedList.Single().Id));
             Assert.Contains(again.Navigate[0].Children, m => m.Id == file.Id);
 
             // The open folder itself, copied, is not pasted into itself.
@@ -157,7 +157,7 @@ namespace veldaza.Tests.TeacherClient
             Globals.LocalFilePath = Directory.CreateDirectory(Path.Combine(dir, "下载")).FullName;
             var space = (PageCourseSpaceViewModel)OpenSpace();
 
-            space.DownloadModelCommand.Execute(space.SelectedList.Single(m => m.Id == (int)unit["Id"]));
+            space.DownloadModelCommand.Execute(TeacherClientFixture.OnUi(() => space.SelectedList.Single(m => m.Id == (int)unit["Id"])));
 
             string first = Path.Combine(dir, "下载", "单元一", "第一节.txt"), second = Path.Combine(dir, "下载", "单元一", "实验", "第二节.txt");
             Until(() => File.Exists(first) && File.Exists(second));

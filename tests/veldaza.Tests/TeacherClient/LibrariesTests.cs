@@ -92,10 +92,10 @@ namespace veldaza.Tests.TeacherClient
             PageCloudCoursePackageViewModel._instance = null;
             var page = OnUi(() => PageCloudCoursePackageViewModel.Instance);
             Until(() => page.CloudAuthCoursePackageList.Count == 1);
-            var major = page.CloudAuthCoursePackageList.Single();
+            var major = OnUi(() => page.CloudAuthCoursePackageList.Single());
             Assert.Equal("电气自动化技术", major.Major);
-            var trial = major.SchoolAuthCourses.Single(c => c.Id == 101);
-            var refused = major.SchoolAuthCourses.Single(c => c.Id == 102);
+            var trial = OnUi(() => major.SchoolAuthCourses.Single(c => c.Id == 101));
+            var refused = OnUi(() => major.SchoolAuthCourses.Single(c => c.Id == 102));
             Assert.Equal(1, trial.TrialStatus);
             Assert.Equal(2, refused.TrialStatus);
 
@@ -105,15 +105,15 @@ namespace veldaza.Tests.TeacherClient
             OnUi(() => trial.OpenCommand.Execute(trial));
             var item = OnUi(() => CloudCoursePackageItemViewModel.Instance);
             Until(() => item.CoursePackageDirectoryList.Count == 2 && item.CoursePackageDirectoryList[0].Children.Count == 1);
-            Assert.Equal(new[] { "项目一 安全用电", "项目二 直流电路" }, item.CoursePackageDirectoryList.Select(d => d.Name));
-            Assert.Equal("任务1 触电急救", item.CoursePackageDirectoryList[0].Children.Single().Name);
+            Assert.Equal(new[] { "项目一 安全用电", "项目二 直流电路" }, OnUi(() => item.CoursePackageDirectoryList.Select(d => d.Name).ToList()));
+            Assert.Equal("任务1 触电急救", OnUi(() => item.CoursePackageDirectoryList[0].Children.Single().Name));
             Assert.Same(page.CloudCoursePackageItemControl, page.ShowSchoolCourseControl);
             OnUi(() => item.SelectedDirectoryCommand.Execute(item.CoursePackageDirectoryList[0]));
             Until(() => item.ResourceOrFolderModelList.Count == 2);
             Assert.Equal(new[] { "云立方课程包", "电工技术基础", "项目一 安全用电" }, item.NavigateList.Select(n => n.Name));
 
             // Its resources download as a trial's, through the download pool.
-            var rules = item.ResourceOrFolderModelList.Single(r => r.Name == "安全用电规范");
+            var rules = OnUi(() => item.ResourceOrFolderModelList.Single(r => r.Name == "安全用电规范"));
             Assert.Equal(1, rules.TrialStatus);
             lock (PlatformServer.Server.Data)
                 PlatformServer.Server.Data.Root["files"]["safety-rules.pdf"] = "停电、验电、挂接地线";
@@ -135,7 +135,7 @@ namespace veldaza.Tests.TeacherClient
                 SchoolAuth(101)["TrialStatus"] = 0;
             OnUi(() => page.RefreshCommand.Execute(null));
             Until(() => page.CloudAuthCoursePackageList.Count == 1);
-            page.CurrentSelectCoursePackage = page.CloudAuthCoursePackageList.Single().SchoolAuthCourses.Single(c => c.Id == 101);
+            page.CurrentSelectCoursePackage = OnUi(() => page.CloudAuthCoursePackageList.Single().SchoolAuthCourses.Single(c => c.Id == 101));
             Assert.Equal(0, page.CurrentSelectCoursePackage.TrialStatus);
             Thread.Sleep(350);
             OnUi(() => page.BuildCourseCommand.Execute(null));
@@ -169,8 +169,8 @@ namespace veldaza.Tests.TeacherClient
             PageSchoolCourseLibraryViewModel._instance = null;
             var page = OnUi(() => PageSchoolCourseLibraryViewModel.Instance);
             Until(() => page.SchoolCourseLibraryList.Count == 1 && page.SchoolCourseLibraryMajor.Count == 1);
-            var own = page.SchoolCourseLibraryList.Single();
-            var other = page.SchoolCourseLibraryMajor.Single().SchoolCourseLibraryList.Single();
+            var own = OnUi(() => page.SchoolCourseLibraryList.Single());
+            var other = OnUi(() => page.SchoolCourseLibraryMajor.Single().SchoolCourseLibraryList.Single());
             Assert.Equal("电工基础（共享）", own.Title);
             Assert.Equal("王老师", other.ShareUserName);
 
@@ -224,10 +224,13 @@ namespace veldaza.Tests.TeacherClient
             try
             {
                 OnUi(() => share.ShareCourseCommand.Execute(new System.Windows.Window()));
+                // The share ends with its notice, once it has posted the course to the library's page
+                // that was open: the new page is made after that, and lists the course once.
+                Until(() => { lock (Messages) return Messages.Contains("共享成功!"); });
                 PageSchoolCourseLibraryViewModel._instance = null;
                 var page = OnUi(() => PageSchoolCourseLibraryViewModel.Instance);
                 Until(() => page.SchoolCourseLibraryList.Any(c => c.Title == title));
-                var own = page.SchoolCourseLibraryList.Single(c => c.Title == title);
+                var own = OnUi(() => page.SchoolCourseLibraryList.Single(c => c.Title == title));
                 OnUi(() => own.OpenCommand.Execute(own));
                 var item = OnUi(() => SchoolCourseLibraryItemViewModel.Instance);
                 Until(() => item.CoursePackageDirectoryList.Any(d => d.Name == "项目一 蓄电池检测"));
@@ -258,13 +261,13 @@ namespace veldaza.Tests.TeacherClient
                 PlatformServer.Server.Data.List("schoolPTPackages").Add(new JObject { ["EnterpriseId"] = 1, ["PTPackageId"] = 201 });
             OnUi(() => page.RefreshCommand.Execute(null));
             Until(() => page.TrainingPackageList.Count == 1);
-            var folder = page.TrainingPackageList.Single().ptPackageDirs.Single();
+            var folder = OnUi(() => page.TrainingPackageList.Single().ptPackageDirs.Single());
             OnUi(() => folder.OpenCommand.Execute(folder));
             Assert.Same(folder, page.SelectedPackageDir);
             Assert.Same(page.cloudTrainingPackageItemControl, page.ShowContentControl);
 
             // A resource downloads (its menu's "下载") through the download pool into the folder chosen.
-            var guide = folder.PTDirRess.Single(r => r.Name == "照明电路安装指导书");
+            var guide = OnUi(() => folder.PTDirRess.Single(r => r.Name == "照明电路安装指导书"));
             lock (PlatformServer.Server.Data)
                 PlatformServer.Server.Data.Root["files"]["lighting-guide.pdf"] = "单控开关接线";
             typeof(CloudTrainingPackageItemControl).GetMethod("DownloadModel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)

@@ -3,12 +3,16 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using System.Windows.Controls;
 using Newtonsoft.Json.Linq;
 using veldaza.Communication;
 using veldaza.DallaVel.WPF;
 using veldaza.DallaVel.WPF.Command;
+using veldaza.DallaVel.WPF.Common;
+using veldaza.DallaVel.WPF.View.GuideMask;
 using veldaza.DallaVel.WPF.ViewModel.Login;
 using Xunit;
 using static veldaza.Tests.TrainingCenter.LoginTests;
@@ -145,6 +149,51 @@ namespace veldaza.Tests.TeacherClient
                 typeof(MainWindowNew).GetMethod("GetAuthMessage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(window, null));
             Assert.False(Globals.AuthValid);
             Assert.Contains("授权服务不可用", errors.Single().Message);
+        }
+
+        [Fact]
+        public void TheMainWindowOpensOnTheFirstGuideMaskUntilItIsSeen()
+        {
+            GuideMask();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void GuideMask()
+        {
+            TeacherClientFixture.GrantClient(true);
+            CommanddOtherFuntion.Login("teacher01", "Teach#2024");
+            // A first start: no flags saved.
+            File.Delete(Globals.appCachePath + "\\GuideMask");
+            GlobalVariable.GuideMask = null;
+            var window = TeacherClientFixture.OnUi(() => new MainWindowNew());
+            var mask = Assert.IsType<ECourseMask>(Element<ContentControl>(window, "maskContent").Content);
+
+            // Its button (the window loaded, as Window_Loaded keeps it) hides it and marks it seen; the next start shows no mask.
+            Globals.mainWindowNew = window;
+            try
+            {
+                TeacherClientFixture.OnUi(() => typeof(ECourseMask).GetMethod("CustomerButton_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(mask, new object[] { null, null }));
+            }
+            finally
+            {
+                Globals.mainWindowNew = null;
+            }
+            Assert.Equal("Collapsed", Element<Grid>(window, "gridGuideMask").Visibility.ToString());
+            GlobalVariable.GuideMask = null;
+            var next = TeacherClientFixture.OnUi(() => new MainWindowNew());
+            Assert.Null(Element<ContentControl>(next, "maskContent").Content);
+        }
+
+        [Fact]
+        public void TheInstallerPageThatTheClientStartsIsInItsFolder()
+        {
+            // MainWindowNew and HomeWindow start it as BaseDirectory + "veldaza.ECourseSetup.exe".
+            Assert.True(File.Exists(Path.Combine(TeacherClientFixture.Output, "veldaza.ECourseSetup.exe")));
+        }
+
+        static T Element<T>(object view, string name)
+        {
+            return (T)view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
         }
     }
 }

@@ -123,7 +123,7 @@ namespace veldaza.Tests.TeacherClient
         {
             var tree = CourseProjectViewModel.Instance;
             tree.Initializetion(1, true);
-            Func<TreeCourseProjectModel> project = () => tree.TreeProjectList.Single(p => p.Name == "项目一 蓄电池检测");
+            Func<TreeCourseProjectModel> project = () => TeacherClientFixture.OnUi(() => tree.TreeProjectList.Single(p => p.Name == "项目一 蓄电池检测"));
             string name = "拓展阅读 " + Guid.NewGuid().ToString("N").Substring(0, 6);
 
             Assert.True(tree.AddChildProject(project(), name, 3));
@@ -139,7 +139,7 @@ namespace veldaza.Tests.TeacherClient
             tree.Initializetion(1, true);
             Assert.Equal(order, project().TreeCourseProjectModelList.Select(c => c.Id));
             // The resource folder opens with its resources.
-            tree.OpenProjectCommand.Execute(project().TreeCourseProjectModelList.Single(c => c.Name == "学习资料"));
+            tree.OpenProjectCommand.Execute(TeacherClientFixture.OnUi(() => project().TreeCourseProjectModelList.Single(c => c.Name == "学习资料")));
             Assert.Equal("Visible", tree.ResourceVisibility.ToString());
             Assert.Equal(new[] { "蓄电池结构" }, tree.ResourceList.Select(r => r.Name));
         }
@@ -276,7 +276,7 @@ namespace veldaza.Tests.TeacherClient
 
             int id = tree.SaveTraining(training, url, null);
 
-            ProjectTaskModel task = tree.TaskList.Single(t => t.TaskId == id && t.TaskType == 2);
+            ProjectTaskModel task = TeacherClientFixture.OnUi(() => tree.TaskList.Single(t => t.TaskId == id && t.TaskType == 2));
             Assert.Equal("小组测评：检查电解液", task.Name);
             int count = tree.TaskList.Count;
             training.Title = "小组测评：检查电解液密度";
@@ -284,7 +284,7 @@ namespace veldaza.Tests.TeacherClient
             Assert.Equal(id, tree.SaveTraining(training, url, task));
 
             Assert.Equal(count, tree.TaskList.Count);
-            Assert.Equal("小组测评：检查电解液密度", tree.TaskList.Single(t => t.TaskId == id && t.TaskType == 2).Name);
+            Assert.Equal("小组测评：检查电解液密度", TeacherClientFixture.OnUi(() => tree.TaskList.Single(t => t.TaskId == id && t.TaskType == 2).Name));
             JObject posted;
             lock (PlatformServer.Server.Data)
                 posted = (JObject)PlatformServer.Server.Data.List("classTrainings").Single(t => (int)t["Id"] == id).DeepClone();

@@ -97,11 +97,11 @@ namespace veldaza.Tests.TeacherClient
 
             // The tags are those of the chosen major's top major (3); choosing one lists what carries it.
             VECTagBindViewModel tags = Until(() => library.VECTagBindViewModels?.FirstOrDefault(t => t.Id == (int)type["Id"]));
-            tags.VECTagModels.Single(t => t.TagId == (int)practice["Id"]).IsChecked = true;
+            TeacherClientFixture.OnUi(() => tags.VECTagModels.Single(t => t.TagId == (int)practice["Id"])).IsChecked = true;
             Listed(library, mine, turning);
             Assert.Equal(new[] { "全部", "理论", "实操" }, tags.VECTagModels.Select(t => t.myName));
 
-            tags.VECTagModels.Single(t => t.TagId == 0).IsChecked = true;
+            TeacherClientFixture.OnUi(() => tags.VECTagModels.Single(t => t.TagId == 0)).IsChecked = true;
             Listed(library, mine, lathe, turning);
             library.Keyword = "车床";
             library.KeywordSearchCommand.Execute(null);
@@ -186,7 +186,7 @@ namespace veldaza.Tests.TeacherClient
             byte[] image = Encoding.ASCII.GetBytes("\x89PNG picture");
             File.WriteAllBytes(picture, image);
             var uploads = (UploadListViewModel)UploadList(4, new List<int>(), file);
-            UploadListItemViewModel item = uploads.UploadListItemViewModels.Single();
+            UploadListItemViewModel item = TeacherClientFixture.OnUi(() => uploads.UploadListItemViewModels.Single());
             Assert.Equal(new object[] { "数控编程基础", ".txt", "数控技术", "" }, new object[] { item.ResName, item.FileExtension, item.VECMajorName, item.ErrorMessage });
             item.ThumbnailPath = picture;
             var registered = new List<object>();

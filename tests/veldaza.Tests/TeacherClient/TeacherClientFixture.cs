@@ -14,7 +14,7 @@ using Newtonsoft.Json.Linq;
 using veldaza.Tests.Evaluate;
 using Xunit;
 
-// Test-only declarations of the WPF types of the teacher client's fields (its main window, pages,
+// Test-only declarations of the WPF types (and Windows Forms host) of the teacher client's fields (its main window, pages,
 // controls and dialogs, beside those of EvaluateFixture.cs and Use/UseFixture.cs), so that their
 // classes load and their constructors run, and the clipboard, which keeps the object last copied.
 // Nothing here is WPF.
@@ -30,11 +30,17 @@ namespace System.Windows.Controls
 
     public class TabItem : FrameworkElement { }
 
-    public class Control : FrameworkElement { }
+    public class Control : FrameworkElement
+    {
+        public Thickness BorderThickness { get; set; }
+    }
 
-    public class ItemsControl : FrameworkElement { }
+    public class ItemsControl : FrameworkElement
+    {
+        public System.Collections.IEnumerable ItemsSource { get; set; }
+    }
 
-    public class ListBox : ItemsControl { }
+    public class ListBox : Primitives.Selector { }
 
     public class TreeView : ItemsControl { }
 
@@ -59,6 +65,11 @@ namespace System.Windows.Controls
 namespace System.Windows
 {
     public class Style { }
+
+    public struct Thickness
+    {
+        public Thickness(double uniformLength) { }
+    }
 
     public struct GridLength
     {
@@ -117,6 +128,11 @@ namespace System.Windows.Media
     public class RotateTransform { }
 }
 
+namespace System.Windows.Media.Effects
+{
+    public class Effect { }
+}
+
 namespace System.Windows.Input
 {
     public delegate void MouseWheelEventHandler(object sender, MouseWheelEventArgs e);
@@ -127,11 +143,21 @@ namespace System.Windows.Input
 namespace System.Windows.Controls.Primitives
 {
     public class ToggleButton : FrameworkElement { }
+
+    public class Selector : ItemsControl
+    {
+        public int SelectedIndex { get; set; }
+    }
 }
 
 namespace System.Windows.Shapes
 {
     public class Path : FrameworkElement { }
+}
+
+namespace System.Windows.Forms.Integration
+{
+    public class WindowsFormsHost : FrameworkElement { }
 }
 
 namespace veldaza.Tests.TeacherClient
@@ -170,9 +196,20 @@ namespace veldaza.Tests.TeacherClient
                 string name = new AssemblyName(args.Name).Name;
                 if (name == "veldaza.DallaVel.WPF")
                     return Rewritten(Path.Combine(output, name + ".exe"));
+                if (name == "WindowsFormsIntegration")
+                    return typeof(TeacherClientFixture).Assembly;
                 string file = Path.Combine(output, name + ".dll");
                 return File.Exists(file) ? Assembly.LoadFrom(file) : null;
             };
+            // The client's Globals fix their AppData folder at their first use, as the program does at its
+            // start, and keep it: one folder of the fixture's for the whole run, not the folder of the
+            // test that happens to come first, which that test deletes.
+            string appData = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            string configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(Type.GetType("veldaza.DallaVel.WPF.Globals, veldaza.DallaVel.WPF", true).TypeHandle);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
+            AppDomain.CurrentDomain.ProcessExit += (sender, args) => Directory.Delete(appData, true);
             ui.Start();
             Application.Current = new Application();
             // WPF registers the pack scheme of its resource URIs (WindowsBase's PackUriHelper, whose
@@ -323,10 +360,36 @@ namespace veldaza.Tests.TeacherClient
             return (string)Type.GetType("ExcelUtility.Export, ExcelUtility").GetMethod("ToExcelWithTemplate").Invoke(null, new[] { templateFile, sheetName, container, SaveFile });
         }
 
+        static readonly Dictionary<string, string[]> named = new Dictionary<string, string[]>();
+
+        /// <summary>
+        /// A view's XAML (InitializeComponent): each element that it names (a UIElement of the
+        /// declarations above) is an object of its type whose WPF constructor did not run, that keeps
+        /// what the code sets on it; a Windows Forms control is made. Other named parts stay null.
+        /// </summary>
+        public static void LoadComponent(object component, Uri resourceLocator)
+        {
+            if (!named.TryGetValue(component.GetType().FullName, out string[] fields))
+                return;
+            // A Windows Forms control leaves the thread's synchronization context as it was (WPF's
+            // dispatcher thread keeps its own; Windows Forms would put one of its loop's there).
+            SynchronizationContext context = SynchronizationContext.Current;
+            foreach (FieldInfo field in fields.Select(f => component.GetType().GetField(f, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)))
+                if (typeof(System.Windows.Forms.Control).IsAssignableFrom(field.FieldType))
+                    field.SetValue(component, Activator.CreateInstance(field.FieldType));
+                else if (typeof(UIElement).IsAssignableFrom(field.FieldType))
+                    field.SetValue(component, System.Runtime.Serialization.FormatterServices.GetUninitializedObject(field.FieldType));
+            SynchronizationContext.SetSynchronizationContext(context);
+        }
+
         static Assembly Rewritten(string file)
         {
             using (ModuleDefinition module = ModuleDefinition.ReadModule(file))
             {
+                // The elements each view's XAML names: the fields that its Connect sets.
+                foreach (TypeDefinition view in module.GetTypes())
+                    foreach (MethodDefinition connect in view.Methods.Where(m => m.Name.EndsWith("IComponentConnector.Connect") && m.HasBody))
+                        named[view.FullName.Replace('/', '+')] = connect.Body.Instructions.Where(i => i.OpCode == OpCodes.Stfld).Select(i => ((FieldReference)i.Operand).Name).Distinct().ToArray();
                 MethodInfo[] replacements = typeof(TeacherClientFixture).GetMethods(BindingFlags.Public | BindingFlags.Static);
                 MethodReference Replacement(string name, int parameters, Type returns) =>
                     module.ImportReference(replacements.Single(m => m.Name == name && m.GetParameters().Length == parameters && m.ReturnType == returns));
@@ -349,6 +412,8 @@ namespace veldaza.Tests.TeacherClient
                             replacement = Replacement(nameof(ShowDialog), 1, typeof(System.Windows.Forms.DialogResult));
                         else if (type == "ExcelUtility.Export" && called.Name == "ToExcelWithTemplate")
                             replacement = Replacement(nameof(ToExcelWithTemplate), 4, typeof(string));
+                        else if (type == "System.Windows.Application" && called.Name == "LoadComponent")
+                            replacement = Replacement(nameof(LoadComponent), 2, typeof(void));
                         if (replacement != null)
                         {
                             instruction.OpCode = OpCodes.Call;

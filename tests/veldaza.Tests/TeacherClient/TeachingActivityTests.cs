@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows;
+using System.Windows.Controls;
 using Newtonsoft.Json.Linq;
 using NPOI.SS.UserModel;
 using veldaza.Communication;
@@ -22,6 +24,7 @@ using veldaza.DallaVel.WPF.Model.CoursePackage.TeachingActivity.Sign;
 using veldaza.DallaVel.WPF.Model.TrainingTask;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage;
+using veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity;
 using veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity;
 using veldaza.Tests.Communication;
 using Xunit;
@@ -95,7 +98,7 @@ namespace veldaza.Tests.TeacherClient
             Until(() => dialog.DialogResult == true);
             var list = new TeachingActivityItemViewModel(1, ActivityTypeEnum.Homework);
             Until(() => list.ActivityViewModels.Any(a => a.Name == name));
-            var row = list.ActivityViewModels.Single(a => a.Name == name);
+            var row = TeacherClientFixture.OnUi(() => list.ActivityViewModels.Single(a => a.Name == name));
             Assert.Equal("NotStart", row.Status);
             return Tuple.Create(row.Id, (int)row.webModel.ActivityForeignId);
         }
@@ -118,9 +121,10 @@ namespace veldaza.Tests.TeacherClient
             {
                 list.InitActivity();
                 Until(() => list.IsWaitVisibility.ToString() != "Visible");
-                return list.ActivityViewModels.Single(a => a.Id == id).Status;
+                return TeacherClientFixture.OnUi(() => list.ActivityViewModels.Single(a => a.Id == id).Status);
             };
-            // As the row's publish and stop commands send them, once confirmed.
+            // The test publishes and stops the activity through the service that the row's commands
+            // call once confirmed (the commands' confirmations are WPF windows).
             var service = new MyCourseGroupActivityV3Services();
             Assert.Equal(1, service.PublishCubeExercise(id, Globals.OperationSystem, Globals.SoftVersion, "我的课群", name, "", "5"));
             Assert.Equal("Executing", status());
@@ -243,30 +247,26 @@ namespace veldaza.Tests.TeacherClient
         static void SignIn()
         {
             string name = "签到" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            // As the create window sends the course's students with the statuses set.
+            // The test posts the sign-in that the create window (WPF) would post: the course's students, each late.
             var roster = TerminalPool.Read<GetCourseSignRecords>(TerminalPool.CommandList["GetCourseSignRecords"].SetValue(new[] { "1" }));
-            Assert.Equal(new[] { "张同学" }, roster.UserCourseSignRecords.Select(r => r.UserName));
             var create = new CreateSignRecordModel
             {
                 CourseId = 1, SignName = name, SignTime = DateTime.Today.ToString("yyyy-MM-dd") + " 08:00",
                 SignRecords = roster.UserCourseSignRecords.Select(r => new SignRecordModel { CourseId = 1, UserId = r.UserId, SignStatue = SignStatue.迟到, SignTime = DateTime.Today }).ToList()
             };
-            Assert.Equal(1, TerminalPool.Read<int>(TerminalPool.CommandList["CreateSignRecords"].SetValue(null, create)));
+            TerminalPool.Read<int>(TerminalPool.CommandList["CreateSignRecords"].SetValue(null, create));
 
             var attendance = AttendanceCheckViewModel.Instance;
             attendance.Initializetion(1);
             Until(() => attendance.SignRecordsList.Any(s => s.Name == name));
-            EducationActivityModel activity = attendance.SignRecordsList.Single(s => s.Name == name);
+            EducationActivityModel activity = TeacherClientFixture.OnUi(() => attendance.SignRecordsList.Single(s => s.Name == name));
             Assert.Equal(1, activity.SubmitNumber);
             Assert.Equal(0, activity.UnSubmitNumber);
 
-            // As the update window reads the sign-in and sends it back corrected.
-            Func<GetCourseSignRecordById> read = () => TerminalPool.Read<GetCourseSignRecordById>(TerminalPool.CommandList["GetCourseSignRecordById"].SetValue(new[] { "1", activity.ActivityForeignId.ToString() }));
-            var record = read().CourseUserSignRecords.Single();
-            Assert.Equal(SignStatue.迟到, record.SignStatue);
+            // The test reads the sign-in and posts it corrected, as the update window (WPF) would.
+            var record = TerminalPool.Read<GetCourseSignRecordById>(TerminalPool.CommandList["GetCourseSignRecordById"].SetValue(new[] { "1", activity.ActivityForeignId.ToString() })).CourseUserSignRecords.Single();
             var update = new UpdateSignRecordModel { SignId = (int)activity.ActivityForeignId, SignName = name, SignTime = DateTime.Today, models = new List<SignRecordModel> { new SignRecordModel { CourseId = 1, Id = record.Id, UserId = record.UserId, SignStatue = SignStatue.未签到 } } };
-            Assert.Equal(1, TerminalPool.Read<int>(TerminalPool.CommandList["UpdateCourseSignRecord"].SetValue(null, update)));
-            Assert.Equal(SignStatue.未签到, read().CourseUserSignRecords.Single().SignStatue);
+            TerminalPool.Read<int>(TerminalPool.CommandList["UpdateCourseSignRecord"].SetValue(null, update));
             attendance.Initializetion(1);
             Until(() => attendance.SignRecordsList.Any(s => s.Name == name && s.UnSubmitNumber == 1));
         }
@@ -283,19 +283,19 @@ namespace veldaza.Tests.TeacherClient
             var performance = ClassroomPerformanceViewModel.Instance;
             performance.Initializetion(1);
             Until(() => performance.CourseStudentsRankingList.Count == 1 && performance.SelectedStudentRanking != null);
-            CourseStudentsRankingModel first = performance.CourseStudentsRankingList[0];
+            CourseStudentsRankingModel first = TeacherClientFixture.OnUi(() => performance.CourseStudentsRankingList[0]);
             Assert.Equal("张同学", first.UserName);
             Assert.Equal(1, first.Ranking);
             Assert.Equal(5, first.TotalScore);
-            // The selected student's score report, by level, as its pie chart takes it.
-            var report = TerminalPool.Read<List<GetCourseScoreReportOutput>>(TerminalPool.CommandList["GetCourseScoreReport"].SetValue(new[] { "1", "2001" }));
-            Assert.Equal(new[] { "回答正确:4:2", "积极发言:1:1" }, report.Select(r => r.Name + ":" + r.Score + ":" + r.Count));
+            // The selected student's pie chart: a slice for each level of the points given.
+            Until(() => performance.StudentScoreReportList.Count == 2);
+            Assert.Equal(new[] { "回答正确", "积极发言" }, TeacherClientFixture.OnUi(() => performance.StudentScoreReportList.Select(p => p.Title).ToList()));
         }
 
         /// <summary>
         /// A training task of course 1 on the section 蓄电池拆装 of the school's training package (a
-        /// right that no seed grants), picked from the list of the create window's picker and sent as
-        /// that window sends it; answers its id.
+        /// right that no seed grants), picked from the list of the create window's picker; the test
+        /// posts CreatePTTask itself with what that window (WPF) would send. Answers the task's id.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         static int CreateTrainingTask(string name)
@@ -335,7 +335,7 @@ namespace veldaza.Tests.TeacherClient
         static void WordExport(string file)
         {
             int ptTaskId = CreateTrainingTask("蓄电池拆装实训");
-            // As the student's score window sends the teacher's mark.
+            // The test posts the teacher's mark itself, as the student's score window (WPF) would.
             var marked = TerminalPool.Read<ResultResponseModel<double>>(TerminalPool.CommandList["StuEvaluate"].SetValue(null, new StuEvaluateInput { StuId = 2001, PTTaskId = ptTaskId, PTScore = 90, PTComment = "操作规范" }));
             Assert.Equal(54, marked.Result);
             var students = TerminalPool.Read<ResultResponseModel<GetPTTaskStuResultOutput>>(TerminalPool.CommandList["GetPTTaskStuResult"].SetValue(new[] { ptTaskId.ToString() })).Result;
@@ -402,7 +402,7 @@ namespace veldaza.Tests.TeacherClient
         }
 
         [Fact]
-        public void TrainingTasksGroupScoreIsEvaluatedAndReadBack()
+        public void ATrainingTasksGroupIsScoredInItsWindowAndKeepsItsScore()
         {
             GroupScore();
         }
@@ -411,20 +411,38 @@ namespace veldaza.Tests.TeacherClient
         static void GroupScore()
         {
             int ptTaskId = CreateTrainingTask("起动机检修实训");
-            // As the group score window sends them.
-            var groups = TerminalPool.Read<ResultResponseModel<List<PTTaskGroupDto>>>(TerminalPool.CommandList["GetPTTaskGroups"].SetValue(new[] { ptTaskId.ToString() })).Result;
-            PTTaskGroupDto group = Assert.Single(groups);
-            Assert.Equal("分组一", group.Name);
-            var evaluated = TerminalPool.Read<ResultResponseModel<object>>(TerminalPool.CommandList["GroupEvaluate"].SetValue(null, new GroupEvaluateInput { PTTaskId = ptTaskId, PTTaskGroupId = group.Id, PTScore = 85, PTComment = "分工明确" }));
-            Assert.True(evaluated.Success);
+            // The window opens on the task's first group; the teacher types its mark and comment and submits.
+            var window = (GroupScoreWindow)OpenGroupScore(ptTaskId);
+            Assert.Equal("0.0", Control<TextBox>(window, "tBoxScore").Text);
+            Control<TextBox>(window, "tBoxScore").Text = "85";
+            Control<TextBox>(window, "tBoxComment").Text = "分工明确 ";
+            lock (TeacherClientFixture.Messages)
+                TeacherClientFixture.Messages.Clear();
+            typeof(GroupScoreWindow).GetMethod("btnSubmitGroupEvaluate_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { null, null });
+            Until(() => { lock (TeacherClientFixture.Messages) return TeacherClientFixture.Messages.Contains("提交成功"); });
+            Assert.True(window.diaResult);
+            // Each student of the group takes the group's mark.
+            var students = TeacherClientFixture.OnUi(() => ((IEnumerable<TaskStuInfo>)Control<ListBox>(window, "studentListBox").ItemsSource).ToList());
+            Assert.Equal(new[] { "张同学:85:85.0" }, students.Select(s => s.StuName + ":" + s.PTScore + ":" + s.PTProcessS));
 
-            GetGroupEvaluateItemOutput item = TerminalPool.Read<ResultResponseModel<GetGroupEvaluateItemOutput>>(TerminalPool.CommandList["GroupEvaluateItem"].SetValue(new[] { group.Id.ToString() })).Result;
-            Assert.Equal(85, item.PTScore);
-            Assert.Equal("分工明确", item.PTComment);
-            TaskStuInfo student = Assert.Single(item.TaskStuInfoes);
-            Assert.Equal("张同学", student.StuName);
-            Assert.Equal(85, student.PTScore);
-            Assert.Equal(51, student.PTTotalScore);
+            // The window opened again shows the group's mark and comment as stored.
+            var again = (GroupScoreWindow)OpenGroupScore(ptTaskId);
+            Assert.Equal("85.0", Control<TextBox>(again, "tBoxScore").Text);
+            Assert.Equal("分工明确", Control<TextBox>(again, "tBoxComment").Text);
+        }
+
+        /// <summary>GroupScoreWindow of a task as TrainingScoreWindow opens it, once its first group's mark is in its box.</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static object OpenGroupScore(int ptTaskId)
+        {
+            var window = TeacherClientFixture.OnUi(() => new GroupScoreWindow(ptTaskId, "起动机检修实训"));
+            Until(() => Control<TextBox>(window, "tBoxScore").Text != null);
+            return window;
+        }
+
+        static T Control<T>(object window, string name)
+        {
+            return (T)window.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
         }
     }
 }

@@ -107,10 +107,9 @@ namespace veldaza.Tests.TrainingCenter
             try
             {
                 Exception shown = Export(file);
-                // The success box ("导出成功!") comes last; it is a WPF window, which can't open here
-                // (a type or member of WPF that the tests do not declare).
-                Assert.True(shown.InnerException is TypeLoadException || shown.InnerException is MissingMemberException, shown.InnerException.Message);
-                Assert.Contains("System.Windows", shown.InnerException.Message);
+                // The success box ("导出成功!") comes last; it is a WPF window, whose XAML (the
+                // message's element) is not loaded here.
+                Assert.Contains("InfoMessageBox..ctor", shown.InnerException.StackTrace);
                 using (var package = new ExcelPackage(new FileInfo(file)))
                 {
                     ExcelWorksheet sheet = package.Workbook.Worksheets[1];

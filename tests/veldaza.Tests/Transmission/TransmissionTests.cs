@@ -203,5 +203,24 @@ namespace veldaza.Tests.Transmission
             Assert.DoesNotContain(upload, UploadPool.UploadCompleteList);
             UploadPool.Remove(upload);
         }
+
+        [Fact]
+        public void AnUploadWhoseRecordThePlatformRefusesFails()
+        {
+            UploadModel<object> upload = Upload(new VECResourcesPageModel(), out _);
+            // A file of the teacher's space, under which the platform takes no file (it answers 0).
+            var file = new JObject { ["Name"] = "讲义", ["Type"] = 1, ["ParentId"] = 0, ["CustomerId"] = 501 };
+            lock (Server.Data)
+                Server.Data.Add("spaceItems", file);
+            var model = new CubeResourceModel { Name = "lesson 1", Type = 1, ParentId = (int)file["Id"] };
+            upload.PostCommands = new[] { TerminalPool.CommandList["SpaceInsertCubeResource"].SetValue(null, model).SetLogArgs("Linux", "1.0", "我的云盘", "lesson 1.bin") };
+
+            List<object> senders = RunUpload(upload);
+
+            Assert.Equal(UploadStatus.已失败, upload.UploadStatus);
+            Assert.Empty(senders);
+            Assert.Equal(0, model.Id);
+            UploadPool.Remove(upload);
+        }
     }
 }

@@ -22,6 +22,8 @@ namespace System.Windows
     {
         public Visibility Visibility { get; set; }
 
+        public Media.Effects.Effect Effect { get; set; }
+
         public event Input.MouseButtonEventHandler PreviewMouseDown;
 
         public event Input.MouseButtonEventHandler MouseUp;
@@ -43,6 +45,8 @@ namespace System.Windows
 
         public double Height { get; set; }
 
+        public double Width { get; set; }
+
         public event RoutedEventHandler Loaded;
     }
 
@@ -57,6 +61,10 @@ namespace System.Windows
         public string Title { get; set; }
 
         public WindowStartupLocation WindowStartupLocation { get; set; }
+
+        public event EventHandler StateChanged;
+
+        public event ComponentModel.CancelEventHandler Closing;
 
         /// <summary>The windows shown as dialogs, oldest first; each is closed at once without a result.</summary>
         public static readonly List<Window> Dialogs = new List<Window>();
