@@ -14,10 +14,10 @@ using Newtonsoft.Json.Linq;
 using veldaza.Tests.Evaluate;
 using Xunit;
 
-// Test-only declarations of the WPF types (and Windows Forms host) of the teacher client's fields (its main window, pages,
-// controls and dialogs, beside those of EvaluateFixture.cs and Use/UseFixture.cs), so that their
-// classes load and their constructors run, and the clipboard, which keeps the object last copied.
-// Nothing here is WPF.
+// Test-only declarations of the WPF types of the teacher client's fields (its main window, pages,
+// controls and dialogs, a player's Windows Forms host, beside those of EvaluateFixture.cs and
+// Use/UseFixture.cs), so that their classes load and their constructors run, and the clipboard,
+// which keeps the object last copied. Nothing here is WPF.
 namespace System.Windows.Controls
 {
     public class Frame : ContentControl { }
@@ -173,7 +173,8 @@ namespace veldaza.Tests.TeacherClient
     /// thread itself). Tests act and look on that thread too (OnUi). Its message boxes
     /// (CustomerMssageBox, windows of WPF) are turned into Show and Ask below: the test reads the
     /// messages and gives the answer; so are its notices (Globals.ShowToolTip), and its save dialogs
-    /// (its own, and ExcelUtility's) answer with SaveFile. 011's other libraries come from its output folder;
+    /// (its own, and ExcelUtility's) answer with SaveFile; its views' XAML loads through LoadComponent
+    /// below. 011's other libraries come from its output folder;
     /// EvaluateFixture's declarations stand in for WPF. Application.Current is set, as the
     /// program's App sets it.
     /// </summary>
