@@ -166,7 +166,7 @@ namespace veldaza.Tests.TeacherClient
             File.Delete(Globals.appCachePath + "\\GuideMask");
             GlobalVariable.GuideMask = null;
             var window = TeacherClientFixture.OnUi(() => new MainWindowNew());
-            var mask = Assert.IsType<ECourseMask>(Element<ContentControl>(window, "maskContent").Content);
+            var mask = Assert.IsType<ECourseMask>(TeacherClientFixture.Element<ContentControl>(window, "maskContent").Content);
 
             // Its button (the window loaded, as Window_Loaded keeps it) hides it and marks it seen; the next start shows no mask.
             Globals.mainWindowNew = window;
@@ -178,10 +178,10 @@ namespace veldaza.Tests.TeacherClient
             {
                 Globals.mainWindowNew = null;
             }
-            Assert.Equal("Collapsed", Element<Grid>(window, "gridGuideMask").Visibility.ToString());
+            Assert.Equal("Collapsed", TeacherClientFixture.Element<Grid>(window, "gridGuideMask").Visibility.ToString());
             GlobalVariable.GuideMask = null;
             var next = TeacherClientFixture.OnUi(() => new MainWindowNew());
-            Assert.Null(Element<ContentControl>(next, "maskContent").Content);
+            Assert.Null(TeacherClientFixture.Element<ContentControl>(next, "maskContent").Content);
         }
 
         [Fact]
@@ -189,11 +189,6 @@ namespace veldaza.Tests.TeacherClient
         {
             // MainWindowNew and HomeWindow start it as BaseDirectory + "veldaza.ECourseSetup.exe".
             Assert.True(File.Exists(Path.Combine(TeacherClientFixture.Output, "veldaza.ECourseSetup.exe")));
-        }
-
-        static T Element<T>(object view, string name)
-        {
-            return (T)view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
         }
     }
 }

@@ -363,6 +363,12 @@ namespace veldaza.Tests.TeacherClient
 
         static readonly Dictionary<string, string[]> named = new Dictionary<string, string[]>();
 
+        /// <summary>The element of that name of a view (a field its XAML sets).</summary>
+        public static T Element<T>(object view, string name)
+        {
+            return (T)view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+        }
+
         /// <summary>
         /// A view's XAML (InitializeComponent): each element that it names (a UIElement of the
         /// declarations above) is an object of its type whose WPF constructor did not run, that keeps

@@ -413,22 +413,22 @@ namespace veldaza.Tests.TeacherClient
             int ptTaskId = CreateTrainingTask("起动机检修实训");
             // The window opens on the task's first group; the teacher types its mark and comment and submits.
             var window = (GroupScoreWindow)OpenGroupScore(ptTaskId);
-            Assert.Equal("0.0", Control<TextBox>(window, "tBoxScore").Text);
-            Control<TextBox>(window, "tBoxScore").Text = "85";
-            Control<TextBox>(window, "tBoxComment").Text = "分工明确 ";
+            Assert.Equal("0.0", TeacherClientFixture.Element<TextBox>(window, "tBoxScore").Text);
+            TeacherClientFixture.Element<TextBox>(window, "tBoxScore").Text = "85";
+            TeacherClientFixture.Element<TextBox>(window, "tBoxComment").Text = "分工明确 ";
             lock (TeacherClientFixture.Messages)
                 TeacherClientFixture.Messages.Clear();
             typeof(GroupScoreWindow).GetMethod("btnSubmitGroupEvaluate_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { null, null });
             Until(() => { lock (TeacherClientFixture.Messages) return TeacherClientFixture.Messages.Contains("提交成功"); });
             Assert.True(window.diaResult);
             // Each student of the group takes the group's mark.
-            var students = TeacherClientFixture.OnUi(() => ((IEnumerable<TaskStuInfo>)Control<ListBox>(window, "studentListBox").ItemsSource).ToList());
+            var students = TeacherClientFixture.OnUi(() => ((IEnumerable<TaskStuInfo>)TeacherClientFixture.Element<ListBox>(window, "studentListBox").ItemsSource).ToList());
             Assert.Equal(new[] { "张同学:85:85.0" }, students.Select(s => s.StuName + ":" + s.PTScore + ":" + s.PTProcessS));
 
             // The window opened again shows the group's mark and comment as stored.
             var again = (GroupScoreWindow)OpenGroupScore(ptTaskId);
-            Assert.Equal("85.0", Control<TextBox>(again, "tBoxScore").Text);
-            Assert.Equal("分工明确", Control<TextBox>(again, "tBoxComment").Text);
+            Assert.Equal("85.0", TeacherClientFixture.Element<TextBox>(again, "tBoxScore").Text);
+            Assert.Equal("分工明确", TeacherClientFixture.Element<TextBox>(again, "tBoxComment").Text);
         }
 
         /// <summary>GroupScoreWindow of a task as TrainingScoreWindow opens it, once its first group's mark is in its box.</summary>
@@ -436,13 +436,8 @@ namespace veldaza.Tests.TeacherClient
         static object OpenGroupScore(int ptTaskId)
         {
             var window = TeacherClientFixture.OnUi(() => new GroupScoreWindow(ptTaskId, "起动机检修实训"));
-            Until(() => Control<TextBox>(window, "tBoxScore").Text != null);
+            Until(() => TeacherClientFixture.Element<TextBox>(window, "tBoxScore").Text != null);
             return window;
-        }
-
-        static T Control<T>(object window, string name)
-        {
-            return (T)window.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
         }
     }
 }
