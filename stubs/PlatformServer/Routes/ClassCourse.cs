@@ -458,7 +458,7 @@ namespace PlatformServer.Routes
                 JObject res = Find("resources", (int)item["Id"]);
                 if (res == null)
                     continue;
-                string url = (string)res["HttpPath"] ?? (string)res["Url"];
+                string url = ResourceLibrary.Address(call, res);
                 Server.Data.Add("classCourseResources", new JObject
                 {
                     ["ParentId"] = parentId,

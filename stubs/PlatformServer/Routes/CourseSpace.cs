@@ -151,7 +151,7 @@ namespace PlatformServer.Routes
                     ["Type"] = 1,
                     ["FileName"] = (string)resource["Name"] + resource["Type"],
                     ["FileType"] = resource["Type"],
-                    ["Url"] = resource["ServerPath"],
+                    ["Url"] = ResourceLibrary.Address(call, resource),
                     ["Size"] = (long?)resource["Size"] ?? 0,
                     ["Hash"] = resource["Hash"],
                     ["ResOwner"] = resource["ResOwner"],

@@ -1,8 +1,7 @@
 // Stand-in for the teaching platform's web API: the resource library's search (api/VECResource/*),
 // which the PowerPoint add-in (015) pages through: the resources of the store ("resources": those
 // seeded and those that AddVECResources registered) of a type, under a major, whose name holds the
-// keyword, either published or the school's. A seeded resource's HttpPath may be relative to the
-// server ("/files?name=FILE": a file of "files", Routes/Transmission.cs).
+// keyword, either published or the school's, each with its address (ResourceLibrary.Address) as HttpPath.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,8 +19,7 @@ namespace PlatformServer.Routes
             return Found(call).Skip((call.IntArg("pageIndex") - 1) * size).Take(size).Select(r =>
             {
                 var resource = (JObject)r.DeepClone();
-                if (resource["HttpPath"] != null)
-                    resource["HttpPath"] = new Uri(call.Url, (string)resource["HttpPath"]).AbsoluteUri;
+                resource["HttpPath"] = ResourceLibrary.Address(call, r);
                 return resource;
             }).ToList();
         }

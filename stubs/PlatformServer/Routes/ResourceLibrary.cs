@@ -21,6 +21,13 @@ namespace PlatformServer.Routes
             return Server.Data.List("resources").OfType<JObject>().FirstOrDefault(r => (int)r["Id"] == id);
         }
 
+        /// <summary>A resource's address: its HttpPath, else its ServerPath, made absolute against the server's address.</summary>
+        public static string Address(Call call, JObject resource)
+        {
+            string path = string.IsNullOrEmpty((string)resource["HttpPath"]) ? (string)resource["ServerPath"] : (string)resource["HttpPath"];
+            return string.IsNullOrEmpty(path) ? null : new Uri(call.Url, path).AbsoluteUri;
+        }
+
         public static bool CanBeDownloaded(Call call, JObject resource)
         {
             if ((string)resource["ResOwner"] == PublicOwner)
@@ -55,8 +62,7 @@ namespace PlatformServer.Routes
             var list = found.Skip(call.IntArg("pageIndex") * pageSize).Take(pageSize).Select(r =>
             {
                 var row = (JObject)r.DeepClone();
-                if (string.IsNullOrEmpty((string)row["HttpPath"]))
-                    row["HttpPath"] = row["ServerPath"];
+                row["HttpPath"] = Address(call, r);
                 return row;
             });
             return new { Count = found.Count, List = list };

@@ -10,14 +10,15 @@ namespace PlatformServer.Routes
     {
         /// <summary>
         /// The play address of a resource: its object URL signed for GET with the seeded BOS keys
-        /// (bce-auth-v1, valid one hour, carried in the authorization query parameter).
+        /// (bce-auth-v1, valid one hour, carried in the authorization query parameter, after the
+        /// address's own query); an address relative to the server is made absolute.
         /// </summary>
         [Route("api/common/getresurl", Reply.Wrapped)]
         static object GetResUrl(Call call)
         {
-            var url = new Uri(call.Query["url"]);
+            var url = new Uri(call.Url, call.Query["url"]);
             string auth = Sign("GET", url.AbsolutePath, "", "host:" + url.Host, 3600);
-            return url.GetLeftPart(UriPartial.Path) + "?authorization=" + Uri.EscapeDataString(auth);
+            return url.AbsoluteUri + (url.Query == "" ? "?" : "&") + "authorization=" + Uri.EscapeDataString(auth);
         }
 
         /// <summary>bce-auth-v1/{AK}/{UTC time}/{seconds}//{signature} of a canonical request.</summary>

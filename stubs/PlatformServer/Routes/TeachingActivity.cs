@@ -2,7 +2,7 @@
 // work pages. A course's activities (classActivities: homework, sign-ins, practical training tasks,
 // tests and votes, each pointing at its own record by ActivityForeignId) with their status (0 not
 // started, 1 running, 2 ended); homework (classHomeworks) and the students' replies
-// (classHomeworkReplies, which the students' app adds); sign-in records (classSignRecords); a course's
+// (classHomeworkReplies, which the students' app adds; one is seeded); sign-in records (classSignRecords); a course's
 // score levels (classScoreLevels) and the points its students were given in class
 // (classScoreRecords); an automatic test paper drawn from the teacher's question bank (the questions
 // of Routes/QuestionBank.cs); practical training tasks (classPTTasks) on the training packages
@@ -855,12 +855,12 @@ namespace PlatformServer.Routes
                 PTTaskRess = resources.Select(r =>
                 {
                     var row = (JObject)r.DeepClone();
-                    int viewers = views.Where(v => (int)v["PTResourceId"] == (int)r["Id"]).Select(v => (int)v["UserId"]).Distinct().Count();
+                    int viewers = views.Where(v => (int?)v["PTResourceId"] == (int?)r["PTResourceId"]).Select(v => (int)v["UserId"]).Distinct().Count();
                     row["ViewCount"] = viewers;
                     row["ViewRate"] = students.Count == 0 ? 0 : (decimal)viewers / students.Count;
                     return row;
                 }).ToList(),
-                PTTaskStuViewDatas = resources.SelectMany(r => students.Select(s => new { PTResourceId = (int)r["Id"], UserId = s, UserName = NameOf(s), IsView = views.Any(v => (int)v["PTResourceId"] == (int)r["Id"] && (int)v["UserId"] == s) })).ToList()
+                PTTaskStuViewDatas = resources.Where(r => (int?)r["PTResourceId"] != null).SelectMany(r => students.Select(s => new { PTResourceId = (int)r["PTResourceId"], UserId = s, UserName = NameOf(s), IsView = views.Any(v => (int)v["PTResourceId"] == (int)r["PTResourceId"] && (int)v["UserId"] == s) })).ToList()
             });
         }
 
