@@ -21,11 +21,14 @@ namespace PlatformServer.Routes
             return Server.Data.List("resources").OfType<JObject>().FirstOrDefault(r => (int)r["Id"] == id);
         }
 
-        /// <summary>A resource's address: its HttpPath, else its ServerPath, made absolute against the server's address.</summary>
+        /// <summary>
+        /// A resource's address, made absolute against the server's address: its HttpPath (seeded), else
+        /// its Url (016's upload, whose ServerPath is the object's key), else its ServerPath (020's upload).
+        /// </summary>
         public static string Address(Call call, JObject resource)
         {
-            string path = string.IsNullOrEmpty((string)resource["HttpPath"]) ? (string)resource["ServerPath"] : (string)resource["HttpPath"];
-            return string.IsNullOrEmpty(path) ? null : new Uri(call.Url, path).AbsoluteUri;
+            string path = new[] { "HttpPath", "Url", "ServerPath" }.Select(name => (string)resource[name]).FirstOrDefault(p => !string.IsNullOrEmpty(p));
+            return path == null ? null : new Uri(call.Url, path).AbsoluteUri;
         }
 
         public static bool CanBeDownloaded(Call call, JObject resource)
