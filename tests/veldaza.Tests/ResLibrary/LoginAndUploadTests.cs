@@ -143,9 +143,10 @@ namespace veldaza.Tests.ResLibrary
             var failed = new VECResourcesUpload(new VECResourcesInfo { Name = "缺失的素材", ServerPath = Path.Combine(dir, "missing.mp4") }, "");
             var upload = NewUpload("液压系统", out _);
             var done = new ManualResetEventSlim();
+            // "上传成功" comes after Complete, whose handlers (the pool's cache file in dir) have run by then.
             upload.PropertyChanged += (sender, e) =>
             {
-                if (e.PropertyName == "CurrentUploadStatus" && upload.CurrentUploadStatus == UploadStatus.Complete)
+                if (e.PropertyName == "Status" && upload.Status == "上传成功" && upload.CurrentUploadStatus == UploadStatus.Complete)
                     done.Set();
             };
             try
