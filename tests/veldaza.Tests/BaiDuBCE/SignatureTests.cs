@@ -39,8 +39,8 @@ namespace veldaza.Tests.BaiDuBCE
         public void NormalizeEncodesSpacesBracketsAndNonAscii()
         {
             const string key = "课件 [1](a)/x~y.mp4";
-            Assert.Equal("%E8%AF%BE%E4%BB%B6%20%5B1%5D(a)%2Fx%7Ey.mp4", HttpUtils.normalize(key));
-            Assert.Equal("%E8%AF%BE%E4%BB%B6%20%5B1%5D(a)/x%7Ey.mp4", HttpUtils.normalizePath(key));
+            Assert.Equal("%E8%AF%BE%E4%BB%B6%20%5B1%5D%28a%29%2Fx~y.mp4", HttpUtils.normalize(key));
+            Assert.Equal("%E8%AF%BE%E4%BB%B6%20%5B1%5D%28a%29/x~y.mp4", HttpUtils.normalizePath(key));
         }
     }
 }

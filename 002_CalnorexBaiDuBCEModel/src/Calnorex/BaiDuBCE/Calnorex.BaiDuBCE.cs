@@ -138,6 +138,7 @@ namespace Calnorex.BaiDuBCE
             }
             catch (WebException ex)
             {
+                if (ex.Response == null) throw;
                 // A WebException from the service carries its error body in the response. That
                 // text becomes the BaiDuBosException message, with the WebException kept as inner.
                 // The methods below translate errors the same way.
@@ -172,6 +173,7 @@ namespace Calnorex.BaiDuBCE
 
             catch (WebException ex)
             {
+                if (ex.Response == null) throw;
                 using (StreamReader reader = new StreamReader(ex.Response.GetResponseStream(), Encoding.UTF8))
                 {
                     throw new BaiDuBosException(reader.ReadToEnd(), ex);
@@ -206,6 +208,7 @@ namespace Calnorex.BaiDuBCE
             }
             catch (WebException ex)
             {
+                if (ex.Response == null) throw;
                 using (StreamReader reader = new StreamReader(ex.Response.GetResponseStream(), Encoding.UTF8))
                 {
                     throw new BaiDuBosException(reader.ReadToEnd(), ex);
@@ -236,6 +239,7 @@ namespace Calnorex.BaiDuBCE
             }
             catch (WebException ex)
             {
+                if (ex.Response == null) throw;
                 using (StreamReader reader = new StreamReader(ex.Response.GetResponseStream(), Encoding.UTF8))
                 {
                     throw new BaiDuBosException(reader.ReadToEnd(), ex);
@@ -264,6 +268,7 @@ namespace Calnorex.BaiDuBCE
             }
             catch (WebException ex)
             {
+                if (ex.Response == null) throw;
                 using (StreamReader reader = new StreamReader(ex.Response.GetResponseStream(), Encoding.UTF8))
                 {
                     throw new BaiDuBosException(reader.ReadToEnd(), ex);
@@ -292,6 +297,7 @@ namespace Calnorex.BaiDuBCE
             }
             catch (WebException ex)
             {
+                if (ex.Response == null) throw;
                 using (StreamReader reader = new StreamReader(ex.Response.GetResponseStream(), Encoding.UTF8))
                 {
                     throw new BaiDuBosException(reader.ReadToEnd(), ex);
@@ -319,6 +325,7 @@ namespace Calnorex.BaiDuBCE
             }
             catch (WebException ex)
             {
+                if (ex.Response == null) throw;
                 using (StreamReader reader = new StreamReader(ex.Response.GetResponseStream(), Encoding.UTF8))
                 {
                     throw new BaiDuBosException(reader.ReadToEnd(), ex);
@@ -348,6 +355,7 @@ namespace Calnorex.BaiDuBCE
             }
             catch (WebException ex)
             {
+                if (ex.Response == null) throw;
                 using (StreamReader reader = new StreamReader(ex.Response.GetResponseStream(), Encoding.UTF8))
                 {
                     throw new BaiDuBosException(reader.ReadToEnd(), ex);
@@ -376,6 +384,7 @@ namespace Calnorex.BaiDuBCE
             }
             catch (WebException ex)
             {
+                if (ex.Response == null) throw;
                 using (StreamReader reader = new StreamReader(ex.Response.GetResponseStream(), Encoding.UTF8))
                 {
                     throw new BaiDuBosException(reader.ReadToEnd(), ex);
@@ -407,6 +416,7 @@ namespace Calnorex.BaiDuBCE
             }
             catch (WebException ex)
             {
+                if (ex.Response == null) throw;
                 using (StreamReader reader = new StreamReader(ex.Response.GetResponseStream(), Encoding.UTF8))
                 {
                     throw new BaiDuBosException(reader.ReadToEnd(), ex);
@@ -436,6 +446,7 @@ namespace Calnorex.BaiDuBCE
             }
             catch (WebException ex)
             {
+                if (ex.Response == null) throw;
                 using (StreamReader reader = new StreamReader(ex.Response.GetResponseStream(), Encoding.UTF8))
                 {
                     throw new BaiDuBosException(reader.ReadToEnd(), ex);
@@ -463,6 +474,7 @@ namespace Calnorex.BaiDuBCE
             }
             catch (WebException ex)
             {
+                if (ex.Response == null) throw;
                 using (StreamReader reader = new StreamReader(ex.Response.GetResponseStream(), Encoding.UTF8))
                 {
                     throw new BaiDuBosException(reader.ReadToEnd(), ex);
@@ -706,12 +718,12 @@ namespace Calnorex.BaiDuBCE
             StringBuilder sb = new StringBuilder();
             foreach (char ch in str)
             {
-                // UrlEncode returns a single character for characters it leaves alone and for
-                // space, which becomes '+'. Those are appended raw, and the final Replace turns
-                // raw spaces into %20 rather than '+'.
-                if (System.Web.HttpUtility.UrlEncode(ch.ToString()).Length>1)
+                // Letters, digits and _ - ~ . are appended raw. Every other character is
+                // percent-encoded as UTF-8 with uppercase hex, so a space becomes %20.
+                if (!((ch >= 'A' && ch <= 'Z') || (ch >= 'a' && ch <= 'z') || (ch >= '0' && ch <= '9') || ch == '_' || ch == '-' || ch == '~' || ch == '.'))
                 {
-                    sb.Append(System.Web.HttpUtility.UrlEncode(ch.ToString()).ToUpper());
+                    foreach (byte b in Encoding.UTF8.GetBytes(ch.ToString()))
+                        sb.Append("%" + b.ToString("X2"));
                 }
                 else
                 {
