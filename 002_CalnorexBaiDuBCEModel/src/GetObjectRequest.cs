@@ -58,8 +58,7 @@ namespace Calnorex.BaiDuBCE.Model
             byte[] bytes=null;
             using (Stream stream =webResponse.GetResponseStream())
             {
-                // The array is always count long. If the stream ends early, the tail stays zero
-                // and the caller cannot tell.
+                // The array is trimmed to the bytes actually read if the stream ends early.
                 bytes = new byte[count];
                 int totalRead = 0;
                 while (totalRead < count)
@@ -70,6 +69,10 @@ namespace Calnorex.BaiDuBCE.Model
                         break;
                     }
                     totalRead += read;
+                }
+                if (totalRead < count)
+                {
+                    Array.Resize(ref bytes, totalRead);
                 }
             }
             httpWebRequest.Abort();
