@@ -17,8 +17,8 @@ namespace Calnorex.BaiDuBCE.Model
 
         }
         /// <summary>
-        /// Only this constructor sets PUT and octet-stream; the parameterless one leaves method and
-        /// content type to the base.
+        /// This constructor sets PUT and octet-stream; the parameterless one leaves method and
+        /// content type to the base until an upload sets them.
         /// </summary>
         public PutObjectRequest(string bucketName) : base(bucketName)
 
@@ -32,6 +32,8 @@ namespace Calnorex.BaiDuBCE.Model
         {
           
             string uri = GetTagetUri(serverPath);
+            this._Method = "PUT";
+            this._ContentType = "application/octet-stream";
 
             // Recorded so the length written to the stream agrees with the content-length line
             // signed below.
@@ -101,8 +103,8 @@ namespace Calnorex.BaiDuBCE.Model
         {
             string uri = string.Format("{0}", GetTagetUri(serverPath));
             httpWebRequest = (HttpWebRequest)WebRequest.Create(uri);
-            // Method and content type are overwritten on the instance, so a later PutObject on it
-            // signs as GET with the JSON type.
+            // Method and content type are overwritten on the instance; a later PutObject sets its
+            // own.
             this._Method = "GET";
             this._ContentType = "application/json; charset=utf-8";
 
@@ -138,7 +140,7 @@ namespace Calnorex.BaiDuBCE.Model
         {
             string uri = string.Format("{0}", GetTagetUri(serverPath));
             httpWebRequest = (HttpWebRequest)WebRequest.Create(uri);
-            // Leaves the instance in DELETE mode for any call made after it.
+            // Leaves the instance in DELETE mode for later calls that do not set their own method.
             this._Method = "DELETE";
             this._ContentType = "application/json; charset=utf-8";
 
