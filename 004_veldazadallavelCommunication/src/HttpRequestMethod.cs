@@ -303,7 +303,7 @@ namespace veldaza.dallavel.Communication
         /// <returns></returns>
         public static Result Connection<Result>(string _key, string[] _param, object model, LogArgs _logArgs = null)
         {
-            // The result stays default when an error reply is swallowed, as described below.
+            // The result stays default until a reply has been decoded.
             Result result = default(Result);
             try
             {
@@ -466,10 +466,10 @@ namespace veldaza.dallavel.Communication
                 if (!string.IsNullOrEmpty(returnMsg))
                 {
                     // The server's error body becomes the message of a new WebException. When that
-                    // body is empty, nothing is thrown and the method returns default(Result)
-                    // (null for reference types).
+                    // body is empty, the original WebException is rethrown.
                     throw new WebException(returnMsg);
                 }
+                throw;
             }
             catch (Exception ex)
             {
@@ -477,8 +477,7 @@ namespace veldaza.dallavel.Communication
                 // with its original type.
                 throw ex;
             }
-            // This is reached after a successful decode, or after a WebException whose body was
-            // empty.
+            // This is reached only after a successful decode.
             return result;
         }
        
