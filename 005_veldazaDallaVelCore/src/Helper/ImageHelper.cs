@@ -23,6 +23,7 @@ namespace veldaza.DallaVel.Core.Helper
             var path = Globals.UserDataPath + "\\Data\\Cache\\img\\" + Name;
             // A name that is already on disk is never downloaded again.
             if (File.Exists(path)) return;
+            FileStream fs = null;
             try
             {
                 var req = WebRequest.Create(Url);
@@ -30,7 +31,7 @@ namespace veldaza.DallaVel.Core.Helper
                 req.Timeout = 500;
                 var resp = req.GetResponse();
                 var stream = resp.GetResponseStream();
-                var fs = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write);
+                fs = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write);
                 byte[] by = new byte[512];
                 int osize = 0;
                 while ((osize = stream.Read(by, 0, by.Length)) > 0)
@@ -44,6 +45,18 @@ namespace veldaza.DallaVel.Core.Helper
             catch (Exception e)   //加入异常处理，遇到异常不会报错
             {
                 Trace.WriteLine(e.Message);
+                if (fs != null)
+                {
+                    try
+                    {
+                        fs.Dispose();
+                        File.Delete(path);
+                    }
+                    catch (Exception ex)
+                    {
+                        Trace.WriteLine(ex.Message);
+                    }
+                }
             }
         }
 
@@ -93,10 +106,11 @@ namespace veldaza.DallaVel.Core.Helper
             try
             {
                 WebRequest request = WebRequest.Create(webAddress);
-                WebResponse response = request.GetResponse();
+                using (WebResponse response = request.GetResponse())
                 if (response.GetResponseStream() != null)
                 {
-                    StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
+                    {
                     string line = "";
                     // Tags are matched one line at a time, so an img tag split across lines yields
                     // nothing.
@@ -111,6 +125,7 @@ namespace veldaza.DallaVel.Core.Helper
                                 urlList.Add(url + "/" + item);//采用相对路径时用，绝对路径时删除
                             }
                         }
+                    }
                     }
                 }
             }
