@@ -71,16 +71,15 @@ namespace veldaza.DallaVel.SocketBase
             var socket = ar.AsyncState as System.Net.Sockets.Socket;
             if (socket.Connected)
             {
-                // The receive thread is started only when an OnConnected listener exists; without
-                // one, isConnected stays false and nothing is ever received.
+                // The receive thread is started whether or not an OnConnected listener exists.
+                var receive = new Thread(SocketClientReceive);
+                receive.IsBackground = true;
+                // isConnected must be set before Start, because SocketClientReceive exits at
+                // once while it is false.
+                isConnected = true;
+                receive.Start();
                 if (OnConnected != null)
                 {
-                    var receive = new Thread(SocketClientReceive);
-                    receive.IsBackground = true;
-                    // isConnected must be set before Start, because SocketClientReceive exits at
-                    // once while it is false.
-                    isConnected = true;
-                    receive.Start();
                     OnConnected();
                 }
             }
@@ -123,6 +122,10 @@ namespace veldaza.DallaVel.SocketBase
                     isConnected = false;
                     var logger = log4net.LogManager.GetLogger("Error");
                     logger.Error(ex.Message, ex);
+                }
+                catch (ObjectDisposedException)
+                {
+                    isConnected = false;
                 }
                 Thread.Sleep(100);
             }
