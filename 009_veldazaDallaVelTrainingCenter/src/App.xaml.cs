@@ -279,8 +279,9 @@ namespace veldaza.DallaVel.TrainingCenter
                     // server started.
                     base.OnStartup(e);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    logger.Error(ex);
                     // The splash thread adds its entry asynchronously, so it may not be in Dic yet
                     // when this check runs.
                     if (App.Dic.ContainsKey("SplashWindow"))
@@ -294,6 +295,8 @@ namespace veldaza.DallaVel.TrainingCenter
                         }));
                         t.Abort();
                     }
+                    MessageBox.Show(ex.Message);
+                    Shutdown();
                 }
             }
             catch (Exception ex)
@@ -305,7 +308,10 @@ namespace veldaza.DallaVel.TrainingCenter
         private void ClearData()
         {
             Cef.Shutdown();
-            UnitySocket.QuitServer();
+            if (UnitySocket != null)
+            {
+                UnitySocket.QuitServer();
+            }
             NetWorkHeartbeat.ThreadClose();
             ViewModelLocator.Cleanup();
         }
