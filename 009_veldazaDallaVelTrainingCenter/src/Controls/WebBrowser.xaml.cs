@@ -42,12 +42,15 @@ namespace veldaza.DallaVel.TrainingCenter.Controls
             WebBrowser browser = (WebBrowser)sender;
             browser.loadingWait.Visibility = Visibility.Visible;
             browser.browser.Load(browser.Url);
-            // Scripts reach this object as "googleBrowser", with member names kept as declared,
-            // e.g. CloseForm.
-            browser.browser.RegisterJsObject("googleBrowser", new ScriptCallbackManager(), new CefSharp.BindingOptions { CamelCaseJavascriptNames = false });
-            // Lets the static StatusMessage handler find the wrapper that owns the spinner.
-            browser.browser.Tag = browser;
-            browser.browser.StatusMessage += Browser_StatusMessage;
+            if (browser.browser.Tag == null)
+            {
+                // Scripts reach this object as "googleBrowser", with member names kept as declared,
+                // e.g. CloseForm.
+                browser.browser.RegisterJsObject("googleBrowser", new ScriptCallbackManager(), new CefSharp.BindingOptions { CamelCaseJavascriptNames = false });
+                // Lets the static StatusMessage handler find the wrapper that owns the spinner.
+                browser.browser.Tag = browser;
+                browser.browser.StatusMessage += Browser_StatusMessage;
+            }
         }
     }
 }
