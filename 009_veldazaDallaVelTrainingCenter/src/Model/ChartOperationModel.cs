@@ -119,7 +119,7 @@ namespace veldaza.DallaVel.TrainingCenter.Model
 
                 // Arc of radius 85 starting at the top (100,15) with sweep flag 1, clockwise. Its
                 // large-arc flag uses the same test as IsLargeArc, so the two stay in step.
-                this.Figures = "M 100,15 A 85,85 0 " + (this.Percent > 50 ? 1 : 0) + " 1 " + point2x + "," + point2y;
+                this.Figures = "M 100,15 A 85,85 0 " + (this.Percent > 50 ? 1 : 0) + " 1 " + point2x.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + point2y.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
