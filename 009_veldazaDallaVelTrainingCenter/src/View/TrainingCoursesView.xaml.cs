@@ -456,9 +456,10 @@ namespace veldaza.DallaVel.TrainingCenter.View
                         var sourceIndex = trainingCoursesViewModel.CourseItems.IndexOf(selectedItem);
                         var targetIndex = trainingCoursesViewModel.CourseItems.IndexOf(moveTargetItem);
                         // Dragging down places the item after the target and dragging up places it
-                        // before. The index is clamped to the last slot, so with 5 items a
-                        // downward drop on index 4 gives 5 and is brought back to 4.
-                        if (topOrDownPosition > 0)
+                        // before. Move already lands the item after a target that sits below it,
+                        // so the index only steps forward for a target above the source, and it is
+                        // clamped to the last slot.
+                        if (topOrDownPosition > 0 && sourceIndex > targetIndex)
                         {
                             targetIndex++;
                         }
