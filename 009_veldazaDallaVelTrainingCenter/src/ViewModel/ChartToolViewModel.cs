@@ -181,8 +181,8 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 // part way through can leave a partial chart.
                 XPointer = -5;
                 YPointer = 0;
-                // Labels is an auto-property with no change notification. Only the ChartValues
-                // setter tells the view to refresh.
+                // Labels is an auto-property with no change notification, so its change is
+                // raised by hand once the list has been filled.
                 Labels = new List<string>();
                 ChartValues = new ChartValues<int>();
                 foreach (var item in list)
@@ -190,6 +190,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                     Labels.Add(item.Name);
                     ChartValues.Add(item.Count);
                 }
+                RaisePropertyChanged("Labels");
 
                 //数据格式设置
                 LabelPoint = p => p.Y + "%";
