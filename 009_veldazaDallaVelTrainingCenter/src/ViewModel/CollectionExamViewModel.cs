@@ -217,8 +217,10 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
         /// <summary>
         /// 加载课程考试记录
         /// </summary>
+        private int loadVersion;
         private void InitData()
         {
+            int version = ++loadVersion;
             ResultCore resultCore = new ResultCore();
             //完成情况统计
             List<RecordCollectionModel> scores = resultCore.AnalysisRateScoreExam(Cource.Id.ToString());
@@ -232,15 +234,18 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 {
                     // Queued before any row, so the old rows are cleared before the new course's
                     // rows are added.
+                    if (version != loadVersion) return;
                     LoadingVisibility = Visibility.Visible; NullVisibility = Visibility.Collapsed;
                     CourseCollection.Clear();
                 });
                 foreach (RecordCollectionModel score in scores)
                 {
+                    if (version != loadVersion) break;
                     // Since C# 5 each foreach pass has its own score variable, so every queued
                     // delegate reads its own record even though it runs later on the UI thread.
                     DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
+                        if (version != loadVersion) return;
                         ResultCourseModel task = new ResultCourseModel();
                         task.TaskId = score.VirExecId;
                         task.TaskName = score.TaskName;
@@ -270,8 +275,9 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 {
                     // Queued after every row delegate, so it runs once all rows are added; an
                     // empty result shows the empty-state view instead of a blank list.
-                    if (CourseCollection.Count <= 0)
+                    if (version == loadVersion && CourseCollection.Count <= 0)
                     {
+                        LoadingVisibility = Visibility.Collapsed;
                         NullVisibility = Visibility.Visible;
                     }
                 });
@@ -300,6 +306,11 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 stream = new FileStream(dialog.FileName, FileMode.Create);
             }
             catch (IOException ex)
+            {
+                System.Windows.MessageBox.Show(ex.Message);
+                return;
+            }
+            catch (UnauthorizedAccessException ex)
             {
                 System.Windows.MessageBox.Show(ex.Message);
                 return;
@@ -436,6 +447,8 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 Labels.Add(item.TaskName);
             }
 
+            RaisePropertyChanged(() => Labels);
+            RaisePropertyChanged(() => ColorsCollection);
             XPointer = -5;
             YPointer = -5;
 
