@@ -135,6 +135,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 }
             }
         }
+        private int loadVersion;
         CourseHeaderModel cource;
         public CourseHeaderModel Cource
         {
@@ -303,6 +304,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
         /// </summary>
         private void InitData()
         {
+            int version = ++loadVersion;
             ResultCore resultCore = new ResultCore();
             List<RecordCollectionModel> scores = resultCore.AnalysisRateScoreExec(Cource.Id.ToString());
             //为报告呈现提供数据源
@@ -313,6 +315,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
             {
                 DispatcherHelper.CheckBeginInvokeOnUI(() =>
                 {
+                    if (version != loadVersion) return;
                     LoadingVisibility = Visibility.Visible;
                     NullVisibility = Visibility.Collapsed;
                     // Clearing is queued before any item add, and the dispatcher runs queued work
@@ -321,8 +324,10 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 });
                 foreach (var score in scores)
                 {
+                    if (version != loadVersion) break;
                     DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
+                        if (version != loadVersion) return;
                         // The loop variable is captured per iteration (C# 5 foreach semantics), so
                         // each queued lambda sees its own score.
                         ResultCourseModel item = new ResultCourseModel();
@@ -349,8 +354,9 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 // the "no data" panel.
                 DispatcherHelper.CheckBeginInvokeOnUI(() =>
                 {
-                    if (CourseCollection.Count <= 0)
+                    if (version == loadVersion && CourseCollection.Count <= 0)
                     {
+                        LoadingVisibility = Visibility.Collapsed;
                         NullVisibility = Visibility.Visible;
                     }
                 });
@@ -387,6 +393,11 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 stream = new FileStream(sdg.FileName, FileMode.Create);
             }
             catch (IOException ex)
+            {
+                MessageBox.Show(ex.Message);
+                return;
+            }
+            catch (UnauthorizedAccessException ex)
             {
                 MessageBox.Show(ex.Message);
                 return;
@@ -539,7 +550,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
             ChartValues = new ChartValues<int>();
             ChartValues2 = new ChartValues<ObservableValue>();
             // Labels and ColorsCollection are plain properties without change notification, so
-            // they must be set before the view binds or they will not refresh.
+            // it is raised for them once Labels is filled.
             Labels = new List<string>();
 
             ColorsCollection = new ColorsCollection() { Color.FromRgb(92, 107, 255), Color.FromRgb(55, 0, 0), Color.FromRgb(23, 100, 248)};
@@ -550,6 +561,8 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 ChartValues2.Add(new ObservableValue(item.AverageScore));
                 Labels.Add(item.TaskName);
             }
+            RaisePropertyChanged(() => Labels);
+            RaisePropertyChanged(() => ColorsCollection);
 
             XPointer = -5;
             YPointer = 0;
