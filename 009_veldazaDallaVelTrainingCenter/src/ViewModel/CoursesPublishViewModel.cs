@@ -215,8 +215,10 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                                 JMessageBox.Show(true, "练习发布失败。");
                             }
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            logger.Error("发布练习异常：" + ex.Message);
+                            JMessageBox.Show(true, "练习发布失败。");
                         }
                     });
                 }
