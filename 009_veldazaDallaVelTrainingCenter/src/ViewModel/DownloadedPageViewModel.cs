@@ -127,7 +127,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
         {
             // Each row clears itself through its own command. That command is gated on FileId !=
             // 0, and it reports back here through the message.
-            for (var i = 0; i < DownloadedTaskList.Count; i++)
+            for (var i = DownloadedTaskList.Count - 1; i >= 0; i--)
             {
                 if (DownloadedTaskList[i].ClearRecordCommand.CanExecute(null))
                 {
