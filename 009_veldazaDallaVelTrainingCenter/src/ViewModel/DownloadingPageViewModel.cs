@@ -342,7 +342,12 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                                         itemModel.ItemType = ItemType.Local;
                                     }
                                 });
-                            });
+                            }).ContinueWith(t =>
+                            {
+                                file.IsReleaseZip = false;
+                                logger.Error("资源解压异常：" + t.Exception.GetBaseException().Message);
+                                DispatcherHelper.CheckBeginInvokeOnUI(() => JMessageBox.Show(true, "下载文件异常，请稍后重试。"));
+                            }, TaskContinuationOptions.OnlyOnFaulted);
                         }
                         catch (Exception er)
                         {
