@@ -175,7 +175,19 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                                          LoadingVisibility = Visibility.Collapsed;
                                      }
                                  });
-              });
+              }).ContinueWith(t =>
+              {
+                  logger.Error("加载课程内容异常：" + t.Exception.GetBaseException().Message);
+                  DispatcherHelper.CheckBeginInvokeOnUI(
+                                 () =>
+                                 {
+                                     LoadingVisibility = Visibility.Collapsed;
+                                     if (CourceTreeModels.Count <= 0)
+                                     {
+                                         NullVisibility = Visibility.Visible;
+                                     }
+                                 });
+              }, TaskContinuationOptions.OnlyOnFaulted);
             }
             catch(Exception ex)
             {
