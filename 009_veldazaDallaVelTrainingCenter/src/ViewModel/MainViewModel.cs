@@ -475,6 +475,14 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                             LoginChanged();
                         });
                     }
+                    else
+                    {
+                        DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                        {
+                            IsLoginButtonEnabled = true;
+                            LoginMessage = "登录失败。";
+                        });
+                    }
                 });
         }
 
@@ -606,7 +614,13 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                         {
                             // The connection id from the token identifies this QR session. A null
                             // or nameless user means the scan is not yet confirmed.
-                            Globals.LoginUser = loginCore.QRCodeLogin(_qrcodeToken.connectionid);
+                            var qrUser = loginCore.QRCodeLogin(_qrcodeToken.connectionid);
+                            if (qrUser == null || string.IsNullOrEmpty(qrUser.Name))
+                            {
+                                Thread.Sleep(1000);
+                                continue;
+                            }
+                            Globals.LoginUser = qrUser;
                         }
                         catch (Exception)
                         {
