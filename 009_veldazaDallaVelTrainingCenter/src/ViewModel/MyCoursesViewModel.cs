@@ -110,10 +110,15 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                     {
                         if (NullVisibility == Visibility.Collapsed && HeaderModels.Count <= 0)
                         {
+                            LoadingVisibility = Visibility.Collapsed;
                             NullVisibility = Visibility.Visible;
                         }
                     });
-                });
+                }).ContinueWith(t =>
+                {
+                    DispatcherHelper.CheckBeginInvokeOnUI(() => { LoadingVisibility = Visibility.Collapsed; });
+                    logger.Error(t.Exception.GetBaseException().Message);
+                }, TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception ex)
             {
