@@ -128,9 +128,11 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
         /// <summary>
         /// 学员个人分配课程中的考核及总得分
         /// </summary>
+        int loadVersion;
         void InitData()
         {
             ResultCore resultCore = new ResultCore();
+            int version = ++loadVersion;
             // The score list is fetched synchronously on the calling thread, and both the chart
             // and the list are built from this same result.
             List<veldaza.DallaVel.Model.RecordItemModel> scores = resultCore.GetExamAnalysis_Stu(Cource.Id.ToString());
@@ -142,6 +144,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 // any row is added.
                 DispatcherHelper.CheckBeginInvokeOnUI(() =>
                 {
+                    if (version != loadVersion) return;
                     LoadingVisibility = Visibility.Visible;
                     NullVisibility = Visibility.Collapsed;
                     CourseCollection.Clear();
@@ -150,6 +153,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 {
                     DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
+                        if (version != loadVersion) return;
                         var result = new ResultCourseModel
                         {
                             TaskName = score.TaskTitle,
@@ -173,6 +177,8 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 // shows the placeholder.
                 DispatcherHelper.CheckBeginInvokeOnUI(() =>
                 {
+                    if (version != loadVersion) return;
+                    LoadingVisibility = Visibility.Collapsed;
                     if (CourseCollection.Count <= 0)
                         NullVisibility = Visibility.Visible;
                 });
@@ -302,6 +308,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 ChartValues.Add(Convert.ToInt32(item.Score));
                 Labels.Add(item.TaskTitle);
             }
+            RaisePropertyChanged(() => Labels);
 
             XPointer = -5;
             YPointer = 0;
