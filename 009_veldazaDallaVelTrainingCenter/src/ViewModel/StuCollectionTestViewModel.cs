@@ -165,8 +165,10 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
         /// <summary>
         /// 初始化数据
         /// </summary>
+        private int loadVersion;
         private void InitData()
         {
+            int version = ++loadVersion;
             // Scores are fetched once, on the calling thread, and the same list feeds both the
             // chart and the list. It must not be null, because both loops enumerate it.
             ResultCore core = new ResultCore();
@@ -189,6 +191,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 {
                     // Posts run in the order they are queued, so this reset always runs before the
                     // adds queued below.
+                    if (version != loadVersion) return;
                     LoadingVisibility = Visibility.Visible;
                     NullVisibility = Visibility.Collapsed;
                     CourseCollection.Clear();
@@ -196,8 +199,10 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
 
                 foreach (var score in scores)
                 {
+                    if (version != loadVersion) break;
                     DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
+                        if (version != loadVersion) return;
                         CourseCollection.Add(new ResultCourseModel()
                         {
                             TaskId = score.Id,
@@ -225,8 +230,9 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 {
                     // Queued after every add, so the count is final here; an empty result shows
                     // the no-data prompt.
-                    if (CourseCollection.Count <= 0)
+                    if (version == loadVersion && CourseCollection.Count <= 0)
                     {
+                        LoadingVisibility = Visibility.Collapsed;
                         NullVisibility = Visibility.Visible;
                     }
                 });
@@ -371,6 +377,8 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
             Formatter = val => String.Format("{0:N2}", val);
             // Tooltips show the score with the 分 suffix, e.g. 85 becomes "85分".
             LabelPoint = p => p.Y + "分";
+            RaisePropertyChanged(() => Labels);
+            RaisePropertyChanged(() => Formatter);
         }
     }
 }
