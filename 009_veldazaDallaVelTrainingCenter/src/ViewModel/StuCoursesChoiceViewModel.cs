@@ -45,7 +45,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
         private void InitData()
         {
             // This try only covers starting the task; an exception thrown inside the task body is
-            // not caught here, so a failing GetVirCourses leaves the loading overlay visible.
+            // handled by the faulted continuation, which logs it and hides the loading overlay.
             try
             {
 
@@ -112,7 +112,13 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                                      myCourse.Title = "添加课程";
                                      HeaderModels.Add(myCourse);
                                  });
-              });
+              }).ContinueWith(
+              t =>
+              {
+                  logger.Error(t.Exception.GetBaseException().Message);
+                  DispatcherHelper.CheckBeginInvokeOnUI(
+                      () => LoadingVisibility = Visibility.Collapsed);
+              }, TaskContinuationOptions.OnlyOnFaulted);
             }
             catch(Exception ex)
             {
