@@ -156,9 +156,14 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                         if (NullVisibility == Visibility.Collapsed && HeaderModels.Count <= 0)
                         {
                             NullVisibility = Visibility.Visible;
+                            LoadingVisibility = Visibility.Collapsed;
                         }
                     });
-                });
+                }).ContinueWith(t =>
+                {
+                    logger.Error(t.Exception.GetBaseException().Message);
+                    DispatcherHelper.CheckBeginInvokeOnUI(() => LoadingVisibility = Visibility.Collapsed);
+                }, TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception ex)
             {
