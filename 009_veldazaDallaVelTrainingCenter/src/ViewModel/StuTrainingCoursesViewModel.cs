@@ -113,6 +113,8 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
             }
         }
 
+        private int loadVersion;
+
         /// <summary>
         /// 请求课程任务清单
         /// </summary>
@@ -121,8 +123,11 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
             //使用线程请求数据
             try
             {
+                int version = Interlocked.Increment(ref loadVersion);
                 Task.Factory.StartNew(() =>
                 {
+                    try
+                    {
                     StudentCore core = new StudentCore();
                     // Runs on a worker thread and reads Cource.Id when the task starts, not when
                     // it was queued.
@@ -133,6 +138,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                     {
                         // The reset is posted before any add, and posts run in order, so old tasks
                         // are cleared before new ones appear.
+                        if (version != Thread.VolatileRead(ref loadVersion)) return;
                         NullVisibility = Visibility.Collapsed;
                         LoadingVisibility = Visibility.Visible;
                         if (TaskItemModels != null && TaskItemModels.Count > 0)
@@ -145,6 +151,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                     {
                         DispatcherHelper.CheckBeginInvokeOnUI(() =>
                         {
+                            if (version != Thread.VolatileRead(ref loadVersion)) return;
                             //更新UI
                             TaskItemModels.Add(ItemMapper.TaskModel2TaskItemModel(item));
 
@@ -164,6 +171,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                     // hidden the loading animation, so it is hidden here.
                     DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
+                        if (version != Thread.VolatileRead(ref loadVersion)) return;
                         //暂无数据
                         if (TaskItemModels.Count <= 0)
                         {
@@ -171,6 +179,16 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                             LoadingVisibility = Visibility.Collapsed;
                         }
                     });
+                    }
+                    catch (Exception ex)
+                    {
+                        DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                        {
+                            if (version != Thread.VolatileRead(ref loadVersion)) return;
+                            LoadingVisibility = Visibility.Collapsed;
+                            JMessageBox.Show(true, ex.Message);
+                        });
+                    }
                 });
             }
             catch (Exception ex)
