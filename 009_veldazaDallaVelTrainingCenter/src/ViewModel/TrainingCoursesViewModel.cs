@@ -222,6 +222,11 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
         private Visibility courseEndVisibility;
 
         /// <summary>
+        /// The task load version
+        /// </summary>
+        private int taskLoadVersion;
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="TrainingCoursesViewModel" /> class.
         /// </summary>
         public TrainingCoursesViewModel()
@@ -431,8 +436,10 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                             if (param == null) return;
                             Messenger.Default.Send(param, "PublishTask");
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            logger.Error("发布练习异常：" + ex.Message);
+                            JMessageBox.Show(true, "练习发布失败。");
                         }
                     });
                 }
@@ -647,6 +654,9 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
             Cource.Title = model.Title;
             Cource.IsEnd = model.IsEnd;
             CourseEndVisibility = model.IsEnd == 0 ? Visibility.Collapsed : Visibility.Visible;
+            CourseItem = new CourseItemModel();
+            taskLoadVersion++;
+            TaskItemModels.Clear();
             RefreshItems();
         }
 
@@ -657,18 +667,20 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
         {
             try
             {
+                int version = ++taskLoadVersion;
                 Task.Factory.StartNew(() =>
                 {
                     TaskCore taskCore = new TaskCore();
                     // Reads the selection once on the worker thread. The items loaded belong to
                     // whichever item was current at that moment.
                     int id = CourseItem.Id;
-                    List<TaskModel> tasks = taskCore.GetVirTaskExcs(id.ToString());
+                    List<TaskModel> tasks = taskCore.GetVirTaskExcs(id.ToString()) ?? new List<TaskModel>();
 
                     // BeginInvoke calls at the same priority run in the order they were queued.
                     // The clear therefore happens before any of the adds below.
                     DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
+                        if (version != taskLoadVersion) return;
                         LoadingVisibility = Visibility.Visible;
                         NullVisibility = Visibility.Collapsed;
                         // Tasks
@@ -684,6 +696,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                     {
                         DispatcherHelper.CheckBeginInvokeOnUI(() =>
                         {
+                            if (version != taskLoadVersion) return;
                             TaskItemModels.Add(ItemMapper.TaskModel2TaskItemModel(item));
                             // The loading indicator is hidden as soon as the first task appears.
                             if (LoadingVisibility == Visibility.Visible && TaskItemModels.Count >= 1)
@@ -697,12 +710,20 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                     // Queued after every add, so the count it sees covers the whole load.
                     DispatcherHelper.CheckBeginInvokeOnUI(() =>
                     {
+                        if (version != taskLoadVersion) return;
                         if (TaskItemModels.Count <= 0)
                         {
+                            LoadingVisibility = Visibility.Collapsed;
                             NullVisibility = Visibility.Visible;
                         }
                     });
-                });
+                }).ContinueWith(t => DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                {
+                    if (version != taskLoadVersion) return;
+                    TaskItemModels.Clear();
+                    LoadingVisibility = Visibility.Collapsed;
+                    JMessageBox.Show(true, t.Exception.GetBaseException().Message);
+                }), TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception ex)
             {
@@ -713,8 +734,10 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
         /// <summary>
         /// 刷新课程
         /// </summary>
+        private int courseLoadVersion;
         private void RefreshItems()
         {
+            int version = ++courseLoadVersion;
             // The indicators are set synchronously before the worker starts. The task panel is
             // hidden because its list belongs to the previously shown item.
             CourseLoadingVisibility = Visibility.Visible;
@@ -725,13 +748,14 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
             {
                 Task.Factory.StartNew(() =>
                 {
-                    // A null result leaves the current list and indicators as they are.
+                    // A null result empties the list and shows the empty marker.
                     var courseItems = courseCore.GetVirCourseProject(Cource.Id);
                     if (courseItems != null)
                     {
                         DispatcherHelper.CheckBeginInvokeOnUI(() =>
                         {
                             // Course items
+                            if (version != courseLoadVersion) return;
                             if (CourseItems != null && CourseItems.Count > 0)
                             {
                                 // Queued before the adds, so old items are removed before new ones
@@ -748,6 +772,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                             {
                                 // The model is built on the UI thread, together with the add to
                                 // the bound collection.
+                                if (version != courseLoadVersion) return;
                                 var courseItemModel = new CourseItemModel();
                                 courseItemModel.Id = item.Id;
                                 courseItemModel.Order = item.Order;
@@ -763,14 +788,28 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                         {
                             // On an empty result, both indicators switch: the empty marker appears
                             // and the loading marker hides.
-                            if (CourseItems.Count <= 0)
+                            if (version == courseLoadVersion && CourseItems.Count <= 0)
                             {
                                 CourseNullVisibility = Visibility.Visible;
                                 CourseLoadingVisibility = Visibility.Collapsed;
                             }
                         });
                     }
-                });
+                    else
+                    {
+                        DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                        {
+                            if (version != courseLoadVersion) return;
+                            CourseItems.Clear();
+                            CourseNullVisibility = Visibility.Visible;
+                            CourseLoadingVisibility = Visibility.Collapsed;
+                        });
+                    }
+                }).ContinueWith(t => DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                {
+                    logger.Error(t.Exception.GetBaseException().Message);
+                    CourseLoadingVisibility = Visibility.Collapsed;
+                }), TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception ex)
             {
@@ -850,6 +889,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                         JMessageBox.Show(true, "课程项下有任务存在，不可删除。");
                         return;
                     }
+                    if (CourseItem == null || CourseItem.Id == 0) return;
                     if (!courseCore.DeleteVirCourseProject(CourseItem.Id))
                     {
                         JMessageBox.Show(true, "删除失败。");
