@@ -256,6 +256,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                                 // When the executable is missing, the entry is taken out of the
                                 // list.
                                 RealiaItemModels.Remove(p);
+                                return;
                             }
                             veldaza.DallaVel.TrainingCenter.Model.UnitySocketCenter.Instance.StartUnity(path);
                         }
