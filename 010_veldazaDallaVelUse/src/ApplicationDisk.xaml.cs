@@ -31,6 +31,8 @@ namespace veldaza.DallaVel.Use
         /// </summary>
         private Grid gridRadioBtn;
 
+        private Point dragStartPoint;
+
         private AdornerLayer mAdornerLayer;
         public ApplicationDisk()
         {
@@ -70,6 +72,7 @@ namespace veldaza.DallaVel.Use
             // This is set on every press and cleared on release, so a drag can only start after a
             // press on an item.
             gridRadioBtn = sender as Grid;
+            dragStartPoint = e.GetPosition(this);
             // Marking the press handled stops it from reaching the parent controls as a normal
             // mouse-down.
             e.Handled = true;
@@ -111,6 +114,12 @@ namespace veldaza.DallaVel.Use
             }
 
             if (gridRadioBtn == null)
+            {
+                return;
+            }
+            var currentPoint = e.GetPosition(this);
+            if (Math.Abs(currentPoint.X - dragStartPoint.X) < SystemParameters.MinimumHorizontalDragDistance
+                && Math.Abs(currentPoint.Y - dragStartPoint.Y) < SystemParameters.MinimumVerticalDragDistance)
             {
                 return;
             }
