@@ -578,13 +578,13 @@ namespace veldaza.DallaVel.Use
         private void EraserCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             myInkCanvas.EditingMode = InkCanvasEditingMode.Ink;
-            myInkCanvas.DefaultDrawingAttributes = _penAttributes;//下拉菜单的
+            myInkCanvas.DefaultDrawingAttributes = _penAttributes.Clone();//下拉菜单的
             SolidColorBrush SolidColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#01FFFFFF"));
             myInkCanvas.Background = SolidColor;            //背景色透明
 
-            // Sets the pen colour to the nearly invisible background colour, so this "eraser"
+            // Sets the ink colour to the nearly invisible background colour, so this "eraser"
             // paints over the ink with that colour instead of removing strokes.
-            _styles_PenColourChanged(SolidColor.Color);
+            myInkCanvas.DefaultDrawingAttributes.Color = SolidColor.Color;
             e.Handled = true;
         }
         /// <summary>
@@ -887,7 +887,8 @@ namespace veldaza.DallaVel.Use
             if (strokes.Count == 0)
             {
                 _penAttributes.Color = colour;
-                myInkCanvas.DefaultDrawingAttributes.Color = colour;
+                if (!myInkCanvas.DefaultDrawingAttributes.IsHighlighter)
+                    myInkCanvas.DefaultDrawingAttributes.Color = colour;
             }
             else
             {
@@ -904,9 +905,9 @@ namespace veldaza.DallaVel.Use
         private void _styles_HiliteColourChanged(System.Windows.Media.Color colour)
         {
             _hiliteAttributes.Color = colour;
-            // This also changes the live defaults when the pen, not the highlighter, is the
-            // current tool.
-            myInkCanvas.DefaultDrawingAttributes.Color = colour;
+            // The live defaults change only when the highlighter is the current tool.
+            if (myInkCanvas.DefaultDrawingAttributes.IsHighlighter)
+                myInkCanvas.DefaultDrawingAttributes.Color = colour;
         }
 
         /// <summary>
