@@ -63,7 +63,7 @@ namespace veldaza.DallaVel.WPF.Command
                         DataLife[parentId] = DateTime.Now;
                 }
                 // Newest UpdateDate first.
-                return cubeResourceList.Where(m => m.ParentId == parentId).OrderByDescending(m => m.UpdateDate);
+                return cubeResourceList.Where(m => m.ParentId == parentId).OrderByDescending(m => m.UpdateDate).ToList();
             }
 
         }
