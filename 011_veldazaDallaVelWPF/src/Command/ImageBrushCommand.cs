@@ -63,16 +63,25 @@ namespace veldaza.DallaVel.WPF.Command
                 MemoryStream memoryStream = new MemoryStream();
                 // Each chunk is written to memory and to the cache file together, and the image is
                 // then built from memory.
-                using (FileStream fileStream = new FileStream(localPath, FileMode.OpenOrCreate))
+                try
                 {
-                    byte[] buffer = new byte[bufferSize];
-                    int count = reader.Read(buffer, 0, bufferSize);
-                    while (count > 0)
+                    using (FileStream fileStream = new FileStream(localPath, FileMode.OpenOrCreate))
                     {
-                        memoryStream.Write(buffer, 0, count);
-                        fileStream.Write(buffer, 0, count);
-                        count = reader.Read(buffer, 0, bufferSize);
+                        byte[] buffer = new byte[bufferSize];
+                        int count = reader.Read(buffer, 0, bufferSize);
+                        while (count > 0)
+                        {
+                            memoryStream.Write(buffer, 0, count);
+                            fileStream.Write(buffer, 0, count);
+                            count = reader.Read(buffer, 0, bufferSize);
+                        }
                     }
+                }
+                catch (Exception)
+                {
+                    // An incomplete cache file must not be reused by later calls.
+                    File.Delete(localPath);
+                    throw;
                 }
 
                 BitmapImage image = new BitmapImage();
