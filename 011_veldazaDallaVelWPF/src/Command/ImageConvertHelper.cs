@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Media.Imaging;
 using System;
 using System.Windows.Interop;
+using System.Runtime.InteropServices;
 
 namespace veldaza.DallaVel.WPF.Command
 {
@@ -32,13 +33,24 @@ namespace veldaza.DallaVel.WPF.Command
             return bitmapImage;
         }
 
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         public static BitmapSource BitmapToBitmapSource(System.Drawing.Bitmap bitmap)
         {
             System.IntPtr intPtr = bitmap.GetHbitmap();
-            BitmapSource bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                intPtr, IntPtr.Zero, Int32Rect.Empty,
-                BitmapSizeOptions.FromEmptyOptions());
-            return bitmapSource;
+            try
+            {
+                BitmapSource bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+                    intPtr, IntPtr.Zero, Int32Rect.Empty,
+                    BitmapSizeOptions.FromEmptyOptions());
+                return bitmapSource;
+            }
+            finally
+            {
+                DeleteObject(intPtr);
+            }
         }
     }
 }
