@@ -36,7 +36,7 @@ namespace veldaza.DallaVel.WPF.Command
             // 空值表示通过验证
             // 因为空值意味着绑定没有限制
             // 将验证放到了绑定的DTO实体属性中
-            if (value != null && string.IsNullOrEmpty(value.ToString()))
+            if (value == null || !string.IsNullOrEmpty(value.ToString()))
             {
                 return new ValidationResult(true, null);
             }
