@@ -701,7 +701,7 @@ namespace veldaza.DallaVel.WPF.Common
             PropertyInfo[] propertys = typeof(T).GetProperties();
             DataTable table = new DataTable();
             //创建列
-            table.Columns.AddRange(propertys.Select(p => new DataColumn(p.Name, p.PropertyType)).ToArray());
+            table.Columns.AddRange(propertys.Select(p => new DataColumn(p.Name, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType)).ToArray());
             // An empty collection gives a table with columns but no rows.
             if (collection.Count()<=0)
             {
