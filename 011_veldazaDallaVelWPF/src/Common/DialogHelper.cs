@@ -10,13 +10,13 @@ namespace veldaza.DallaVel.WPF.Common
         static extern IntPtr GetForegroundWindow();
 
         /// <summary>
-        /// The handle must belong to a WPF window in this process; otherwise FromHwnd returns null
-        /// and this line throws.
+        /// If the handle does not belong to a WPF window in this process, FromHwnd returns null
+        /// and this method returns null.
         /// </summary>
         static Window GetWindowFromHwnd(IntPtr hwnd)
         {
             // 通过句柄获取到窗体
-            return (Window)HwndSource.FromHwnd(hwnd).RootVisual;
+            return HwndSource.FromHwnd(hwnd)?.RootVisual as Window;
         }
 
         static Window GetTopWindow()
