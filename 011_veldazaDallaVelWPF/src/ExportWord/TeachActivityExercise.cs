@@ -210,7 +210,7 @@ namespace veldaza.DallaVel.WPF.ExportWord
                         document.Save(outputFilePath);
                     }
                     PageMyCourseViewModel.Instance.IsWaitVisibility = Visibility.Collapsed;
-                    Globals.ShowToolTip("导出成功");
+                    Globals.ShowToolTip(response != null && response.Result != null ? "导出成功" : "导出失败");
                 }
                 catch (Exception ex)
                 {
