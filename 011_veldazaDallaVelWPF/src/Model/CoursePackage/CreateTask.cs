@@ -577,11 +577,13 @@ namespace veldaza.DallaVel.WPF.Model.CoursePackage
                             ImageUrl = (item.ImageUrl == null) ? "" : Upload(item.ImageUrl),
                             ItemType = item.ItemType,
                         };
+                        if (!string.IsNullOrEmpty(item.ImageUrl) && CubeTrainingItemModel.ImageUrl == null) return null;
                         foreach (var item2 in item.ImageKeyList)
                         {
                             if (!string.IsNullOrEmpty(item2.Value))
                             {
                                 item.ImageUrl = Upload(item2.Value);
+                                if (item.ImageUrl == null) return null;
                             }
                             CubeTrainingItemModel.ImageInfo IImageOut = new CubeTrainingItemModel.ImageInfo();
                             IImageOut.Key = item2.Key.ToString();
@@ -650,6 +652,7 @@ namespace veldaza.DallaVel.WPF.Model.CoursePackage
                         CubeTrainingItemModel.ImageInfo IImageOut = new CubeTrainingItemModel.ImageInfo();
                         IImageOut.Key = item2.Key.ToString();
                         IImageOut.Local = item2.Value;
+                        IImageOut.Url = item.ImageUrl;
                         CubeTrainingItemModel.ImageKeyList1.Add(IImageOut);
                     }
                     CubeTrainingModel.CubeTrainingList.Add(CubeTrainingItemModel);
