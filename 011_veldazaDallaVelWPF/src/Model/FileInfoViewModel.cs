@@ -176,7 +176,8 @@ namespace veldaza.DallaVel.WPF.Model
                                                     // item at once and skips click counting.
                                                     if (p == null)//双击，手动调用
                                                     {
-                                                        EventOpenCommand(this, new EventArgs());
+                                                        if (EventOpenCommand != null)
+                                                            EventOpenCommand(this, new EventArgs());
                                                         return;
                                                     }
                                                     MouseButtonEventArgs e = p.EventArgs as MouseButtonEventArgs;
