@@ -38,7 +38,8 @@ namespace veldaza.DallaVel.WPF.Model
             foreach (var itemP in cubeCourse.GetType().GetProperties())
             {
                 var mep = me.GetProperty(itemP.Name);
-                mep?.SetValue(this, itemP.GetValue(cubeCourse, null), null);
+                if (mep != null && mep.CanWrite)
+                    mep.SetValue(this, itemP.GetValue(cubeCourse, null), null);
             }
         }
 
@@ -222,7 +223,7 @@ namespace veldaza.DallaVel.WPF.Model
                        {
                            // Null parameter means an open call from code, not from the mouse, and
                            // it opens at once.
-                           EventOpenCommand.Invoke(this, new EventArgs());
+                           EventOpenCommand?.Invoke(this, new EventArgs());
                        }
                        else
                        {
