@@ -48,7 +48,7 @@ namespace veldaza.DallaVel.WPF.Model.QuestionBank
                 {
                     // Once cached, later changes to QuestionStem are not reflected here unless
                     // QuestionModel is first set back to null.
-                    _questionModel = Newtonsoft.Json.JsonConvert.DeserializeObject<QuestionBankStem>(QuestionStem);
+                    _questionModel = QuestionStem == null ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<QuestionBankStem>(QuestionStem);
                 }
                 return _questionModel;
             }
@@ -74,7 +74,7 @@ namespace veldaza.DallaVel.WPF.Model.QuestionBank
                 if (_answerModel == null)
                 {
                     // Later edits to Answer are ignored once a parsed object is cached.
-                    _answerModel = Newtonsoft.Json.JsonConvert.DeserializeObject<QuestionBankAnswer>(Answer);
+                    _answerModel = Answer == null ? new QuestionBankAnswer() : Newtonsoft.Json.JsonConvert.DeserializeObject<QuestionBankAnswer>(Answer);
                 }
                 return _answerModel;
             }
