@@ -425,7 +425,7 @@ namespace veldaza.DallaVel.WPF.Model
                 {
                     if (p == null)
                     {
-                        EventOpenCommand(this, new EventArgs());
+                        if (EventOpenCommand != null) EventOpenCommand(this, new EventArgs());
                     }
                     else
                     {
@@ -447,7 +447,7 @@ namespace veldaza.DallaVel.WPF.Model
                 {
                     if (p == null)
                     {
-                        EventOpenCommand(this, new EventArgs());
+                        if (EventOpenCommand != null) EventOpenCommand(this, new EventArgs());
                     }
                     else
                     {
