@@ -76,7 +76,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.Project
             showTimeRadioButton = listbox.Template.FindName("showTime", listbox) as RadioButton;
             lastPreTimeRadioButton = listbox.Template.FindName("lastPreViewTime", listbox) as RadioButton;
             Border border = sender as Border;
-            if (border != null&&border.Tag!=null)
+            if (border != null&&border.Tag!=null&&studViewList!=null)
             {
                 // The tags "时长" and "时间" must match the Tag values set on the headers in XAML.
                 if (border.Tag.ToString() == "时长")
