@@ -114,6 +114,11 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.Project.TaskWorkPage
                         {
                             var log = LogManager.GetLogger("Error");
                             log.Error(error.Message, error);
+                            this.Dispatcher.Invoke(new System.Action(() =>
+                            {
+                                loading.Visibility = Visibility.Collapsed;
+                                Globals.ShowToolTip("保存失败");
+                            }));
                         }
                     });
         }
