@@ -65,7 +65,11 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.Project.TaskWorkPage
 
             string url = TerminalPool.Read<string>(TerminalPool.CommandList["GenerateScanCode"].SetValue(taskId.ToString(),taskType.ToString()));
             if (url == null)
-                this.Close();
+            {
+                // Closed once loaded, as a window closed before ShowDialog makes ShowDialog throw.
+                this.Loaded += (s, e) => this.Close();
+                return;
+            }
 
             imgTwoCode.Source = bitmapImage = CommonMethod.GetQrCodeLogo(url);
             
