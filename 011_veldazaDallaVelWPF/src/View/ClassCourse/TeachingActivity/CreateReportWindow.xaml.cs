@@ -156,7 +156,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
                     url = string.Format("{0}/openexercise/import?tasktype=4&courseid={1}&title={2}"+
                                            "&timelimit={3}&anony={4}"+
                                             "&viewanswer=0&allowredo=0&client=1&userid={5}",
-                                                        WebApiAddress, courseId, title, timelimit, anony, Globals.LoginUserInfo.UserId);
+                                                        WebApiAddress, courseId, Uri.EscapeDataString(title), timelimit, anony, Globals.LoginUserInfo.UserId);
 
                 }
                 else
@@ -164,7 +164,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
                     url = string.Format("{0}/openexercise/Edit?execid={1}&tasktype=4&courseid={2}&title={3}" +
                                             "&timelimit={4}&anony={5}" +
                                              "&viewanswer=0&allowredo=0&client=1&userid={6}",
-                                WebApiAddress, activityForeignId, courseId, title, timelimit, anony, Globals.LoginUserInfo.UserId);
+                                WebApiAddress, activityForeignId, courseId, Uri.EscapeDataString(title), timelimit, anony, Globals.LoginUserInfo.UserId);
                 }
 
                 
