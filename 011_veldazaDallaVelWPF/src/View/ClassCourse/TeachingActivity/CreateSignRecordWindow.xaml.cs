@@ -30,9 +30,9 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
             // The default title is "签到" followed by a 14-digit timestamp down to the second, so
             // titles made in different seconds differ.
             this.txtSignName.Text = "签到" + DateTime.Now.ToString("yyyyMMddHHmmss");
-            // The date box is prefilled with the current date and time, so the empty check only
+            // The date box is prefilled with the current date, so the empty check only
             // fails if the user clears it.
-            this.txtSignDate.Text = DateTime.Now.ToString();
+            this.txtSignDate.Text = DateTime.Now.ToShortDateString();
             this.loadding.Visibility = System.Windows.Visibility.Visible;
             Task.Factory.StartNew(() => 
             {
@@ -60,7 +60,8 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
                 CustomerMssageBox.Info("请输入标题");
                 return;
             }
-            if (string.IsNullOrEmpty(this.txtSignDate.Text.Trim())) 
+            DateTime signDate;
+            if (string.IsNullOrEmpty(this.txtSignDate.Text.Trim()) || !DateTime.TryParse(this.txtSignDate.Text.Trim(), out signDate)) 
             {
                 CustomerMssageBox.Info("请输入签到时间");
                 return;
