@@ -100,8 +100,8 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
             updateModel.PTPackDirId = packageDirID;
             // packageDir is set only when a new section is picked here. Otherwise the intro loaded
             // with the task is kept.
-            updateModel.PTPackDirIntro = packageDir == null ? GetEditorOutPut.PTPackDirIntro : packageDir.PTPackDirIntro;
-            updateModel.PTPackDirName = this.textTrainingTaskName.Text;
+            updateModel.PTPackDirIntro = packageDir == null ? GetEditorOutPut?.PTPackDirIntro : packageDir.PTPackDirIntro;
+            updateModel.PTPackDirName = this.textBlockTrainingProName.Text;
             // Both shares come from one truncated slider value, so they add up to 100. For
             // example, 45.9 gives 45 and 55.
             updateModel.PTReportRate = (int)ptSlider.Value;
