@@ -181,6 +181,10 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
 
                     this.Dispatcher.Invoke((Action)(() =>
                     {
+                        if (_ptTaskGroupId != ptTaskGroupId)
+                        {
+                            return;
+                        }
                         loading.Visibility = Visibility.Hidden;
 
                         if (result != null && result.Result != null)
@@ -259,16 +263,20 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
                         diaResult = true;
                         // After a successful submit, every member gets the group score, shown with
                         // one decimal (85 → "85.0").
-                        foreach (var item in groupItemOutPut.TaskStuInfoes)
+                        if (groupItemOutPut != null)
                         {
-                            item.PTScore = groupEvaModel.PTScore;
-                            item.PTProcessS = groupEvaModel.PTScore.ToString("0.0");
+                            foreach (var item in groupItemOutPut.TaskStuInfoes)
+                            {
+                                item.PTScore = groupEvaModel.PTScore;
+                                item.PTProcessS = groupEvaModel.PTScore.ToString("0.0");
+                            }
+                            groupItemOutPut.PTScore = groupEvaModel.PTScore;
+                            groupItemOutPut.PTComment = groupEvaModel.PTComment;
+                            // Setting the same list again would not redraw the items, so the source is
+                            // cleared first.
+                            studentListBox.ItemsSource = null;
+                            studentListBox.ItemsSource = groupItemOutPut.TaskStuInfoes;
                         }
-                        groupItemOutPut.PTScore = groupEvaModel.PTScore;
-                        // Setting the same list again would not redraw the items, so the source is
-                        // cleared first.
-                        studentListBox.ItemsSource = null;
-                        studentListBox.ItemsSource = groupItemOutPut.TaskStuInfoes;
 
                         CustomerMssageBox.Info("提交成功", null);
                     }
