@@ -61,6 +61,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
         private GetPTTaskStuResultOutput PTTaskStu { get; set; }
         private PTReportModel ptReportModel { get; set; }
         private int curentStuIndex { get; set; }
+        private int stuLoadVersion;
 
         /// <summary>
         /// 加载学生分数信息
@@ -93,25 +94,39 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
             // Cleared first so the previous student's videos are not clickable while the new ones
             // load.
             listBoxVideos.ItemsSource = null;
+            listBoxWorkReport.ItemsSource = null;
+            ptReportModel = null;
+            tBlockUserScore.Text = "";
+            tBlockTotalScore.Text = "";
+            btnSubmitScore.Visibility = Visibility.Hidden;
+            int loadVersion = ++stuLoadVersion;
+            int loadStuId = stuId;
 
             loading.Visibility = Visibility.Visible;
             //获取学生信息
             Task.Factory.StartNew(() =>
             {
                 var commandStuScore = TerminalPool.CommandList["GetPTTaskStuResultReport"];
-                var result = TerminalPool.Read<ResultResponseModel<GetPTTaskStuResultReportOutput>>(commandStuScore.SetValue(ptTaskId.ToString(), stuId.ToString()));
+                var result = TerminalPool.Read<ResultResponseModel<GetPTTaskStuResultReportOutput>>(commandStuScore.SetValue(ptTaskId.ToString(), loadStuId.ToString()));
                 this.Dispatcher.Invoke(new Action(() =>
                 {
                     // Hidden before the result check, so a failed request also removes the loading
                     // overlay.
-                    loading.Visibility = Visibility.Hidden;
+                    if (loadVersion == stuLoadVersion)
+                    {
+                        loading.Visibility = Visibility.Hidden;
+                    }
                 }));
                 if (result != null && result.Result != null)
                 {
                     this.Dispatcher.Invoke(new Action(() =>
                     {
-                        // Dispatcher.Invoke is synchronous, so studentReport is already assigned
-                        // when the background thread checks PTReportId below.
+                        if (loadVersion != stuLoadVersion)
+                        {
+                            return;
+                        }
+                        // studentReport is assigned here on the UI thread; the background thread
+                        // below reads PTReportId from its own result.
                         studentReport = result.Result;
                         tbUserName.Text = studentReport.StuName;
                         tbUserNumber.Text = studentReport.StudentNumber;
@@ -170,14 +185,18 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
 
                     }));
                     //加载报表
-                    if (studentReport.PTReportId != null && studentReport.PTReportId > 0)
+                    if (loadVersion == stuLoadVersion && result.Result.PTReportId != null && result.Result.PTReportId > 0)
                     {
                         var responseModel = TerminalPool.CommandList["GetPTTaskReportUserRecords"];
 
                         var resultReport = TerminalPool.Read<ResultResponseModel<PTReportModel>>(responseModel.SetValue(
-                            studentReport.PTReportId.ToString(), stuId.ToString(), ptTaskId.ToString()));
+                            result.Result.PTReportId.ToString(), loadStuId.ToString(), ptTaskId.ToString()));
                         this.Dispatcher.Invoke(new Action(() =>
                         {
+                            if (loadVersion != stuLoadVersion)
+                            {
+                                return;
+                            }
                             // Manual grading is offered only while the task has not ended.
                             if (!(PTTaskStu.CubeStatus == CubeStatusEnum.已结束))
                             {
