@@ -314,6 +314,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
                 string url = TerminalPool.WebApiAddress2 + "/WorkOrder/WorkOrderPreview?isAPP=false&id=" + resMode.PTReportId ?? "";
                 //本地打开工单
                 TestAndExerciseWebBrower.ShowWebBrowerDialog(url, "工单预览");
+                return;
             }
             //判断本地有没有
             if (resMode.IsDownloaded)
