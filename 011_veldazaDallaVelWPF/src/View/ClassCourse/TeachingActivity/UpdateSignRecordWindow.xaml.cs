@@ -40,9 +40,9 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
                     this.loadding.Visibility = System.Windows.Visibility.Collapsed;
                     this.GetCourseSignRecordById = result;
                     this.txtSignName.Text = result.SignName;
-                    // The date box gets the full SignTime text, and the picker gets hour and
+                    // The date box gets the date part of SignTime, and the picker gets hour and
                     // minute separately. On save all three are joined again.
-                    this.txtSignDate.Text = result.SignTime.ToString();
+                    this.txtSignDate.Text = result.SignTime.ToShortDateString();
                     this.dataTimePicker.txtHour.Text = result.SignTime.Hour.ToString();
                     this.dataTimePicker.txtMinute.Text = result.SignTime.Minute.ToString();
 
@@ -66,7 +66,8 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
                 CustomerMssageBox.Info("请输入标题");
                 return;
             }
-            if (string.IsNullOrEmpty(this.txtSignDate.Text.Trim()))
+            DateTime signDate;
+            if (string.IsNullOrEmpty(this.txtSignDate.Text.Trim()) || !DateTime.TryParse(this.txtSignDate.Text.Trim(), out signDate))
             {
                 CustomerMssageBox.Info("签到时间不能为空");
                 return;
