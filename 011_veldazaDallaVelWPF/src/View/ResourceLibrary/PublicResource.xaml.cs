@@ -25,8 +25,7 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
 
 
         /// <summary>
-        /// This is static, so the most recently constructed page decides which view model paging
-        /// and downloads act on.
+        /// This is static, so it holds the view model of the most recently constructed page.
         /// </summary>
         public static PublicResourceViewModel currentPublicResourceViewModel;
         private bool from;
@@ -119,8 +118,9 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
         {
             // The pager counts pages from 1 and the view model from 0, so pager page 3 becomes
             // PageIndex 2.
-            currentPublicResourceViewModel.PageIndex = e.CurrentPageIndex - 1;
-            currentPublicResourceViewModel.SearchRes();
+            PublicResourceViewModel vm = from ? PublicResourceViewModel.Instance : PublicResourceViewModel.AddResourcesInstance;
+            vm.PageIndex = e.CurrentPageIndex - 1;
+            vm.SearchRes();
         }
 
         private void MenuItem_Click(object sender, RoutedEventArgs e)
@@ -423,8 +423,9 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
         {
             if (e.Key == Key.Return)
             {
-                PublicResourceViewModel.Instance.Keyword = TxtSearch.Text;
-                PublicResourceViewModel.Instance.KeywordSearchCommand.Execute(null);
+                PublicResourceViewModel vm = from ? PublicResourceViewModel.Instance : PublicResourceViewModel.AddResourcesInstance;
+                vm.Keyword = TxtSearch.Text;
+                vm.KeywordSearchCommand.Execute(null);
             }
         }
 
