@@ -27,11 +27,12 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
     {
         /// <summary>
         /// Static and shared by every instance of this page. The most recently constructed page
-        /// decides which view model every instance's handlers read and write.
+        /// sets it, while each instance's handlers use that instance's own view model.
         /// </summary>
         public static veldaza.DallaVel.WPF.ViewModel.ResourceLibrary.SchoolResourceViewModel currentSchoolResourceViewModel;
         public ResInfo CurrentSelectResinfo = null;
         private bool from = false;
+        private SchoolResourceViewModel pageViewModel;
 
         public SchoolResource(bool _from)
         {
@@ -43,7 +44,7 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
             {
                 this.tbTotal.Text = totalCount.ToString();
                 dataPager.TotalCount = totalCount;
-                dataPager.PageIndex = currentSchoolResourceViewModel.PageIndex + 1;
+                dataPager.PageIndex = pageViewModel.PageIndex + 1;
                 this.scrollCompany.ScrollToVerticalOffset(0);
             };
             // When from is true, the page binds to Instance and shows the upload button. Otherwise
@@ -60,7 +61,8 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
             }
             // The DataContext is set before the XAML is loaded, so the bindings resolve against
             // the chosen view model from the first pass.
-            this.DataContext = currentSchoolResourceViewModel;
+            pageViewModel = currentSchoolResourceViewModel;
+            this.DataContext = pageViewModel;
             this.InitializeComponent();
             this.Loaded += SchoolResource_Loaded;
         }
@@ -96,7 +98,7 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
             VECResourcesPageModel model = sender as VECResourcesPageModel;
             if (model == null)
                 return;
-            currentSchoolResourceViewModel.ReLoadAndRemoveLocalData();
+            pageViewModel.ReLoadAndRemoveLocalData();
             Globals.ShowToolTip(string.Format("资源：{0}，上传完成。", model?.Name));
         }
 
@@ -107,7 +109,7 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
         private void DownloadPool_ReMoveComPleted(object sender, EventArgs e)
         {
             DownloadModel<object> dModel = sender as DownloadModel<object>;
-            foreach(ResInfo res in currentSchoolResourceViewModel.ResList)
+            foreach(ResInfo res in pageViewModel.ResList)
             {
                 if(res!=null && res.Id==dModel.Id)
                 {
@@ -128,11 +130,11 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
             ResInfo res = null;
             if (dModel.IsPublic)
             {
-                res = currentSchoolResourceViewModel.ResList.FirstOrDefault(x => x.Id == dModel.Id);
+                res = pageViewModel.ResList.FirstOrDefault(x => x.Id == dModel.Id);
             }
             else
             {
-                res = currentSchoolResourceViewModel.ResList.FirstOrDefault(x => x.Id == dModel.Id);
+                res = pageViewModel.ResList.FirstOrDefault(x => x.Id == dModel.Id);
             }
             if (res != null)
             {
@@ -229,7 +231,7 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
                         VECMajorModel majorModel = addMajorwindow.MajorModel;
                         // The new node gets the same expand command as loaded nodes, so it can
                         // expand like them.
-                        newModel.TreeViewItemOpenExpandelCommand = currentSchoolResourceViewModel.TreeViewItemOpenExpandelCommand;
+                        newModel.TreeViewItemOpenExpandelCommand = pageViewModel.TreeViewItemOpenExpandelCommand;
                         newModel.Id = majorModel.Id;
                         // The parent is expanded so the new child is visible at once.
                         model.IsExpanded = true;
@@ -239,7 +241,7 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
                             // than under it.
                             if (majorModel.ParentId == 0)
                             {
-                                currentSchoolResourceViewModel.MajorModels.Add(newModel);
+                                pageViewModel.MajorModels.Add(newModel);
                             }
                             else
                             {
@@ -269,7 +271,7 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
                                 int result = d.EndInvoke(iar2);
                                 if (result != 0)
                                     Application.Current.Dispatcher.Invoke(new Action(delegate {
-                                        RemoveTreeItem(currentSchoolResourceViewModel.MajorModels, model.MyMajorModel.Id);
+                                        RemoveTreeItem(pageViewModel.MajorModels, model.MyMajorModel.Id);
                                     }));
                             }
                             catch (Exception ex)
@@ -455,9 +457,9 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
                 }
                 else if (o.ToString() == "修改")
                 {
-                    MajorInfo selectInfo = currentSchoolResourceViewModel.MajorModels.FirstOrDefault(p => p.MyMajorModel.Id == resinfo.MyResourcesModel.MajorId);
+                    MajorInfo selectInfo = pageViewModel.MajorModels.FirstOrDefault(p => p.MyMajorModel.Id == resinfo.MyResourcesModel.MajorId);
                     MajorInfo majorInfo =
-                           currentSchoolResourceViewModel.MajorModels.FirstOrDefault(p => p.MyMajorModel.Id == resinfo.MyResourcesModel.MajorId);
+                           pageViewModel.MajorModels.FirstOrDefault(p => p.MyMajorModel.Id == resinfo.MyResourcesModel.MajorId);
                 }
                 else if (o.ToString() == "删除")
                 {
@@ -477,7 +479,7 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
                                         // reported as lacking permission to delete.
                                         if (result > 0)
                                         {
-                                            currentSchoolResourceViewModel.ReLoadAndRemoveLocalData();
+                                            pageViewModel.ReLoadAndRemoveLocalData();
                                         }
                                         else
                                         {
@@ -573,8 +575,8 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
         /// </summary>
         private void DataPager_PageChanged(object sender, Control.DataPager.PageChangedEventArgs e)
         {
-            currentSchoolResourceViewModel.PageIndex = e.CurrentPageIndex - 1;
-            currentSchoolResourceViewModel.SearchRes();
+            pageViewModel.PageIndex = e.CurrentPageIndex - 1;
+            pageViewModel.SearchRes();
         }
 
         /// <summary>
@@ -783,9 +785,9 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
             if(e.Key==Key.Return)
             {
                 // The typed text is written to Keyword before the command runs, so the search does
-                // not wait on the binding. The search always goes to Instance.
-                SchoolResourceViewModel.Instance.Keyword = TxtSearch.Text;
-                SchoolResourceViewModel.Instance.KeywordSearchCommand.Execute(null);
+                // not wait on the binding. The search goes to this page's view model.
+                pageViewModel.Keyword = TxtSearch.Text;
+                pageViewModel.KeywordSearchCommand.Execute(null);
             }
         }
 
