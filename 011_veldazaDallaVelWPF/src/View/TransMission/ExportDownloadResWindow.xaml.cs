@@ -115,7 +115,16 @@ namespace veldaza.DallaVel.WPF.View.TransMission
                 }));
 
                 Globals.ShowToolTip("导出成功");
-            });
+            }).ContinueWith(t =>
+            {
+                var error = t.Exception.GetBaseException();
+                isExport = false;
+                this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    loading.Visibility = Visibility.Collapsed;
+                    CustomerMssageBox.Info("导出失败：" + error.Message);
+                }));
+            }, TaskContinuationOptions.OnlyOnFaulted);
 
         }
         #endregion
