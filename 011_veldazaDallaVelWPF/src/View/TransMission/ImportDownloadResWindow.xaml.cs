@@ -179,13 +179,13 @@ namespace veldaza.DallaVel.WPF.View.TransMission
                     }
 
                     #endregion
-                    this.Dispatcher.BeginInvoke(new Action(() =>
+                    this.Dispatcher.Invoke(new Action(() =>
                     {
                         DownloadPool.DownloadCompleteList.Insert(0, model);
                     }));
                 }
 
-                DownloadPool.Cache();
+                this.Dispatcher.Invoke(new Action(() => DownloadPool.Cache()));
                 isExport = false;
                 this.Dispatcher.BeginInvoke(new Action(() =>
                 {
@@ -193,7 +193,17 @@ namespace veldaza.DallaVel.WPF.View.TransMission
                 }));
 
                 Globals.ShowToolTip("导入成功");
-            });
+            }).ContinueWith(t =>
+            {
+                var error = t.Exception.GetBaseException();
+                this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    DownloadPool.Cache();
+                    isExport = false;
+                    loading.Visibility = Visibility.Collapsed;
+                    CustomerMssageBox.Info("导入失败：" + error.Message);
+                }));
+            }, TaskContinuationOptions.OnlyOnFaulted);
 
         }
         #endregion
