@@ -146,11 +146,12 @@ namespace veldaza.DallaVel.WPF.ViewModel
                 }
             }
             catch (Exception ex) {
-                // Only the spinner is reset here. The error panel stays collapsed and the content
-                // keeps its previous state.
+                // The spinner is reset and the error panel is shown in place of the content.
                 var log = log4net.LogManager.GetLogger("Error");
                 log.Error(ex.Message,ex);
                 IsWaitVisibility = Visibility.Collapsed;
+                IsContentVisibility = Visibility.Collapsed;
+                IsErrorRefreshVisibility = Visibility.Visible;
             }
             return t;
         }
