@@ -673,7 +673,14 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                         uploadThumbnail.UploadCompleted += UploadThumbnail_UploadCompleted;
                         uploadThumbnail.UploadFaulted += UploadThumbnail_UploadFaulted;
                         
-                        uploadThumbnail.Start(CourseCoverUri.AbsolutePath);//获取新截取的图片到缓冲文件夹
+                        try
+                        {
+                            uploadThumbnail.Start(CourseCoverUri.LocalPath);//获取新截取的图片到缓冲文件夹
+                        }
+                        catch (Exception)
+                        {
+                            UploadThumbnail_UploadFaulted(uploadThumbnail, EventArgs.Empty);
+                        }
                     });
                     task.Start();
                 }
@@ -710,6 +717,10 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
         private void UploadThumbnail_UploadFaulted(object sender, EventArgs e)
         {
             IsWaitVisibility = Visibility.Collapsed;
+            System.Windows.Application.Current.Dispatcher.Invoke((Action)(() =>
+            {
+                CurrentStep = 4;
+            }));
         }
 
         /// <summary>
