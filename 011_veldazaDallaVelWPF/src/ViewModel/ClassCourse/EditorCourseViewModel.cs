@@ -28,7 +28,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
         }
         /// <summary>
         /// Empty means no new cover was picked. A non-empty value makes the save upload this file
-        /// first. It is reset to empty as soon as the upload starts.
+        /// first. It is reset to empty once the upload completes.
         /// </summary>
         private string ThumbnailPath { get; set; } = "";
         public ObservableCollection<CourseStudentModel> SelectStudentList
@@ -134,10 +134,14 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                         uploadCommand.Tag = webMyCourseModel;
                         uploadCommand.UploadCompleted += UploadThumbnail_UploadCompleted;
                         uploadCommand.UploadFaulted += UploadThumbnail_UploadFaulted;
-                        uploadCommand.Start(ThumbnailPath);
-                        // Clearing here means a second save does not re-upload the same file. This
-                        // happens whatever the upload result turns out to be.
-                        ThumbnailPath = "";
+                        try
+                        {
+                            uploadCommand.Start(ThumbnailPath);
+                        }
+                        catch (Exception)
+                        {
+                            UploadThumbnail_UploadFaulted(uploadCommand, EventArgs.Empty);
+                        }
                     });
                     // The catch below only sees exceptions from building the request and starting
                     // the task, not ones thrown inside it.
@@ -157,6 +161,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
             CubeCourseInfo webMyCourseModel = (o as UploadThumbnail).Tag as CubeCourseInfo;
             // Both the request and the edited course get the new path, so later saves reuse it.
             webMyCourseModel.CourseImg = myCourseInfo.CourseImg = path;
+            // Clearing here means a later save does not re-upload the same file.
+            ThumbnailPath = "";
             SaveModel(webMyCourseModel);
         }
         /// <summary>
@@ -164,6 +170,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
         /// </summary>
         private void UploadThumbnail_UploadFaulted(object sender, EventArgs e)
         {
+            IsWaitVisibility = Visibility.Collapsed;
+            CustomerMssageBox.Error("保存失败", (Window)null);
         }
         /// <summary>
         /// 保存数据
