@@ -44,6 +44,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
 
         //从库
         private MajorCoursePackageModel selectCloudCoursePackage { get; set; }
+        private CoursePackageModel selectSchoolCoursePackage;
+        private CoursePackageModel selectMyCoursePackage;
         /// <summary>
         /// This lazily creates one shared instance. Setting it to null makes the next access build
         /// a fresh one, which reloads all three sources.
@@ -230,6 +232,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                                 TerminalPool.AsyncRead<IEnumerable<MajorCoursePackageModel>>(TerminalPool.CommandList["GetCubeSchoolResource"].SetValue(new string[] { selectedItem.Id.ToString(), "0", "false" }),
                                      new AsyncCallback(iar =>
                                      {
+                                         try
+                                         {
                                          AsyncResult result = (AsyncResult)iar;
                                          TerminalPool.OnRead<IEnumerable<MajorCoursePackageModel>> read = (TerminalPool.OnRead<IEnumerable<MajorCoursePackageModel>>)result.AsyncDelegate;
                                          IEnumerable<MajorCoursePackageModel> en = read.EndInvoke(iar);
@@ -246,7 +250,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                                              // The list is cleared again when the result arrives,
                                              // not only before the request. This drops rows that
                                              // another pick's response added in the meantime.
-                                             CloudProjectPackageList.Clear();
+                                             if (selectCloudCoursePackage == selectedItem)
+                                                 CloudProjectPackageList.Clear();
                                          }));
 
                                          foreach (var item in en)
@@ -256,8 +261,16 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                                              item.IsSelected = true;
                                              Application.Current.Dispatcher.Invoke(new Action(() =>
                                              {
-                                                 CloudProjectPackageList.Add(item);
+                                                 if (selectCloudCoursePackage == selectedItem)
+                                                     CloudProjectPackageList.Add(item);
                                              }));
+                                         }
+                                         }
+                                         catch (Exception ex)
+                                         {
+                                             IsWaitVisibility = Visibility.Collapsed;
+                                             var logError = log4net.LogManager.GetLogger("Error");
+                                             logError.Error(ex.Message, ex);
                                          }
                                      }));
                             }
@@ -317,6 +330,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
             // clear is marshalled so the bound collection is only changed on the UI thread.
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
+                selectSchoolCoursePackage = model;
                 SchoolProjectPackageList.Clear();
             }));
 
@@ -339,7 +353,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                          {
                              // The list is cleared again on arrival, so rows from a response to an
                              // earlier pick are dropped before this one's rows are added.
-                             SchoolProjectPackageList.Clear();
+                             if (selectSchoolCoursePackage == model)
+                                 SchoolProjectPackageList.Clear();
                          }));
 
                          foreach (var item in en)
@@ -349,7 +364,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                              item.IsSelected = true;
                              Application.Current.Dispatcher.Invoke(new Action(() =>
                              {
-                                 SchoolProjectPackageList.Add(item);
+                                 if (selectSchoolCoursePackage == model)
+                                     SchoolProjectPackageList.Add(item);
                              }));
                          }
                      }
@@ -402,6 +418,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
             // collection change on the UI thread in both cases.
             Application.Current.Dispatcher.Invoke(new Action(() =>
             {
+                selectMyCoursePackage = model;
                 MyCourseProjectPackageList.Clear();
             }));
             IsWaitVisibility = Visibility.Visible;
@@ -423,7 +440,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                          {
                              // The list is cleared again on arrival, so rows from a response to an
                              // earlier pick are dropped before this one's rows are added.
-                             MyCourseProjectPackageList.Clear();
+                             if (selectMyCoursePackage == model)
+                                 MyCourseProjectPackageList.Clear();
                          }));
 
                          foreach (var item in en)
@@ -433,7 +451,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                              item.IsSelected = true;
                              Application.Current.Dispatcher.Invoke(new Action(() =>
                              {
-                                 MyCourseProjectPackageList.Add(item);
+                                 if (selectMyCoursePackage == model)
+                                     MyCourseProjectPackageList.Add(item);
                              }));
                          }
                      }
