@@ -226,9 +226,11 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                     }
 
                     // Covers are fetched only after every item has been added, so the list appears
-                    // before any download. FillImage runs on this background thread and reads
-                    // MyCourseList outside the dispatcher.
-                    FillImage(MyCourseList);
+                    // before any download. FillImage runs on this background thread over a copy
+                    // of MyCourseList taken on the dispatcher.
+                    ObservableCollection<MyCourseInfo> courses = null;
+                    Element.Dispatcher.Invoke(new Action(() => courses = new ObservableCollection<MyCourseInfo>(MyCourseList)));
+                    FillImage(courses);
                 }
                 // The teacher list always ends with an item whose Id is -1.
                 // MyCourseInfo_EventOpenCommand treats it as "create a group", and
