@@ -103,6 +103,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project
             else
             {
                 var _blockType = MajorCoursePackageModelTreeList.FirstOrDefault(o => o.MajorCoursePackageList.Any(p => p == CurrentCourse));
+                if (_blockType == null) return;
                 _blockType.IsExpanded = true;
                 var _course = _blockType.MajorCoursePackageList.FirstOrDefault(c => c == _currentCourse);
                 _course.IsSelected = true;
