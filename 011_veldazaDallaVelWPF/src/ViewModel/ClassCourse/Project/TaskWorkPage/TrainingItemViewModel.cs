@@ -91,6 +91,11 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage
         /// </summary>
         public ObservableCollection<CubeTrainingItemModel> TrainingList { set; get; } = new ObservableCollection<CubeTrainingItemModel>();
 
+        /// <summary>
+        /// Training item id and Url of each image requested for the selected group.
+        /// </summary>
+        HashSet<string> _pendingImages = new HashSet<string>();
+
         CubeTrainingAgentModel _cubeTrainingAgentModel;
 
         /// <summary>
@@ -181,6 +186,12 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage
                 try
                 {
                     CubeTrainingItemModel model = TrainingList.FirstOrDefault(m => m.Id == info.Id);
+
+                    lock (_pendingImages)
+                    {
+                        if (!_pendingImages.Remove(info.Id + "|" + info.Url))
+                            model = null;
+                    }
 
                     if (model != null)
                     { 
@@ -397,6 +408,11 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage
                                 MessageBox.Show("请先选择对应的小组。"); return;
                             }
 
+                            if (TrainingList.Any(m => m.ImageKeyList2.Any(i => string.IsNullOrEmpty(i.Url))))
+                            {
+                                MessageBox.Show("图片正在上传，请稍后再提交。"); return;
+                            }
+
                             var list = new List<CubeTrainingResultModel>();
 
                             CubeTrainingResultModel temp = null;
@@ -488,6 +504,11 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage
                     // Every item is cleared before results are applied, so a group with no saved
                     // results does not show the previous group's scores, remarks or photos. The
                     // image lists are bound, so they are cleared on the dispatcher.
+                    lock (_pendingImages)
+                    {
+                        _pendingImages.Clear();
+                    }
+
                     foreach (var model in TrainingList)
                     {
                         model.SetScore(0);
@@ -515,7 +536,13 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage
                                 // after every Url, along with any empty entries.
                                 foreach (var txt in item.Images.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries))
                                 {
-                                    DownloadImage(new DownImageInfo() { TrainingItemId = item.CubeTrainingItemId, Info = new CubeTrainingItemModel.ImageInfo() { Url = txt } });
+                                    bool added;
+                                    lock (_pendingImages)
+                                    {
+                                        added = _pendingImages.Add(item.CubeTrainingItemId + "|" + txt);
+                                    }
+                                    if (added)
+                                        DownloadImage(new DownImageInfo() { TrainingItemId = item.CubeTrainingItemId, Info = new CubeTrainingItemModel.ImageInfo() { Url = txt } });
                                 }
                             }
                         }
@@ -573,6 +600,12 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage
                         Element.Dispatcher.Invoke(new Action(() =>
                         {
                             CubeTrainingItemModel model = TrainingList.FirstOrDefault(m => m.Id == info.TrainingItemId);
+
+                            lock (_pendingImages)
+                            {
+                                if (!_pendingImages.Remove(info.TrainingItemId + "|" + info.Info.Url))
+                                    model = null;
+                            }
 
                             if (model != null)
                             {
