@@ -170,6 +170,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
             {
                 ILog Mylg = log4net.LogManager.GetLogger("Error");
                 Mylg.Error(ex.Message, ex);
+                this.IsWaitVisibility = Visibility.Collapsed;
             }
         }
     }
