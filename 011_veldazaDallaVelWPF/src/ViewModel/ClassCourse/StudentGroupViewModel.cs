@@ -403,7 +403,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                             // This query is lazy and filters on IsSelected, so it must be
                             // enumerated before the loop below resets the flags, or no student
                             // would reach the group.
-                            var list = NoGroupSearchStudentList.Where(m => m.IsSelected);
+                            var list = NoGroupStudentList.Where(m => m.IsSelected);
                             foreach (var student in list)
                             {
                                 CurrentSelectGroup.StudentList.Add(student);
