@@ -245,11 +245,11 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                     {
                         switch (item.QuestionType)
                         {
-                            case CubeQuestionPatternEnum.单选题: { item.AutoQuestionNumber = singleCount; }
+                            case CubeQuestionPatternEnum.单选题: { item.AutoQuestionNumber = Math.Min(singleCount, item.QuestionIds.Count); }
                                 break;
-                            case CubeQuestionPatternEnum.多选题: { item.AutoQuestionNumber = multiCount; }
+                            case CubeQuestionPatternEnum.多选题: { item.AutoQuestionNumber = Math.Min(multiCount, item.QuestionIds.Count); }
                                 break;
-                            case CubeQuestionPatternEnum.判断题: { item.AutoQuestionNumber = judgeCount; }
+                            case CubeQuestionPatternEnum.判断题: { item.AutoQuestionNumber = Math.Min(judgeCount, item.QuestionIds.Count); }
                                 break;
                         }
                     }
@@ -295,8 +295,9 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                         if (!CustomerMssageBox.Question($"已选择{QuestionCount}题,共{QuestionScore}分,是否生成{TaskName}？")) return;
                         // For each pool, this picks AutoQuestionNumber distinct indexes into
                         // QuestionIds, redrawing on repeats. Each pick appends an item with the
-                        // pool's type and per-question score. Items are appended, so they add to
-                        // whatever the model already holds.
+                        // pool's type and per-question score. The list is cleared first, so a
+                        // repeated build replaces the earlier draws.
+                        submitAutoQuetionModel.AutoQuestionBankItems.Clear();
                         foreach (var item in AutoTestQuestionItem.QuestionbanksItems)
                         {
                             List<int> listIndex = new List<int>();
