@@ -16,6 +16,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
     public class AttendanceCheckViewModel : BaseViewModel
     {
         private int CourseID { get; set; }
+        private int _loadVersion;
         public static AttendanceCheckViewModel _instance = null;
         public static AttendanceCheckViewModel Instance
         {
@@ -50,14 +51,15 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
         public void Initializetion(int courseId)
         {
             CourseID = courseId;
+            int version = ++_loadVersion;
             SignRecordsList.Clear();
             System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
-                GetEducationActivityPageOutputModel result = GetDataList<GetEducationActivityPageOutputModel>("GetEducationActivityPage", new string[] { CourseID.ToString(), 1.ToString(), "0", "99", null });
+                GetEducationActivityPageOutputModel result = GetDataList<GetEducationActivityPageOutputModel>("GetEducationActivityPage", new string[] { courseId.ToString(), 1.ToString(), "0", "99", null });
                 if (result != null)
                 {
                     foreach (var item in result.Models)
-                        App.Current.Dispatcher.Invoke(new Action(() => { SignRecordsList.Add(item); }));
+                        App.Current.Dispatcher.Invoke(new Action(() => { if (version == _loadVersion) SignRecordsList.Add(item); }));
                 }
             }
                         );
