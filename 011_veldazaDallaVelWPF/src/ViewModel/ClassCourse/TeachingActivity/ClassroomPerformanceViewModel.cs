@@ -10,6 +10,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
+    using System.Threading;
     using System.Threading.Tasks;
     using System.Windows;
     using System.Windows.Input;
@@ -51,6 +52,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
         /// 课程ID
         /// </summary>
         private int CourseID{ get; set; }
+        private int _loadVersion = 0;
+        private int _reportVersion = 0;
         private int _selectedStudentIndex = 0;
         /// <summary>
         /// ListBox选中的序号
@@ -142,6 +145,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
             // call must come from the UI thread.
             SelectedStudentRanking = null;
             CourseID = courseId;
+            int version = ++_loadVersion;
             CourseStudentsRankingList.Clear();
             StudentScoreReportList.Clear();
 
@@ -156,12 +160,13 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                 // This is a blocking request on the worker thread. A null result leaves the list
                 // empty and the no-data panel collapsed.
                 var dataList = GetDataList<IEnumerable<CourseStudentsRankingModel>>("GetCourseStudentsRanking", new string[] { CourseID.ToString(), "0" });
-                if (dataList != null)
+                if (dataList != null && version == _loadVersion)
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
                         // The bound collection is only changed through the dispatcher, because it
                         // must be modified on the UI thread.
+                        if (version != _loadVersion) return;
                         CourseStudentsRankingList.Clear();
                     }), null);
                     // The index is set before any rows are added. The first student's report is
@@ -193,6 +198,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                         {
                             // Each row carries the command so its item template can select that
                             // student.
+                            if (version != _loadVersion) return;
                             item.SelectStudentReportCommand = SelectStudentReportCommand;
                             item.Ranking = rank;
                             CourseStudentsRankingList.Add(item);
@@ -225,6 +231,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                             // The selection changes at once. The chart stays empty until the
                             // report arrives.
                             SelectedStudentRanking = studenModel;
+                            int reportVersion = Interlocked.Increment(ref _reportVersion);
                             Application.Current.Dispatcher.Invoke(new Action(() =>
                             {
                                 StudentScoreReportList.Clear();
@@ -237,6 +244,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                                 {
                                     // The chart is cleared again when the response arrives. A null
                                     // response leaves it empty.
+                                    if (reportVersion != _reportVersion) return;
                                     StudentScoreReportList.Clear();
                                 }), null);
 
@@ -249,6 +257,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                                             // There is one slice per entry, sized by Count. For
                                             // example, entries of 3 and 1 give slices of 75% and
                                             // 25%.
+                                            if (reportVersion != _reportVersion) return;
                                             StudentScoreReportList.Add(
                                                    new PieSeries
                                                    {
