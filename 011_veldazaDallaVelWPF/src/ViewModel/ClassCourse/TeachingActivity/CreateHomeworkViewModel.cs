@@ -146,7 +146,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                         TerminalPool.OnRead<ResultResponseModel<TaskCreateEditModel>> del = (TerminalPool.OnRead<ResultResponseModel<TaskCreateEditModel>>)ar.AsyncDelegate;
                         ResultResponseModel<TaskCreateEditModel> result = del.EndInvoke(iar);
 
-                        if (result != null)
+                        if (result != null && result.Result != null)
                         {
                             // The callback runs off the UI thread, so the bound properties and the
                             // collection are filled through the dispatcher.
@@ -268,10 +268,12 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                 return _cancelCommand;
             }
         }
+        private bool uploadFailed;
         void UploadImage()
         {
             Task.Factory.StartNew(() =>
             {
+                uploadFailed = false;
                 TaskCreateEditModel model = new TaskCreateEditModel();
                 model.TaskId = taskId;
                 model.CourseId = courseId;
@@ -300,12 +302,19 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                     // the completion handler show through the model.
                     model.TaskImgs.Add(tim);
                 }
+                if (uploadFailed)
+                {
+                    OnSaveFailed();
+                    return;
+                }
                 // taskId nonzero edits the existing task; 0 creates one.
                 if (taskId != 0)
                 {
                     var result = TerminalPool.Read<ResultResponseModel<object>>(TerminalPool.CommandList["EditTask"].SetValue(null, model).
                         SetLogArgs(Globals.OperationSystem, Globals.SoftVersion, "创建课外作业", TaskName, "", ""));
-                    // On a null or unsuccessful result no UI state is changed.
+                    // On a null or unsuccessful result the loading overlay is hidden.
+                    if (result == null || !result.Success)
+                        OnSaveFailed();
                     if (result != null)
                     {
                         if (result.Success)
@@ -322,6 +331,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                     var command = TerminalPool.CommandList["CreateTask"].SetValue(null, model).
                         SetLogArgs(Globals.OperationSystem, Globals.SoftVersion, "创建课外作业", TaskName, "", "");
                     var result = TerminalPool.Read<ResultResponseModel<Int32>>(command);
+                    if (result == null || !result.Success)
+                        OnSaveFailed();
                     if (result != null)
                     {
                         if (result.Success)
@@ -335,7 +346,22 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                         }
                     }
                 }
-            });
+            }).ContinueWith(t =>
+            {
+                ILog logerror = LogManager.GetLogger("Error");
+                logerror.Error(t.Exception.Message, t.Exception);
+                OnSaveFailed();
+            }, TaskContinuationOptions.OnlyOnFaulted);
+        }
+
+        private void OnSaveFailed()
+        {
+            ILog logerror = LogManager.GetLogger("Error");
+            logerror.Error("Saving homework failed.");
+            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                LoadingVisibility = Visibility.Collapsed;
+            }), null);
         }
 
         private void UploadThumbnail_UploadCompleted(object o, string path)
@@ -347,10 +373,11 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
         }
 
         /// <summary>
-        /// A failed upload leaves the image's local path as it was.
+        /// A failed upload leaves the image's local path as it was, and the homework is not saved.
         /// </summary>
         private void UploadThumbnail_UploadFaulted(object sender, EventArgs e)
         {
+            uploadFailed = true;
         }
     }
 }
