@@ -359,9 +359,19 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                                 // AsyncResult gives back the delegate that started the read, and
                                 // EndInvoke must be called on it with the same iar. Any exception
                                 // thrown by the read surfaces here, on the pool thread.
-                                System.Runtime.Remoting.Messaging.AsyncResult result = (System.Runtime.Remoting.Messaging.AsyncResult)iar;
-                                TerminalPool.OnRead<ResultResponseModel<bool>> ts = (TerminalPool.OnRead<ResultResponseModel<bool>>)result.AsyncDelegate;
-                                ResultResponseModel<bool> responseObject = ts.EndInvoke(iar);
+                                ResultResponseModel<bool> responseObject = null;
+                                try
+                                {
+                                    System.Runtime.Remoting.Messaging.AsyncResult result = (System.Runtime.Remoting.Messaging.AsyncResult)iar;
+                                    TerminalPool.OnRead<ResultResponseModel<bool>> ts = (TerminalPool.OnRead<ResultResponseModel<bool>>)result.AsyncDelegate;
+                                    responseObject = ts.EndInvoke(iar);
+                                }
+                                catch (Exception e)
+                                {
+                                    ILog LogError = LogManager.GetLogger("Error");
+                                    LogError.Error(e.Message, e);
+                                    return;
+                                }
                                 // A null response or Success other than true ends the command
                                 // silently: nothing is stopped, no event is raised, and no message
                                 // is shown.
