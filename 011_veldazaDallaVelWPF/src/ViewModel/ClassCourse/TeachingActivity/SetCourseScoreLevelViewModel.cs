@@ -236,8 +236,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                         if (param == null)
                             return;
                         var model = param as CourseScoreLevelsModel;
-                        // The list is chosen by the sign of Score at the moment of deletion.
-                        if (model.Score > 0)
+                        // The list is chosen by which list currently holds the level.
+                        if (CoursePlusScoreLevelsList.Contains(model))
                         {
                             CoursePlusScoreLevelsList.Remove(model);
                             if (CoursePlusScoreLevelsList.Count() < 6)
