@@ -39,6 +39,10 @@ namespace veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage
         /// clicking the folder already shown does not reload.
         /// </summary>
         private int SelectedNavigateID { get; set; }
+        /// <summary>
+        /// Raised on each resource load so that results of an earlier load are not shown.
+        /// </summary>
+        private int _resourceLoadVersion;
         #endregion
 
         #region 属性
@@ -230,6 +234,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage
         {
             // Clears on the caller's thread. The new items arrive later from the task.
             ResourceOrFolderModelList.Clear();
+            int loadVersion = ++_resourceLoadVersion;
             // Stays hidden until a result arrives. It is shown only when the server returns an
             // empty list; a null result leaves it hidden.
             this.IsNoDataVisibility = Visibility.Collapsed;//隐藏
@@ -257,7 +262,10 @@ namespace veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage
                         InitModel(item);
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            ResourceOrFolderModelList.Add(item);
+                            if (loadVersion == _resourceLoadVersion)
+                            {
+                                ResourceOrFolderModelList.Add(item);
+                            }
                         }));
                     }
                 }
