@@ -74,6 +74,12 @@ namespace veldaza.DallaVel.WPF.ViewModel.CourseSpace
         private bool isStop { get; set; } = false;
 
         /// <summary>
+        /// Presentations whose links are being scanned on the current thread.
+        /// </summary>
+        [ThreadStatic]
+        private static HashSet<string> _pptScanPaths;
+
+        /// <summary>
         /// 检索类容
         /// </summary>
         public string SearchStr
@@ -329,6 +335,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.CourseSpace
             {
                 lock (lockObj)
                 {
+                    isStop = false;
                     var webList = GetDataList<IEnumerable<CubeResourceModel>>("GetCubeCourseDirtectoryContentByParentId", new string[] { parentId.ToString(), Globals.LoginUserInfo.CustomerId.ToString(), "0" });
                     if (webList != null)
                     {
@@ -346,9 +353,10 @@ namespace veldaza.DallaVel.WPF.ViewModel.CourseSpace
         }
 
         /// <summary>
-        /// This overload has two modes. With webList, it builds a model for each server item,
-        /// appends it to list (the folder's cached Children) and shows it. With webList null, it
-        /// shows the cached list again and re-reads each entry's download state from the local
+        /// This overload has two modes. With webList, it empties list (the folder's cached
+        /// Children), then builds a model for each server item, appends it to list and shows it.
+        /// With webList null, it shows the cached list again and re-reads each entry's download
+        /// state from the local
         /// cache, which picks up downloads finished while another folder was open. It runs on a
         /// background task, so every SelectedList change goes through Element's dispatcher.
         /// </summary>
@@ -358,6 +366,9 @@ namespace veldaza.DallaVel.WPF.ViewModel.CourseSpace
             {
                 lock (lockObj)
                 {
+                    // The fill holding the lock is the current one, so a stop meant for an
+                    // earlier fill is cleared here.
+                    isStop = false;
                     IsNoDataVisibility = Visibility.Collapsed;
                     // The view is emptied before refilling, so the previous view is replaced, not
                     // merged.
@@ -367,6 +378,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.CourseSpace
                     }));
                     if (webList != null)
                     {
+                        list.Clear();
                         foreach (var item in webList)
                         {
                             var model = InitModel(item);
@@ -584,8 +596,11 @@ namespace veldaza.DallaVel.WPF.ViewModel.CourseSpace
             {
                 Model.FileInfoViewModel model = sender as Model.FileInfoViewModel;
                 if (model == null) throw new ArgumentNullException();
-                // Pastes with the clicked entry's Id as parent, not the open folder.
-                PasteModel(model.Id, "粘贴_");
+                // Pastes with the clicked entry's Id as parent, not the open folder. A folder whose
+                // children are cached gets the new entry too; an uncached one fetches it on open.
+                FileInfo fileInfo = PasteModel(model.Id, "粘贴_");
+                if (fileInfo != null && model.Children.Count > 0)
+                    model.Children.Add(fileInfo);
             }
             catch (Exception ex)
             {
@@ -1392,6 +1407,12 @@ namespace veldaza.DallaVel.WPF.ViewModel.CourseSpace
             {
                 case ".ppt":
                 case ".pptx":
+                    if (_pptScanPaths == null)
+                        _pptScanPaths = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                    // A presentation already being scanned further up this chain is queued by
+                    // that outer call.
+                    if (!_pptScanPaths.Add(path))
+                        return;
                     try
                     {
                         Command.PPTHelper pptHelper = new Command.PPTHelper();
@@ -1413,6 +1434,10 @@ namespace veldaza.DallaVel.WPF.ViewModel.CourseSpace
                     {
                         ILog log = LogManager.GetLogger("Error");
                         log.Error(ex.Message, ex);
+                    }
+                    finally
+                    {
+                        _pptScanPaths.Remove(path);
                     }
                     break;
                 case ".jgr":
@@ -2369,7 +2394,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.CourseSpace
                     bool isCanBeDownload = Communication.TerminalPool.Read<bool>(Communication.TerminalPool.CommandList["IsCanBeDownload"].SetValue(new[] { model.Id.ToString() }));
                     if (isCanBeDownload)
                     {
-                        baseModel = new CubeResourceModel(0, GetName(model.Name, model.Extend, FileEnum.Resource), "", DateTime.Now, DateTime.Now, true, false, GetParentId(), 0, Globals.LoginUserInfo.EnterpriseId, Globals.LoginUserInfo.CustomerId, "", 1, Path.GetFileName(model.LocalName), Path.GetExtension(model.LocalName), model.URL, CommonMethod.GetFileLength(model.LocalName), 0, model.IsPublic ? "CALNOREX" : Globals.ResOwner, CommonMethod.GetResType(model.LocalName));
+                        baseModel = new CubeResourceModel(0, GetName(model.Name, model.Extend, FileEnum.Resource), "", DateTime.Now, DateTime.Now, true, false, parentId, 0, Globals.LoginUserInfo.EnterpriseId, Globals.LoginUserInfo.CustomerId, "", 1, Path.GetFileName(model.LocalName), Path.GetExtension(model.LocalName), model.URL, CommonMethod.GetFileLength(model.LocalName), 0, model.IsPublic ? "CALNOREX" : Globals.ResOwner, CommonMethod.GetResType(model.LocalName));
                         var id = Communication.TerminalPool.Read<int>(Communication.TerminalPool.CommandList["SpaceInsertCubeResource"].SetValue(null, baseModel).SetLogArgs(Globals.OperationSystem, Globals.SoftVersion, "我的云盘", action + baseModel.FileName, "", "").SetResourceID(model.Id));
                         if (id == 0)
                         {
