@@ -372,11 +372,12 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                                     Title = "全部",
                                     QuestionCount = QuestionBankStuctList.First(x => x.Id == stuctID).QuestionCount,
                                 });
-                                // Setting SelectedKnowledgePoint runs its setter, which calls
-                                // GetQuetionBank. For a real structure, this is the only place the
-                                // question list gets reloaded. If the read fails or is stopped,
-                                // the list is not refreshed.
-                                SelectedKnowledgePoint = QuestionBankKnowledgePointList[0];
+                                // The backing field is set so the setter does not reload here.
+                                // For a real structure, this task reloads the question list once
+                                // all points are added. If the read fails or is stopped, the list
+                                // is not refreshed.
+                                _selectedKnowledgePoint = QuestionBankKnowledgePointList[0];
+                                RaisePropertyChanged("SelectedKnowledgePoint");
                             }));
                             foreach (var item in point.Result)
                             {
@@ -385,6 +386,11 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                                     break;
                                 }
                                 Application.Current.Dispatcher.BeginInvoke(new Action(() => { QuestionBankKnowledgePointList.Add(item); }));
+                            }
+                            if (!isStop)
+                            {
+                                checkedKnowledgePointID = "";
+                                FillQuetionBank();
                             }
                         }
                         // isStop is reset while the lock is still held, so the waiting task starts
@@ -431,10 +437,9 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                 var que = GetDataList<ResultResponseModel<QuestionBankReceiveModel>>("GetQuestionBankPageList", new string[] { checkedStuctID + "", checkedQueTypeID + "", checkedConfigID + "", checkedKnowledgePointID, Keyword, Sort + "", PageIndex + "", "10", checkedDiffID + "" }, null);
                 if (que != null)
                 {
-                    // The clear is queued with BeginInvoke, but each add below uses the blocking
-                    // Invoke. The dispatcher runs queued work in order, so the clear always lands
-                    // before the first item of this page.
-                    Application.Current.Dispatcher.BeginInvoke(new Action(() => { QuestionBankList.Clear(); }));
+                    // The clear uses the blocking Invoke, like each add below, so the clear always
+                    // lands before the first item of this page.
+                    Application.Current.Dispatcher.Invoke(new Action(() => { QuestionBankList.Clear(); }));
                     if (que.Result.Items.Any())
                     {
                         TotalCount = que.Result.TotalCount;
@@ -442,10 +447,10 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                     }
                     else
                     {
-                        TotalCount = 0;
-                        IsNoDataVisibility = Visibility.Visible;
+                        TotalCount = que.Result.TotalCount;
+                        IsNoDataVisibility = TotalCount == 0 ? Visibility.Visible : Visibility.Collapsed;
                     }
-                    // The pager gets the count on the UI thread. An empty page reports 0.
+                    // The pager gets the count on the UI thread.
                     Application.Current.Dispatcher.BeginInvoke(new Action(() => { pageChangeAction?.Invoke(TotalCount); }));
                     int num = 0;
                     foreach (var item in que.Result.Items)
