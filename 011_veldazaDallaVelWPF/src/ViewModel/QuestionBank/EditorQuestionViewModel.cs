@@ -144,6 +144,10 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
             }
         }
 
+        private int _knowledgeLoadVersion;
+
+        private bool _uploadFailed;
+
         private QuestionBankKnowledgeModel _selectedKnowledgePoint;
         public QuestionBankKnowledgeModel SelectedKnowledgePoint
         {
@@ -282,13 +286,17 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
         /// </summary>
         private void GetKnowledgePointByStuctID(int stuctID)
         {
+            int version = ++_knowledgeLoadVersion;
             Task tskRecourrent = new Task(() =>
             {
-                // Queued before the adds below. The dispatcher runs it first, so old points are
-                // gone before new ones appear.
-                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                // Runs to completion before the adds below, so old points are gone before new
+                // ones appear. A newer load makes this one stop changing the list.
+                Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
-                    QuestionBankKnowledgePointList.Clear();
+                    if (version == _knowledgeLoadVersion)
+                    {
+                        QuestionBankKnowledgePointList.Clear();
+                    }
                 }));
 
                 ResultResponseModel<List<QuestionBankKnowledgeModel>> questionBankKnowledgeModels = TerminalPool.Read<ResultResponseModel<List<QuestionBankKnowledgeModel>>>(TerminalPool.CommandList["GetQuestionKnowledge"].SetValue(stuctID.ToString()));
@@ -302,16 +310,23 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                         // before it is searched by title below.
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
-                            QuestionBankKnowledgePointList.Add(item);
+                            if (version == _knowledgeLoadVersion)
+                            {
+                                QuestionBankKnowledgePointList.Add(item);
+                            }
                         }));
                     }
                     // Restores the question's own knowledge point by title. If none matches, the
                     // selection is not changed.
-                    QuestionBankKnowledgeModel knowledge = QuestionBankKnowledgePointList.FirstOrDefault(q => q.Title == EditorQuesBankModel.Knowledge);
-                    if (knowledge != null)
+                    Application.Current.Dispatcher.Invoke(new Action(() =>
                     {
-                        SelectedKnowledgePoint = knowledge;
-                    }
+                        if (version != _knowledgeLoadVersion) return;
+                        QuestionBankKnowledgeModel knowledge = QuestionBankKnowledgePointList.FirstOrDefault(q => q.Title == EditorQuesBankModel.Knowledge);
+                        if (knowledge != null)
+                        {
+                            SelectedKnowledgePoint = knowledge;
+                        }
+                    }));
                 }
             });
             tskRecourrent.Start();
@@ -608,10 +623,11 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
 
         private void UploadImage()
         {
-            // The wait indicator is hidden again only after the server replies.
+            // The wait indicator is hidden again after the server replies or an image upload fails.
             IsWaitVisibility = System.Windows.Visibility.Visible;
             Task.Factory.StartNew(() =>
             {
+                _uploadFailed = false;
                 EditorQuestionBankStem stem = new EditorQuestionBankStem();
                 stem.Title = EditorQuesBankModel.Title.Replace("'", "‘").Replace("\"", "“");
                 stem.Type = EditorQuesBankModel.QuestionType;
@@ -673,6 +689,15 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                         Title = option.Title.Replace("'", "‘").Replace("\"", "“"),
                         Images = option.Images == "" ? null : option.Images
                     });
+                }
+                if (_uploadFailed)
+                {
+                    IsWaitVisibility = System.Windows.Visibility.Collapsed;
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        CustomerMssageBox.Info("图片上传失败", null);
+                    }));
+                    return;
                 }
                 EditorQuesBankModel.QuestionStem = JsonConvert.SerializeObject(stem);
                 EditorQuesBankModel.Analysis = EditorQuesBankModel.Analysis.Replace("'", "‘").Replace("\"", "“");
@@ -763,6 +788,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
 
         void UploadThumbnail_UploadFaulted(object sender, EventArgs e)
         {
+            _uploadFailed = true;
         }
     }
 }
