@@ -107,6 +107,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
             }
         }
 
+        private int _knowledgeLoadVersion;
+
         /// <summary>
         /// 根据课群ID获取审核中的知识点
         /// </summary>
@@ -115,12 +117,14 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
         {
             // The server read runs on a worker thread so the screen stays responsive while the
             // group's knowledge points load.
+            int version = ++_knowledgeLoadVersion;
             Task task = new Task(() =>
             {
                 // The clear is posted without waiting, while each add below waits for the UI
                 // thread, so the clear is not awaited before the server read starts.
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
+                    if (version != _knowledgeLoadVersion) return;
                     this.QuestionBankKnowledgePointList.Clear();
                     
                 }));
@@ -136,6 +140,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                         // waits for each add.
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                         {
+                            if (version != _knowledgeLoadVersion) return;
                             this.QuestionBankKnowledgePointList.Add(r);
                         }));
                     }
