@@ -148,6 +148,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                 GetKnowledgePointByStuctID(id);
             }); 
             QuestionBankStuctList.Clear();
+            QuestionBankStuctList.Add(new QuestionBankStuctModel()
+            { Id = -1, Title = "全部", IsChecked = true, CheckedAction = checkAction });
             // Entries come back as new instances, so references held to the old ones no longer
             // match list members.
             Task.Factory.StartNew(() =>
@@ -468,12 +470,12 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
             Sort.ToString(),PageIndex.ToString(),"10",checkedDiffID.ToString()});
                 if (result != null)
                 {
-		            App.Current.Dispatcher.BeginInvoke(new Action(() =>
+		            App.Current.Dispatcher.Invoke(new Action(() =>
                         {
                          QuestionBankList.Clear();
                         }));
-                    // TotalCount comes from the server only when the page has items. An empty page
-                    // sets it to 0 and shows the no-data view.
+                    // TotalCount always comes from the server. The no-data view shows only when
+                    // the server reports no questions at all.
                     if (result.Result.Items.Any())
                     {
                         TotalCount = result.Result.TotalCount;
@@ -481,8 +483,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                     }
                     else
                     {
-                        TotalCount = 0;
-                        IsNoDataVisibility = Visibility.Visible;
+                        TotalCount = result.Result.TotalCount;
+                        IsNoDataVisibility = TotalCount == 0 ? Visibility.Visible : Visibility.Collapsed;
                     }
                     
                         App.Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -539,8 +541,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                             item.AnswerContent += "\n"+item.Analysis;
                         }
                     
-                        // Each item is added synchronously. The Clear posted earlier is already
-                        // queued, so it runs before these adds.
+                        // Each item is added synchronously, after the Clear above has run.
                         App.Current.Dispatcher.Invoke(new Action(() =>
                         {
                             QuestionBankList.Add(item);
@@ -782,7 +783,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                                             foreach (var item in queBankList.Result)
                                             {
                                                 var model = QuestionBankStuctList.FirstOrDefault(x => x.Id == item.Id);
-                                                if (model.QuestionCount != item.QuestionCount)
+                                                if (model != null && model.QuestionCount != item.QuestionCount)
                                                 {
                                                     model.QuestionCount = item.QuestionCount;
                                                     GetKnowledgePointByStuctID(model.Id);
@@ -827,7 +828,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.QuestionBank
                                 }
                                 else
                                 {
-                                    CustomerMssageBox.Info("该分类下存在题目，不能删除。");
+                                    App.Current.Dispatcher.Invoke(new Action(() => CustomerMssageBox.Info("该分类下存在题目，不能删除。")));
                                 }
                             });
 
