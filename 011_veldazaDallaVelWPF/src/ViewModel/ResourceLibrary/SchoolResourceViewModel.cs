@@ -358,6 +358,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
                 }
                 catch (Exception ex)
                 {
+                    IsWaitVisibility = Visibility.Collapsed;
                     var logger = log4net.LogManager.GetLogger("Error");
                     logger.Error(ex.Message, ex);
                 }
