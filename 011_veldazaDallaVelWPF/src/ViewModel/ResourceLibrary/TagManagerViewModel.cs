@@ -132,10 +132,10 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
                             // through the dispatcher.
                             Application.Current.Dispatcher.Invoke(() =>
                             {
-                                // Only a result above 1 removes the tag. -1 means resources are
+                                // Only a result above 0 removes the tag. -1 means resources are
                                 // still attached. Any other result changes nothing, and the button
                                 // is re-enabled in every case.
-                                if (id > 1)
+                                if (id > 0)
                                 {
                                     TagTypeViewModel.TagModels.Remove(this);
                                     // The filter group shares its Id with this tag's type, and its
@@ -182,7 +182,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
                             return;
                         // The placeholder itself holds the typed text, so it is excluded;
                         // otherwise every name would count as a duplicate.
-                        var r = TagTypeViewModel.TagModels.FirstOrDefault(x => !string.IsNullOrWhiteSpace(x.Name) && x.Name.Trim() == Name && x != this);
+                        var r = TagTypeViewModel.TagModels.FirstOrDefault(x => !string.IsNullOrWhiteSpace(x.Name) && x.Name.Trim() == Name.Trim() && x != this);
                         if (r != null)
                         {
                             CustomerMssageBox c1 = new CustomerMssageBox(MessageEnum.Information, "标签名称重复，无法创建");
