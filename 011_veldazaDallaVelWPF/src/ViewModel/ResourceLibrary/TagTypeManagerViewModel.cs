@@ -131,7 +131,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
 
                         // The placeholder itself holds the typed text, so it is excluded from the
                         // duplicate search.
-                        TagTypeManagerViewModel r = SchoolResourceViewModel.Instance.TagTypeModels.FirstOrDefault(x => !string.IsNullOrWhiteSpace(x.Name) && x.Name.Trim() == Name && x != this);
+                        TagTypeManagerViewModel r = SchoolResourceViewModel.Instance.TagTypeModels.FirstOrDefault(x => !string.IsNullOrWhiteSpace(x.Name) && x.Name.Trim() == Name.Trim() && x != this);
                         if (r != null)
                         {
                             CustomerMssageBox c1 = new CustomerMssageBox(MessageEnum.Information, "标签类型名称重复，无法创建");
@@ -192,10 +192,13 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
                             }
                             else
                             {
-                                CustomerMssageBox cm = new CustomerMssageBox(MessageEnum.Error, "添加失败");
-                                cm.Owner = Globals.mainWindowNew;
-                                cm.Title = "添加标签类型";
-                                cm.ShowDialog();
+                                Application.Current.Dispatcher.Invoke(() =>
+                                {
+                                    CustomerMssageBox cm = new CustomerMssageBox(MessageEnum.Error, "添加失败");
+                                    cm.Owner = Globals.mainWindowNew;
+                                    cm.Title = "添加标签类型";
+                                    cm.ShowDialog();
+                                });
                             }
                         }, Globals.OperationSystem, Globals.SoftVersion, "资源库管理", Name);
 
@@ -247,10 +250,10 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
-                                // Only a result above 1 removes the type. -1 means child tags
+                                // Only a result above 0 removes the type. -1 means child tags
                                 // still exist. Any other result changes nothing, and the button is
                                 // re-enabled in every case.
-                                if (id > 1)
+                                if (id > 0)
                                 {
                                     SchoolResourceViewModel.Instance.TagTypeModels.Remove(this);
                                     // The filter group is found by the type's Id, which the group
@@ -320,7 +323,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
                         }
 
                         // Excludes this type itself from the duplicate search.
-                        TagTypeManagerViewModel r = SchoolResourceViewModel.Instance.TagTypeModels.FirstOrDefault(x => !string.IsNullOrWhiteSpace(x.Name) && x.Name.Trim() == NewName && x != this);
+                        TagTypeManagerViewModel r = SchoolResourceViewModel.Instance.TagTypeModels.FirstOrDefault(x => !string.IsNullOrWhiteSpace(x.Name) && x.Name.Trim() == NewName.Trim() && x != this);
                         if (r != null)
                         {
                             CustomerMssageBox c1 = new CustomerMssageBox(MessageEnum.Information, "标签类型名称重复，无法创建");
