@@ -572,9 +572,12 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
         {
             // Each call starts a new collection, so the groups from the previous subject vanish at
             // once, before the new ones arrive.
-            VECTagBindViewModels = new ObservableCollection<VECTagBindViewModel>( );
+            ObservableCollection<VECTagBindViewModel> targetTagBindViewModels = new ObservableCollection<VECTagBindViewModel>( );
+            VECTagBindViewModels = targetTagBindViewModels;
             Action<IList<VECTagTypeModel>> actionFillTagType = new Action<IList<VECTagTypeModel>>( typeModels => {
                 window.Dispatcher.Invoke( new Action( ( ) => {
+                    if ( targetTagBindViewModels != VECTagBindViewModels )
+                        return;
                     foreach ( var item in typeModels )
                     {
                         VECTagBindViewModel viewModel = new VECTagBindViewModel( ) { VECTagTypeName = item.Name };
@@ -594,7 +597,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
 
                         // Tag types that have no tags are left out.
                         if ( viewModel.UpLoadVECTagModels.Count > 0 )
-                            VECTagBindViewModels.Add( viewModel );
+                            targetTagBindViewModels.Add( viewModel );
                     }
                 } ) );
 
