@@ -914,7 +914,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
                         resInfo.MyResourcesModel.Name = ChangeName;
                         resInfo.MyResourcesModel.MajorId = 0;
                         resInfo.MyResourcesModel.MajorId2 = SelectedMarjorID;
-                        resInfo.MyResourcesModel.ResType = BagRadioButtonsSelectItem.MyTypeEnum.Extend;
+                        if (BagRadioButtonsSelectItem != null)
+                            resInfo.MyResourcesModel.ResType = BagRadioButtonsSelectItem.MyTypeEnum.Extend;
                         resInfo.MyResourcesModel.Creator = Globals.LoginUserInfo.CustomerId;
                         resInfo.MyResourcesModel.EnterpriseId = Globals.LoginUserInfo.EnterpriseId;
                         // With a new thumbnail, the update waits until UploadCompleted supplies
