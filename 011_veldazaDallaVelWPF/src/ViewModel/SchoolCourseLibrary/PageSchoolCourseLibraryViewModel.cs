@@ -126,10 +126,13 @@ namespace veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary
         /// Both collections are cleared on the calling thread before the task starts. They are
         /// bound to the view, so call this from the UI thread, as Refresh does.
         /// </summary>
+        private int _loadVersion = 0;
+
         public void GetSchoolCoursesLibrary()
         {
             SchoolCourseLibraryList.Clear();
             SchoolCourseLibraryMajor.Clear();
+            int loadVersion = ++_loadVersion;
 
             Task.Factory.StartNew(() =>
             {
@@ -159,6 +162,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary
                             // queues the add and does not wait for it.
                             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                             {
+                                if (loadVersion != _loadVersion) return;
                                 SchoolCourseLibraryList.Add(item);
                             }));
                             // Each course adds 20 ms to the background task. For example, 50
@@ -190,6 +194,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary
                             }
                             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                             {
+                                if (loadVersion != _loadVersion) return;
                                 SchoolCourseLibraryMajor.Add(shareCourseMajor);
                             }));
                             Thread.Sleep(20);
@@ -386,11 +391,15 @@ namespace veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary
                                         Application.Current.Dispatcher.Invoke(new System.Action(() =>
                                         {
                                             Globals.ShowToolTip("已删除该课程");
-                                            // Only the ungrouped list is searched, so a course
-                                            // shown under a major is not removed here.
+                                            // The ungrouped list and every major group are
+                                            // searched for the course.
                                             if (SchoolCourseLibraryList.Contains(courseModel))
                                             {
                                                 SchoolCourseLibraryList.Remove(courseModel);
+                                            }
+                                            foreach (var majorGroup in SchoolCourseLibraryMajor)
+                                            {
+                                                majorGroup.SchoolCourseLibraryList.Remove(courseModel);
                                             }
                                             if (!SchoolCourseLibraryList.Any())
                                             {
