@@ -44,6 +44,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary
 			this.CoursePackageDirectoryList.Clear();
 			this.ResourceOrFolderModelList.Clear();
 			this.NavigateList.Clear();
+			this.SelectedDirectoryNavigateList.Clear();
 			// The first two breadcrumbs are fixed. ID 0 returns to the library list, and ID -1
 			// stands for the course root until its ID is known. Trimming in NavigateCommand and
 			// RefreshNavigate starts at index 2, so both are kept.
@@ -323,7 +324,10 @@ namespace veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary
 						this.InitTaskModel(projectTaskModel);
                         Application.Current.Dispatcher.Invoke(new Action(delegate()
 						{
-							this.TaskModelList.Add(projectTaskModel);
+							if (parentID == this.SelectedNavigateID)
+							{
+								this.TaskModelList.Add(projectTaskModel);
+							}
 						}), new object[0]);
 					}
 				}
@@ -515,6 +519,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary
 								}
 								this.NavigateList.RemoveAt(i);
 							}
+							this.SelectedDirectoryNavigateList = this.NavigateList.Skip(2).ToList<NavigateModel>();
 							// Directory type 4 holds tasks rather than resources and switches the
 							// view to the task list.
 							if (navigateModel.DirectoryType == 4)
@@ -754,8 +759,12 @@ namespace veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary
 		protected override void Refresh()
 		{
 			base.Refresh();
-			// Expects a folder to have been selected. With an empty list the index is -1 and the
-			// indexer throws.
+			// With no folder selected, the course root is reloaded.
+			if (this.SelectedDirectoryNavigateList.Count == 0)
+			{
+				this.GetDirectoryResources(this.CoursePackageID);
+				return;
+			}
 			NavigateModel navigateModel = this.SelectedDirectoryNavigateList[this.SelectedDirectoryNavigateList.Count - 1];
 			if (navigateModel.DirectoryType == 4)
 			{
