@@ -13,7 +13,11 @@ namespace veldaza.CloudCude.Evaluate.Control
         public static readonly DependencyProperty DocumentProperty =
         DependencyProperty.Register("MyDocument", typeof(String), typeof(MyRichTextBox), new PropertyMetadata(DocumentChange));
 
-        public string MyDocument { get; set; }
+        public string MyDocument
+        {
+            get { return (string)GetValue(DocumentProperty); }
+            set { SetValue(DocumentProperty, value); }
+        }
 
         private static void DocumentChange(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
