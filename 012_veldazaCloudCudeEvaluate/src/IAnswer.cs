@@ -242,6 +242,7 @@ namespace veldaza.CloudCude.Evaluate
                         }
                     }
                     Parent.MyAnswer.Remove(this);
+                    Parent.MyAnswer[Parent.MyAnswer.Count - 1].DownIsEnabled = false;
                     Globals.IsChange = true;
                 }
                 else
