@@ -271,7 +271,7 @@ namespace veldaza.CloudCude.Evaluate
             {
                 StringBuilder sb = new StringBuilder();
                 bool f = true;
-                if (Document == null)
+                if (string.IsNullOrEmpty(Document))
                     return string.Empty;
                 XmlDocument doc2 = new XmlDocument();
                 // No resolver, so DTDs or external entities in the stored document are never
