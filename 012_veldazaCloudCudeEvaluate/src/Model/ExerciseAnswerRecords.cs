@@ -32,6 +32,7 @@ namespace veldaza.CloudCude.Evaluate.Model
         private bool _isPreView;
         private System.Windows.Media.Imaging.BitmapImage _questionBitmapImage;
         private veldaza.DallaVel.Model.WebModel2.MyCourse.CubeQuestionPatternEnum _pattern;
+        private IList<Option> _prefixedOptions;
 
         #endregion 字段
 
@@ -91,16 +92,17 @@ namespace veldaza.CloudCude.Evaluate.Model
         /// </summary>
         public string PatternStr
         {
-            // Options must be set, and there can be at most 26 of them, one per letter. Every read
-            // of this property prefixes each option name again; for example, "x" becomes "A、x".
+            // Options must be set, and there can be at most 26 of them, one per letter. The first read
+            // for a given Options list prefixes each option name once; for example, "x" becomes "A、x".
             get
             {
                 string str = string.Empty;
 
-                for (int i = 0; i < Options.Count; i++)
+                for (int i = 0; !ReferenceEquals(_prefixedOptions, Options) && i < Options.Count; i++)
                 {
                     this.Options[i].Name = GlobalsModel.QuestionOptionHead[i] + "、" + this.Options[i].Name;
                 }
+                _prefixedOptions = Options;
                 // Document and picture items get an empty string.
                 switch (Pattern)
                 {
