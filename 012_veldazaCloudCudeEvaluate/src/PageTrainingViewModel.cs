@@ -562,7 +562,7 @@ namespace veldaza.CloudCude.Evaluate
                 MessageBox.Show("文件损坏，无法加载");
                 return null;
             }
-            return null;
+            return _pageTrainingViewModel;
         }
 
         /// <summary>
