@@ -405,7 +405,7 @@ namespace veldaza.CloudCude.Evaluate.Preview
                     foreach (var imgurl in _model.ImageUrl.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         string filename = imgurl.Substring(imgurl.LastIndexOf("/") + 1);
-                        string ex = filename.Substring(filename.LastIndexOf("."));
+                        string ex = filename.LastIndexOf(".") >= 0 ? filename.Substring(filename.LastIndexOf(".")) : string.Empty;
                         string Url = imgurl.Replace(",", string.Empty);
                         string localPath = Globals.appDataPathTemp + filename;
                         // A failed download is logged and the loop moves on to the next image.
