@@ -155,7 +155,7 @@ namespace veldaza.Communication
             CommandList.Add("DeleteResources", new CommandInfo("DeleteResources", null, EnumCommandAction.Read, WebApiAddress2 + "api/CoursePackage/DeleteResources", "", null, "POST"));
             CommandList.Add("CreateResourceDirectory", new CommandInfo("CreateResourceDirectory", null, EnumCommandAction.Read, WebApiAddress2 + "api/CoursePackage/CreateResourceDirectory", "", null, "POST"));
             CommandList.Add("GetHashByResId", new CommandInfo("GetHashByResId", null, EnumCommandAction.Read, WebApiAddress2 + "api/CoursePackage/GetHashByResId?id={0}", "", null, "Get"));
-            CommandList.Add("GetTasksInProject", new CommandInfo("GetTasksInProject", null, EnumCommandAction.Read, WebApiAddress2 + "api/CoursePackage/GetTasksInProject?parentId={0}&taskType{1}&pageIndex={2}&pagesize={3}", "", null, "Get"));
+            CommandList.Add("GetTasksInProject", new CommandInfo("GetTasksInProject", null, EnumCommandAction.Read, WebApiAddress2 + "api/CoursePackage/GetTasksInProject?parentId={0}&taskType={1}&pageIndex={2}&pagesize={3}", "", null, "Get"));
             CommandList.Add("StartTaskInProject", new CommandInfo("StartTaskInProject", null, EnumCommandAction.Read, WebApiAddress2 + "api/CoursePackage/StartTaskInProject", "", null, "POST"));
             CommandList.Add("CloseTaskInProject", new CommandInfo("CloseTaskInProject", null, EnumCommandAction.Read, WebApiAddress2 + "api/CoursePackage/CloseTaskInProject", "", null, "POST"));
             CommandList.Add("DelTaskInProject", new CommandInfo("DelTaskInProject  ", null, EnumCommandAction.Read, WebApiAddress2 + "api/CoursePackage/DelTaskInProject", "", null, "POST"));
