@@ -139,9 +139,9 @@ namespace veldaza.Communication
                     request.Headers.Add("UserIdForHead", this._loginUserInfo.UserId.ToString());
                     request.Headers.Add("OptionId", info.ResourceID.ToString());
                     request.Headers.Add("ResourceType", info.ResourceType.ToString());
-                    // The check is case sensitive, so a token starting with "Bearer" gets a second
-                    // "Bearer " prefix.
-                    if (_loginUserInfo.Token.Contains("bearer")){
+                    // The check ignores letter case, so a token already carrying "Bearer" is sent
+                    // as it is.
+                    if (_loginUserInfo.Token.IndexOf("bearer", StringComparison.OrdinalIgnoreCase) >= 0){
                         request.Headers.Add("Authorization", _loginUserInfo.Token);
                     }else{
                         request.Headers.Add("Authorization", "Bearer " + _loginUserInfo.Token);
