@@ -546,7 +546,11 @@ namespace veldaza.PPTEditor
                         userImage.StreamSource = fs;
                         userImage.EndInit();
                         userImage.Freeze();
-                        splitButtonLogoff.Image = new Bitmap(userImage.StreamSource);
+                        fs.Position = 0;
+                        using (Bitmap source = new Bitmap(fs))
+                        {
+                            splitButtonLogoff.Image = new Bitmap(source);
+                        }
                     }
                 }
             }
