@@ -81,7 +81,8 @@ namespace veldaza.ResLibrary.Control
         {
             ObservableCollection<IResExtend> _resDownloadList = new ObservableCollection<IResExtend>();
 
-            _resDownloadList.Add(resExtend);
+            if (!_resExtendList.Contains(resExtend))
+                _resDownloadList.Add(resExtend);
 
 
             foreach (IResExtend temp in _resExtendList)
