@@ -79,7 +79,7 @@ namespace veldaza.ResLibrary.Environment
                 long totalCount = 0;
                 using (stream = request.GetResponse().GetResponseStream())
                 {
-                    using (FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+                    using (FileStream fs = new FileStream(filePath + ".tmp", FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
                     {
                         while (count > 0 && !Globals.IsExit)
                         {
@@ -88,6 +88,10 @@ namespace veldaza.ResLibrary.Environment
                             fs.Write(result, 0, count);
 
                         }
+                    }
+                    if (count == 0)
+                    {
+                        File.Move(filePath + ".tmp", filePath);
                     }
 
                 }
