@@ -97,10 +97,11 @@ namespace veldaza.ResLibrary.Environment
                 #region 获取指定网页的代码
                 int count = 1;
                 long totalCount = 0;
+                string tmpPath = filePath + ".tmp";
                 maxSize = (request.GetResponse() as HttpWebResponse).ContentLength;
                 using (stream = request.GetResponse().GetResponseStream())
                 {
-                    using (FileStream fs = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+                    using (FileStream fs = new FileStream(tmpPath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
                     {
                         while (count > 0 && !Globals.IsExit)
                         {
@@ -110,6 +111,10 @@ namespace veldaza.ResLibrary.Environment
                             valueSize = totalCount;
                         }
                     }
+                }
+                if (count == 0)
+                {
+                    File.Move(tmpPath, filePath);
                 }
 
                 #endregion
