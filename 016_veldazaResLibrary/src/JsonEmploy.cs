@@ -62,11 +62,11 @@ namespace veldaza.ResLibrary
                     }
                     if (idex > 0)
                     {
-                        strBuild.AppendFormat("&{0}={1}", name, value);
+                        strBuild.AppendFormat("&{0}={1}", name, Uri.EscapeDataString(value));
                     }
                     else
                     {
-                        strBuild.AppendFormat("{0}={1}", name, value);
+                        strBuild.AppendFormat("{0}={1}", name, Uri.EscapeDataString(value));
                     }
                     idex++;
                 }
@@ -86,11 +86,11 @@ namespace veldaza.ResLibrary
                 {
                     if (idex > 0)
                     {
-                        strBuild.AppendFormat("&{0}={1}", k, parameters[k]);
+                        strBuild.AppendFormat("&{0}={1}", Uri.EscapeDataString(k), Uri.EscapeDataString(parameters[k] ?? ""));
                     }
                     else
                     {
-                        strBuild.AppendFormat("{0}={1}", k, parameters[k]);
+                        strBuild.AppendFormat("{0}={1}", Uri.EscapeDataString(k), Uri.EscapeDataString(parameters[k] ?? ""));
                     }
                     idex++;
                 }
