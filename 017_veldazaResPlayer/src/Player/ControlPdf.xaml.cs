@@ -192,7 +192,7 @@ namespace veldaza.ResPlayer.Player
                 {
                     // A status other than E_SUCCESSFUL shows no message; only an exception reports
                     // failure.
-                    if (pdfPrint.Print(this.filePath, "") == PdfPrint.Status.E_SUCCESSFUL)
+                    if (pdfPrint.Print(this.filePath, Dialog.PrintQueue.FullName) == PdfPrint.Status.E_SUCCESSFUL)
                     {
                         MessageBox.Show("打印成功");
                     }
