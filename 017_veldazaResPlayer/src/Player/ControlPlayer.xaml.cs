@@ -22,6 +22,7 @@ namespace veldaza.ResPlayer.Player
     {
         Border border;
         public Button button;
+        private static ControlVideo lastVideo;
         public ControlPlayer()
         {
             InitializeComponent();
@@ -244,6 +245,8 @@ namespace veldaza.ResPlayer.Player
                                         // Removing the handlers before adding them keeps one
                                         // subscription per instance on the static events. Handlers
                                         // from earlier ControlVideo instances stay subscribed.
+                                        if (lastVideo != null) { onKeyHander -= lastVideo.Onkey; onCloseHander -= lastVideo.OnCloseHander; }
+                                        lastVideo = cv;
                                         onKeyHander -= cv.Onkey;
                                         onCloseHander -= cv.OnCloseHander;
                                         onCloseHander += new Close(cv.OnCloseHander);
@@ -311,11 +314,11 @@ namespace veldaza.ResPlayer.Player
                                     {
                                         // One browser instance is reused across HTML5 plays;
                                         // cv_Stoped closes it and sets it to null.
-                                        Globals.html5WebBrowser = new ChromeWebBrower.Controls.Html5WebBrowser(temppath);
+                                        Globals.html5WebBrowser = new ChromeWebBrower.Controls.Html5WebBrowser(path);
                                     }
                                     else
                                     {
-                                        Globals.html5WebBrowser.GotoUrl(temppath);
+                                        Globals.html5WebBrowser.GotoUrl(path);
                                     }
                                     Globals.ControlPlayer.Content = Globals.html5WebBrowser;
                                 }
@@ -444,6 +447,7 @@ namespace veldaza.ResPlayer.Player
                 {
                     Globals.WindowMark.Hide();
                     Globals.ControlPlayer.Content = border;
+                    button.Visibility = Visibility.Visible;
                     if (Globals.html5WebBrowser != null)
                     {
                         Globals.html5WebBrowser.Close();
