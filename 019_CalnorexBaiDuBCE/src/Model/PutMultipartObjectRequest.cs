@@ -377,7 +377,7 @@ namespace Calnorex.BaiDuBCE.Model
                     // blocks per part, so round 2 starts at block 640.
                     var currentPoint = (cRound * (PartSize / _blocksize));
 
-                    while (lastpartleng > 0 && uploadStatusEnum == UploadStatusEnum.running)
+                    while (lastpartleng > 0 && uploadStatusEnum != UploadStatusEnum.stop)
                     {
                         // Every part is PartSize bytes except the last, which takes whatever is
                         // left.
@@ -415,7 +415,7 @@ namespace Calnorex.BaiDuBCE.Model
 
                         // The signed content length must equal the ContentLength set on the
                         // request, or the part is rejected.
-                        string signature = CreateUploadPartSignature(HttpUtils.normalizePath(serverPath), uploadId, round, (int)maxlength);
+                        string signature = CreateUploadPartSignature(serverPath, uploadId, round, (int)maxlength);
 
                         httpWebRequest.Headers.Add("Authorization", signature);
 
@@ -425,9 +425,10 @@ namespace Calnorex.BaiDuBCE.Model
 
                         try
                         {
-                            // A pause or stop during this loop leaves the part short of its
-                            // declared length, so the request fails when the response is fetched.
-                            while (maxlength > 0 && uploadStatusEnum == UploadStatusEnum.running)
+                            // A pause lets this part finish, and the next part waits. A stop leaves
+                            // the part short of its declared length, so the request fails when the
+                            // response is fetched.
+                            while (maxlength > 0 && uploadStatusEnum != UploadStatusEnum.stop)
                             {
 
                                 bytes = new byte[maxlength > _blocksize ? _blocksize : maxlength]; //获取云文件每次读写的大小                          
@@ -489,6 +490,8 @@ namespace Calnorex.BaiDuBCE.Model
                         // completion body lists the bare value.
                         responseModel.eTag = webResponse.Headers["Etag"].Replace("\"", "");
                         resultPartModelsModels.Add(responseModel);
+                        webResponse.Close();
+                        webResponse = null;
 
                         // The round is advanced only after the server accepts the part, so a
                         // listener storing args.round can resume from the next unsent part.
@@ -507,9 +510,10 @@ namespace Calnorex.BaiDuBCE.Model
                     }
 
                     //上传Upload
+                    if (lastpartleng > 0)
+                        return false;
                 }
-                // Also returns true when a pause or stop ended the loop early, so the caller sends
-                // completion with only part of the file.
+                // Returns true only when every part has been sent.
                 return true;
             }
             catch (WebException ex)
@@ -885,10 +889,16 @@ namespace Calnorex.BaiDuBCE.Model
                     // not detected and zero bytes would be sent in their place.
                     lastpartleng = stream.Length - (long)round * percount;
 
-                    // On the last part the request and response are left open and are not closed
-                    // in this method.
+                    // On the last part the request and response are closed before leaving the loop.
                     if (lastpartleng <= 0)
+                    {
+                        httpWebRequest.Abort();
+                        httpWebRequest = null;
+
+                        webResponse.Close();
+                        webResponse = null;
                         break;
+                    }
                     else
                     {
                         httpWebRequest.Abort();
