@@ -24,9 +24,8 @@ namespace Calnorex.BaiDuBCE.Model
             : base(bucketName)
         {
 
-            // Upload calls rely on PUT and octet-stream set here; GetObjectMeta and DeleteObject
-            // overwrite both, so upload after them on the same instance signs with the wrong
-            // method.
+            // PUT and octet-stream are set here and again by each upload, as GetObjectMeta,
+            // DeleteObject and GetObjectUrl overwrite both.
             _Method = "PUT";
 
             _ContentType = "application/octet-stream";
@@ -43,6 +42,8 @@ namespace Calnorex.BaiDuBCE.Model
             // signed content-length and sha256 headers match the sent bytes.
             string uri =GetTagetUri(serverPath);
             _ContentLength = uploadFileBytes.Length;
+            _Method = "PUT";
+            _ContentType = "application/octet-stream";
 
             httpWebRequest = (HttpWebRequest)WebRequest.Create(uri);
             // Thirty seconds covers the whole request, so large files on slow links can time out.
