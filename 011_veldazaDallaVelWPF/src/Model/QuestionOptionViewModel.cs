@@ -151,7 +151,7 @@ namespace veldaza.DallaVel.WPF.Model
                     {
                         if (p == null)
                         {
-                            EventOpenCommand(this, new EventArgs());
+                            if (EventOpenCommand != null) EventOpenCommand(this, new EventArgs());
                         }
                         else
                             OpenImage();
@@ -173,7 +173,7 @@ namespace veldaza.DallaVel.WPF.Model
                 {
                     if (p == null)
                     {
-                        EventOpenCommand(this, new EventArgs());
+                        if (EventOpenCommand != null) EventOpenCommand(this, new EventArgs());
                     }
                     else
                     {
@@ -194,7 +194,7 @@ namespace veldaza.DallaVel.WPF.Model
                 {
                     if (p == null)
                     {
-                        EventOpenCommand(this, new EventArgs());
+                        if (EventOpenCommand != null) EventOpenCommand(this, new EventArgs());
                     }
                     else
                     {

@@ -224,7 +224,7 @@ namespace veldaza.DallaVel.WPF.Model
                     {
                         if (prop == null)
                         {
-                            EventOpenCommand.Invoke(this, new EventArgs());
+                            EventOpenCommand?.Invoke(this, new EventArgs());
                         }
                         else
                         {
