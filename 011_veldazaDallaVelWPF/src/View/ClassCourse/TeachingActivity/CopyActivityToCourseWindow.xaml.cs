@@ -78,7 +78,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
 
                 this.Dispatcher.Invoke(new Action(() =>
                 {
-                    this.DialogResult = result.Success;
+                    this.DialogResult = result != null && result.Success;
                 }));
                 
             });
