@@ -69,13 +69,14 @@ namespace Calnorex.BaiDuBCE.Model
             byte[] bytes = null; 
             using (Stream stream = webResponse.GetResponseStream())
             {                                
-                // If the stream ends early, the remaining array bytes stay zero and the method
-                // gives no sign that the read was short.
+                // The array is trimmed to the bytes actually read if the stream ends early.
                 bytes = new byte[count];
                 int readTotal = 0;
                 int readCount;
                 while (readTotal < count && (readCount = stream.Read(bytes, readTotal, count - readTotal)) > 0)
                     readTotal += readCount;
+                if (readTotal < count)
+                    Array.Resize(ref bytes, readTotal);
             }            
             httpWebRequest.Abort();
             httpWebRequest = null;
