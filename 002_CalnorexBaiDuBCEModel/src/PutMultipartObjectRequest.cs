@@ -641,13 +641,6 @@ namespace Calnorex.BaiDuBCE.Model
                     round++;
                     size = fileStream.Length - (long)round * defaultPartSizeInByte;
 
-                    // On the last part the request and response are kept open here and are not
-                    // closed in this method.
-                    if (size <= 0)
-                    {
-                        break;
-                    }
-
                     httpWebRequest.Abort();
                     httpWebRequest = null;
                     webResponse.Close();
