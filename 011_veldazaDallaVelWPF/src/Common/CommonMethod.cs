@@ -599,7 +599,7 @@ namespace veldaza.DallaVel.WPF.Common
                         {
                             //获取响应流
                             using (stream = response.GetResponseStream())
-                            using (fs = new FileStream(imageLocalPath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+                            using (fs = new FileStream(imageLocalPath + ".tmp", FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
                             {
                                 fs.Seek(0, SeekOrigin.Begin);
                                 if (stream != null)
@@ -612,6 +612,9 @@ namespace veldaza.DallaVel.WPF.Common
                                         fs.Write(buffer, 0, i);
                                     }
                             }
+                            // Only a finished download takes the cache name, so a partial one is
+                            // not reused.
+                            File.Move(imageLocalPath + ".tmp", imageLocalPath);
                         }
                         action?.Invoke(imageLocalPath, resModel);
                     }
