@@ -364,7 +364,7 @@ namespace veldaza.dallavel.Communication
                         httpRequest.Headers.Add("ResourceType", _logArgs.ResourceType.ToString());
                     }
                     // 加入认证信息
-                    if (LoginUserInfo.Token.Contains("bearer"))
+                    if (LoginUserInfo.Token.IndexOf("bearer", StringComparison.OrdinalIgnoreCase) >= 0)
                     {
                         httpRequest.Headers.Add("Authorization", LoginUserInfo.Token);
                     }

@@ -108,9 +108,9 @@ namespace veldaza.DallaVel.Core
 
             if (!String.IsNullOrEmpty(token))
             {
-                // Contains is case-sensitive. A token that already holds lowercase "bearer" is
-                // sent as is; otherwise it is prefixed, so "abc" becomes "bearer abc".
-                if (token.Contains("bearer"))
+                // A token that already holds "bearer", in any letter case, is sent as is;
+                // otherwise it is prefixed, so "abc" becomes "bearer abc".
+                if (token.IndexOf("bearer", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     request.Headers.Add("Authorization", token);
                 }
@@ -178,11 +178,11 @@ namespace veldaza.DallaVel.Core
                 request.CookieContainer.Add(cookie);
             }
 
-            // Same header rule as the GET helper: lowercase "bearer" is kept as sent, otherwise it
-            // is prefixed.
+            // Same header rule as the GET helper: "bearer" in any case is kept as sent, otherwise
+            // it is prefixed.
             if (!String.IsNullOrEmpty(token))
             {
-                if (token.Contains("bearer"))
+                if (token.IndexOf("bearer", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     request.Headers.Add("Authorization", token);
                 }

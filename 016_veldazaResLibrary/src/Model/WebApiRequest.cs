@@ -43,7 +43,7 @@ namespace veldaza.ResLibrary.Model
                     webRequest.Headers.Add("userId", (0).ToString());
                     if (Globals.LoginUser2 != null)
                     {
-                        if (Globals.LoginUser2.result.Contains("bearer"))
+                        if (Globals.LoginUser2.result.IndexOf("bearer", StringComparison.OrdinalIgnoreCase) >= 0)
                         {
                             webRequest.Headers.Add("Authorization", Globals.LoginUser2.result);
                         }
