@@ -116,7 +116,7 @@ namespace veldaza.DallaVel.TrainingCenter.Model
                 var point2y = 100 + 85 * Math.Sin(angle * Math.PI / 180); //这是弧形终点的Y坐标
                 // The large-arc flag switches only above 50, so exactly 50 draws as a small arc of
                 // just under 180°.
-                this.Figures = "M 100,15 A 85,85 0 " + ((Percent > 50) ? 1 : 0) + " 1 " + point2x + "," + point2y;
+                this.Figures = "M 100,15 A 85,85 0 " + ((Percent > 50) ? 1 : 0) + " 1 " + point2x.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + point2y.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
         }
     }
