@@ -161,6 +161,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                     {
                         if (NullVisibility == Visibility.Collapsed && TaskExamModels.Count <= 0)
                         {
+                            LoadingVisibility = Visibility.Collapsed;
                             NullVisibility = Visibility.Visible;
                         }
                     });
@@ -204,6 +205,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                     {
                         if (NullVisibility == Visibility.Collapsed && TaskExamModels.Count <= 0)
                         {
+                            LoadingVisibility = Visibility.Collapsed;
                             NullVisibility = Visibility.Visible;
                         }
                     });
