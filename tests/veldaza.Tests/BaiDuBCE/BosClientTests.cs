@@ -107,6 +107,8 @@ namespace veldaza.Tests.BaiDuBCE
             Assert.Equal(etag, meta.ETag);
             Assert.Equal("1000", meta.Size);
             Assert.Equal(File.ReadAllBytes(path).Skip(10).Take(5), client.GetObjectBytes(key, 10, 5));
+            // A range past the end gives only the bytes that are stored.
+            Assert.Equal(File.ReadAllBytes(path).Skip(990), client.GetObjectBytes(key, 990, 50));
 
             client.DeleteObject(key);
             var ex = Assert.Throws<BaiDuBosException>(() => client.GetObjectMeta(key));
@@ -275,6 +277,25 @@ namespace veldaza.Tests.BaiDuBCE
             string auth = client.GetSignature(Bucket + "/" + HttpUtils.normalizePath(key), "", "content-type:" + HttpUtils.UriEncode("application/json; charset=utf-8", true) + "\nhost:" + BceClientConfiguration.HOST);
 
             Assert.Equal(File.ReadAllBytes(path), client.GetObjectBytes(key, 0, 700, auth));
+        }
+
+        [Fact]
+        public void AServerThatCannotBeReachedEndsInItsWebException()
+        {
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port);
+            try
+            {
+                Assert.Throws<WebException>(() => new BosClient(Bucket).GetObjectMeta("any.bin"));
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = proxy;
+            }
         }
 
         [Fact]
