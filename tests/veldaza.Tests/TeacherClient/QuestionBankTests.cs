@@ -87,6 +87,17 @@ namespace veldaza.Tests.TeacherClient
             OnUi(() => { bank.PageIndex = 1; });
             OnUi(() => { bank.GetQuetionBank(); });
             Until(() => bank.QuestionBankList.Count == 1);
+            // A page past the end still tells the pager the bank's total, so it can page back.
+            int? reported = null;
+            bank.pageChangeAction = total => reported = total;
+            OnUi(() => { bank.PageIndex = 2; });
+            OnUi(() => { bank.GetQuetionBank(); });
+            Until(() => reported.HasValue);
+            Assert.Equal(11, reported);
+            // Refreshed structures keep the "全部" entry first.
+            OnUi(() => bank.RefreshStuct());
+            Until(() => bank.QuestionBankStuctList.Count == 4);
+            Assert.Equal("全部", bank.QuestionBankStuctList[0].Title);
 
             // The picker of a test's questions hands on those chosen, with their answers.
             var picker = OnUi(() => new ChoiceQuestionViewModel());
