@@ -211,6 +211,11 @@ namespace veldaza.Tests.TeacherClient
             Assert.True((bool)judge["JudgeAnswer"]);
             Assert.Equal(2, (double)judge["Score"]);
             Assert.Contains(Stored("classActivities"), a => (int)a["Type"] == 3 && (int)a["ActivityForeignId"] == (int)exercise["Id"]);
+
+            // Built again (as after a refused submit, the window still open), the paper draws anew.
+            paper.BuildCommand.Execute(new object());
+            Until(() => Stored("classExercises").Count(e => (string)e["CubeExerciseModel"]["Name"] == title) == 2);
+            Assert.Equal(2, Stored("classExercises").Last(e => (string)e["CubeExerciseModel"]["Name"] == title)["QuestionModels"].Count());
         }
 
         [Fact]
