@@ -138,6 +138,39 @@ namespace veldaza.Tests.TrainingCenter
         }
 
         [Fact]
+        public void ClearingAllDownloadedToolsRemovesEachRecord()
+        {
+            var tools = new[] { 911, 912 }.Select(id => new UserVbDes { vbId = id, vbCode = "CLEAR" + id, vbName = "教具" + id, vbSize = "0", vbThumbnail = "", vbVer = "1.0" }).ToArray();
+            lock (Server.Data)
+                foreach (var tool in tools)
+                    Server.Data.Root["downloads"][tool.vbCode] = new JObject { [tool.vbName + ".exe"] = "not a program here" };
+            try
+            {
+                foreach (var tool in tools)
+                    Assert.Equal(DownloadStateEnum.Download_Succeeded, Download(() => TaskManager.Instance.CreateTask(tool), tool.vbId).NewState);
+                Assert.Empty(ClearAllDownloaded());
+                Assert.DoesNotContain(TaskManager.Instance.GetCompletedList(), c => c.FileId == 911 || c.FileId == 912);
+            }
+            finally
+            {
+                foreach (var tool in tools)
+                    TaskManager.Instance.RemoveTask(tool.vbId).Wait();
+                lock (Server.Data)
+                    foreach (var tool in tools)
+                        ((JObject)Server.Data.Root["downloads"]).Remove(tool.vbCode);
+            }
+        }
+
+        /// <summary>The downloaded page's "clear all"; gives the names left in its list.</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static string[] ClearAllDownloaded()
+        {
+            DownloadedPageViewModel.Instance.InitDownloaded();
+            DownloadedPageViewModel.Instance.ClearAllRecordCommand.Execute(null);
+            return DownloadedPageViewModel.Instance.DownloadedTaskList.Select(f => f.FileName).ToArray();
+        }
+
+        [Fact]
         public void UnityRunOfAnExerciseBecomesTheStudentsRecordWithItsStepsAndTotals()
         {
             var tool = new UserVbDes { vbId = 901, vbCode = "UNITYTEST", vbName = "练习教具", vbSize = "0", vbThumbnail = "", vbVer = "1.0" };
