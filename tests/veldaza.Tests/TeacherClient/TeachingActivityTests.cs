@@ -240,6 +240,12 @@ namespace veldaza.Tests.TeacherClient
             var again = new SetCourseScoreLevelViewModel(1);
             Assert.Contains(again.CoursePlusScoreLevelsList, l => l.Name == name && l.Score == 3 && l.LevelId > 0);
             Assert.DoesNotContain(again.CourseReduceScoreLevelsList, l => l.Name == "迟到");
+
+            // A level whose score the edit window turned negative is still deleted from its list.
+            CourseScoreLevelsModel edited = again.CoursePlusScoreLevelsList.Single(l => l.Name == name);
+            edited.Score = -3;
+            again.DeleteCommand.Execute(edited);
+            Assert.DoesNotContain(edited, again.CoursePlusScoreLevelsList);
         }
 
         [Fact]
