@@ -19,7 +19,7 @@ using Xunit;
 namespace veldaza.Tests.TrainingCenter
 {
     /// <summary>
-    /// The training centre's analysis (jobs 9, 10): the charts averaged from the records' radar
+    /// The training centre's analysis: the charts averaged from the records' radar
     /// maps, and the export of a course's scores. The view models hold WPF types: they are only
     /// named in methods that run after EvaluateFixture is in place.
     /// </summary>

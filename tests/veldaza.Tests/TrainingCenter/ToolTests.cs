@@ -24,7 +24,7 @@ using Xunit;
 namespace veldaza.Tests.TrainingCenter
 {
     /// <summary>
-    /// The training tools (jobs 5, 12, 15): their task settings, their download from the platform
+    /// The training tools: their task settings, their download from the platform
     /// stand-in, and a run of the Unity stand-in that becomes a student's record. Classes that
     /// hold WPF types are named only after EvaluateFixture.
     /// </summary>
