@@ -30,9 +30,9 @@ namespace veldaza.ResLibrary
             byte[] json = new byte[ms.Length];
             ms.Position = 0;
             ms.Read(json, 0, (int)ms.Length);
-            string sMail = Encoding.UTF8.GetString(json);
+            string jsonText = Encoding.UTF8.GetString(json);
             Trace.WriteLine("JSON string is:");
-            Trace.WriteLine(sMail);
+            Trace.WriteLine(jsonText);
             ms.Close();
 
             return bytes;

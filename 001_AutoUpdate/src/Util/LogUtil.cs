@@ -94,8 +94,8 @@ namespace AutoUpdate.Util
         {
             int i = 0;
             string logPath;
-            // isStop stays true while the candidate file exists and is at least fileSize long.
-            bool isStop = true;
+            // keepLooking stays true while the candidate file exists and is at least fileSize long.
+            bool keepLooking = true;
             do
             {
                 i++;
@@ -109,14 +109,14 @@ namespace AutoUpdate.Util
                     //文件小于设置大小时使用，否则继续查寻
                     if (fi.Length < fileSize)
                     {
-                        isStop = false;
+                        keepLooking = false;
                     }
                 }
                 else
                 {
-                    isStop = false;
+                    keepLooking = false;
                 }
-            } while (isStop);
+            } while (keepLooking);
             return logPath;
         }
 
