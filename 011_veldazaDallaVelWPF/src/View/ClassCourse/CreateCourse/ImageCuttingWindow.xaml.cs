@@ -113,22 +113,22 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.CreateCourse
         /// </summary>
         private void imageCover_MouseWheel(object sender, MouseWheelEventArgs e)
         {
-            // A negative delta shrinks by one 0.02 step through ZoomInImage, which enforces
-            // coverage. Growing goes through ZoomOutImage and has no upper limit.
+            // A negative delta shrinks by one 0.02 step through ZoomOutImage, which enforces
+            // coverage. Growing goes through ZoomInImage and has no upper limit.
             if (e.Delta < 0)//缩小图片
             {
                 double newScaleValue = sfr.ScaleX - zoom_step;
-                ZoomInImage(newScaleValue);
+                ZoomOutImage(newScaleValue);
             }
             else//放大图片
             {
                 double newScaleValue = sfr.ScaleX + zoom_step;
-                ZoomOutImage(newScaleValue);
+                ZoomInImage(newScaleValue);
             }
         }
 
         /// <summary>图片缩小效果</summary>
-        private void ZoomInImage(double newScaleValue)
+        private void ZoomOutImage(double newScaleValue)
         {
             //计算新位置【X坐标和Y坐标】
             if (newScaleValue <= 1)
@@ -200,7 +200,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.CreateCourse
             tlt.Y = new_y;
         }
         /// <summary> 图片放大效果 </summary>
-        private void ZoomOutImage(double newScaleValue)
+        private void ZoomInImage(double newScaleValue)
         {
             sfr.CenterX = center_width_radius;
             sfr.CenterY = center_height_radius;
@@ -243,7 +243,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.CreateCourse
                 // A new path is used only if the file still exists when the dialog returns.
                 if (System.IO.File.Exists(dialog.FileName))
                 {
-                    imgCuttingViewModel.EditingCoverPath = dialog.FileName.ToString();
+                    imgCuttingViewModel.EditingCoverPath = dialog.FileName;
                 }
             }
         }
