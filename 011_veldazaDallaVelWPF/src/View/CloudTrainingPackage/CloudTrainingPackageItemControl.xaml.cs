@@ -189,7 +189,7 @@ namespace veldaza.DallaVel.WPF.View.CloudTrainingPackage
 
                 // Name building and queuing run off the UI thread; every exception is caught
                 // inside, since one left in the task would go unobserved.
-                System.Threading.Tasks.Task TestTask = new System.Threading.Tasks.Task(() =>
+                System.Threading.Tasks.Task task = new System.Threading.Tasks.Task(() =>
                 {
                     try
                     {
@@ -226,7 +226,7 @@ namespace veldaza.DallaVel.WPF.View.CloudTrainingPackage
                     }
 
                 });
-                TestTask.Start();
+                task.Start();
             }
             catch (Exception ex)
             {

@@ -335,11 +335,11 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
 
         private void btnDownLoadOrPlay_Click(object sender, RoutedEventArgs e)
         {
-            Button mi = sender as Button;
-            if (mi != null)
+            Button btn = sender as Button;
+            if (btn != null)
             {
-                ResInfo resinfo = mi.DataContext as ResInfo;
-                DownLoadOrPlay(resinfo, mi.Tag);
+                ResInfo resinfo = btn.DataContext as ResInfo;
+                DownLoadOrPlay(resinfo, btn.Tag);
             }
         }
 
@@ -697,10 +697,10 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
 
         private void RadioButton_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            RadioButton mi = sender as RadioButton;
-            if (mi != null)
+            RadioButton btn = sender as RadioButton;
+            if (btn != null)
             {
-                ResInfo resinfo = mi.DataContext as ResInfo;
+                ResInfo resinfo = btn.DataContext as ResInfo;
                 // Downloaded resources open from the cache folder. Undownloaded .mp4 files,
                 // matched in any case, play from their URL. All other types go through the
                 // download flow.

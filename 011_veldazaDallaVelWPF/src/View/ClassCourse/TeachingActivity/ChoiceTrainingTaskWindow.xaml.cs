@@ -210,8 +210,8 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
         {
             if (resMode.PTDirResType ==PTDirResType.PTReport)
             {
-                var XmlFullName = $"{TerminalPool.WebApiAddress2}/WorkOrder/WorkOrderPreview?isAPP=false&id={resMode.PTReportId}" ?? "";
-                TestAndExerciseWebBrower.ShowWebBrowerDialog(XmlFullName, "工单预览");
+                var url = $"{TerminalPool.WebApiAddress2}/WorkOrder/WorkOrderPreview?isAPP=false&id={resMode.PTReportId}" ?? "";
+                TestAndExerciseWebBrower.ShowWebBrowerDialog(url, "工单预览");
                 return;
             }
             if (resMode.IsDownloaded)

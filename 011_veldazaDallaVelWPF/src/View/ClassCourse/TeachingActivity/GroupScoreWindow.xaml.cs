@@ -373,24 +373,24 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
 
         private void btnLeft_Click(object sender, RoutedEventArgs e)
         {
-            var listBox = VisualChild.FindFirstVisualChild<ScrollViewer>(listBoxVideos, "scrollViewer");
+            var scrollViewer = VisualChild.FindFirstVisualChild<ScrollViewer>(listBoxVideos, "scrollViewer");
 
-            if (listBox != null)
+            if (scrollViewer != null)
             {
                 // CanContentScroll is true on a VirtualizingStackPanel, so the horizontal offset
                 // counts items, not pixels. Subtracting 1 moves the strip back by one video.
-                listBox.ScrollToHorizontalOffset(listBox.HorizontalOffset - 1);
+                scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset - 1);
             }
         }
 
         private void btnRight_Click(object sender, RoutedEventArgs e)
         {
-            var listBox = VisualChild.FindFirstVisualChild<ScrollViewer>(listBoxVideos, "scrollViewer");
+            var scrollViewer = VisualChild.FindFirstVisualChild<ScrollViewer>(listBoxVideos, "scrollViewer");
 
-            if (listBox != null)
+            if (scrollViewer != null)
             {
                 // The offset is in items, so adding 1 moves the strip forward by one video.
-                listBox.ScrollToHorizontalOffset(listBox.HorizontalOffset + 1);
+                scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset + 1);
             }
         }
 

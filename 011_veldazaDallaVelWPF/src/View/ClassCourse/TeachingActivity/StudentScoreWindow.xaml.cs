@@ -187,9 +187,9 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
                     //加载报表
                     if (loadVersion == stuLoadVersion && result.Result.PTReportId != null && result.Result.PTReportId > 0)
                     {
-                        var responseModel = TerminalPool.CommandList["GetPTTaskReportUserRecords"];
+                        var reportCommand = TerminalPool.CommandList["GetPTTaskReportUserRecords"];
 
-                        var resultReport = TerminalPool.Read<ResultResponseModel<PTReportModel>>(responseModel.SetValue(
+                        var resultReport = TerminalPool.Read<ResultResponseModel<PTReportModel>>(reportCommand.SetValue(
                             result.Result.PTReportId.ToString(), loadStuId.ToString(), ptTaskId.ToString()));
                         this.Dispatcher.Invoke(new Action(() =>
                         {
@@ -299,11 +299,11 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
                                         str = System.Text.RegularExpressions.Regex.Replace(str, "<[^/>]+>", "\r\n");
                                         str = System.Text.RegularExpressions.Regex.Replace(str, "<[^>]+>", "");
                                         string[] splitStr = System.Text.RegularExpressions.Regex.Split(str, "\r\n", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                                        // score indexes question.BlankOption by blank position,
+                                        // blankIndex indexes question.BlankOption by blank position,
                                         // counted across all lines. It advances even when no
                                         // option exists, so later blanks keep their own option.
                                         // Blanks beyond BlankOption.Count add nothing to the line.
-                                        int score = 0;
+                                        int blankIndex = 0;
                                         int stepNum = 0;
                                         foreach (var item in splitStr)
                                         {
@@ -318,17 +318,17 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
                                                     if (bItem == "TextBox")
                                                     {
                                                         blaOption.BankType = BankEnum.TextBox;
-                                                        if (question.BlankOption.Count > score)
+                                                        if (question.BlankOption.Count > blankIndex)
                                                         {
-                                                            blaOption.Id = question.BlankOption[score].Id;
-                                                            blaOption.Score = question.BlankOption[score].Score;
-                                                            blaOption.Answer = question.BlankOption[score].Answer;
-                                                            blaOption.UserAnswer = question.BlankOption[score].UserAnswer;
-                                                            blaOption.BlkAnswerType = question.BlankOption[score].BlkAnswerType;
-                                                            blaOption.BlkMaxNum = question.BlankOption[score].BlkMaxNum;
-                                                            blaOption.BlkMinNum = question.BlankOption[score].BlkMinNum;
-                                                            blaOption.BlkScoreRule = question.BlankOption[score].BlkScoreRule;
-                                                            blaOption.IsMatchCase = question.BlankOption[score].IsMatchCase;
+                                                            blaOption.Id = question.BlankOption[blankIndex].Id;
+                                                            blaOption.Score = question.BlankOption[blankIndex].Score;
+                                                            blaOption.Answer = question.BlankOption[blankIndex].Answer;
+                                                            blaOption.UserAnswer = question.BlankOption[blankIndex].UserAnswer;
+                                                            blaOption.BlkAnswerType = question.BlankOption[blankIndex].BlkAnswerType;
+                                                            blaOption.BlkMaxNum = question.BlankOption[blankIndex].BlkMaxNum;
+                                                            blaOption.BlkMinNum = question.BlankOption[blankIndex].BlkMinNum;
+                                                            blaOption.BlkScoreRule = question.BlankOption[blankIndex].BlkScoreRule;
+                                                            blaOption.IsMatchCase = question.BlankOption[blankIndex].IsMatchCase;
                                                             blankOption.BlankList.Add(blaOption);
                                                             // Auto-graded blanks are followed by a "(n分)" label
                                                             // and then the correct answer, which the template
@@ -339,24 +339,24 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
                                                             {
                                                                 if (blaOption.BlkAnswerType == BlkAnswerTypeEnum.文本匹配)
                                                                 {
-                                                                    question.RightAnswerStr += string.Format("（{0}）", question.BlankOption[score].Answer);
+                                                                    question.RightAnswerStr += string.Format("（{0}）", question.BlankOption[blankIndex].Answer);
                                                                 }
                                                                 else if (blaOption.BlkAnswerType == BlkAnswerTypeEnum.数字范围)
                                                                 {
-                                                                    question.RightAnswerStr += string.Format("（{0}-{1}）", question.BlankOption[score].BlkMinNum, question.BlankOption[score].BlkMaxNum);
+                                                                    question.RightAnswerStr += string.Format("（{0}-{1}）", question.BlankOption[blankIndex].BlkMinNum, question.BlankOption[blankIndex].BlkMaxNum);
                                                                 }
                                                                 blaOption = new BlankOptionModel();
                                                                 blaOption.BankType = BankEnum.Text;
-                                                                blaOption.Name = string.Format("({0}分)", question.BlankOption[score].Score.ToString("0.0"));
+                                                                blaOption.Name = string.Format("({0}分)", question.BlankOption[blankIndex].Score.ToString("0.0"));
                                                                 blankOption.BlankList.Add(blaOption);
                                                                 blaOption = new BlankOptionModel();
-                                                                blaOption.Answer = question.BlankOption[score].Answer;
-                                                                blaOption.UserIsRight = question.BlankOption[score].UserIsRight;
+                                                                blaOption.Answer = question.BlankOption[blankIndex].Answer;
+                                                                blaOption.UserIsRight = question.BlankOption[blankIndex].UserIsRight;
                                                                 blaOption.BankType = BankEnum.Answer;
                                                                 blankOption.BlankList.Add(blaOption);
                                                             }
                                                         }
-                                                        score++;
+                                                        blankIndex++;
                                                     }
                                                     else
                                                     {
@@ -452,8 +452,8 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
         /// </summary>
         private void part_GridVideo_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            var border = sender as Grid;
-            var video = border.DataContext as PTTaskVideoDto;
+            var grid = sender as Grid;
+            var video = grid.DataContext as PTTaskVideoDto;
             if (video != null)
             {
                 if (string.IsNullOrEmpty(video.ShowVideoUrl))
@@ -583,8 +583,8 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
         /// </summary>
         private void part_GridImage_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            var border = sender as Grid;
-            var fileUrl = border.DataContext as string;
+            var grid = sender as Grid;
+            var fileUrl = grid.DataContext as string;
             if (!string.IsNullOrEmpty(fileUrl))
             {
                 // The attachment URL is passed as the argument to APicView.exe in the application
