@@ -19,7 +19,7 @@ namespace veldaza.DallaVel.WPF.View.CloudCoursePackage
             InitializeComponent();
             // Hooked on the whole control, so the wheel scrolls the outer scrollViewer even over
             // an inner ListBox.
-            this.PreviewMouseWheel += new MouseWheelEventHandler(ControlCoursewareEnterprise_PreviewMouseWheel);
+            this.PreviewMouseWheel += new MouseWheelEventHandler(CloudCoursePackageControl_PreviewMouseWheel);
         }
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace veldaza.DallaVel.WPF.View.CloudCoursePackage
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ControlCoursewareEnterprise_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
+        private void CloudCoursePackageControl_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
             // A positive Delta is a wheel turn away from the user. Each notch moves two lines to
             // speed up scrolling through the list.

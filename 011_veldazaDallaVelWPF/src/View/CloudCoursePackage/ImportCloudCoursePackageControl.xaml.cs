@@ -19,7 +19,7 @@ namespace veldaza.DallaVel.WPF.View.CloudCoursePackage
             InitializeComponent();
             // Handling the preview event lets the outer scrollViewer move even when the pointer is
             // over a nested ListBox.
-            this.PreviewMouseWheel += new MouseWheelEventHandler(ControlCoursewareEnterprise_PreviewMouseWheel);
+            this.PreviewMouseWheel += new MouseWheelEventHandler(ImportCloudCoursePackageControl_PreviewMouseWheel);
         }
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace veldaza.DallaVel.WPF.View.CloudCoursePackage
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ControlCoursewareEnterprise_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
+        private void ImportCloudCoursePackageControl_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
             // Delta above zero scrolls up. Two LineUp or LineDown calls per notch double the
             // normal step.

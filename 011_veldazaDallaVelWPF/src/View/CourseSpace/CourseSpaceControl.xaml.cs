@@ -20,14 +20,14 @@ namespace veldaza.DallaVel.WPF.View.CourseSpace
         /// </summary>
         public CourseSpaceControl()
         {
-            this.Loaded += ControlCoursewareCustomer_Loaded;
+            this.Loaded += CourseSpaceControl_Loaded;
             InitializeComponent();
         }
 
         /// <summary>
         /// 加载样式
         /// </summary>
-        private void ControlCoursewareCustomer_Loaded(object sender, RoutedEventArgs e)
+        private void CourseSpaceControl_Loaded(object sender, RoutedEventArgs e)
         {
             listBoxWrapStyle = FindResource("ListBoxWrapStyle") as Style;
             listBoxTitleStyle = FindResource("ListBoxTitleStyle") as Style;

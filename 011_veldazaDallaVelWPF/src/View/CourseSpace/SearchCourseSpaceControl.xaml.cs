@@ -17,14 +17,14 @@ namespace veldaza.DallaVel.WPF.View.CourseSpace
         /// </summary>
         public SearchCourseSpaceControl()
         {
-            this.Loaded += ControlCoursewareCustomer_Loaded;
+            this.Loaded += SearchCourseSpaceControl_Loaded;
             InitializeComponent();
         }
 
         /// <summary>
         /// 加载样式
         /// </summary>
-        private void ControlCoursewareCustomer_Loaded(object sender, RoutedEventArgs e)
+        private void SearchCourseSpaceControl_Loaded(object sender, RoutedEventArgs e)
         {
             searchListBoxWrapStyle = FindResource("SearchListBoxWrapStyle") as Style;
             searchListBoxTitleStyle = FindResource("SearchListBoxTitleStyle") as Style;

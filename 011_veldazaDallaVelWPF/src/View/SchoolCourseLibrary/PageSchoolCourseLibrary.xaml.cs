@@ -12,10 +12,10 @@ namespace veldaza.DallaVel.WPF.View.SchoolCourseLibrary
         public PageSchoolCourseLibrary()
         {
             InitializeComponent();
-            this.Loaded += PageMyCourse_Loaded;
+            this.Loaded += PageSchoolCourseLibrary_Loaded;
         }
 
-        void PageMyCourse_Loaded(object sender, RoutedEventArgs e)
+        void PageSchoolCourseLibrary_Loaded(object sender, RoutedEventArgs e)
         {
             if (!Globals.IsInDesignMode(Window.GetWindow(this)))
             {
