@@ -90,8 +90,7 @@ namespace Calnorex.BaiDuBCE.Model
         /// <returns></returns>
         public string GetSignature(string serverPath,int _expirationInSeconds=1800)
         {
-            var authorizationStr = CreateSignature(_bucketName +"/"+ HttpUtils.normalizePath(serverPath), "", $"{"content-type:" + HttpUtils.UriEncode(_ContentType, true)}\n{"host:" + BceClientConfiguration.HOST}", _expirationInSeconds);
-            return authorizationStr;
+            return CreateSignature(_bucketName +"/"+ HttpUtils.normalizePath(serverPath), "", $"{"content-type:" + HttpUtils.UriEncode(_ContentType, true)}\n{"host:" + BceClientConfiguration.HOST}", _expirationInSeconds);
         }
         /// <summary>
         /// 获取最终请求Url
@@ -100,9 +99,7 @@ namespace Calnorex.BaiDuBCE.Model
         /// <returns></returns>
         private string GetTagetUri(string serverPath)
         {
-            var host = BceClientConfiguration.ENDPOINT;
-            string targetUrl = $"{host}/{BceClientConfiguration.VERSION}/{_bucketName}/{HttpUtils.normalizePath(serverPath)}";
-            return targetUrl;
+            return $"{BceClientConfiguration.ENDPOINT}/{BceClientConfiguration.VERSION}/{_bucketName}/{HttpUtils.normalizePath(serverPath)}";
         }
 	}
 }

@@ -101,9 +101,7 @@ namespace Calnorex.BaiDuBCE.Model
         }
         private string GetTagetUri()
         {
-            var host = BceClientConfiguration.MEDIA_ENDPOINT;
-            var targetUrl = $"{host}/{BceClientConfiguration.MEDIA_VERSION }/job";
-            return targetUrl;
+            return $"{BceClientConfiguration.MEDIA_ENDPOINT}/{BceClientConfiguration.MEDIA_VERSION }/job";
         }
 
     }

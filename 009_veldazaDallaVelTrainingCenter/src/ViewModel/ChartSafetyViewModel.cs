@@ -159,8 +159,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
             color.ScG = (float)(solid.Color.ScG * p);
             color.ScR = (float)(solid.Color.ScR * p);
 
-            var so = new SolidColorBrush(color);
-            return so;
+            return new SolidColorBrush(color);
         }
     }
 }

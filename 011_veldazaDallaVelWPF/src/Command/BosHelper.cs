@@ -26,14 +26,12 @@ namespace veldaza.DallaVel.WPF.Command
         public static readonly string PUBLIC_BUCKETNAME = GetServerPublicBucket();
 
         public static string GetServerBucket() {
-            var bucket = HttpRequestClass.ConvertResponseToModel<string>(HttpRequestClass.GetHttpWebResponseMethodIsGet(TerminalPool.WebApiAddress2 + ServerBucket));
-            return bucket;
+            return HttpRequestClass.ConvertResponseToModel<string>(HttpRequestClass.GetHttpWebResponseMethodIsGet(TerminalPool.WebApiAddress2 + ServerBucket));
         }
 
         public static string GetServerPublicBucket()
         {
-            var bucket = HttpRequestClass.ConvertResponseToModel<string>(HttpRequestClass.GetHttpWebResponseMethodIsGet(TerminalPool.WebApiAddress2 + ServerPublicBucket));
-            return bucket; 
+            return HttpRequestClass.ConvertResponseToModel<string>(HttpRequestClass.GetHttpWebResponseMethodIsGet(TerminalPool.WebApiAddress2 + ServerPublicBucket));
         }
 
         public static string normalizePath(string path)

@@ -42,10 +42,9 @@ namespace veldaza.DallaVel.WPF.Command
             System.IntPtr intPtr = bitmap.GetHbitmap();
             try
             {
-                BitmapSource bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+                return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
                     intPtr, IntPtr.Zero, Int32Rect.Empty,
                     BitmapSizeOptions.FromEmptyOptions());
-                return bitmapSource;
             }
             finally
             {

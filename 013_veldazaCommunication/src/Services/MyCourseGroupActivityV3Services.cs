@@ -18,8 +18,7 @@ namespace veldaza.Communication.Services
             // The activity type goes over the wire as its integer value, so renumbering
             // ActivityTypeEnum changes what the backend receives.
             CommandInfo command = TerminalPool.CommandList["GetActivitysCubeExercise"].SetValue(new string[] { id.ToString(), ((int)type).ToString() }, null);
-            CubeExerciseInfo jsonData = TerminalPool.Read<CubeExerciseInfo>(command);
-            return jsonData;
+            return TerminalPool.Read<CubeExerciseInfo>(command);
         }
         /// <summary>
         /// 删除微格教学活动
@@ -34,8 +33,7 @@ namespace veldaza.Communication.Services
             // Deletion reuses the generic "DeleteActivity" command with only the id; the six log
             // arguments are attached for the operation log, not sent as command arguments.
             CommandInfo command = TerminalPool.CommandList["DeleteActivity"].SetValue(args, null).SetLogArgs(operationSystem, softVersion, moduleName, objectName, taskType, activityType);
-            int jsonData = TerminalPool.Read<int>(command);
-            return jsonData;
+            return TerminalPool.Read<int>(command);
         }
         /// <summary>
         /// 发布微格教学活动
@@ -57,8 +55,7 @@ namespace veldaza.Communication.Services
             // the activity and the log arguments only describe the operation.
             CommandInfo command = TerminalPool.CommandList["PublishActivity"].SetValue(args, null).SetLogArgs(operationSystem, softVersion, moduleName, objectName, taskType, activityType);
 
-            int jsonData = TerminalPool.Read<int>(command);
-            return jsonData;
+            return TerminalPool.Read<int>(command);
         }
         /// <summary>
         /// 终止微格教学活动
@@ -80,8 +77,7 @@ namespace veldaza.Communication.Services
             // shape as publish and delete.
             CommandInfo command = TerminalPool.CommandList["StopActivity"].SetValue(args, null).SetLogArgs(operationSystem, softVersion, moduleName, objectName, taskType, activityType);
 
-            int jsonData = TerminalPool.Read<int>(command);
-            return jsonData;
+            return TerminalPool.Read<int>(command);
         }
 
         /// <summary>
@@ -95,8 +91,7 @@ namespace veldaza.Communication.Services
             // Unlike the other calls here, no second argument is passed to SetValue; activityType
             // is already an int and is sent as its decimal text.
             CommandInfo command = TerminalPool.CommandList["GenerateScanCodeActivity"].SetValue(new string[] { activityId.ToString(), activityType.ToString() });
-            string jsonData = TerminalPool.Read<string>(command);
-            return jsonData;
+            return TerminalPool.Read<string>(command);
         }
         #endregion
     }
