@@ -61,7 +61,7 @@ namespace Calnorex.BaiDuBCE.Model
                 "content-type" + ":" + HttpUtils.UriEncode(this._ContentType, true) + "\n" +
                 "host" + ":" + BceClientConfiguration.HOST + "\n" +
                 "x-bce-content-sha256" + ":" + payload_hash
-                , 1800);
+                , BceClientConfiguration.DEFAULT_EXPIRATION_IN_SECONDS);
 
 
             httpWebRequest.Headers.Add("Authorization", bce_auth);
@@ -119,7 +119,7 @@ namespace Calnorex.BaiDuBCE.Model
              , ""
                 , "content-type" + ":" + HttpUtils.normalize(_ContentType) + "\n" +
                     "host" + ":" + BceClientConfiguration.HOST
-                , 1800);
+                , BceClientConfiguration.DEFAULT_EXPIRATION_IN_SECONDS);
 
             httpWebRequest.Headers.Add("Authorization", bce_auth);
 
@@ -155,7 +155,7 @@ namespace Calnorex.BaiDuBCE.Model
              , ""
                 , "content-type" + ":" + HttpUtils.normalize(_ContentType) + "\n" +
                     "host" + ":" + BceClientConfiguration.HOST
-                , 1800);
+                , BceClientConfiguration.DEFAULT_EXPIRATION_IN_SECONDS);
 
             httpWebRequest.Headers.Add("Authorization", bce_auth);
 

@@ -496,7 +496,7 @@ namespace Calnorex.BaiDuBCE
             // this overload, not to the one with the optional argument; both give the same result.
             GetObjectRequest getObjectRequest = new GetObjectRequest(this._bucketName);
 
-            return getObjectRequest.GetSignature(serverPath, 1800);
+            return getObjectRequest.GetSignature(serverPath, BceClientConfiguration.DEFAULT_EXPIRATION_IN_SECONDS);
         }
         /// <summary>
         /// 获取查询签名

@@ -291,7 +291,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage
                 else if (Globals.mainWindowNew.selectNavigation == SelectNavigationButtonEnum.MyCourse)
                 {
                     // Under MyCourse, only items whose FileEnum is not 0 get a checkbox.
-                    if (resOrFolderModel.FileEnum == 0)
+                    if (resOrFolderModel.FileEnum == FileEnum.Folder)
                     {
                         resOrFolderModel.IsCheckedVisibility = Visibility.Collapsed;
                     }
