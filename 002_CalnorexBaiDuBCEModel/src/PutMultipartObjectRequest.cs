@@ -295,7 +295,7 @@ namespace Calnorex.BaiDuBCE.Model
                         // int.MaxValue.
                         var authorizationStrb = CreateUploadPartSignature(serverPath, uploadId, round, (int)currentlyPartSizeInByte);
 
-                        (httpWebRequest as HttpWebRequest).Headers.Add("Authorization", authorizationStrb);
+                        httpWebRequest.Headers.Add("Authorization", authorizationStrb);
                         try
                         {
                             while (currentlyPartSizeInByte > 0 && uploadStatusEnum != UploadStatusEnum.stop)
@@ -698,7 +698,7 @@ namespace Calnorex.BaiDuBCE.Model
             httpWebRequest.Date = ServerDateTime;
             httpWebRequest.Method = "PUT";
             httpWebRequest.ContentType = "application/octet-stream";
-            httpWebRequest.ContentLength = (long)bytes.Length;
+            httpWebRequest.ContentLength = bytes.Length;
             httpWebRequest.GetRequestStream().Write(bytes, 0, bytes.Length);
             return httpWebRequest;
         }
@@ -710,9 +710,7 @@ namespace Calnorex.BaiDuBCE.Model
         /// <returns></returns>
         public string GetTagetUri(string serverPath)
         {
-            var host = BceClientConfiguration.ENDPOINT;
-            string targetUrl = $"{host}/{BceClientConfiguration.VERSION}/{_bucketName}/{HttpUtils.normalizePath(serverPath)}";
-            return targetUrl;
+            return $"{BceClientConfiguration.ENDPOINT}/{BceClientConfiguration.VERSION}/{_bucketName}/{HttpUtils.normalizePath(serverPath)}";
         }
         /// <summary>
         /// A custom key source always uses the base signer; otherwise the handler wins when one is
@@ -736,8 +734,7 @@ namespace Calnorex.BaiDuBCE.Model
         private string CreateUploadPartSignature(string serverPath, string uploadId, int round, int contentLength)
         {
             var partSizeInByte = string.Empty;
-            var authorizationStr = CreateSignature(_bucketName +"/"+ HttpUtils.normalizePath(serverPath), $"partNumber={round + 1}&uploadId={uploadId}", $"{"content-length:" + contentLength}\n{"content-type:" + HttpUtils.normalize(_ContentType)}\n{"host:" + BceClientConfiguration.HOST}");
-            return authorizationStr;
+            return CreateSignature(_bucketName +"/"+ HttpUtils.normalizePath(serverPath), $"partNumber={round + 1}&uploadId={uploadId}", $"{"content-length:" + contentLength}\n{"content-type:" + HttpUtils.normalize(_ContentType)}\n{"host:" + BceClientConfiguration.HOST}");
         }
     }
     /// <summary>

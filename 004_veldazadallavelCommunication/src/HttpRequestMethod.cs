@@ -412,7 +412,7 @@ namespace veldaza.dallavel.Communication
                 {
                     using (Stream stream = httpResponse.GetResponseStream())
                     {
-                        using (StreamReader reader = new StreamReader((Stream)stream))
+                        using (StreamReader reader = new StreamReader(stream))
                         {
                             text = reader.ReadToEnd();
                         }
@@ -451,7 +451,7 @@ namespace veldaza.dallavel.Communication
                     // WebException is rethrown.
                     using (Stream stream = ex.Response.GetResponseStream())
                     {
-                        using (StreamReader reader = new StreamReader((Stream)stream))
+                        using (StreamReader reader = new StreamReader(stream))
                         {
                             returnMsg = reader.ReadToEnd();
                         }

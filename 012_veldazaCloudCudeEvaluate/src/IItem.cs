@@ -438,7 +438,7 @@ namespace veldaza.CloudCude.Evaluate
                     Evaluate.Globals.evaluateViewModel.pageViewModel.Items.Remove(this);
                     // Summed after the removal, so the deleted item's score is no longer counted.
                     var sum = Evaluate.Globals.evaluateViewModel.pageViewModel.Items.Where(m => (m.ItemType == 0 || m.ItemType == 1 || m.ItemType == 2)).Sum(x => x.Score);
-                    Evaluate.Globals.evaluateViewModel.pageViewModel.Score = (float)sum;
+                    Evaluate.Globals.evaluateViewModel.pageViewModel.Score = sum;
                 }
             }
             catch (Exception e)

@@ -90,7 +90,7 @@ namespace veldaza.CloudCude.Evaluate
                     MemoryStream mstream = new MemoryStream();
                     FileStream objfilestream = string.IsNullOrEmpty(filePath) ? null : new FileStream(filePath, System.IO.FileMode.OpenOrCreate);
                     byte[] buffer = new byte[StreamSize];
-                    int i = m_Ber.Read(buffer, 0, (int)StreamSize);
+                    int i = m_Ber.Read(buffer, 0, StreamSize);
                     while (i > 0)
                     {
                         mstream.Write(buffer, 0, i);
@@ -98,7 +98,7 @@ namespace veldaza.CloudCude.Evaluate
                         {
                             objfilestream.Write(buffer, 0, i);
                         }
-                        i = m_Ber.Read(buffer, 0, (int)StreamSize);
+                        i = m_Ber.Read(buffer, 0, StreamSize);
                     }
                     if (objfilestream != null)
                     {

@@ -209,7 +209,7 @@ namespace veldaza.Communication
                             // requested, and the break leaves the switch early.
                             if (info.Key == "GetQRCodeToken") {
                                 AjaxResponseModel<T> result2 = JsonConvert.DeserializeObject<AjaxResponseModel<T>>(resultString);
-                                tresult = (T)result2.Result;
+                                tresult = result2.Result;
                                 break;
                             }
                             // Quotes are stripped because the payload may arrive as a JSON string
@@ -222,7 +222,7 @@ namespace veldaza.Communication
                         else
                         {
                             AjaxResponseModel<T> result1 = JsonConvert.DeserializeObject<AjaxResponseModel<T>>(resultString);
-                            tresult = (T) result1.Result;
+                            tresult = result1.Result;
                         }
 
                         break;

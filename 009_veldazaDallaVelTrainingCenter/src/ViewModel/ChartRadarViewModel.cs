@@ -91,7 +91,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
             {
                 // The chart is drawn only when every record has a radar map; if any one lacks it,
                 // the old ChartItems stay and "RadarChartLoaded" is not sent.
-                if (((IEnumerable<RecordItemModel>)lists1).Any<RecordItemModel>((RecordItemModel x) => x.RadarMap == null))
+                if (lists1.Any<RecordItemModel>((RecordItemModel x) => x.RadarMap == null))
                 {
                     return;
                 }
@@ -101,23 +101,23 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 double num1 = lists
                     .Where<ResultScoreModel>((ResultScoreModel x) => x.RadarMap != null)
                     .Select<ResultScoreModel, double>((ResultScoreModel x) => (x.RadarMap.ToolUse == null ? -1 : x.RadarMap.ToolUse.RadarValue))
-                    .Average<double>((double y) => y * (double)100);
+                    .Average<double>((double y) => y * 100);
                 double num2 = lists
                     .Where<ResultScoreModel>((ResultScoreModel x) => x.RadarMap != null)
                     .Select<ResultScoreModel, double>((ResultScoreModel x) => (x.RadarMap.OperatingProcess == null ? -1 : x.RadarMap.OperatingProcess.RadarValue))
-                    .Average<double>((double y) => y * (double)100);
+                    .Average<double>((double y) => y * 100);
                 double num3 = lists
                     .Where<ResultScoreModel>((ResultScoreModel x) => x.RadarMap != null)
                     .Select<ResultScoreModel, double>((ResultScoreModel x) => (x.RadarMap.OperationSpecification == null ? -1 : x.RadarMap.OperationSpecification.RadarValue))
-                    .Average<double>((double y) => y * (double)100);
+                    .Average<double>((double y) => y * 100);
                 double num4 = lists
                     .Where<ResultScoreModel>((ResultScoreModel x) => x.RadarMap != null)
                     .Select<ResultScoreModel, double>((ResultScoreModel x) => (x.RadarMap.SafetySpecification == null ? -1 : x.RadarMap.SafetySpecification.RadarValue))
-                    .Average<double>((double y) => y * (double)100);
+                    .Average<double>((double y) => y * 100);
                 double num5 = lists
                     .Where<ResultScoreModel>((ResultScoreModel x) => x.RadarMap != null)
                     .Select<ResultScoreModel, double>((ResultScoreModel x) => (x.RadarMap.TimeControl == null ? -1 : x.RadarMap.TimeControl.RadarValue))
-                    .Average<double>((double y) => y * (double)100);
+                    .Average<double>((double y) => y * 100);
                 // The five names must stay in this order, because index i here is paired with the
                 // i-th ChartData below.
                 this.ArgModelList = new List<ArgumentModel>();
@@ -155,27 +155,27 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                             // it was missing in all records. If only some records lack it, the -1
                             // values still pull the average down and the skill stays enabled.
                             Data = num1,
-                            IsEnabled = (this.ArgModelList[0].IsEnabled = num1 != (double)-100)
+                            IsEnabled = (this.ArgModelList[0].IsEnabled = num1 != -100)
                         },
                         new ChartData()
                         {
                             Data = num2,
-                            IsEnabled = (this.ArgModelList[1].IsEnabled = num2 != (double)-100)
+                            IsEnabled = (this.ArgModelList[1].IsEnabled = num2 != -100)
                         },
                         new ChartData()
                         {
                             Data = num3,
-                            IsEnabled = (this.ArgModelList[2].IsEnabled = num3 != (double)-100)
+                            IsEnabled = (this.ArgModelList[2].IsEnabled = num3 != -100)
                         },
                         new ChartData()
                         {
                             Data = num4,
-                            IsEnabled = (this.ArgModelList[3].IsEnabled = num4 != (double)-100)
+                            IsEnabled = (this.ArgModelList[3].IsEnabled = num4 != -100)
                         },
                         new ChartData()
                         {
                             Data = num5,
-                            IsEnabled = (this.ArgModelList[4].IsEnabled = num5 != (double)-100)
+                            IsEnabled = (this.ArgModelList[4].IsEnabled = num5 != -100)
                         }
                     }
                 });

@@ -44,7 +44,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
         {
             // Receives the file id under the "DownloadedStatusChanged" token.
             // DownloadedTaskItemViewModel sends it after its task record has been removed.
-            Messenger.Default.Register<long>((object)this, "DownloadedStatusChanged", new Action<long>(DownloadedStatusChanged));
+            Messenger.Default.Register<long>(this, "DownloadedStatusChanged", new Action<long>(DownloadedStatusChanged));
         }
 
         /// <summary>

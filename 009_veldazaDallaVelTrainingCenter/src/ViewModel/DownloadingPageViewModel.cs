@@ -63,7 +63,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
             DispatcherHelper.Initialize();
             // The items forward only Download_Succeeded, Download_Failed, Downloading and
             // Download_Paused under this token. Other states never reach this handler.
-            Messenger.Default.Register<DownloadStateChangedEventArgs>((object)this, "DownloadStatusChanged", new Action<DownloadStateChangedEventArgs>(DownloadStatusChanged));
+            Messenger.Default.Register<DownloadStateChangedEventArgs>(this, "DownloadStatusChanged", new Action<DownloadStateChangedEventArgs>(DownloadStatusChanged));
         }
 
         /// <summary>

@@ -344,7 +344,7 @@ namespace veldaza.DallaVel.WPF.Common
                     DependencyObject test = VisualTreeHelper.GetChild(obj, i);
                     if (test != null && test is T)
                     {
-                        list.Add((T)((object)test));
+                        list.Add((T)test);
 
 
                         List<T> list2 = FindVisualChild<T>(test);

@@ -139,7 +139,7 @@ namespace veldaza.DallaVel.WPF.ExportWord
 
                             // Blank questions show the type label without a score, unlike the
                             // other numbered types.
-                            typeName = string.Format("[{0}]", re.PatternStr.ToString());
+                            typeName = string.Format("[{0}]", re.PatternStr);
                             Qustions = num + "、";
                             // Text pieces render as they are, text boxes as the student's answer
                             // in full-width brackets, and answer marks as "√" or "×". For example,
@@ -209,7 +209,7 @@ namespace veldaza.DallaVel.WPF.ExportWord
                             optionlist.Add(new DtOption() { OptionTitle = "正确", QuestionID = re.Id, UserAnswer = re.UserJudgeRight ? "√" : "  " });
                             optionlist.Add(new DtOption() { OptionTitle = "错误", QuestionID = re.Id, UserAnswer = re.UserJudgeError ? "√" : "  " });
                             Qustions = num + "、" + re.Name;
-                            typeName = string.Format("[{0}]({1}分)", re.PatternStr.ToString(), re.Score.ToString("0.0"));
+                            typeName = string.Format("[{0}]({1}分)", re.PatternStr, re.Score.ToString("0.0"));
                             // Exactly one of isRight and isError is set, decided by UserIsRight.
                             isRight = re.UserIsRight ? "√" : "";
                             isError = !re.UserIsRight ? "×" : "";
@@ -217,14 +217,14 @@ namespace veldaza.DallaVel.WPF.ExportWord
                         else if (re.Pattern == CubeQuestionPatternEnum.Reply)
                         {
                             Qustions = num + "、" + re.Name;
-                            typeName = string.Format("[{0}]({1}分)", re.PatternStr.ToString(), re.Score.ToString("0.0"));
+                            typeName = string.Format("[{0}]({1}分)", re.PatternStr, re.Score.ToString("0.0"));
                             // The student's written answer becomes the single option row.
                             optionlist.Add(new DtOption() { OptionTitle = re.UserAnswer, QuestionID = re.Id, UserAnswer = "  " });
                         }
                         else if (re.Pattern == CubeQuestionPatternEnum.Single || re.Pattern == CubeQuestionPatternEnum.Multi)
                         {
                             Qustions = num + "、" + re.Name;
-                            typeName = string.Format("[{0}]({1}分)", re.PatternStr.ToString(), re.Score.ToString("0.0"));
+                            typeName = string.Format("[{0}]({1}分)", re.PatternStr, re.Score.ToString("0.0"));
                             isRight = re.UserIsRight ? "√" : "";
                             isError = !re.UserIsRight ? "×" : "";
                             

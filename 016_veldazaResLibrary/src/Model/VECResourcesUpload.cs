@@ -366,7 +366,7 @@ namespace veldaza.ResLibrary.Model
         //已经上传部分事件
         private void Putmultipartobjectrequest_OnUploadedPart(UploadedPartEventHandlerArgs args)
         {
-            this.Process = (double)args.process / (double)args.maxProcess;
+            this.Process = (double)args.process / args.maxProcess;
             UploadStepCount += args.byteCount;
             RemainingByte = args.byteCount * (args.maxProcess - args.process);
             if (args.round > 0 && _current_round != args.round)

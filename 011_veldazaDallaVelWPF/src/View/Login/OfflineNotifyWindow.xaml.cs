@@ -55,7 +55,7 @@ namespace veldaza.DallaVel.WPF.View.Login
                 // again.
                 while (veldaza.UILibrary.Common.WindowHelper.GetTopWindow() != Globals.mainWindowNew)
                 {
-                    Window w = (veldaza.UILibrary.Common.WindowHelper.GetTopWindow() as Window);
+                    Window w = veldaza.UILibrary.Common.WindowHelper.GetTopWindow();
                     if (w != null)
                     {
                         w.Close();

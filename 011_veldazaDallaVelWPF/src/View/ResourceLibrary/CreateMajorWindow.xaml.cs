@@ -64,7 +64,7 @@ namespace veldaza.DallaVel.WPF.View.ResourceLibrary
                         }
                         else
                         {
-                            MajorModel.Id = int.Parse(id.ToString());
+                            MajorModel.Id = id;
                             // The callback can run off the UI thread, so DialogResult and Close go
                             // through the dispatcher.
                             Application.Current.Dispatcher.Invoke(new Action(() =>

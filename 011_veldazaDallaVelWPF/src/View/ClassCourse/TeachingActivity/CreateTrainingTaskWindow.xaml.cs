@@ -34,7 +34,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
             {
                 var value = System.IO.File.ReadAllText(AppDomain.CurrentDomain.BaseDirectory + "ReportRate");
                 this.ptSlider.Value = Convert.ToDouble(value);
-                this.tbReportRate.Text = "工单分数 " + value.ToString() + "%";
+                this.tbReportRate.Text = "工单分数 " + value + "%";
                 this.tbProcessRate.Text = "实训过程评分 " + (100 - Convert.ToDouble(value)) + "%";
             }
             var vm = ChoiceTrainingTaskViewModel.Instance;
@@ -157,7 +157,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
                 if (this.IsLoaded)
                 {
                     this.tbReportRate.Text = "工单分数 " + ((int)e.NewValue).ToString() + "%";
-                    this.tbProcessRate.Text = "实训过程评分 " + ((int)(100 - (int)e.NewValue)).ToString() + "%";
+                    this.tbProcessRate.Text = "实训过程评分 " + (100 - (int)e.NewValue).ToString() + "%";
                 }
             }
         }

@@ -191,7 +191,7 @@ namespace veldaza.DallaVel.WPF.View.ClassCourse.TeachingActivity
             if (this.IsLoaded)
             {
                 this.tbReportRate.Text = "工单分数 " + ((int)e.NewValue).ToString() + "%";
-                this.tbProcessRate.Text = "实训过程评分 " + ((int)(100 - (int)e.NewValue)).ToString() + "%";
+                this.tbProcessRate.Text = "实训过程评分 " + (100 - (int)e.NewValue).ToString() + "%";
             }
         }      
     }

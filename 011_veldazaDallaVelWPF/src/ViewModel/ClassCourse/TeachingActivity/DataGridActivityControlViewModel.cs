@@ -230,7 +230,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                         }
                         else if (webModel.Type == ActivityTypeEnum.Sign)//签到
                         {
-                             UpdateSignRecordWindow  window = new UpdateSignRecordWindow((int)webModel.CourseId, (int)webModel.ActivityForeignId);
+                             UpdateSignRecordWindow  window = new UpdateSignRecordWindow(webModel.CourseId, (int)webModel.ActivityForeignId);
                             window.ShowDialog();
                             result = window.DialogResult.Value;
                         }
@@ -246,7 +246,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                         }
                         else if (webModel.Type == ActivityTypeEnum.Vote)//投票问卷
                         {
-                            CreateReportWindow window = new CreateReportWindow(webModel.CourseId, (int)webModel.Id);
+                            CreateReportWindow window = new CreateReportWindow(webModel.CourseId, webModel.Id);
                             window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
                             window.Owner = Application.Current.MainWindow;
                             window.ShowDialog();
@@ -624,7 +624,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.TeachingActivity
                             else if (webModel.Type == ActivityTypeEnum.Sign)
                             {
                                 //签到
-                                UpdateSignRecordWindow window = new UpdateSignRecordWindow((int)webModel.CourseId, (int)webModel.ActivityForeignId);
+                                UpdateSignRecordWindow window = new UpdateSignRecordWindow(webModel.CourseId, (int)webModel.ActivityForeignId);
                                 window.WindowStartupLocation = WindowStartupLocation.CenterScreen;
                                 window.Owner = Application.Current.MainWindow;
                                 window.ShowDialog();

@@ -178,7 +178,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage
                     {
                         // The accuracy is rounded to two decimals, so 85.678 becomes 85.68. The
                         // key is kept as Title.
-                        QuestionAccuracyList.Add(new AccuracyReportInfo() { Title = item.Key, Accuracy = Math.Round((double)item.Value, 2) });
+                        QuestionAccuracyList.Add(new AccuracyReportInfo() { Title = item.Key, Accuracy = Math.Round(item.Value, 2) });
                         // Axis labels come from the item's position, not its key, giving 步骤1, 步骤2
                         // and so on.
                         this.LabelsX[x] = "步骤" + (x + 1);
