@@ -53,11 +53,10 @@ namespace Calnorex.BaiDuBCE.Model
             var byteArray =   Encoding.UTF8.GetBytes(jsonData);
             // Signs the path "job", which GetCanonicalURI prefixes with the media version.
             var authorizationStr = CreateSignature("job", "", $"{ "content-length:" + byteArray.Length}\n{ "content-type:" + HttpUtils.normalize(_ContentType)}\n{ "host:" + BceClientConfiguration.MEDIA_HOST}");
-            // The body is written before the Authorization header is added. HttpWebRequest does
-            // not allow header changes once the request stream has been obtained, so this order
-            // throws.
-            httpWebRequest.GetRequestStream().Write(byteArray, 0, byteArray.Length);
+            // The Authorization header goes in before the body: HttpWebRequest allows no header
+            // change once the request stream has been obtained.
             httpWebRequest.Headers.Add("Authorization", authorizationStr);
+            httpWebRequest.GetRequestStream().Write(byteArray, 0, byteArray.Length);
             using (var responseStreamReader = new StreamReader(httpWebRequest.GetResponse().GetResponseStream(), System.Text.Encoding.UTF8))
             {
                 JObject jsonResult = (JObject)JsonConvert.DeserializeObject(responseStreamReader.ReadToEnd());

@@ -58,10 +58,6 @@ namespace Calnorex.BaiDuBCE.Model
             string responseJsonBody = JsonConvert.SerializeObject(paramObj);
 
             byte[] requestJsonBody = Encoding.UTF8.GetBytes(responseJsonBody);
-            // The body is written before the Authorization header is added below; on
-            // HttpWebRequest, headers cannot be changed once the request stream has been obtained,
-            // so this order fails.
-            httpWebRequest.GetRequestStream().Write(requestJsonBody, 0, requestJsonBody.Length);
 
             
 
@@ -76,6 +72,9 @@ namespace Calnorex.BaiDuBCE.Model
                     BceClientConfiguration.MEDIA_HOST));
 
             httpWebRequest.Headers.Add("Authorization", authString);
+            // The body is written after the Authorization header; on HttpWebRequest, headers
+            // cannot be changed once the request stream has been obtained.
+            httpWebRequest.GetRequestStream().Write(requestJsonBody, 0, requestJsonBody.Length);
 
             WebResponse webResponse=null;
 
