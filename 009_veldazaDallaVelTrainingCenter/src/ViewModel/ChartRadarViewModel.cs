@@ -84,11 +84,11 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 ResultScoreModel resultScoreModel = ItemMapper.RecordItemModel2ResultScoreModel(recordItemModel);
                 lists.Add(resultScoreModel);
             }
-            // Average throws InvalidOperationException on an empty list, and this runs before the
-            // try, so an empty record list fails before the chart is touched.
-            AvgScore = lists.Average<ResultScoreModel>((ResultScoreModel x) => x.Score);
             try
             {
+                // Average throws InvalidOperationException on an empty list: it is logged below, and
+                // the chart is not touched.
+                AvgScore = lists.Average<ResultScoreModel>((ResultScoreModel x) => x.Score);
                 // The chart is drawn only when every record has a radar map; if any one lacks it,
                 // the old ChartItems stay and "RadarChartLoaded" is not sent.
                 if (lists1.Any<RecordItemModel>((RecordItemModel x) => x.RadarMap == null))

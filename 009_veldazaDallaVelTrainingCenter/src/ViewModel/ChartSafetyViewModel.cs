@@ -124,7 +124,7 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                 {
                     w[item.Name] += (int)(item.RadarValue * 100);
                     find.Count = w[item.Name] / wp;
-                    if (item.Details != null && item.Details.Count >= 1)
+                    if (item.Details != null && item.Details.Count >= 1 && find.Details != null)
                     {
                         foreach (var detail in find.Details)
                         {

@@ -79,6 +79,17 @@ namespace veldaza.Tests.TrainingCenter
             Assert.Equal(new[] { "佩戴防护", "断电操作" }, safety.SafetyModels.Select(m => m.Name));
             Assert.Equal(new[] { 70.0, 80 }, safety.SafetyModels.Select(m => m.Percent));
             Assert.Equal(new[] { 80.0, 60 }, safety.SafetyModels[0].Items.Select(i => Math.Round(i.Percent, 6)));
+
+            // A rule whose first record has no sub-rules is still averaged; an empty list leaves both charts as they are.
+            RecordItemModel bare = RecordOf(90, 1, 1, 1, 1, 0.4, 1, 1, 0.2);
+            JObject map = JObject.Parse((string)bare.RadarMap);
+            ((JObject)map["SafetySpecification"]["EvaluativeItemList"][0]).Remove("Details");
+            bare.RadarMap = map.ToString();
+            Messenger.Default.Send<object>(new List<RecordItemModel> { bare, RecordOf(70, 1, 1, 1, 1, 0.6, 1, 1, 1.0) }, "InitChartData");
+            Assert.Equal(new[] { 50.0, 60 }, safety.SafetyModels.Select(m => m.Percent));
+            Messenger.Default.Send<object>(new List<RecordItemModel>(), "InitChartData");
+            Assert.Equal(80, radar.AvgScore, 6);
+            Assert.Equal(new[] { 50.0, 60 }, safety.SafetyModels.Select(m => m.Percent));
         }
 
         [Fact]
