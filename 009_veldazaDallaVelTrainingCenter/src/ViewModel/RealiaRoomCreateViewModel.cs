@@ -159,8 +159,10 @@ namespace veldaza.DallaVel.TrainingCenter.ViewModel
                         var folderModel = new RealiaFolderModel();
 
                         // The new folder reuses the FileId of the first checked module as both its
-                        // item FileId and FolderId.
-                        realiaItemModel.FileId = folderModel.FolderId = selectItem.FileId;
+                        // item FileId and FolderId, unless a room already has that id (a module taken
+                        // back out of the room it was first in): then it takes one below every room's.
+                        realiaItemModel.FileId = folderModel.FolderId = RealiaFolderCore.Instance.Folders.Any(x => x.FolderId == selectItem.FileId)
+                            ? Math.Min(0, RealiaFolderCore.Instance.Folders.Min(x => x.FolderId)) - 1 : selectItem.FileId;
                         realiaItemModel.FileCode = RoomName;
                         realiaItemModel.RealiaType = "Folder";
                         realiaItemModel.BitImage = ImageHelper.GetUnityBitmapImage("Folder");
