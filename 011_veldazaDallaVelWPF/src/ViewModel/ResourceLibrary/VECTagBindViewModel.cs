@@ -26,8 +26,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
             }
             set
             {
-                this.RaisePropertyChanged("VECTagTypeName");
                 vecTagTypeName = value;
+                this.RaisePropertyChanged("VECTagTypeName");
             }
         }
         /// <summary>
@@ -38,8 +38,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
             get { return vecTagModels; }
             set
             {
-                this.RaisePropertyChanged("VECTagModels");
                 vecTagModels = value;
+                this.RaisePropertyChanged("VECTagModels");
             }
         }
 
@@ -52,8 +52,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
             get { return upLoadVECTagModels; }
             set
             {
-                this.RaisePropertyChanged("UpLoadVECTagModels");
                 upLoadVECTagModels = value;
+                this.RaisePropertyChanged("UpLoadVECTagModels");
             }
         }
 

@@ -41,8 +41,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
             }
             set
             {
-                this.RaisePropertyChanged("Name");
                 name = value;
+                this.RaisePropertyChanged("Name");
             }
         }
         /// <summary>
@@ -53,8 +53,8 @@ namespace veldaza.DallaVel.WPF.ViewModel.ResourceLibrary
             get { return isChecked; }
             set
             {
-                this.RaisePropertyChanged("IsChecked");
                 isChecked = value;
+                this.RaisePropertyChanged("IsChecked");
             }
         }
         #endregion
