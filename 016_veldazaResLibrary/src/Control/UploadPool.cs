@@ -39,6 +39,7 @@ namespace veldaza.ResLibrary.Control
                     if (newInfoList != null)
                     {
                         _UploadingList = newInfoList;
+                        _UploadingList.CollectionChanged += new NotifyCollectionChangedEventHandler(_UploadingList_CollectionChanged);
                         foreach (VECResourcesUpload model in _UploadingList)
                         {
                             if (model.CurrentUploadStatus == UploadStatus.Uploading)
