@@ -98,7 +98,9 @@ namespace veldaza.DallaVel.WPF.Command
             FileInfo fileInfo;
             foreach (Info item in list)
             {
-                if (!string.IsNullOrEmpty(item.Url))
+                // A web address (http:, mailto: ...) is no local file: FileInfo refuses its format,
+                // and the loop below drops it.
+                if (!string.IsNullOrEmpty(item.Url) && !(Uri.TryCreate(item.Url, UriKind.Absolute, out Uri link) && !link.IsFile))
                 {
                     fileInfo = new FileInfo(item.Url);
                     item.Url = fileInfo.FullName;
