@@ -1021,12 +1021,11 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                 {
                     fileUrl = model.Url;
                     string fileExt = fileUrl.Substring(fileUrl.LastIndexOf(".") + 1);
-                    // Only the four task file types are imported. The first URL with any other
-                    // extension ends the whole method, so the remaining tasks of this project are
-                    // not processed either.
+                    // Only the four task file types are imported. A URL with any other extension is
+                    // skipped, and the remaining tasks of this project go on.
                     if (fileExt != TaskFileEnum.jgw.ToString() && fileExt != TaskFileEnum.jge.ToString() && fileExt != TaskFileEnum.jgt.ToString() && fileExt != TaskFileEnum.jgs.ToString())
                     {
-                        return;
+                        continue;
                     }
 
                     // The cache name is the text after the last '/'. For example,
