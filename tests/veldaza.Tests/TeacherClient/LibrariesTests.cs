@@ -3,7 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
+using System.Text;
 using System.Threading;
+using Calnorex.BaiDuBCE;
 using Newtonsoft.Json.Linq;
 using veldaza.DallaVel.Model;
 using veldaza.DallaVel.WPF;
@@ -17,6 +19,7 @@ using veldaza.DallaVel.WPF.ViewModel.CloudCoursePackage;
 using veldaza.DallaVel.WPF.ViewModel.CloudTrainingPackage;
 using veldaza.DallaVel.WPF.ViewModel.CourseSpace;
 using veldaza.DallaVel.WPF.ViewModel.SchoolCourseLibrary;
+using veldaza.Tests.BaiDuBCE;
 using Xunit;
 using static veldaza.Tests.TeacherClient.TeacherClientFixture;
 
@@ -221,12 +224,26 @@ namespace veldaza.Tests.TeacherClient
             LogIn("SchoolCourseLibrary", dir);
             const string title = "汽车电气系统检修（共享）";
             var share = new ShareCourseViewModel(new ShareCourseInput { CourseId = 1, Title = title, CourseExplain = "" });
+            string cover = Path.Combine(dir, "封面.png");
+            byte[] image = Encoding.ASCII.GetBytes("\x89PNG cover");
+            File.WriteAllBytes(cover, image);
+            System.Net.IWebProxy proxy = System.Net.WebRequest.DefaultWebProxy;
+            Stubs.BosServer storage = BosServerFixture.Start(System.Configuration.ConfigurationManager.AppSettings["BaiduBosSK"]);
             try
             {
+                // The cover that BrowsePictureCommand's dialog picks (its preview, a WPF bitmap, is not made here).
+                typeof(ShareCourseViewModel).GetProperty("ThumbnailPath", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(share, cover);
                 OnUi(() => share.ShareCourseCommand.Execute(new System.Windows.Window()));
                 // The share ends with its notice, once it has posted the course to the library's page
                 // that was open: the new page is made after that, and lists the course once.
                 Until(() => { lock (Messages) return Messages.Contains("共享成功!"); });
+                // The picked cover went to object storage, and the course was shared with its address.
+                const string pictures = "http://bj.bcebos.com/v1/mediapublic/";
+                string courseImg;
+                lock (PlatformServer.Server.Data)
+                    courseImg = (string)PlatformServer.Server.Data.List("shareCourses").OfType<JObject>().Single(c => (string)c["Title"] == title)["CourseImg"];
+                Assert.StartsWith(pictures, courseImg);
+                Assert.Equal(image, new BosClient("mediapublic").GetObjectBytes(courseImg.Substring(pictures.Length), 0, image.Length));
                 PageSchoolCourseLibraryViewModel._instance = null;
                 var page = OnUi(() => PageSchoolCourseLibraryViewModel.Instance);
                 Until(() => page.SchoolCourseLibraryList.Any(c => c.Title == title));
@@ -237,6 +254,8 @@ namespace veldaza.Tests.TeacherClient
             }
             finally
             {
+                System.Net.WebRequest.DefaultWebProxy = proxy;
+                storage.Dispose();
                 lock (PlatformServer.Server.Data)
                     PlatformServer.Server.Data.List("shareCourses").OfType<JObject>().Where(c => (string)c["Title"] == title).ToList().ForEach(c => c.Remove());
             }

@@ -91,7 +91,24 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse
                             System.Threading.Tasks.Task task = new System.Threading.Tasks.Task(() =>
                             {
                                 this.IsWaitVisibility = Visibility.Visible;
-                                ShareCourse();
+                                // A picked cover is uploaded first; its completion shares the course
+                                // with the uploaded path.
+                                if (string.IsNullOrEmpty(this.ThumbnailPath))
+                                {
+                                    ShareCourse();
+                                    return;
+                                }
+                                UploadThumbnail uploadThumbnail = new UploadThumbnail();
+                                uploadThumbnail.UploadCompleted += UploadThumbnail_UploadCompleted;
+                                uploadThumbnail.UploadFaulted += UploadThumbnail_UploadFaulted;
+                                try
+                                {
+                                    uploadThumbnail.Start(this.ThumbnailPath);
+                                }
+                                catch (Exception)
+                                {
+                                    UploadThumbnail_UploadFaulted(uploadThumbnail, EventArgs.Empty);
+                                }
                             });
                             task.Start();
                         }
