@@ -56,9 +56,9 @@ namespace veldaza.DallaVel.WPF.Common
                     }
                     if (!string.IsNullOrEmpty(Command.Authorization.ResPlayExeOpenFile))
                     {
-                        // The path is quoted so spaces survive. The user name and password follow
-                        // as the second and third arguments.
-                        Process.Start(Command.Authorization.ResPlayExeOpenFile, "\"" + localPath + "\" " + Command.Authorization.userName + " " + Command.Authorization.pwd);
+                        // The path is quoted so spaces survive. The user name follows as the second
+                        // argument (the player's watermark); the password is not put on the command line.
+                        Process.Start(Command.Authorization.ResPlayExeOpenFile, "\"" + localPath + "\" " + Command.Authorization.userName);
                     }
                     else
                     {
