@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows.Forms;
 using veldaza.Communication;
 using veldaza.Communication.Model;
@@ -11,7 +13,7 @@ namespace veldaza.PPTEditor
 {
     /// <summary>
     /// The add-in's login (in frmLogin) against the platform, as the ribbon's auto-login makes it.
-    /// With 自动登录 ticked it keeps the user name and the password, a line each, in the cache
+    /// With 自动登录 ticked it keeps the user name and the protected password, a line each, in the cache
     /// folder's AutoLoginFlag file, which the ribbon's load reads to log in by itself; unticked, it
     /// removes that file.
     /// </summary>
@@ -62,7 +64,8 @@ namespace veldaza.PPTEditor
             if (chkAutoLogin.Checked)
             {
                 Directory.CreateDirectory(veldaza.ResLibrary.Globals.appCachePath);
-                File.WriteAllLines(file, new[] { username, password });
+                // The password is kept protected for this Windows user (DPAPI), not in plain text.
+                File.WriteAllLines(file, new[] { username, Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(password), null, DataProtectionScope.CurrentUser)) });
             }
             else if (File.Exists(file))
             {

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.IO;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using Microsoft.Office.Core;
@@ -326,13 +327,14 @@ namespace veldaza.PPTEditor
                 string filepath = veldaza.ResLibrary.Globals.appCachePath + "\\" + ControlLogin.AutoLoginFlag;
                 if (File.Exists(filepath))
                 {
-                    // The file's first line is the user name and its second line is the password.
-                    // With fewer than two lines, both stay empty and sign-in is skipped.
+                    // The file's first line is the user name and its second line is the password,
+                    // protected for this Windows user (DPAPI). With fewer than two lines, both stay
+                    // empty and sign-in is skipped.
                     string[] arr = File.ReadAllLines(filepath);
                     if (arr.Length >= 2)
                     {
                         username = arr[0];
-                        password = arr[1];
+                        password = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(arr[1]), null, DataProtectionScope.CurrentUser));
                     }
                 }
                 else

@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.PowerPoint;
@@ -49,7 +51,9 @@ namespace veldaza.Tests.PPTEditor
                 Find<CheckBox>(form, "chkAutoLogin").Checked = true;
                 Find<Button>(form, "btnLogin").PerformClick();
             }
-            Assert.Equal(new[] { "teacher01", "Teach#2024" }, File.ReadAllLines(AutoLoginFile));
+            // The user name is kept; the password is not kept in plain text.
+            Assert.Equal("teacher01", File.ReadAllLines(AutoLoginFile)[0]);
+            Assert.DoesNotContain("Teach#2024", File.ReadAllText(AutoLoginFile));
 
             // PowerPoint's next start: the ribbon's load signs in from the file and shows the user.
             Globals.LoginUserInfo = null;
@@ -68,7 +72,7 @@ namespace veldaza.Tests.PPTEditor
         [Fact]
         public void AnAddedResourceIsCopiedBesideThePresentationAndLinkedFromAPicture()
         {
-            File.WriteAllLines(AutoLoginFile, new[] { "teacher01", "Teach#2024" });
+            File.WriteAllLines(AutoLoginFile, new[] { "teacher01", Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes("Teach#2024"), null, DataProtectionScope.CurrentUser)) });
             var unsaved = new Microsoft.Office.Interop.PowerPoint.Application(null);
             RibbonBase ribbon = LoadWhenLoggedIn(unsaved);
             var refusal = Assert.Throws<InvalidOperationException>(() => RibbonItem<RibbonButton>(ribbon, "button4").PerformClick());
