@@ -233,7 +233,7 @@ namespace veldaza.CloudCude.Evaluate
                 string folder = Globals.appDataPathTemp + Guid.NewGuid().ToString() + "\\";
                 ReleaseLock();
                 new ZipHelper().UnZip(path, folder, "", true);
-                PageViewModel model = Binary.BinaryDeserialize<PageViewModel>(File.ReadAllBytes(folder + "Data.dat"));
+                PageViewModel model = OwnTypesBinder.Deserialize<PageViewModel>(File.ReadAllBytes(folder + "Data.dat"));
                 foreach (IItem item in model.Items)
                 {
                     if (!string.IsNullOrEmpty(item.ImageFileName))

@@ -529,7 +529,7 @@ namespace veldaza.CloudCude.Evaluate
                 {
                     byte[] inbuff = new byte[fs.Length];
                     fs.Read(inbuff, 0, inbuff.Length);
-                    PageTrainingViewModel model = Binary.BinaryDeserialize<PageTrainingViewModel>(inbuff);
+                    PageTrainingViewModel model = OwnTypesBinder.Deserialize<PageTrainingViewModel>(inbuff);
                     LoadModel(model);
                     foreach (TrainingInfo item in TrainingList)
                     {

@@ -125,7 +125,7 @@ namespace veldaza.DallaVel.WPF.View.TransMission
                 return;
             }
 
-            var downList = (ssk.Serializer.Binary.BinaryDeserialize(File.ReadAllBytes(path)) as ObservableCollection<DownloadModel<object>>).
+            var downList = (veldaza.CloudCude.Evaluate.OwnTypesBinder.Deserialize<object>(File.ReadAllBytes(path)) as ObservableCollection<DownloadModel<object>>).
                 OrderBy(model => model.StartTime);
 
             if (downList.Count() == 0)
