@@ -166,7 +166,7 @@ namespace veldaza.DallaVel.WPF.Model.CoursePackage
                     {
                         byte[] buffer = new byte[fs.Length];
                         fs.Read(buffer, 0, buffer.Length);
-                        var model = buffer.BinaryDeserialize<PageViewModel>();
+                        var model = OwnTypesBinder.Deserialize<PageViewModel>(buffer);
                         CubeExerciseModel ceM = new CubeExerciseModel() { Questions = new List<CubeQuestionModel>(), Name = model.EName == null ? name : model.EName, Mission = model.Mission, MissionDesc = model.MissionDesc, Taget = model.Taget, TimeLimit = model.TimeLimit, IsAllowRedo = model.IsRedoAllowed, TimeToViewAnswer = model.TimetoViewAnswer };
                         if (model.TaskType == 0)
                         {
@@ -287,7 +287,9 @@ namespace veldaza.DallaVel.WPF.Model.CoursePackage
                 CubeExerciseModel ceM = new CubeExerciseModel() { Questions = new List<CubeQuestionModel>(), Name = model.EName, Mission = model.Mission, MissionDesc = model.MissionDesc, Taget = model.Taget };
                 foreach (var item in model.Items)
                 {
-                    if (!string.IsNullOrWhiteSpace(item.ImageFileName))
+                    // A loaded page's image keeps the place that its URLImage names; the folder
+                    // above is neither made nor filled.
+                    if (!string.IsNullOrWhiteSpace(item.ImageFileName) && string.IsNullOrWhiteSpace(item.URLImage))
                     {
                         Application.Current.Dispatcher.Invoke(new Action(() =>
                      {
@@ -329,7 +331,7 @@ namespace veldaza.DallaVel.WPF.Model.CoursePackage
                     {
                         foreach (var answerLocal in item.MyAnswer)
                         {
-                            if (!string.IsNullOrWhiteSpace(answerLocal.ImageFileName))
+                            if (!string.IsNullOrWhiteSpace(answerLocal.ImageFileName) && string.IsNullOrWhiteSpace(answerLocal.URLImage))
                             {
                                 answerLocal.URLImage = directoryName + "myBagItems\\" + answerLocal.ImageFileName;
                             }
@@ -544,7 +546,7 @@ namespace veldaza.DallaVel.WPF.Model.CoursePackage
                 {
                     byte[] buffer = new byte[fs.Length];
                     fs.Read(buffer, 0, buffer.Length);
-                    var model = buffer.BinaryDeserialize<PageTrainingViewModel>();
+                    var model = OwnTypesBinder.Deserialize<PageTrainingViewModel>(buffer);
                     if (model == null) return null;
                     foreach (var item in model.TrainingList)
                     {
@@ -614,7 +616,9 @@ namespace veldaza.DallaVel.WPF.Model.CoursePackage
             try
             {
                 if (PageTrainingVM == null) return null;
-                string directoryName = GetFolder(PageTrainingVM.Key.ToString());
+                // The folder that the editor's save has just filled (as its GetFolder names it), not
+                // emptied again.
+                string directoryName = Globals.appDataPathTemp + (Globals.appDataPathTemp.Substring(Globals.appDataPathTemp.Length - 1) == "\\" ? "" : "\\") + PageTrainingVM.Key + "\\";
                 foreach (var item in PageTrainingVM.TrainingList)
                 {
                     if (item.ItemType == veldaza.CloudCude.Evaluate.Model.TrainingItemType.Information && File.Exists(string.Concat(directoryName, item.Key.ToString(), item.ImageUrl.Substring(item.ImageUrl.LastIndexOf("."))))) item.ImageUrl = string.Concat(directoryName, item.Key.ToString(), item.ImageUrl.Substring(item.ImageUrl.LastIndexOf(".")));//咨询类型如果有图片则判断文件是否存在,如果存在则更新
