@@ -65,12 +65,15 @@ namespace veldaza.ResLibrary.Model
         /// <summary>
         /// 进度改变事件
         /// </summary>
+        [field: NonSerialized]
         public event EventHandler Uploading;
         /// <summary>
         /// 课件上传状态改变事件
         /// </summary>
+        [field: NonSerialized]
         public event EventHandler UploadStatusChanged;
 
+        [field: NonSerialized]
         private event Globals.OnEvented _Deleted;
         public event Globals.OnEvented Deleted
         {
@@ -234,6 +237,8 @@ namespace veldaza.ResLibrary.Model
             }
             catch (WebException exp)
             {
+                this.IsUploaded = true;
+                this.CurrentUploadStatus = UploadStatus.Faulted;
                 try
                 {
                     string a = new System.IO.StreamReader(exp.Response.GetResponseStream()).ReadToEnd();

@@ -93,6 +93,8 @@ namespace veldaza.Tests.ResLibrary
             Assert.True(UserCommand.Login(PlatformFixture.Teacher, PlatformFixture.TeacherPassword));
             var upload = NewUpload("发动机拆装", out byte[] data);
 
+            int progress = 0;
+            upload.Uploading += (sender, e) => progress++;
             WithPlatformStorage(server =>
             {
                 upload.Start();
@@ -103,6 +105,7 @@ namespace veldaza.Tests.ResLibrary
             });
 
             Assert.Equal(UploadStatus.Complete, upload.CurrentUploadStatus);
+            Assert.True(progress > 0);
             Assert.StartsWith("VECloud/Resources/video/", upload.ServerPath);
             Assert.Equal("http://bj.bcebos.com/v1/vecloud/" + upload.ServerPath, upload.Url);
             JObject registered = PlatformServer.Server.Data.List("resources").OfType<JObject>().Last();
@@ -134,6 +137,20 @@ namespace veldaza.Tests.ResLibrary
             Assert.Equal(UploadStatus.Faulted, upload.CurrentUploadStatus);
             Assert.Equal("上传错误", upload.Status);
             Assert.Equal(registered, PlatformServer.Server.Data.List("resources").Count);
+
+            // The web API refuses the request for the object's key.
+            var refused = NewUpload("变速箱", out _);
+            string address = Globals.WebApiAddress;
+            Globals.WebApiAddress = address + "missing/";
+            try
+            {
+                Assert.Throws<WebException>(() => refused.Start());
+            }
+            finally
+            {
+                Globals.WebApiAddress = address;
+            }
+            Assert.Equal(UploadStatus.Faulted, refused.CurrentUploadStatus);
         }
 
         [Fact]

@@ -452,7 +452,7 @@ namespace veldaza.DallaVel.WPF.ViewModel.ClassCourse.Project.TaskWorkPage
                                     // 获取当前异步调用后的返回值
                                     var rel = del.EndInvoke(iar);
 
-                                    MessageBox.Show("提交成功。");
+                                    MessageBox.Show(rel != null ? "提交成功。" : "提交失败。");
                                 }
                                 catch (Exception ex_1)
                                 {
