@@ -41,7 +41,7 @@ namespace veldaza.Tests.TeacherClient
 
         /// <summary>Waits for the space's list (the signatures name no type of 011, which loads after discovery).</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static void Loaded(object space)
+        internal static void Loaded(object space)
         {
             PropertyInfo task = typeof(PageCourseSpaceViewModel).GetProperty("task", BindingFlags.Instance | BindingFlags.NonPublic);
             Until(() => ((Task)task.GetValue(space)).IsCompleted);

@@ -188,7 +188,7 @@ namespace veldaza.Tests.TeacherClient
             // A resource of it, copied, is pasted into the teacher's space.
             OnUi(() => item.CopyCommand.Execute(item.ResourceOrFolderModelList[0]));
             var space = OnUi(() => new PageCourseSpaceViewModel());
-            Until(() => space.Navigate.Count == 1);
+            CourseSpaceTests.Loaded(space);
             OnUi(() => space.PasteCommand.Execute(null));
             Until(() => space.SelectedList.Any(f => f.Name == "课程标准"));
             lock (PlatformServer.Server.Data)
